@@ -1,0 +1,141 @@
+using System;
+
+using UnityEngine;
+
+namespace Alvanix.rLib
+{
+	/// <summary>
+	/// SE handle; same structure as rBgmSound, with the SE master volume and no Pause/Resume.
+	/// </summary>
+	public class rSeSound : IDisposable, rISound
+	{
+		[SerializeField] AudioClip _clip;
+		AudioSource _audioSource = null;
+		
+		public SoundType Type { get; protected set; }
+		public bool IsReady { get; protected set; }
+		public bool Loop { get; set; }
+		public rAudioSource AudioSource { get; set; }
+		public AudioClip Clip { get{ return _clip; } set{ _clip = value; } }
+		public bool IsPlaying { get{ return _audioSource ? _audioSource.isPlaying : false; } }
+		
+		public float Volume
+		{
+			get { return 1.0f; }
+			set {  }
+		}
+
+		public rSeSound(rAudioSource source)
+		{
+			Type        = SoundType.SE;
+			AudioSource = source;
+		}
+		public rSeSound(string name, rAudioSource source = null) : this(source)
+		{
+			LoadSync(name);
+		}
+
+		public rSeSound(rDataBuffer data, rAudioSource source = null) : this(source)
+		{
+			LoadSync(data);
+		}
+		public rSeSound()
+		{
+			Type = SoundType.SE;
+			// Falls back to the manager's default source; the manager instance must exist before
+			// this runs.
+			if(AudioSource == null)
+			{
+				AudioSource = rSoundManager.I.DefaultAudioSource;
+			}
+		}
+		public rSeSound(string name) : this()
+		{
+			LoadSync(name);
+		}
+		public rSeSound(rDataBuffer data) : this()
+		{
+			LoadSync(data);
+		}
+		
+		public void Dispose()
+		{
+			rUnityUtility.SafeDestroy<AudioSource>(ref _audioSource);
+		}
+		
+		public void LoadSync(string name)
+		{
+			_clip = Resources.Load(name) as AudioClip;
+			Volume = rSoundManager.I.MasterVolumeSE;
+			IsReady = true;
+		}
+
+		/// <summary>
+		/// The clip must already exist; SetData writes into it and does not create one.
+		/// </summary>
+		public void LoadSync(rDataBuffer data)
+		{
+			// AudioClip のデータはLengthSamples 当たりの Channels 分の長さを持っていないといけない
+			_clip.SetData(ConvertByteToFloat(data.Buffer), 0);
+			Volume = rSoundManager.I.MasterVolumeSE;
+			IsReady = true;
+		}
+
+		public void LoadSync(rIFile file)
+		{
+			_clip = file.AudioClip;
+			Volume = rSoundManager.I.MasterVolumeSE;
+			IsReady = true;
+		}
+
+		public void Unload()
+		{
+		}
+		
+		public void Play()
+		{
+			if(AudioSource != null)
+			{
+				if(!_audioSource)
+				{
+					_audioSource = AudioSource.CreateAudioSource();
+				}
+
+				_audioSource.clip = _clip;
+				_audioSource.loop = Loop;
+				_audioSource.Play();
+			}
+		}
+		
+		public void Stop()
+		{
+			if(_audioSource)
+			{
+				_audioSource.Stop();
+			}
+		}
+		/// <summary>
+		/// リトルエンディアン byte 配列を、float に変換する
+		/// </summary>
+		float[] ConvertByteToFloat(byte[] array)
+		{
+			// Unity 上の AudioClipは音声波形データを、float で保持する。
+			// raw データが 16bit singed の場合は、それを 32bit float に変換するのに、
+			// 「-32768 〜 32767」 のデータを「-1.0f 〜 1.0f」に
+			// 変換する必要がある
+			// singedを前提にしているので、最初から float で入っているのが前提
+			float[] floatArr = new float[array.Length / 4];
+			// Reverses each 4-byte group in place, so the caller's byte array is changed.
+			for (int i = 0; i < floatArr.Length; i++) 
+			{
+				if (BitConverter.IsLittleEndian) 
+				{
+					Array.Reverse(array, i * 4, 4);
+				}
+				floatArr[i] = BitConverter.ToSingle(array, i * 4) / Int32.MaxValue;
+			}
+			
+			return floatArr;
+		}
+	}
+}

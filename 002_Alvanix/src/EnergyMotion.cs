@@ -1,0 +1,77 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+public class EnergyMotion : MonoBehaviour
+{
+    public GameObject _ball = null;
+    public Vector3 _range = new Vector3(5f, 5f, 5f);
+
+
+    private Dictionary<int, GameObject> _list = new Dictionary<int, GameObject>();
+
+    void Awake()
+    {
+    }
+
+    void Start()
+    {
+        LeapData.OnHandFound += ((hand) =>
+        {
+            print("fountd:" + hand.PalmPosition);
+            // Add throws if the same hand Id is reported as found twice before it is lost.
+            _list.Add(hand.Id, Instantiate(_ball) as GameObject);
+
+        });
+
+        LeapData.OnHandLost += ((hand) =>
+        {
+            print("lost:" + hand.PalmPosition);
+            if (_list.ContainsKey(hand.Id))
+            {
+                Destroy(_list[hand.Id]);
+            }
+            _list.Remove(hand.Id);
+        });
+    }
+
+    void OnDestroy()
+    {
+
+    }
+
+    void Update()
+    {    
+        var hands = LeapData.hands;
+        if (0 < hands.Count)
+        {
+            foreach (var hand in hands)
+            {
+                print(string.Format("real:{0}:{1}", hand.Id, hand.StabilizedPalmPosition));
+                var interactBox = LeapData.controller.Frame().InteractionBox;
+               
+                // NormalizePoint maps the palm into 0..1 inside the interaction box, and _range
+                // then scales that to world units. For example, 0.5 on each axis gives 2.5 units
+                // at the default range of 5.
+                var relativePos = interactBox.NormalizePoint(hand.StabilizedPalmPosition);
+                print(string.Format("map:{0}:{1}", hand.Id, relativePos));
+
+                // Hands seen before OnHandFound has fired for them have no ball and are skipped.
+                if (_list.ContainsKey(hand.Id))
+                {
+                    _list[hand.Id].transform.position = (Vector3.Scale(LeapData.ToUnity(relativePos, false), _range));
+                }
+            }
+        }
+    }
+
+    void OnGUI()
+    {
+        var rc = new Rect(10, 10, 100, 20);
+        foreach(var ele in _list)
+        {
+            GUI.Label(rc, string.Format("{0}:{1}", ele.Key, ele.Value.transform.position));
+            rc.y += rc.height;
+        }
+    }
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class LookatCamera : MonoBehaviour {
+	void Update () {
+		// Skips frames where there is no camera tagged MainCamera.
+		if(Camera.main != null){
+			transform.LookAt(Camera.main.transform);
+		}
+	}
+}

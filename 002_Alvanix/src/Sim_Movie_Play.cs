@@ -1,0 +1,7 @@
+using UnityEngine;
+
+/// <summary>
+/// Empty component with no fields or callbacks.
+/// </summary>
+public class Sim_Movie_Play : MonoBehaviour {
+}
