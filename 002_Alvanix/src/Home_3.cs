@@ -406,14 +406,14 @@ public class Home_3 : MonoBehaviour, iSwfMenu
 	private void onButtonChampshipJoin(pumpkin.events.CEvent e)
 	{
 		GameManager.I.GameData.User.ChampshipJoinFlag = ChampSeq.SET_JOIN;
-		robby.ProcessStart(RoomMode.RaceMode);
+		robby.ProcessStart(RoomMode.Race);
 		Seq_change(HomeSeq.CHAMP_JOIN_DIALOG, 0, true);
 	}
 	
 	private void onButtonAlertJoin(pumpkin.events.CEvent e)
 	{
 		GameManager.I.GameData.User.ChampshipJoinFlag = ChampSeq.SET_JOIN;
-		robby.ProcessStart(RoomMode.RaceMode);
+		robby.ProcessStart(RoomMode.Race);
 		// Tutorial and course select are rebuilt on entry, so from those the join goes home rather
 		// than back to the remembered sequence.
 		if(now_seq == HomeSeq.TUTORIAL || now_seq == HomeSeq.COURSE_SELECT)

@@ -486,7 +486,7 @@ public class SetMenu_4 : MonoBehaviour, iSwfMenu
     void onButtonAlertJoin( CEvent e )
     {
         GameManager.I.GameData.User.ChampshipJoinFlag = ChampSeq.SET_JOIN;
-        robby.ProcessStart( RoomMode.RaceMode );
+        robby.ProcessStart( RoomMode.Race );
         Seq_change( alert_pos_seq, 0, true );
     }
 

@@ -134,8 +134,13 @@ namespace Mirarix
         [Flags]
         public enum eNotificationState : byte
         {
+            None = 0x00,
             Use = 0x01,
             Send = 0x02,
+            Turn = Use,
+            Change = Send,
+            RegisterPermitted = Send,
+            ShivadeFlag = Send,
         }
 
         //プレイヤーネーム

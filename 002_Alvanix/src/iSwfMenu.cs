@@ -1,0 +1,7 @@
+/// <summary>
+/// A uniSWF menu that HomeMenuManager shows and hides.
+/// </summary>
+public interface iSwfMenu
+{
+	bool Visible { set; }
+}

@@ -1,0 +1,236 @@
+// Stand-in for the Unity engine (UnityEngine): plain physics. Colliders are boxes and spheres
+// taken as their world bounds; rays hit those bounds; triggers enter and exit when bounds
+// meet. There is no dynamics simulation.
+using System.Collections.Generic;
+using System.Linq;
+
+namespace UnityEngine
+{
+	public enum ForceMode { Force, Impulse, VelocityChange, Acceleration }
+	public enum RigidbodyConstraints { None = 0, FreezeAll = 126 }
+	public enum CollisionDetectionMode { Discrete, Continuous, ContinuousDynamic }
+	public enum RigidbodyInterpolation { None, Interpolate, Extrapolate }
+
+	public struct RaycastHit
+	{
+		public Vector3 point { get; set; }
+		public Vector3 normal { get; set; }
+		public float distance { get; set; }
+		public Collider collider { get; set; }
+		public Transform transform { get { return collider != null ? collider.transform : null; } }
+		public Rigidbody rigidbody { get { return collider != null ? collider.attachedRigidbody : null; } }
+		public Vector2 textureCoord { get; set; }
+	}
+
+	public struct ContactPoint
+	{
+		public Vector3 point { get; set; }
+		public Vector3 normal { get; set; }
+		public Collider thisCollider { get; set; }
+		public Collider otherCollider { get; set; }
+	}
+
+	public class Collision
+	{
+		public Collider collider { get; set; }
+		public GameObject gameObject { get { return collider != null ? collider.gameObject : null; } }
+		public Transform transform { get { return collider != null ? collider.transform : null; } }
+		public Rigidbody rigidbody { get { return collider != null ? collider.attachedRigidbody : null; } }
+		public ContactPoint[] contacts { get; set; } = new ContactPoint[0];
+		public Vector3 relativeVelocity { get; set; }
+	}
+
+	public class ControllerColliderHit
+	{
+		public Collider collider { get; set; }
+		public GameObject gameObject { get { return collider.gameObject; } }
+		public Vector3 point { get; set; }
+		public Vector3 normal { get; set; }
+	}
+
+	public class PhysicMaterial : Object { public float bounciness, dynamicFriction, staticFriction; }
+
+	public class Collider : Component
+	{
+		bool _enabled = true;
+		public bool enabled { get { return _enabled; } set { _enabled = value; } }
+		public bool isTrigger { get; set; }
+		public PhysicMaterial material { get; set; }
+		public PhysicMaterial sharedMaterial { get; set; }
+		public Rigidbody attachedRigidbody { get { return transform.GetComponentInParent<Rigidbody>(); } }
+		internal virtual Bounds LocalBounds { get { return new Bounds(Vector3.zero, Vector3.one); } }
+		/// <summary>World bounds of the local box under the object's pose.</summary>
+		public Bounds bounds
+		{
+			get
+			{
+				var lb = LocalBounds;
+				var m = transform.localToWorldMatrix;
+				var b = new Bounds(m.MultiplyPoint3x4(lb.center), Vector3.zero);
+				for (int i = 0; i < 8; i++)
+					b.Encapsulate(m.MultiplyPoint3x4(lb.center + Vector3.Scale(lb.extents, new Vector3((i & 1) == 0 ? -1 : 1, (i & 2) == 0 ? -1 : 1, (i & 4) == 0 ? -1 : 1))));
+				return b;
+			}
+		}
+		public bool Raycast(Ray ray, out RaycastHit hit, float distance)
+		{
+			hit = new RaycastHit();
+			float d;
+			if (!_enabled || !gameObject.activeInHierarchy || !bounds.IntersectRay(ray, out d) || d > distance) return false;
+			var p = ray.GetPoint(d);
+			var b = bounds;
+			Vector3 n = Vector3.zero; float best = float.MaxValue;
+			for (int i = 0; i < 3; i++)
+			{
+				float lo = Mathf.Abs(p[i] - b.min[i]), hi = Mathf.Abs(p[i] - b.max[i]);
+				if (lo < best) { best = lo; n = Vector3.zero; n[i] = -1f; }
+				if (hi < best) { best = hi; n = Vector3.zero; n[i] = 1f; }
+			}
+			hit = new RaycastHit { point = p, distance = d, collider = this, normal = n };
+			return true;
+		}
+		public Vector3 ClosestPointOnBounds(Vector3 p) { var b = bounds; return Vector3.Max(b.min, Vector3.Min(b.max, p)); }
+	}
+
+	public class BoxCollider : Collider
+	{
+		public Vector3 center { get; set; }
+		public Vector3 size { get; set; } = Vector3.one;
+		internal override Bounds LocalBounds { get { return new Bounds(center, size); } }
+	}
+	public class SphereCollider : Collider
+	{
+		public Vector3 center { get; set; }
+		public float radius { get; set; } = 0.5f;
+		internal override Bounds LocalBounds { get { return new Bounds(center, Vector3.one * radius * 2f); } }
+	}
+	public class CapsuleCollider : Collider
+	{
+		public Vector3 center { get; set; }
+		public float radius { get; set; } = 0.5f;
+		public float height { get; set; } = 2f;
+		internal override Bounds LocalBounds { get { return new Bounds(center, new Vector3(radius * 2f, height, radius * 2f)); } }
+	}
+	public class MeshCollider : Collider
+	{
+		public Mesh sharedMesh { get; set; }
+		public bool convex { get; set; }
+	}
+	public struct WheelHit { public Vector3 point; public Vector3 normal; public Collider collider; public float force; }
+	public class WheelCollider : Collider
+	{
+		public Vector3 center { get; set; }
+		public float radius { get; set; } = 0.5f;
+		public float suspensionDistance { get; set; }
+		public float motorTorque { get; set; }
+		public float brakeTorque { get; set; }
+		public float steerAngle { get; set; }
+		public float rpm { get; set; }
+		public bool isGrounded { get { return false; } }
+		public bool GetGroundHit(out WheelHit hit) { hit = new WheelHit(); return false; }
+		internal override Bounds LocalBounds { get { return new Bounds(center, Vector3.one * radius * 2f); } }
+	}
+
+	public class Rigidbody : Component
+	{
+		public Vector3 velocity { get; set; }
+		public Vector3 angularVelocity { get; set; }
+		public float mass { get; set; } = 1f;
+		public float drag { get; set; }
+		public float angularDrag { get; set; }
+		public bool isKinematic { get; set; }
+		public bool useGravity { get; set; } = true;
+		public bool detectCollisions { get; set; } = true;
+		public bool freezeRotation { get; set; }
+		public Vector3 centerOfMass { get; set; }
+		public RigidbodyConstraints constraints { get; set; }
+		public CollisionDetectionMode collisionDetectionMode { get; set; }
+		public RigidbodyInterpolation interpolation { get; set; }
+		public Vector3 position { get { return transform.position; } set { transform.position = value; } }
+		public Quaternion rotation { get { return transform.rotation; } set { transform.rotation = value; } }
+		public void AddForce(Vector3 f) { AddForce(f, ForceMode.Force); }
+		public void AddForce(Vector3 f, ForceMode m) { velocity += m == ForceMode.Impulse || m == ForceMode.VelocityChange ? f / (m == ForceMode.Impulse ? mass : 1f) : f * Time.deltaTime / mass; }
+		public void AddRelativeForce(Vector3 f) { AddForce(transform.TransformDirection(f)); }
+		public void AddTorque(Vector3 t) { }
+		public void MovePosition(Vector3 p) { transform.position = p; }
+		public void MoveRotation(Quaternion r) { transform.rotation = r; }
+		public void Sleep() { }
+		public void WakeUp() { }
+		public bool IsSleeping() { return false; }
+	}
+
+	public static class Physics
+	{
+		public static Vector3 gravity { get; set; } = new Vector3(0, -9.81f, 0);
+		public const int DefaultRaycastLayers = -5;
+		public const int AllLayers = -1;
+		static readonly HashSet<KeyValuePair<Collider, Collider>> s_touching = new HashSet<KeyValuePair<Collider, Collider>>();
+
+		static IEnumerable<Collider> All() { return Object.FindObjectsOfType(typeof(Collider)).Cast<Collider>().Where(c => c.enabled); }
+
+		public static bool Raycast(Ray ray, out RaycastHit hit, float distance, int layerMask)
+		{
+			hit = new RaycastHit();
+			bool found = false;
+			foreach (var c in All())
+			{
+				if (c.isTrigger || ((1 << c.gameObject.layer) & layerMask) == 0) continue;
+				RaycastHit h;
+				if (c.Raycast(ray, out h, distance) && (!found || h.distance < hit.distance)) { hit = h; found = true; }
+			}
+			return found;
+		}
+		public static bool Raycast(Ray ray, out RaycastHit hit, float distance) { return Raycast(ray, out hit, distance, DefaultRaycastLayers); }
+		public static bool Raycast(Ray ray, out RaycastHit hit) { return Raycast(ray, out hit, float.PositiveInfinity, DefaultRaycastLayers); }
+		public static bool Raycast(Ray ray, float distance) { RaycastHit h; return Raycast(ray, out h, distance, DefaultRaycastLayers); }
+		public static bool Raycast(Ray ray, float distance, int layerMask) { RaycastHit h; return Raycast(ray, out h, distance, layerMask); }
+		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hit, float distance, int layerMask) { return Raycast(new Ray(origin, direction), out hit, distance, layerMask); }
+		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hit, float distance) { return Raycast(new Ray(origin, direction), out hit, distance, DefaultRaycastLayers); }
+		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hit) { return Raycast(new Ray(origin, direction), out hit, float.PositiveInfinity, DefaultRaycastLayers); }
+		public static bool Raycast(Vector3 origin, Vector3 direction, float distance) { RaycastHit h; return Raycast(new Ray(origin, direction), out h, distance, DefaultRaycastLayers); }
+		public static bool Raycast(Vector3 origin, Vector3 direction) { RaycastHit h; return Raycast(new Ray(origin, direction), out h, float.PositiveInfinity, DefaultRaycastLayers); }
+		public static RaycastHit[] RaycastAll(Ray ray, float distance, int layerMask)
+		{
+			var list = new List<RaycastHit>();
+			foreach (var c in All()) { RaycastHit h; if (!c.isTrigger && ((1 << c.gameObject.layer) & layerMask) != 0 && c.Raycast(ray, out h, distance)) list.Add(h); }
+			return list.OrderBy(h => h.distance).ToArray();
+		}
+		public static RaycastHit[] RaycastAll(Ray ray, float distance) { return RaycastAll(ray, distance, DefaultRaycastLayers); }
+		public static RaycastHit[] RaycastAll(Ray ray) { return RaycastAll(ray, float.PositiveInfinity, DefaultRaycastLayers); }
+		public static Collider[] OverlapSphere(Vector3 p, float r) { var b = new Bounds(p, Vector3.one * r * 2f); return All().Where(c => c.bounds.Intersects(b)).ToArray(); }
+		public static Collider[] OverlapSphere(Vector3 p, float r, int layerMask) { return OverlapSphere(p, r).Where(c => ((1 << c.gameObject.layer) & layerMask) != 0).ToArray(); }
+		public static void IgnoreCollision(Collider a, Collider b) { }
+		public static void IgnoreCollision(Collider a, Collider b, bool ignore) { }
+		public static void IgnoreLayerCollision(int a, int b, bool ignore) { }
+
+		/// <summary>Sends OnTriggerEnter/OnTriggerExit when a trigger's bounds and another collider's bounds start or stop meeting; one of the two needs a Rigidbody, as in Unity.</summary>
+		internal static void Step()
+		{
+			var all = All().Where(c => c.gameObject.activeInHierarchy).ToList();
+			var now = new HashSet<KeyValuePair<Collider, Collider>>();
+			foreach (var a in all)
+			{
+				if (!a.isTrigger) continue;
+				var ab = a.bounds;
+				foreach (var b in all)
+				{
+					if (b == a || b.transform.IsChildOf(a.transform.root) && b.transform.root == a.transform.root) continue;
+					if (a.attachedRigidbody == null && b.attachedRigidbody == null) continue;
+					if (ab.Intersects(b.bounds)) now.Add(new KeyValuePair<Collider, Collider>(a, b));
+				}
+			}
+			foreach (var p in now.Where(p => !s_touching.Contains(p)).ToList())
+			{
+				p.Key.gameObject.SendMessage("OnTriggerEnter", p.Value, SendMessageOptions.DontRequireReceiver);
+				if (!p.Value.isTrigger || !now.Contains(new KeyValuePair<Collider, Collider>(p.Value, p.Key))) p.Value.gameObject.SendMessage("OnTriggerEnter", p.Key, SendMessageOptions.DontRequireReceiver);
+			}
+			foreach (var p in s_touching.Where(p => !now.Contains(p)).ToList())
+			{
+				if (p.Key) p.Key.gameObject.SendMessage("OnTriggerExit", p.Value, SendMessageOptions.DontRequireReceiver);
+				if (p.Value && p.Key && (!p.Value.isTrigger || !now.Contains(new KeyValuePair<Collider, Collider>(p.Value, p.Key)))) p.Value.gameObject.SendMessage("OnTriggerExit", p.Key, SendMessageOptions.DontRequireReceiver);
+			}
+			s_touching.Clear();
+			foreach (var p in now) s_touching.Add(p);
+		}
+	}
+}
