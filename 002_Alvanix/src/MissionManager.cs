@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 
-using Database;
+using static Database;
 using Illumination;
 
 /// <summary>

@@ -25,6 +25,6 @@ namespace Alvanix.rLib
 		void Play();
 		void Stop();
 		void Unload();
-		bool LoadSync(rIFile file);
+		void LoadSync(rIFile file);
 	}
 }

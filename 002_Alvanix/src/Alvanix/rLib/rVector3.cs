@@ -29,6 +29,6 @@ namespace Alvanix.rLib
 
 		public static implicit operator rVector3(Vector3 v) { return new rVector3(v.x, v.y, v.z); }
 		public static implicit operator Vector3(rVector3 v) { return new Vector3(v.X, v.Y, v.Z); }
-		public static explicit operator rVector2(rVector3 v) { return new rVector2(v.X, v.Y); }
+		public static implicit operator rVector2(rVector3 v) { return new rVector2(v.X, v.Y); }
 	}
 }
