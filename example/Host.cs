@@ -1,0 +1,80 @@
+// The host: sets the data folders, loads levels, runs frames and turns typed commands into
+// device input, as the Unity player would on a phone.
+using System;
+using System.Collections.Concurrent;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using UnityEngine;
+
+public static class Host
+{
+	/// <summary>Finds the repository folder that holds 002_Alvanix.</summary>
+	public static string RepoRoot()
+	{
+		for (var d = new DirectoryInfo(AppContext.BaseDirectory); d != null; d = d.Parent)
+			if (Directory.Exists(Path.Combine(d.FullName, "002_Alvanix"))) return d.FullName;
+		return Directory.GetCurrentDirectory();
+	}
+
+	/// <summary>Sets the folders and the level loader, then loads the first level.</summary>
+	public static void Boot(string dataRoot, string firstLevel)
+	{
+		Engine.Reset();
+		Application.DataRoot = dataRoot;
+		Application.ResourcesPath = Path.Combine(RepoRoot(), "002_Alvanix", "Resources");
+		Engine.LevelLoader = Levels.Load;
+		Engine.LoadFirstLevel(firstLevel);
+	}
+
+	/// <summary>Runs frames for the given seconds of game time.</summary>
+	public static void Run(float seconds)
+	{
+		int n = Mathf.CeilToInt(seconds / Engine.FrameTime);
+		for (int i = 0; i < n; i++) Engine.Step();
+	}
+
+	static float F(string s) { return float.Parse(s, CultureInfo.InvariantCulture); }
+
+	/// <summary>Carries out one typed command; false for "quit".</summary>
+	public static bool Command(string line)
+	{
+		var a = line.Trim().Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+		if (a.Length == 0) return true;
+		switch (a[0])
+		{
+			case "quit": return false;
+			case "wait": Run(a.Length > 1 ? F(a[1]) : 1f); break;
+			case "tap": Input.Tap(new Vector2(F(a[1]), F(a[2]))); Run(0.1f); break;
+			case "tilt": Input.acceleration = new Vector3(F(a[1]), F(a[2]), a.Length > 3 ? F(a[3]) : 0f); break;
+			case "key": Input.Press((KeyCode)Enum.Parse(typeof(KeyCode), a[1], true)); Engine.Step(); break;
+			case "type": TouchScreenKeyboard.Type(line.Trim().Length > 4 ? line.Trim().Substring(5) : ""); break;
+			case "gui": GUI.Press(line.Trim().Substring(4)); Engine.Step(); break;
+			case "pause": Engine.Broadcast("OnApplicationPause", true); break;
+			case "resume": Engine.Broadcast("OnApplicationPause", false); break;
+			case "level": Console.WriteLine("level " + Application.loadedLevelName); break;
+			default: Console.WriteLine("unknown command: " + a[0]); break;
+		}
+		return true;
+	}
+
+	public static void Main(string[] args)
+	{
+		string data = Environment.GetEnvironmentVariable("ALVANIX_DATA") ?? Path.Combine(RepoRoot(), "run");
+		Boot(data, "Loading");
+		var lines = new BlockingCollection<string>();
+		new Thread(() => { string l; while ((l = Console.In.ReadLine()) != null) lines.Add(l); lines.CompleteAdding(); }) { IsBackground = true }.Start();
+		while (!Application.QuitRequested)
+		{
+			string line;
+			if (lines.TryTake(out line, (int)(Engine.FrameTime * 1000)))
+			{
+				if (!Command(line)) break;
+			}
+			else if (lines.IsCompleted) break;
+			else Engine.Step();
+		}
+		Engine.Broadcast("OnApplicationQuit", null);
+	}
+}
