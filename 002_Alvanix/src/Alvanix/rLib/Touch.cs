@@ -13,8 +13,8 @@ namespace Alvanix.rLib {
 		public rInputTouch InputTouch => _input;
 		public rITouchObject touchObject => _dragObject[0];
 		/// <summary>
-		/// Sized 5 until Initialize replaces it with one slot per TouchMax; slot i tracks the
-		/// object grabbed by touch i.
+		/// One slot per touch up to rInputTouch.TOUCH_MAX; slot i tracks the object grabbed by
+		/// touch i.
 		/// </summary>
 		private rITouchObject[] _dragObject = new rITouchObject[5];
 		/// <summary>
@@ -40,9 +40,8 @@ namespace Alvanix.rLib {
 		}
 		public void Initialize( rInputTouch touch ) {
 			_input = touch;
-			// Only the drag array is resized; the camera array stays at 5, so a TouchMax above 5
-			// lets a touch index run past it.
-			_dragObject = new rTouchObject[touch.TouchMax];
+			// Sized by TOUCH_MAX like the camera array: Touch.Init may set TouchMax after this runs.
+			_dragObject = new rITouchObject[rInputTouch.TOUCH_MAX];
 		}
 		public void Update() {
 			// With nothing registered, every cursor and touch event for the frame is skipped.
@@ -74,7 +73,7 @@ namespace Alvanix.rLib {
 
 					if( !release ) {
 						var trg = new rTouchControllData( _input.GetCursor() );
-						trg.target.Collider = _cursorObject.Collider;
+						trg.target = _cursorObject;
 						_cursorObject.OnCursorOut( trg );
 					}
 
@@ -136,12 +135,13 @@ namespace Alvanix.rLib {
 					trg.originPos	= ray.origin;
 					trg.hitPos		= hit.point;
 					trg.direction	= ray.direction;
-					trg.target.Collider.col = hit.collider;
+					trg.target = hit.transform.GetComponent( typeof( rITouchObject ) ) as rITouchObject;
+					if( trg.target != null ) trg.target.Collider.col = hit.collider;
 
 					_cameraForTouch[no] = cam;
-					// A collider with no rTouchObject gives null here, which counts as hovering
+					// A collider with no rITouchObject gives null here, which counts as hovering
 					// nothing.
-					cnewObj = hit.transform.GetComponent<rTouchObject>();
+					cnewObj = trg.target;
 					break;
 				}
 			}
@@ -156,7 +156,7 @@ namespace Alvanix.rLib {
 					}
 					// Enter goes to the new object before the old one is told it was left.
 					if( clastObj != null ) {
-						trg.target.Collider = clastObj.Collider;
+						trg.target = clastObj;
 						clastObj.OnCursorOut( trg );
 					}
 				}
@@ -186,13 +186,15 @@ namespace Alvanix.rLib {
 					trg.originPos	= ray.origin;
 					trg.hitPos		= hit.point;
 					trg.direction	= ray.direction;
-					trg.target.Collider.col = hit.collider;
+					trg.target = hit.transform.GetComponent( typeof( rITouchObject ) ) as rITouchObject;
 
 					_cameraForTouch[no] = cam;
-					// The hit object is assumed to carry rTouchObject; without one, the call below
-					// fails.
-					var obj = ( hit.transform.gameObject.GetComponent<rTouchObject>() );
-					obj.OnTouchDown( trg );
+					// A hit object without an rITouchObject grabs nothing.
+					var obj = trg.target;
+					if( obj != null ) {
+						obj.Collider.col = hit.collider;
+						obj.OnTouchDown( trg );
+					}
 					return obj;
 				}
 			}
@@ -202,8 +204,8 @@ namespace Alvanix.rLib {
 			if( _dragObject[no] != null ) {
 				// An object that has been deactivated gets no callback, but its slot is still
 				// freed.
-				if( _dragObject[no] is rTouchObject && ( ( _dragObject[no] as rTouchObject ).gameObject.activeInHierarchy ) ) {
-					var trg = new rTouchControllData( touch );
+				if( _dragObject[no] is MonoBehaviour && ( ( _dragObject[no] as MonoBehaviour ).gameObject.activeInHierarchy ) ) {
+					var trg = new rTouchControllData( touch ) { target = _dragObject[no] };
 					
 					var ray = new Ray();
 					var hit = new RaycastHit();
@@ -217,7 +219,7 @@ namespace Alvanix.rLib {
 					}
 					// Overwrites the raycast collider, so the target is always the grabbed object,
 					// not whatever lies under the finger now.
-					trg.target.Collider.col = ( _dragObject[no] as rTouchObject ).GetComponent<Collider>();
+					trg.target.Collider.col = ( _dragObject[no] as MonoBehaviour ).GetComponent<Collider>();
 					// コールバック
 					_dragObject[no].OnTouchUp( trg );
 				}
@@ -227,8 +229,8 @@ namespace Alvanix.rLib {
 		}
 		private rITouchObject TouchSlide( rTouch touch, int no ) {
 			if( _dragObject[no] != null ) {
-				if( _dragObject[no] is rTouchObject && ( ( _dragObject[no] as rTouchObject ).gameObject.activeInHierarchy ) ) {
-					var trg = new rTouchControllData( touch );
+				if( _dragObject[no] is MonoBehaviour && ( ( _dragObject[no] as MonoBehaviour ).gameObject.activeInHierarchy ) ) {
+					var trg = new rTouchControllData( touch ) { target = _dragObject[no] };
 					
 					var ray = new Ray();
 					var hit = new RaycastHit();
@@ -282,9 +284,9 @@ namespace Alvanix.rLib {
 		public rVector2 virtualPosition => new rVector2( ( position.x / rGraphics.I.ScreenRateTargetAndReal.x ), ( position.y / rGraphics.I.ScreenRateTargetAndReal.y ) );
 		public rVector2 screenPosition => new rVector2( position.x - rGraphics.I.ScreenSize.x / 2, position.y - rGraphics.I.ScreenSize.y / 2 );
 		/// <summary>
-		/// Offset from screen centre, scaled by both the resolution rate and the fit rate.
+		/// Offset from screen centre in target units, divided by the fit scale as the delta is.
 		/// </summary>
-		public rVector2 virtualScreenPosition => new rVector2( ( position.x - ( rGraphics.I.ScreenSize.x / 2 ) ) / ( rGraphics.I.ScreenRateTargetAndReal.x * rGraphics.I.GetScreenFitRate().x ), ( position.y - ( rGraphics.I.ScreenSize.y / 2 ) ) / ( rGraphics.I.ScreenRateTargetAndReal.y * rGraphics.I.GetScreenFitRate().y ) );
+		public rVector2 virtualScreenPosition => new rVector2( ( position.x - ( rGraphics.I.ScreenSize.x / 2 ) ) / rGraphics.I.GetScreenFitRate().width, ( position.y - ( rGraphics.I.ScreenSize.y / 2 ) ) / rGraphics.I.GetScreenFitRate().height );
 		public rVector2 virtualDeltaPosition => new rVector2( ( deltaPosition.x / rGraphics.I.GetScreenFitRate().width ), ( deltaPosition.y / rGraphics.I.GetScreenFitRate().height ) );
 	}
 }

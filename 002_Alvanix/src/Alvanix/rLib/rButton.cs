@@ -23,6 +23,8 @@ namespace Alvanix.rLib
 
 
 		float _backCnt;
+
+		int _touchFrame = -1;
 		#endregion Variable
 
 
@@ -78,7 +80,7 @@ namespace Alvanix.rLib
 		public rCollider Collider {
 			get;
 			set;
-		}
+		} = new rCollider();
 
 		/// <summary>
 		/// カメラ
@@ -173,6 +175,7 @@ namespace Alvanix.rLib
 			}
 			hold = release = false;
 			touchData = tcdata;
+			_touchFrame = Time.frameCount;
 		}
 
 		/// <summary>
@@ -192,6 +195,7 @@ namespace Alvanix.rLib
 			touchData = tcdata;
 			_oncursor = false;
 			_backCnt = BACK_SECONDS;
+			_touchFrame = Time.frameCount;
 
 			if (enabled)
 			{
@@ -214,6 +218,7 @@ namespace Alvanix.rLib
 				hold = true;
 			}
 			touchData = tcdata;
+			_touchFrame = Time.frameCount;
 		}
 
 		#region Main Method
@@ -238,8 +243,9 @@ namespace Alvanix.rLib
 		void Update()
 		{
 			// The flags stay set for a single frame and are cleared at the start of the next
-			// Update.
-			drop = release = hold = push = false;
+			// frame's Update, whether the touch controller ran before or after this one.
+			if (_touchFrame != Time.frameCount)
+				drop = release = hold = push = false;
 
 			// When the timer expires, the normal texture is restored; without a hover texture the
 			// color and saved position are restored instead.

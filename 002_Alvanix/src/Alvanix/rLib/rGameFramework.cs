@@ -217,6 +217,7 @@ namespace Alvanix.rLib
 			//------------------------------------------------------------
 			// 入力
 			Input();
+			rTouchController.I.Update();
 
 			return;
 		}

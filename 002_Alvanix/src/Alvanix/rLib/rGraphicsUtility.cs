@@ -4,6 +4,7 @@ namespace Alvanix.rLib {
 	/// <summary>
 	/// GUITexture / GUIText の配置。矩形と位置は想定画面 (左下原点) のピクセルで、
 	/// 実画面へは rGraphics のフィット (余白と拡大率) で移す。呼び出し側は transform を 0 にしておく。
+	/// テクスチャは大きさを測るだけで、貼り替えは呼び出し側が行う。
 	/// </summary>
 	public static class rGraphicsUtility {
 
@@ -15,7 +16,6 @@ namespace Alvanix.rLib {
 				w = h * texture.width / texture.height;
 			}
 			Vector2 p = ToScreen( new Vector2( rect.x, rect.y ) );
-			guiTexture.texture = texture;
 			guiTexture.pixelInset = new Rect( p.x - w * AnchorX( anchor ), p.y - h * AnchorY( anchor ), w, h );
 		}
 

@@ -87,8 +87,8 @@ namespace Alvanix.rLib {
 		#region Members
 		int _touchCount;
 		/// <summary>
-		/// Init allocates inputMax entries, but Update writes up to min(touch count, TOUCH_MAX) of
-		/// them, so inputMax must be at least TOUCH_MAX when that many fingers can be down.
+		/// Init allocates inputMax entries; Update fills at most that many of them (and at most
+		/// TOUCH_MAX).
 		/// </summary>
 		rTouch[] _touchList;
 		
@@ -339,13 +339,13 @@ namespace Alvanix.rLib {
 			}
 		}
 		public bool Update(float dlt) {
-			// Copies up to TOUCH_MAX live touches into the rTouch slots and shifts each slot's
+			// Copies up to TouchMax live touches into the rTouch slots and shifts each slot's
 			// position from now to previous. Example: with two fingers, slots 0 and 1 get fresh
 			// data and slots 2 to 4 are zeroed. With no fingers, the list and the cursor keep the
 			// last frame's data and every position slot is zeroed.
 			var cnt = Input.touchCount;
 			if (0 < cnt) {
-				cnt = Mathf.Min(cnt, TOUCH_MAX);
+				cnt = Mathf.Min(cnt, Mathf.Min(TOUCH_MAX, TouchMax));
 				for (int i=0; i<cnt; i++) 
 				{
 					ToRdTouch(Input.GetTouch(i), ref _touchList[i]);
@@ -367,6 +367,7 @@ namespace Alvanix.rLib {
 				_prevPos[i] = _nowPos[i];
 				_nowPos[i].x = _nowPos[i].y = _nowPos[i].z = 0.0f;
 			}
+			_touchCount = cnt;
 
 			return true;
 		}

@@ -47,6 +47,13 @@ namespace Alvanix.rLib
 		public event Action<rTouchControllData> OnCursorInEvent;
 		public event Action<rTouchControllData> OnCursorOutEvent;
 		public event Action<rTouchControllData> OnCursorOnEvent;
+		// rButton と同じく、タッチ判定対象として登録する
+		void Awake() {
+			rTouchController.I.Regist(this);
+		}
+		void OnDestroy() {
+			rTouchController.I.Remove(this);
+		}
 		#region ONeve
 		/// <summary>
 		/// The null check lets the method be called with no subscribers; any handlers run in the

@@ -1,0 +1,207 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using Alvanix.rLib;
+using UnityEngine;
+using Xunit;
+
+/// <summary>Sets up what GameManager sets up for rLib: the framework, Touch.Init, the sound manager and the target size.</summary>
+static class RLib
+{
+	public static rGameFramework Boot(int w = 1136, int h = 640)
+	{
+		Engine.Reset();
+		Debug.Exceptions.Clear();
+		Screen.SetResolution(w, h, false);
+		Application.DataRoot = Path.Combine(Path.GetTempPath(), "rlib-" + Guid.NewGuid().ToString("N"));
+		var go = new GameObject("GameManager");
+		var fw = go.AddComponent<rGameFramework>();
+		fw.Touch.Init(0, 2, w, h);
+		rSoundManager.CreateInstance(go);
+		rSoundManager.I.DefaultAudioSource = go.AddComponent<rAudioSource>();
+		rGraphics.I.Initialize(new rVector2(1136f, 640f));
+		return fw;
+	}
+
+	public static Touch T(float x, float y, TouchPhase p, float dx = 0, float dy = 0, int id = 0)
+	{
+		return new Touch { fingerId = id, position = new Vector2(x, y), deltaPosition = new Vector2(dx, dy), phase = p, deltaTime = Engine.FrameTime, tapCount = 1 };
+	}
+
+	public static void Frame(params Touch[] touches) { Input.SetTouches(touches); Engine.Step(); }
+
+	/// <summary>An orthographic camera showing world x,y at screen pixel (x + w/2, y + h/2) on a 1136x640 screen.</summary>
+	public static Camera Cam(float depth = 0, int mask = -1)
+	{
+		var cam = new GameObject("Cam").AddComponent<Camera>();
+		cam.orthographic = true;
+		cam.orthographicSize = Screen.height / 2f;
+		cam.depth = depth;
+		cam.cullingMask = mask;
+		cam.transform.position = new Vector3(0, 0, -10);
+		return cam;
+	}
+
+	public static T Box<T>(string name, float x, float y, float size = 100, Transform parent = null) where T : Component
+	{
+		var go = new GameObject(name);
+		if (parent != null) go.transform.parent = parent;
+		go.transform.localPosition = new Vector3(x, y, 0);
+		go.AddComponent<BoxCollider>().size = new Vector3(size, size, 1);
+		return go.AddComponent<T>();
+	}
+}
+
+public class RLibTouchTests : IDisposable
+{
+	public void Dispose() { Engine.Reset(); }
+
+	[Fact]
+	public void TouchPicksButtonAndFollowsItsFlags()
+	{
+		RLib.Boot();
+		RLib.Cam();
+		var btn = RLib.Box<rButton>("Btn", 0, 0);
+		var seen = new List<string>();
+		RLib.Frame(RLib.T(568, 320, TouchPhase.Began));
+		seen.Add("push " + btn.push + " hold " + btn.hold);
+		RLib.Frame(RLib.T(570, 320, TouchPhase.Moved, 2, 0));
+		seen.Add("push " + btn.push + " hold " + btn.hold);
+		RLib.Frame(RLib.T(570, 320, TouchPhase.Ended));
+		seen.Add("release " + btn.release);
+		RLib.Frame();
+		seen.Add("release " + btn.release);
+		Assert.Equal(new[] { "push True hold False", "push False hold True", "release True", "release False" }, seen);
+		Assert.Same(btn, btn.touchData.target);
+	}
+
+	[Fact]
+	public void InputTouchCopiesUpToTouchMaxAndInvalidHidesThem()
+	{
+		var fw = RLib.Boot();
+		RLib.Frame(RLib.T(10, 20, TouchPhase.Began), RLib.T(30, 40, TouchPhase.Began, id: 1), RLib.T(50, 60, TouchPhase.Began, id: 2));
+		var t = fw.Touch;
+		Assert.Equal(2, t.TouchMax);
+		Assert.True(t.IsTouchNow);
+		Assert.Equal(rTouchPhase.Began, t.GetTouch(1).phase);
+		Assert.Equal(30f, t.GetTouch(1).position.x);
+		Assert.Null(t.GetTouch(2));
+		RLib.Frame(RLib.T(15, 20, TouchPhase.Moved, 5, 0), RLib.T(30, 40, TouchPhase.Stationary, id: 1));
+		Assert.Equal(10f, t.GetTouch().originPos.x);
+		Assert.Equal(rTouchPhase.Stationary, t.GetTouch(1).phase);
+		RLib.Frame(RLib.T(15, 20, TouchPhase.Ended));
+		Assert.True(t.IsRelease);
+		t.Invalid = true;
+		Assert.False(t.IsTouch);
+	}
+
+	/// <summary>The top camera whose mask hits wins; cursor in/out go to the objects the finger moves across; a grab stays on its object.</summary>
+	[Fact]
+	public void PickingUsesCamerasByDepthAndSendsCursorAndTouchEvents()
+	{
+		RLib.Boot();
+		RLib.Cam(0, 1 << 8);
+		RLib.Cam(1, 1 << 9);
+		var log = new List<string>();
+		var a = RLib.Box<rTouchObject>("A", -200, 0);
+		var b = RLib.Box<rTouchObject>("B", 200, 0);
+		a.gameObject.layer = 8;
+		b.gameObject.layer = 9;
+		foreach (var o in new[] { a, b })
+		{
+			string n = o.name;
+			o.OnTouchDownEvent += d => log.Add(n + " down");
+			o.OnTouchUpEvent += d => log.Add(n + " up");
+			o.OnTouchSlideEvent += d => log.Add(n + " slide");
+			o.OnCursorInEvent += d => log.Add(n + " in");
+			o.OnCursorOutEvent += d => log.Add(n + " out");
+			o.OnCursorOnEvent += d => log.Add(n + " on");
+		}
+		RLib.Frame(RLib.T(368, 320, TouchPhase.Began));
+		RLib.Frame(RLib.T(768, 320, TouchPhase.Moved, 400, 0));
+		RLib.Frame(RLib.T(768, 320, TouchPhase.Ended));
+		Assert.Equal(new[] { "A in", "A down", "B in", "A out", "A slide", "B on", "B out", "A up" }, log);
+		Assert.Same(a.GetComponent<BoxCollider>(), a.Collider.col);
+	}
+
+	[Fact]
+	public void TouchOnColliderWithoutTouchObjectGrabsNothing()
+	{
+		RLib.Boot();
+		RLib.Cam();
+		new GameObject("Wall").AddComponent<BoxCollider>().size = new Vector3(100, 100, 1);
+		RLib.Box<rTouchObject>("Other", 300, 0);
+		RLib.Frame(RLib.T(568, 320, TouchPhase.Began));
+		Assert.False(rTouchController.I.isTouchObject);
+		Assert.Empty(Debug.Exceptions);
+	}
+
+	/// <summary>A point's offset from the screen centre in target (1136x640) units, on a doubled and on a letterboxed screen.</summary>
+	[Theory]
+	[InlineData(1136, 640, 668, 420, 100, 100)]
+	[InlineData(2272, 1280, 1336, 840, 100, 100)]
+	[InlineData(1136, 852, 668, 526, 100, 100)]
+	public void VirtualScreenPositionIsInTargetUnits(int w, int h, float px, float py, float vx, float vy)
+	{
+		var fw = RLib.Boot(w, h);
+		RLib.Frame(RLib.T(px, py, TouchPhase.Began));
+		var v = fw.Touch.GetTouch().virtualScreenPosition;
+		Assert.Equal(vx, v.x, 3);
+		Assert.Equal(vy, v.y, 3);
+	}
+
+	[Fact]
+	public void GuiButtonGetsPushThenReleaseWithItsTextures()
+	{
+		RLib.Boot();
+		RLib.Cam().gameObject.AddComponent<GUILayer>();
+		new GameObject("GUI").AddComponent<rGUI>();
+		var go = new GameObject("Button");
+		go.SetActive(false);
+		var btn = go.AddComponent<rGUIButton>();
+		Texture2D normal = new Texture2D(200, 100) { name = "n" }, hover = new Texture2D(200, 100) { name = "h" }, active = new Texture2D(200, 100) { name = "a" };
+		btn.SetButton(normal, hover, active);
+		btn._rect = new Rect(100, 100, 0, 0);
+		btn._anchor = TextAnchor.LowerLeft;
+		go.SetActive(true);
+		var tex = go.GetComponent<GUITexture>();
+		RLib.Frame();
+		Assert.Equal(new Rect(100, 100, 200, 100), tex.pixelInset);
+		RLib.Frame(RLib.T(150, 150, TouchPhase.Began));
+		Assert.True(btn.push && btn.hold);
+		Assert.Same(hover, tex.texture);
+		RLib.Frame(RLib.T(150, 150, TouchPhase.Ended));
+		Assert.True(btn.release);
+		Assert.Same(active, tex.texture);
+		RLib.Frame();
+		Assert.False(btn.release);
+		Assert.Same(normal, tex.texture);
+	}
+
+	/// <summary>Layout in target pixels (left-bottom origin) onto the real screen: scale and letterbox offset, anchor, fixed aspect.</summary>
+	[Theory]
+	[InlineData(1136, 640, TextAnchor.LowerLeft, false, 10, 20, 64, 32, 10, 20)]
+	[InlineData(2272, 1280, TextAnchor.LowerLeft, false, 20, 40, 128, 64, 20, 40)]
+	[InlineData(1136, 852, TextAnchor.MiddleCenter, false, -22, 110, 64, 32, 10, 126)]
+	[InlineData(1136, 640, TextAnchor.UpperRight, true, -118, -12, 128, 32, 10, 20)]
+	public void GuiTextureAndTextAreLaidOutOnTheFittedScreen(int w, int h, TextAnchor anchor, bool fixAspect, float x, float y, float width, float height, float tx, float ty)
+	{
+		RLib.Boot(w, h);
+		var go = new GameObject("Tex");
+		go.SetActive(false);
+		var t = go.AddComponent<rGUITexture>();
+		t._texture = new Texture2D(256, 64);
+		t._pixelPerfect = false;
+		t._rect = new Rect(10, 20, 64, 32);
+		t._anchor = anchor;
+		t.fixAspect = fixAspect;
+		var text = go.AddComponent<rGUIText>();
+		text._pos = new Vector2(10, 20);
+		text._anchor = anchor;
+		go.SetActive(true);
+		RLib.Frame();
+		Assert.Equal(new Rect(x, y, width, height), go.GetComponent<GUITexture>().pixelInset);
+		Assert.Equal(new Vector2(tx, ty), go.GetComponent<GUIText>().pixelOffset);
+		Assert.Equal(anchor, go.GetComponent<GUIText>().anchor);
+	}
+}
