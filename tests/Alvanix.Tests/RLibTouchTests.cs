@@ -204,4 +204,127 @@ public class RLibTouchTests : IDisposable
 		Assert.Equal(new Vector2(tx, ty), go.GetComponent<GUIText>().pixelOffset);
 		Assert.Equal(anchor, go.GetComponent<GUIText>().anchor);
 	}
+
+	class Rows : IScrollListDataController
+	{
+		public readonly Dictionary<Transform, int> Data = new Dictionary<Transform, int>();
+		public void SetListData(Transform row, int dataIndex) { Data[row] = dataIndex; }
+	}
+
+	/// <summary>A vertical list of 3 rows (y 0, -80, -160) over 10 entries, with a scrollbar, as a scene would hold it.</summary>
+	static rScrollList MakeList(Rows rows)
+	{
+		RLib.Boot();
+		RLib.Cam();
+		var go = new GameObject("List");
+		go.SetActive(false);
+		var list = go.AddComponent<rScrollList>();
+		list._dispNum = 3;
+		list._listNum = 10;
+		list._clipArea = new Rect(0, -80, 400, 240);
+		list._clipLayer = 1 << 8;
+		for (int i = 0; i < 3; i++)
+			RLib.Box<rButton>("List" + (i + 1), 0, -80 * i, 70, go.transform).SetButton(new Texture2D(), new Texture2D(), new Texture2D());
+		list._scrollbar = MakeKnob<rScrollbar>(300, 0);
+		list._scrollbar._min = -100;
+		list._scrollbar._max = 100;
+		list._scrollbar._direction = rScrollbar.Direction.Vertical;
+		go.SetActive(true);
+		list.controller = rows;
+		list.Reset();
+		return list;
+	}
+
+	static T MakeKnob<T>(float x, float y) where T : rIButton
+	{
+		var go = new GameObject(typeof(T).Name);
+		go.SetActive(false);
+		go.transform.position = new Vector3(x, y, 0);
+		RLib.Box<rButton>("Point", 0, 0, 40, go.transform).SetButton(new Texture2D(), new Texture2D(), new Texture2D());
+		var bar = new GameObject("Bar").AddComponent<rBillboard>();
+		bar.transform.parent = go.transform;
+		bar.transform.localScale = new Vector3(200, 200, 1);
+		var knob = go.AddComponent<T>();
+		go.SetActive(true);
+		return knob;
+	}
+
+	/// <summary>A swipe inside the list: 4 moves of dy, lifted while still moving, then a second for the inertia to run out.</summary>
+	static void Swipe(float y, float dy)
+	{
+		RLib.Frame(RLib.T(568, y, TouchPhase.Began));
+		for (int i = 1; i <= 4; i++) RLib.Frame(RLib.T(568, y + dy * i, TouchPhase.Moved, 0, dy));
+		RLib.Frame(RLib.T(568, y + dy * 5, TouchPhase.Ended, 0, dy));
+		for (int i = 0; i < 60; i++) RLib.Frame();
+	}
+
+	[Fact]
+	public void ScrollListWrapsRowsWithDataAndCarriesInertiaToTheScrollbar()
+	{
+		var rows = new Rows();
+		var list = MakeList(rows);
+		Swipe(130, 30);
+		Assert.Equal(3, list.top);
+		for (int i = 0; i < 3; i++) Assert.Equal(list.top + i, rows.Data[list.list[i]]);
+		Assert.Equal(3f / 8f, list._scrollbar.value, 4);
+		Assert.Equal(-1, list.selected);
+	}
+
+	[Fact]
+	public void ScrollListStopsAtBothEndsOfTheData()
+	{
+		var list = MakeList(new Rows());
+		for (int i = 0; i < 5; i++) Swipe(130, 30);
+		Assert.Equal(8, list.top);
+		Assert.False(list.list[2].gameObject.activeSelf);
+		Assert.Equal(0f, list.list[0].localPosition.y, 3);
+		for (int i = 0; i < 5; i++) Swipe(280, -30);
+		Assert.Equal(0, list.top);
+		Assert.Equal(-160f, list.list[2].localPosition.y, 3);
+	}
+
+	[Fact]
+	public void ScrollListReportsTheTappedRow()
+	{
+		var list = MakeList(new Rows());
+		RLib.Frame(RLib.T(568, 320, TouchPhase.Began));
+		RLib.Frame(RLib.T(568, 320, TouchPhase.Ended));
+		Assert.Equal(0, list.selected);
+		Assert.Same(list.list[0].GetComponent<rButton>(), list.selectedButton);
+	}
+
+	/// <summary>The knob (at the bar's far end) follows a drag along its axis and is clamped at the ends; the value follows the knob.</summary>
+	[Theory]
+	[InlineData("bar", false, -50, 0.75f, 50f)]
+	[InlineData("bar", true, -50, 0.75f, 50f)]
+	[InlineData("bar", false, -400, 0f, -100f)]
+	[InlineData("slider", false, -50, 0.75f, 50f)]
+	public void KnobFollowsTheDrag(string kind, bool vertical, float drag, float value, float knob)
+	{
+		RLib.Boot();
+		RLib.Cam();
+		rIButton c;
+		if (kind == "bar")
+		{
+			var b = MakeKnob<rScrollbar>(0, 0);
+			b._min = -100; b._max = 100;
+			b._direction = vertical ? rScrollbar.Direction.Vertical : rScrollbar.Direction.Horizontal;
+			b.value = 1f;
+			c = b;
+		}
+		else
+		{
+			var sl = MakeKnob<rSlider>(0, 0);
+			sl._min = -100; sl._max = 100;
+			sl.value = 1f;
+			c = sl;
+		}
+		Vector2 p = vertical ? new Vector2(568, 420) : new Vector2(668, 320), d = vertical ? new Vector2(0, drag) : new Vector2(drag, 0);
+		RLib.Frame(RLib.T(p.x, p.y, TouchPhase.Began));
+		RLib.Frame(RLib.T(p.x + d.x, p.y + d.y, TouchPhase.Moved, d.x, d.y));
+		var point = c.transform.Find("Point").localPosition;
+		Assert.Equal(knob, vertical ? point.y : point.x, 3);
+		Assert.Equal(value, c is rScrollbar ? ((rScrollbar)c).value : ((rSlider)c).value, 4);
+		if (c is rSlider) Assert.Equal(200f * value, c.transform.Find("Bar").localScale.x, 3);
+	}
 }

@@ -194,9 +194,11 @@ namespace Alvanix.rLib
 				RectRate = new rRect(r.x * rGraphics.I.ScreenSize.x, r.y * rGraphics.I.ScreenSize.y, r.width * rGraphics.I.ScreenSize.x, r.height * rGraphics.I.ScreenSize.y);
 				//set viewport
 				if (camera) {
-					// Camera.rect takes normalised values, so r is applied directly; objects
-					// without a Camera component skip this step.
-					camera.rect = r;
+					// Camera.rect takes normalised values; the camera's own viewport (the whole
+					// screen unless set, as for a clip camera) is placed inside r. Objects without a
+					// Camera component skip this step.
+					var cr = camera.rect;
+					camera.rect = new UnityEngine.Rect(r.x + cr.x * r.width, r.y + cr.y * r.height, cr.width * r.width, cr.height * r.height);
 				}
 			}
 		}

@@ -132,7 +132,7 @@ namespace Alvanix.rLib {
 			Vector3 pos = transform.position;
 			_camera = new GameObject( "ListCamera" );
 			_camera.transform.parent = transform;
-			_camera.transform.localPosition = new Vector3( _clipArea.x, _clipArea.y, _guiCamera.transform.position.z );
+			_camera.transform.localPosition = new Vector3( _clipArea.x, _clipArea.y, _guiCamera ? _guiCamera.transform.position.z : 0.0f );
 			Camera cam = _camera.AddComponent<Camera>();
 			_camera.AddComponent<rResolutionFit>();
 			cam.aspect = _clipArea.width / _clipArea.height;
