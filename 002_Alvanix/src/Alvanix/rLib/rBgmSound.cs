@@ -12,6 +12,7 @@ namespace Alvanix.rLib
 	{
 		[SerializeField] AudioClip _clip;
 		AudioSource _audioSource = null;
+		float _volume = 1.0f;
 		
 		public SoundType Type { get; protected set; }
 		public bool IsReady { get; protected set; }
@@ -20,14 +21,17 @@ namespace Alvanix.rLib
 		public AudioClip Clip { get{ return _clip; } set{ _clip = value; } }
 		public bool IsPlaying { get{ return _audioSource ? _audioSource.isPlaying : false; } }
 
-		/// <summary>
-		/// Volume is fixed at 1 and writes are ignored, so master volume changes do not reach this
-		/// sound.
-		/// </summary>
 		public float Volume
 		{
-			get { return 1.0f; }
-			set {  }
+			get { return _volume; }
+			set
+			{
+				_volume = value;
+				if(_audioSource)
+				{
+					_audioSource.volume = value;
+				}
+			}
 		}
 
 		public rBgmSound(rAudioSource source)
@@ -71,7 +75,12 @@ namespace Alvanix.rLib
 		public void LoadSync(rDataBuffer data)
 		{
 			// AudioClip のデータはLengthSamples 当たりの Channels 分の長さを持っていないといけない
-			_clip.SetData(ConvertByteToFloat(data.Buffer), 0);
+			float[] samples = ConvertByteToFloat(data.bytes);
+			if(_clip == null)
+			{
+				_clip = AudioClip.Create(GetType().Name, samples.Length, 1, 44100, false, false);
+			}
+			_clip.SetData(samples, 0);
 			Volume = rSoundManager.I.MasterVolumeBgm;
 			IsReady = true;
 		}
@@ -100,6 +109,7 @@ namespace Alvanix.rLib
 
 				_audioSource.clip = _clip;
 				_audioSource.loop = Loop;
+				_audioSource.volume = _volume;
 				_audioSource.Play();
 			}
 		}
@@ -144,15 +154,15 @@ namespace Alvanix.rLib
 			// 変換する必要がある
 			// singedを前提にしているので、最初から float で入っているのが前提
 			float[] floatArr = new float[array.Length / 4];
-			// Reads each 4 bytes as a float in reverse byte order and divides by Int32.MaxValue.
-			// The reversal is done in place, so the source buffer is changed.
+			// Reads each 4 bytes as a little-endian float; on a big-endian CPU the bytes are
+			// reversed in place.
 			for (int i = 0; i < floatArr.Length; i++) 
 			{
-				if (BitConverter.IsLittleEndian) 
+				if (!BitConverter.IsLittleEndian) 
 				{
 					Array.Reverse(array, i * 4, 4);
 				}
-				floatArr[i] = BitConverter.ToSingle(array, i * 4) / Int32.MaxValue;
+				floatArr[i] = BitConverter.ToSingle(array, i * 4);
 			}
 			
 			return floatArr;

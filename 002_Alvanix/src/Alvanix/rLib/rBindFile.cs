@@ -47,13 +47,10 @@ namespace Alvanix.rLib
 			bool res = false;
 			try{
 				res = base.ReadAllWait();
-				// The file count sits right after the 4-byte signature, so this reads offset 4 of
-				// the raw bytes.
-				FileNum = BitConverter.ToInt32(Bytes, 4);
-				if(_decompress)
-				{
-					Decompress();
-				}
+				// A COMZ file is unpacked first; the file count sits right after the 4-byte BIND
+				// signature.
+				Decompress();
+				FileNum = BitConverter.ToInt32(Buffer.Buffer, Buffer.Start + 4);
 			}
 			catch(Exception)
 			{
@@ -151,7 +148,8 @@ namespace Alvanix.rLib
 			}
 			else if(no == 0)
 			{
-				return new rDataBuffer(source, offset, getsize);
+				// A plain file is file 0; a getsize of -1 takes it to the end.
+				return new rDataBuffer(source, offset, (0 <= getsize) ? getsize : source.Length - offset);
 			}
 			return null;
 		}
@@ -200,6 +198,10 @@ namespace Alvanix.rLib
 				}
 				else if(no == 0)
 				{
+					if(getsize < 0)
+					{
+						getsize = (int)source.Length - offset;
+					}
 					buf = new byte[getsize];
 					source.Seek(offset, SeekOrigin.Begin);
 					source.Read(buf, 0, getsize);

@@ -20,7 +20,7 @@ namespace Alvanix.rLib
 
         public rDataBuffer Buffer
         {
-            get { return _fileBuffer; }
+            get { if(_fileBuffer == null && Bytes != null) { _fileBuffer = Bytes; } return _fileBuffer; }
             protected set{ _fileBuffer = value; }
         }
         public byte[] Bytes
@@ -66,8 +66,8 @@ namespace Alvanix.rLib
 
         public bool IsReading
         {
-            // Needs an open WWW; when the file came from Resources, _www is null and this throws.
-            get { return !_www.isDone; }
+            // A file from Resources is never reading.
+            get { return _www != null && !_www.isDone; }
         }
 
         public bool IsReady
@@ -257,6 +257,7 @@ namespace Alvanix.rLib
                 _www.Dispose();
                 _www = null;
             }
+            _fileBuffer = null;
         }
 
 
@@ -275,7 +276,7 @@ namespace Alvanix.rLib
         
         public static string GetStreamingFileURL(string name)
         {
-            return Application.streamingAssetsPath + "/" + name;
+            return ConvertURL(GetStreamingFilePath(name));
         }
         
         public static string GetStreamingFilePath(string name)

@@ -25,14 +25,15 @@ namespace Alvanix.rLib
 
         public static void CreateInstance()
         {
-            // A MonoBehaviour made with new is not attached to a GameObject, so StartCoroutine on
-            // this instance cannot run the coroutine.
-            _sInstance = new rFileManager();
+            // Made on its own GameObject, so StartCoroutine can run the callbacks.
+            _sInstance = new GameObject("rFileManager").AddComponent<rFileManager>();
+            DontDestroyOnLoad(_sInstance.gameObject);
         }
 
         public static void DestroyInstance()
         {
             _sInstance.Dispose();
+            Destroy(_sInstance.gameObject);
             _sInstance = null;
         }
 
@@ -46,8 +47,7 @@ namespace Alvanix.rLib
 
         public bool IsReadingFile(rIFile file)
         {
-            // Ignores the argument and reports whether any file at all is pending.
-            return IsReading;
+            return _fileList.Contains(file);
         }
 
         public void Dispose()

@@ -11,6 +11,7 @@ namespace Alvanix.rLib
 	{
 		[SerializeField] AudioClip _clip;
 		AudioSource _audioSource = null;
+		float _volume = 1.0f;
 		
 		public SoundType Type { get; protected set; }
 		public bool IsReady { get; protected set; }
@@ -21,8 +22,15 @@ namespace Alvanix.rLib
 		
 		public float Volume
 		{
-			get { return 1.0f; }
-			set {  }
+			get { return _volume; }
+			set
+			{
+				_volume = value;
+				if(_audioSource)
+				{
+					_audioSource.volume = value;
+				}
+			}
 		}
 
 		public rSeSound(rAudioSource source)
@@ -71,12 +79,17 @@ namespace Alvanix.rLib
 		}
 
 		/// <summary>
-		/// The clip must already exist; SetData writes into it and does not create one.
+		/// The data's slice is read; without a clip yet, a mono 44.1 kHz clip of its length is made.
 		/// </summary>
 		public void LoadSync(rDataBuffer data)
 		{
 			// AudioClip のデータはLengthSamples 当たりの Channels 分の長さを持っていないといけない
-			_clip.SetData(ConvertByteToFloat(data.Buffer), 0);
+			float[] samples = ConvertByteToFloat(data.bytes);
+			if(_clip == null)
+			{
+				_clip = AudioClip.Create(GetType().Name, samples.Length, 1, 44100, false, false);
+			}
+			_clip.SetData(samples, 0);
 			Volume = rSoundManager.I.MasterVolumeSE;
 			IsReady = true;
 		}
@@ -103,6 +116,7 @@ namespace Alvanix.rLib
 
 				_audioSource.clip = _clip;
 				_audioSource.loop = Loop;
+				_audioSource.volume = _volume;
 				_audioSource.Play();
 			}
 		}
@@ -125,14 +139,14 @@ namespace Alvanix.rLib
 			// 変換する必要がある
 			// singedを前提にしているので、最初から float で入っているのが前提
 			float[] floatArr = new float[array.Length / 4];
-			// Reverses each 4-byte group in place, so the caller's byte array is changed.
+			// On a big-endian CPU each 4-byte group is reversed in place.
 			for (int i = 0; i < floatArr.Length; i++) 
 			{
-				if (BitConverter.IsLittleEndian) 
+				if (!BitConverter.IsLittleEndian) 
 				{
 					Array.Reverse(array, i * 4, 4);
 				}
-				floatArr[i] = BitConverter.ToSingle(array, i * 4) / Int32.MaxValue;
+				floatArr[i] = BitConverter.ToSingle(array, i * 4);
 			}
 			
 			return floatArr;

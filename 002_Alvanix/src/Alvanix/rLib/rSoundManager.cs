@@ -80,14 +80,18 @@ namespace Alvanix.rLib
 			rSeSound snd = new rSeSound();
 			if(file.IsReady)
 			{
-				snd.LoadSync(file.Buffer);
+				snd.LoadSync(file);
+				if(play)
+				{
+					Play(snd, false);
+				}
 			}
 			else
 			{
 				// Sounds whose file is not ready go into the list, and Update finishes them once
 				// the file becomes ready.
 				file.ReadAll();
-				_loadList.Add(new LoadData(snd, file, false, false));
+				_loadList.Add(new LoadData(snd, file, play, false));
 			}
 			return snd;
 		}
@@ -97,12 +101,16 @@ namespace Alvanix.rLib
 			rBgmSound snd = new rBgmSound();
 			if(file.IsReady)
 			{
-				snd.LoadSync(file.Buffer);
+				snd.LoadSync(file);
+				if(play)
+				{
+					Play(snd, false);
+				}
 			}
 			else
 			{
 				file.ReadAll();
-				_loadList.Add(new LoadData(snd, file, false, false));
+				_loadList.Add(new LoadData(snd, file, play, false));
 			}
 			return snd;
 		}
