@@ -177,7 +177,7 @@ public class rBytesConverter
 		int length=0;
 		while(s.CanRead) {
 			length++;
-			if(s.ReadByte()==0) {
+			if(s.ReadByte()<=0) {
 				break;
 			}
 		}
@@ -194,7 +194,7 @@ public class rBytesConverter
 		long crPos = s.Position;
 		while(s.CanRead) {
 			length++;
-			if(s.ReadByte()==0) {
+			if(s.ReadByte()<=0) {
 				break;
 			}
 		}

@@ -203,4 +203,137 @@ public class RLibFileTests : IDisposable
 		Assert.Null(got);
 		rFileManager.DestroyInstance();
 	}
+	/// <summary>Save data written field by field as GameData does.</summary>
+	public class Profile : rISerializable
+	{
+		public short Version { get; set; }
+		public string Name;
+		public int Score;
+		public long Time;
+		public int[] Scores;
+		public bool[] Flags;
+		public byte[] Token;
+		public string[] Tags;
+		public void Serialize(Stream dst)
+		{
+			rSerializer.Serialize(dst, this);
+			rSerializer.Serialize(dst, Name);
+			rSerializer.Serialize(dst, Score);
+			rSerializer.Serialize(dst, Time);
+			rSerializer.Serialize(dst, Scores);
+			rSerializer.Serialize(dst, Flags);
+			rSerializer.Serialize(dst, Token);
+			rSerializer.Serialize(dst, Tags);
+		}
+		public void Deserialize(Stream src)
+		{
+			rSerializer.Deserialize(src, this);
+			Name = rSerializer.DeserializeString(src);
+			Score = rSerializer.DeserializeInt32(src);
+			Time = rSerializer.DeserializeLong(src);
+			Scores = rSerializer.Deserialize(src, Scores);
+			Flags = rSerializer.Deserialize(src, Flags);
+			Token = rSerializer.Deserialize(src, Token);
+			Tags = rSerializer.Deserialize(src, Tags);
+		}
+	}
+
+	static byte[] Store(rISerializable p) { var ms = new MemoryStream(); p.Serialize(ms); return ms.ToArray(); }
+
+	[Fact]
+	public void SaveIsSerializedEncryptedFramedAndReadBack()
+	{
+		var p = new Profile { Version = 3, Name = "アルヴァ", Score = 12345, Time = 1L << 40, Scores = new[] { 1, -2 }, Flags = new[] { true, false, true, true, false, false, false, false, true }, Token = new byte[] { 7, 8 }, Tags = new[] { "a", null, "c" } };
+		Assert.True(rSaveLoad.Save("Main0.sav", rEncryption.Encrypt(Store(p), "psd")));
+		byte[] back;
+		Assert.Equal(rSaveLoad.LoadState.Success, rSaveLoad.Load("Main0.sav", out back, true));
+		var q = new Profile { Scores = new int[5], Token = new byte[4] };
+		q.Deserialize(new MemoryStream(rEncryption.Decrypt(back, 0, "psd")));
+		Assert.Equal(new object[] { p.Version, p.Name, p.Score, p.Time }, new object[] { q.Version, q.Name, q.Score, q.Time });
+		Assert.Equal(p.Scores, q.Scores);
+		Assert.Equal(p.Flags, q.Flags);
+		Assert.Equal(p.Token, q.Token);
+		Assert.Equal(p.Tags, q.Tags);
+	}
+
+	/// <summary>Null strings stay null; null arrays come back empty, bool[] included; a list keeps its null items.</summary>
+	[Fact]
+	public void SerializerTakesNullsAndLists()
+	{
+		var q = new Profile();
+		q.Deserialize(new MemoryStream(Store(new Profile())));
+		Assert.Null(q.Name);
+		Assert.Empty(q.Flags);
+		Assert.Empty(q.Tags);
+		var ms = new MemoryStream();
+		rSerializer.Serialize(ms, new[] { new Profile { Name = "x" }, null });
+		ms.Position = 0;
+		var list = rSerializer.Deserialize<Profile>(ms).ToList();
+		Assert.Equal("x", list[0].Name);
+		Assert.Null(list[1]);
+	}
+
+	/// <summary>A string cut off by the end of the stream ends there instead of hanging the load.</summary>
+	[Theory]
+	[InlineData("ToUTF8", "ab")]
+	[InlineData("ToUTF8ByPos", "ab\0")]
+	[InlineData("DeserializeString", null)]
+	public void TruncatedStringEndsAtTheEndOfTheStream(string read, string expected)
+	{
+		var s = new MemoryStream();
+		if (read == "ToUTF8ByPos") s.Write(new byte[16], 0, 16);
+		if (read != "DeserializeString") s.Write(new byte[] { (byte)'a', (byte)'b' }, 0, 2);
+		s.Position = 0;
+		string got = "unread";
+		var task = System.Threading.Tasks.Task.Run(() => got = read == "ToUTF8" ? rBytesConverter.ToUTF8(s) : read == "ToUTF8ByPos" ? rBytesConverter.ToUTF8ByPos(s) : rSerializer.DeserializeString(s));
+		Assert.True(task.Wait(2000), "the read hangs");
+		Assert.Equal(expected, got);
+	}
+
+	[Fact]
+	public void EncryptionNeedsTheSamePasswordAndTakesAnOffset()
+	{
+		var enc = rEncryption.Encrypt(Encoding.UTF8.GetBytes("save data"), "device-1");
+		Assert.Equal("save data", Encoding.UTF8.GetString(rEncryption.Decrypt(new byte[] { 0, 0 }.Concat(enc).ToArray(), 2, "device-1")));
+		Assert.ThrowsAny<System.Security.Cryptography.CryptographicException>(() => rEncryption.Decrypt(enc, "device-2"));
+	}
+
+	/// <summary>The previous save is kept as .bak and read when the save is missing or empty; a tampered save fails only when the hash is checked.</summary>
+	[Theory]
+	[InlineData("none", true, rSaveLoad.LoadState.Success, 2)]
+	[InlineData("deleted", true, rSaveLoad.LoadState.LoadBackup, 1)]
+	[InlineData("emptied", true, rSaveLoad.LoadState.LoadBackup, 1)]
+	[InlineData("tampered", true, rSaveLoad.LoadState.Fail, 0)]
+	[InlineData("tampered", false, rSaveLoad.LoadState.Success, 99)]
+	[InlineData("all", true, rSaveLoad.LoadState.Fail, 0)]
+	public void SaveFallsBackToTheBackup(string damage, bool checkHash, rSaveLoad.LoadState state, byte data)
+	{
+		string path = rFile.GetDocumentFilePath() + "Main0.sav";
+		rSaveLoad.Save("Main0.sav", new byte[] { 1, 1 });
+		rSaveLoad.Save("Main0.sav", new byte[] { 2, 2 });
+		if (damage == "deleted" || damage == "all") File.Delete(path);
+		if (damage == "all") File.Delete(path + ".bak");
+		if (damage == "emptied") File.WriteAllBytes(path, new byte[0]);
+		if (damage == "tampered") { var b = File.ReadAllBytes(path); b[16] = 99; File.WriteAllBytes(path, b); }
+		byte[] back;
+		Assert.Equal(state, rSaveLoad.Load("Main0.sav", out back, checkHash));
+		Assert.Equal(data, back == null ? (byte)0 : back[0]);
+	}
+
+	public class Settings : rISaveData { public int Volume; public string Name; }
+
+	[Fact]
+	public void XmlSaveKeepsABackupForAMissingOrEmptyFile()
+	{
+		var io = new rSaveLoadXml<Settings>();
+		Assert.True(io.Save("opt.xml", new Settings { Volume = 1, Name = "one" }));
+		Assert.True(io.Save("opt.xml", new Settings { Volume = 2, Name = "two" }));
+		Assert.Equal("two", io.Load("opt.xml").Name);
+		string path = rFile.GetDocumentFilePath() + "opt.xml";
+		File.WriteAllBytes(path, new byte[0]);
+		Assert.Equal(1, io.Load("opt.xml").Volume);
+		File.Delete(path);
+		Assert.Equal("one", io.Load("opt.xml").Name);
+		Assert.Null(io.Load("none.xml"));
+	}
 }

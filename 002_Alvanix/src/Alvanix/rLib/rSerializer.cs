@@ -115,6 +115,9 @@ namespace Alvanix.rLib {
 
 		public static void Serialize( Stream dest, bool[] list ) {
 			dest.Write( BitConverter.GetBytes( ( list != null ) ? list.Length : 0 ), 0, 2 );
+			if( list == null ) {
+				list = new bool[0];
+			}
 
 			var bitArray = new BitArray( list );
 			var bytes = new byte[((list.Length - 1) / 8) + 1];
@@ -178,7 +181,7 @@ namespace Alvanix.rLib {
 		public static int[] Deserialize( Stream src, int[] list ) {
 			var length = rBytesConverter.ToInt16( src );
 
-			if( list == null || list.Length < length ) {
+			if( list == null || list.Length != length ) {
 				list = new int[length];
 			} else {
 				Array.Clear( list, 0, length );
@@ -194,7 +197,7 @@ namespace Alvanix.rLib {
 		public static short[] Deserialize( Stream src, short[] list ) {
 			var length = rBytesConverter.ToInt16( src );
 
-			if( list == null || list.Length < length ) {
+			if( list == null || list.Length != length ) {
 				list = new short[length];
 			} else {
 				Array.Clear( list, 0, length );
@@ -209,7 +212,7 @@ namespace Alvanix.rLib {
 		public static sbyte[] Deserialize( Stream src, sbyte[] list ) {
 			var length = rBytesConverter.ToInt16( src );
 
-			if( list == null || list.Length < length ) {
+			if( list == null || list.Length != length ) {
 				list = new sbyte[length];
 			} else {
 				Array.Clear( list, 0, length );
@@ -224,7 +227,7 @@ namespace Alvanix.rLib {
 		public static byte[] Deserialize( Stream src, byte[] list ) {
 			var length = rBytesConverter.ToInt16( src );
 
-			if( list == null || list.Length < length ) {
+			if( list == null || list.Length != length ) {
 				list = new byte[length];
 			} else {
 				Array.Clear( list, 0, length );
@@ -240,7 +243,7 @@ namespace Alvanix.rLib {
 		public static bool[] Deserialize( Stream src, bool[] list ) {
 			var length = rBytesConverter.ToInt16( src );
 
-			if( list == null || list.Length < length ) {
+			if( list == null || list.Length != length ) {
 				list = new bool[length];
 			} else {
 				Array.Clear( list, 0, length );
@@ -263,7 +266,7 @@ namespace Alvanix.rLib {
 		{
 			var length = rBytesConverter.ToInt16( src );
 
-			if( list == null || list.Length < length ) {
+			if( list == null || list.Length != length ) {
 				list = new string[length];
 			} else {
 				Array.Clear( list, 0, length );
