@@ -53,7 +53,8 @@ namespace Alvanix.rLib
 					string fname;
 					// The .dat file is named after the clip name up to its first space.
 					fname = _nowAnimationClip.name.Split(' ')[0];
-					if (datfile.Open(rFile.GetStreamingFilePath(_sourcePath + "/" + fname + ".dat")))
+					// Read through its URL and waited for, so the bytes are there.
+					if (datfile.Open(rFile.GetStreamingFileURL(_sourcePath + "/" + fname + ".dat")) && datfile.ReadAllWait())
 					{
 						BinaryFormatter Formatter = new BinaryFormatter();
 						// The binder limits deserialization to ImportData types and generic
