@@ -167,7 +167,8 @@ namespace Alvanix.rLib {
 			// stops.
 			if( Loop >= 0 && ( _curLoop += 1 ) >= Loop ) {
 				IsExecuting = false;
-				return 0;
+				// The leftover goes back to a parent chain, which hands it to the next child.
+				return remain;
 			}
 
 			_time = 0;
@@ -375,14 +376,14 @@ namespace Alvanix.rLib {
 		}
 
 		public float EaseIn( float s ) {
-			// Runs from 0 to 1 as s goes 0 to 1: sin(-π/2)+1 = 0 and sin(π/2)+1 = 2.
-			return ( float )Math.Sin( s * Math.PI - Math.PI * 0.5f ) + 1;
+			// Runs from 0 to 1 as s goes 0 to 1: sin(-π/2)+1 = 0 and sin(0)+1 = 1.
+			return ( float )Math.Sin( s * Math.PI * 0.5f - Math.PI * 0.5f ) + 1;
 		}
 		public float EaseOut( float s ) {
 			return ( float )Math.Sin( s * Math.PI * 0.5f );
 		}
 		public float EaseInOut( float s ) {
-			// Half of EaseIn's curve, which reaches 1 at s = 1.
+			// (1 - cos(sπ)) / 2, which reaches 1 at s = 1.
 			return ( float )( Math.Sin( s * Math.PI - Math.PI * 0.5f ) + 1 ) / 2;
 		}
 	}
@@ -449,13 +450,13 @@ namespace Alvanix.rLib {
 		}
 
 		public float EaseIn( float s ) {
-			return 0;
+			return s <= 0 ? 0 : ( float )Math.Pow( 2, 10 * ( s - 1 ) );
 		}
 		public float EaseOut( float s ) {
-			return 0;
+			return 1 - EaseIn( 1 - s );
 		}
 		public float EaseInOut( float s ) {
-			return 0;
+			return s < 0.5f ? EaseIn( s * 2 ) / 2 : ( 1 + EaseOut( s * 2 - 1 ) ) / 2;
 		}
 	}
 	class Circle : rIEase<float> {
@@ -463,69 +464,93 @@ namespace Alvanix.rLib {
 		}
 
 		public float EaseIn( float s ) {
-			return 0;
+			return 1 - ( float )Math.Sqrt( 1 - s * s );
 		}
 		public float EaseOut( float s ) {
-			return 0;
+			return 1 - EaseIn( 1 - s );
 		}
 		public float EaseInOut( float s ) {
-			return 0;
+			return s < 0.5f ? EaseIn( s * 2 ) / 2 : ( 1 + EaseOut( s * 2 - 1 ) ) / 2;
 		}
 	}
+	// 以下 EaseIn が各曲線 (0 から 1)。Out と InOut はその折り返し
 	class Undershoot : rIEase<float> {
 		public Undershoot() {
 		}
 
+		// 一度 0 より下がってから 1 へ
 		public float EaseIn( float s ) {
-			return 0;
+			return s * s * ( 2.70158f * s - 1.70158f );
 		}
 		public float EaseOut( float s ) {
-			return 0;
+			return 1 - EaseIn( 1 - s );
 		}
 		public float EaseInOut( float s ) {
-			return 0;
+			return s < 0.5f ? EaseIn( s * 2 ) / 2 : ( 1 + EaseOut( s * 2 - 1 ) ) / 2;
 		}
 	}
 	class Overshoot : rIEase<float> {
 		public Overshoot() {
 		}
 
+		// 1 を越えてから戻る
 		public float EaseIn( float s ) {
-			return 0;
+			float t = 1 - s;
+			return 1 - t * t * ( 2.70158f * t - 1.70158f );
 		}
 		public float EaseOut( float s ) {
-			return 0;
+			return 1 - EaseIn( 1 - s );
 		}
 		public float EaseInOut( float s ) {
-			return 0;
+			return s < 0.5f ? EaseIn( s * 2 ) / 2 : ( 1 + EaseOut( s * 2 - 1 ) ) / 2;
 		}
 	}
 	class Bounce : rIEase<float> {
 		public Bounce() {
 		}
 
+		// 1 に落ちて跳ね、弾みを小さくしながら止まる
 		public float EaseIn( float s ) {
-			return 0;
+			if( s < 1 / 2.75f ) {
+				return 7.5625f * s * s;
+			}
+			if( s < 2 / 2.75f ) {
+				s -= 1.5f / 2.75f;
+				return 7.5625f * s * s + 0.75f;
+			}
+			if( s < 2.5f / 2.75f ) {
+				s -= 2.25f / 2.75f;
+				return 7.5625f * s * s + 0.9375f;
+			}
+			s -= 2.625f / 2.75f;
+			return 7.5625f * s * s + 0.984375f;
 		}
 		public float EaseOut( float s ) {
-			return 0;
+			return 1 - EaseIn( 1 - s );
 		}
 		public float EaseInOut( float s ) {
-			return 0;
+			return s < 0.5f ? EaseIn( s * 2 ) / 2 : ( 1 + EaseOut( s * 2 - 1 ) ) / 2;
 		}
 	}
 	class FlipBoard : rIEase<float> {
 		public FlipBoard() {
 		}
 
+		// 飛び込み板のように 1 の前後で揺れて収まる
 		public float EaseIn( float s ) {
-			return 0;
+			if( s <= 0 ) {
+				return 0;
+			}
+			if( 1 <= s ) {
+				return 1;
+			}
+			return ( float )( Math.Pow( 2, -10 * s ) * Math.Sin( ( s * 10 - 0.75 ) * Math.PI * 2 / 3 ) ) + 1;
 		}
 		public float EaseOut( float s ) {
-			return 0;
+			return 1 - EaseIn( 1 - s );
 		}
 		public float EaseInOut( float s ) {
-			return 0;
+			return s < 0.5f ? EaseIn( s * 2 ) / 2 : ( 1 + EaseOut( s * 2 - 1 ) ) / 2;
 		}
 	}
 	#endregion

@@ -189,34 +189,34 @@ namespace Alvanix.rLib {
                 // Example: UpperLeft on a single 2x1 cell gives sy = -1, so the quad covers x 0..2
                 // and y -1..0 and the origin is its top-left corner.
                 case rAnchor.At.UpperLeft:			// 左上
-                    sy = -cell_height;
+                    sy = -height;
                     break;
                 case rAnchor.At.UpperCenter:		// 上辺中央
-                    sx = -cell_width / 2.0f;
-                    sy = -cell_height;
+                    sx = -width / 2.0f;
+                    sy = -height;
                     break;
                 case rAnchor.At.UpperRight:			// 右上
-                    sx = -cell_width;
-                    sy = -cell_height;
+                    sx = -width;
+                    sy = -height;
                     break;
                 case rAnchor.At.MiddleLeft:			// 左辺中央
-                    sy = -cell_height / 2.0f;
+                    sy = -height / 2.0f;
                     break;
                 case rAnchor.At.MiddleCenter:		// 画像中央
-                    sx = -cell_width / 2.0f;
-                    sy = -cell_height / 2.0f;
+                    sx = -width / 2.0f;
+                    sy = -height / 2.0f;
                     break;
                 case rAnchor.At.MiddleRight:		// 右辺中央
-                    sx = -cell_width;
-                    sy = -cell_height / 2.0f;
+                    sx = -width;
+                    sy = -height / 2.0f;
                     break;
                 case rAnchor.At.LowerLeft:			// 左下
                     break;
                 case rAnchor.At.LowerCenter:		// 下辺中央
-                    sx = -cell_width / 2.0f;
+                    sx = -width / 2.0f;
                     break;
                 case rAnchor.At.LowerRight:			// 右下
-                    sx = -cell_width;
+                    sx = -width;
                     break;
             }
 

@@ -37,7 +37,7 @@ namespace Alvanix.rLib
 		/// <summary>
 		/// 計測用時間
 		/// </summary>
-		private Stopwatch _stopwatch = new Stopwatch();
+		private Stopwatch _stopwatch = Stopwatch.StartNew();
 
 		private List<Data> _dataList = new List<Data>();
 		private Dictionary<string, Data> _dataDic = new Dictionary<string, Data>();

@@ -38,7 +38,6 @@ namespace Alvanix.rLib
 			
 			while( Number < number ) {
 				Next();
-				Number ++;
 			}
 		}
 
@@ -48,6 +47,7 @@ namespace Alvanix.rLib
 		}
 
 		public int Next( int min, int max ) {
+			Number ++;
 			return _rand.Next( min, max + 1 );
 		}
 

@@ -14,12 +14,13 @@ namespace Alvanix.rLib {
 		private static rSimpleTask _sInstance;
 
 		private LinkedList<TaskData> _taskList = new LinkedList<TaskData>();
+		private volatile bool _end;
 
 		private rSimpleTask()
 		{
 			var thread = new Thread( () =>
 			{
-				while( true )
+				while( !_end )
 				{
 					try
 					{
@@ -34,12 +35,13 @@ namespace Alvanix.rLib {
 
 						if( null != node )
 						{
-							node.Value.action();
-
+							// 先に外すので、例外を出したタスクも繰り返されない
 							lock( _taskList )
 							{
 								_taskList.Remove( node );
 							}
+
+							node.Value.action();
 						}
 						Thread.Sleep( 50 );
 					}
@@ -70,6 +72,7 @@ namespace Alvanix.rLib {
 		
 		public void Dispose()
 		{
+			_end = true;
 		}
 
 		private class TaskData
