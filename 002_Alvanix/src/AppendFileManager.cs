@@ -107,6 +107,8 @@ public class AppendFileManager : MonoBehaviour
             {
                 return LoadResult.Unavailable;
             }
+            // The cached files are used as they are, so they are ready now.
+            IsReady = true;
     		return LoadResult.UseOldVersion;
         }
 
@@ -222,7 +224,7 @@ public class AppendFileManager : MonoBehaviour
 						continue;
 					}
 					yield return 0;
-					if (dic.ContainsKey("since"))
+					if (dic.ContainsKey("version"))
 					{
 						GameManager.I.GameData.System.AppendFileVersion = dic["version"].ToString();
 					}

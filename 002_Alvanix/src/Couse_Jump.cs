@@ -44,7 +44,7 @@ public class Couse_Jump : MonoBehaviour
 
 			// Start time = the Race scene time from the server + RaceTimeLimit + JumpWaitTime.
 			// This gives every client the same start moment.
-			long startTime = ServerProcess.TimeServerContact.I.GetSceneTime ( (int)GameData.eLoadingScene.Race ) + GameManager.I.GameData.System.RaceTimeLimit + GameManager.I.GameData.System.JumpWaitTime;
+			long startTime = ServerProcess.TimeServerContact.I.GetSceneTime ( ServerProcess.eDataCenterID.FV2_CourseJump ) + GameManager.I.GameData.System.RaceTimeLimit + GameManager.I.GameData.System.JumpWaitTime;
 
 			while(startTime > ServerProcess.TimeServerContact.I.GetNowTime ())
 			{

@@ -25,6 +25,14 @@ public class IlluminationManager : MonoBehaviour
         Race, Garage
     }
 
+    /// <summary>
+    /// Car ids for Change: Normal is the base car, Database car 0.
+    /// </summary>
+    public enum eType
+    {
+        Normal = 1,
+    }
+
     enum ParameterSetting
     {
         Reflect,

@@ -109,15 +109,15 @@ public class Jump_scene : MonoBehaviour {
 		// The phase start times are worked out once, as soon as the time server reports a start
 		// for the Jump scene.
 		if (ShakeStartTime == 0
-				&& ServerProcess.TimeServerContact.I.GetSceneTime((int)eScene.Jump) > 0) {
+				&& ServerProcess.TimeServerContact.I.GetSceneTime(ServerProcess.eDataCenterID.FV2_CourseJump) > 0) {
 
 			// Shake starts after race limit, jump wait and countdown; the jump start excludes the
 			// countdown.
-			ShakeStartTime = ServerProcess.TimeServerContact.I.GetSceneTime((int)eScene.Jump)
+			ShakeStartTime = ServerProcess.TimeServerContact.I.GetSceneTime(ServerProcess.eDataCenterID.FV2_CourseJump)
 					+ GameManager.I.GameData.System.RaceTimeLimit + GameManager.I.GameData.System.JumpWaitTime
 					+ GameManager.I.GameData.System.CountDowmTime;
 
-			JumpStartTime = ServerProcess.TimeServerContact.I.GetSceneTime((int)eScene.Jump)
+			JumpStartTime = ServerProcess.TimeServerContact.I.GetSceneTime(ServerProcess.eDataCenterID.FV2_CourseJump)
 					+ GameManager.I.GameData.System.RaceTimeLimit + GameManager.I.GameData.System.JumpWaitTime;
 		}
 	}

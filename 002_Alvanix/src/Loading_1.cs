@@ -260,8 +260,8 @@ public class Loading_1 : MonoBehaviour
 
 		switch(load_type)
 		{
-		case AppendFileManager.LoadResult.OK:
-			if(GameManager.I.AppendFileManager.State == AppendFileManager.eState.Ready)
+		case AppendFileManager.LoadResult.Download:
+			if(GameManager.I.AppendFileManager.State == AppendFileManager.eState.Idle)
 			{
 				// A null or empty name sends the player to name entry; otherwise the player goes
 				// to the home menu. The same rule is repeated in the UseOldVersion branch and in
@@ -461,7 +461,7 @@ public class Loading_1 : MonoBehaviour
 			if(!GameManager.I.AppendFileManager.IsReady)
 			{
 				a21_gauge_bar.visible = true;
-				// Progress is scaled by 768/258, so a Progress of 258 gives a scale of 768.
+				// Progress runs 0..1, so the full gauge is 768/258, as the title gauge at ct=100.
 				a21_gauge_bar.scaleX = 768f * GameManager.I.AppendFileManager.Progress / 258.0f;
 			}
 			else if(GameManager.I.AppendFileManager.IsError)

@@ -26,6 +26,7 @@ static public class MirarixApplication
         pc,
         ios,
         android,
+        development,
     }
 
     /// <summary>

@@ -10,7 +10,7 @@ public class rpcam_goal : MonoBehaviour {
 	{
 		// Fires once race-scene start time plus the time limit reaches server time, and repeats
 		// every frame afterwards, replaying the clip.
-		if((ServerProcess.TimeServerContact.I.GetSceneTime((int)GameScene.SceneId.SceneRace) + GameManager.I.GameData.System.RaceTimeLimit) <= ServerProcess.TimeServerContact.I.GetNowTime())
+		if((ServerProcess.TimeServerContact.I.GetSceneTime(ServerProcess.eDataCenterID.FV2_CourseJump) + GameManager.I.GameData.System.RaceTimeLimit) <= ServerProcess.TimeServerContact.I.GetNowTime())
 		{
 			goal_cam.SetActive(true);
 			precam.SetActive(false);
