@@ -18,6 +18,21 @@ public static class Host
 		return Directory.GetCurrentDirectory();
 	}
 
+	static GameServer.Server s_server;
+
+	/// <summary>Starts the stand-in servers on 127.0.0.1 (port from GAMESERVER_PORT, 0 = any free
+	/// port) unless http_proxy already names a proxy, and points this process's proxy setting at it.</summary>
+	public static void StartServers()
+	{
+		if (s_server != null || !string.IsNullOrEmpty(Environment.GetEnvironmentVariable("http_proxy"))) return;
+		int port;
+		int.TryParse(Environment.GetEnvironmentVariable("GAMESERVER_PORT"), out port);
+		s_server = GameServer.Server.Start(port, GameServer.Server.FindContentDir());
+		string proxy = "http://127.0.0.1:" + s_server.Port;
+		Environment.SetEnvironmentVariable("http_proxy", proxy);
+		System.Net.Http.HttpClient.DefaultProxy = new System.Net.WebProxy(proxy);
+	}
+
 	/// <summary>Sets the folders and the level loader, then loads the first level.</summary>
 	public static void Boot(string dataRoot, string firstLevel)
 	{
@@ -54,6 +69,8 @@ public static class Host
 			case "pause": Engine.Broadcast("OnApplicationPause", true); break;
 			case "resume": Engine.Broadcast("OnApplicationPause", false); break;
 			case "level": Console.WriteLine("level " + Application.loadedLevelName); break;
+			case "press": Console.WriteLine(pumpkin.SwfHost.Press(a[1]) ? "pressed " + a[1] : "no clip " + a[1]); Run(0.5f); break;
+			case "show": Console.Write(pumpkin.SwfHost.Dump()); break;
 			default: Console.WriteLine("unknown command: " + a[0]); break;
 		}
 		return true;
@@ -62,6 +79,7 @@ public static class Host
 	public static void Main(string[] args)
 	{
 		string data = Environment.GetEnvironmentVariable("ALVANIX_DATA") ?? Path.Combine(RepoRoot(), "run");
+		StartServers();
 		Boot(data, "Loading");
 		var lines = new BlockingCollection<string>();
 		new Thread(() => { string l; while ((l = Console.In.ReadLine()) != null) lines.Add(l); lines.CompleteAdding(); }) { IsBackground = true }.Start();

@@ -9,6 +9,14 @@ public static class Levels
 	{
 		{ "Loading", () => {
 			Root("GameStart", typeof(GameStart));
+			Camera("Main Camera");
+			Root("ECPNManager", typeof(ECPNManager));
+			var movie = Root("MoviePlayer", typeof(MoviePlayer)).GetComponent<MoviePlayer>();
+			movie.MovieFile = "fv2_video1.ogv";
+			movie.AudioFile = "";
+			movie.SourceType = MobileMovieTexture.FileSourceType.Streaming;
+			movie.AutoPlay = true;
+			Root("Loading_1", typeof(FV2), typeof(ButtonEventHandler), typeof(Loading_1)).GetComponent<Loading_1>().movieObject = movie;
 		} },
 	};
 
@@ -18,6 +26,13 @@ public static class Levels
 		Action build;
 		if (s_levels.TryGetValue(name, out build)) build();
 		else Debug.Log("Level " + name + " has no roots in the host");
+	}
+
+	/// <summary>The overlay camera the uniSWF menus draw on.</summary>
+	static void Camera(string name)
+	{
+		var cam = Root(name, typeof(UnityEngine.Camera), typeof(MovieClipOverlayCameraBehaviour));
+		cam.tag = "MainCamera";
 	}
 
 	static GameObject Root(string name, params Type[] scripts)

@@ -340,6 +340,7 @@ namespace UnityEngine
 		/// <summary>Runs one frame with the fixed delta time.</summary>
 		public static void Step()
 		{
+			WWW.WaitPending();
 			Time.Advance(FrameTime);
 			Input.BeginFrame();
 			foreach (var b in s_behaviours.ToArray())
