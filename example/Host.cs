@@ -22,15 +22,16 @@ public static class Host
 
 	/// <summary>Starts the stand-in servers on 127.0.0.1 (port from GAMESERVER_PORT, 0 = any free
 	/// port) unless http_proxy already names a proxy, and points this process's proxy setting at it.</summary>
-	public static void StartServers()
+	public static GameServer.Server StartServers(System.Collections.Generic.IDictionary<string, string> settings = null)
 	{
-		if (s_server != null || !string.IsNullOrEmpty(Environment.GetEnvironmentVariable("http_proxy"))) return;
+		if (s_server != null || !string.IsNullOrEmpty(Environment.GetEnvironmentVariable("http_proxy"))) return s_server;
 		int port;
 		int.TryParse(Environment.GetEnvironmentVariable("GAMESERVER_PORT"), out port);
-		s_server = GameServer.Server.Start(port, GameServer.Server.FindContentDir());
+		s_server = GameServer.Server.Start(port, GameServer.Server.FindContentDir(), settings, null);
 		string proxy = "http://127.0.0.1:" + s_server.Port;
 		Environment.SetEnvironmentVariable("http_proxy", proxy);
 		System.Net.Http.HttpClient.DefaultProxy = new System.Net.WebProxy(proxy);
+		return s_server;
 	}
 
 	/// <summary>Sets the folders and the level loader, then loads the first level.</summary>

@@ -8,6 +8,11 @@ using Xunit;
 /// <summary>Boots the game in the host with a fresh data folder.</summary>
 public class Game : IDisposable
 {
+	/// <summary>Settings of the stand-in servers, shared by all tests; a test that changes one puts it back.</summary>
+	public static readonly System.Collections.Generic.Dictionary<string, string> ServerSettings = new System.Collections.Generic.Dictionary<string, string>();
+	public static GameServer.Server Server;
+	static Game() { Server = Host.StartServers(ServerSettings); }
+
 	public readonly string Data = Path.Combine(Path.GetTempPath(), "alvanix-test-" + Guid.NewGuid().ToString("N"));
 
 	public Game(string firstLevel = null)

@@ -1,0 +1,131 @@
+using System.IO;
+using System.Linq;
+using Alvanix.rLib;
+using UnityEngine;
+using Xunit;
+
+public class StartupTests
+{
+	static VersionChecker.eResult Check(Game game)
+	{
+		var vc = new VersionChecker();
+		vc.Check(GameManager.I);
+		game.RunUntil(() => !vc.IsBusy);
+		return vc.Result;
+	}
+
+	[Fact]
+	public void VersionCheckGivesOkOldOrError()
+	{
+		using (var game = new Game("Loading"))
+		{
+			Assert.Equal(VersionChecker.eResult.OK, Check(game));
+			Game.ServerSettings["GAMESERVER_VERSION"] = "1.06";
+			try { Assert.Equal(VersionChecker.eResult.Old, Check(game)); }
+			finally { Game.ServerSettings.Remove("GAMESERVER_VERSION"); }
+			int port = Game.Server.Port;
+			Game.Server.Stop();
+			try { Assert.Equal(VersionChecker.eResult.Error, Check(game)); }
+			finally { Game.Server = GameServer.Server.Start(port, Game.Server.ContentDir, Game.ServerSettings, null); }
+		}
+	}
+
+	[Fact]
+	public void DownloadFetchesNewerFilesThenUsesTheCache()
+	{
+		using (var game = new Game("Loading"))
+		{
+			game.Run(0.1f);
+			var afm = GameManager.I.AppendFileManager;
+			Assert.Equal(AppendFileManager.LoadResult.Download, afm.Load("0"));
+			float last = 0f;
+			game.RunUntil(() => { Assert.True(afm.Progress >= last); last = afm.Progress; return afm.IsReady; });
+			Assert.False(afm.IsError);
+			Assert.Equal(1f, afm.Progress, 3);
+			foreach (var f in MirarixApplication.AppendAssetBundleList.Concat(MirarixApplication.AppendMovieList))
+			{
+				Assert.True(File.Exists(Path.Combine(Application.temporaryCachePath, f)), f);
+				Assert.Equal(1, GameManager.I.GameData.System.GetAppendFileVersion(f));
+			}
+			string version = GameManager.I.GameData.System.AppendFileVersion;
+			Assert.NotEqual("0", version);
+
+			Assert.Equal(AppendFileManager.LoadResult.Download, afm.Load(version));
+			game.RunUntil(() => afm.IsReady);
+			Assert.Equal(1, GameManager.I.GameData.System.GetAppendFileVersion("SE.unity3d"));
+
+			Application.internetReachability = NetworkReachability.NotReachable;
+			try { Assert.Equal(AppendFileManager.LoadResult.UseOldVersion, afm.Load(version)); }
+			finally { Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork; }
+			Assert.True(afm.IsReady);
+		}
+	}
+
+	[Theory]
+	[InlineData("", "NameSet")]
+	[InlineData("Rider", "HomeMenu")]
+	public void LoadingLevelDownloadsAndGoesToTheNextScreen(string name, string next)
+	{
+		using (var game = new Game("Loading"))
+		{
+			game.Run(0.1f);
+			GameManager.I.GameData.User.Name = name;
+			GameManager.I.SaveGameSaveData(0);
+			Engine.Reset();
+			Host.Boot(game.Data, "Loading");
+			game.RunUntil(() => Application.loadedLevelName == next && !GameManager.I.isChangingScene, 60f);
+			Assert.NotNull(GameManager.I.Database);
+			Assert.Equal(30, GameManager.I.Database.Car.Count);
+			Assert.True(GameManager.I.GameData.User.IsAvailableCar(0));
+			Assert.True(File.Exists(Path.Combine(Application.temporaryCachePath, "Database.unity3d")));
+			Assert.Empty(Debug.Exceptions);
+		}
+	}
+
+	[Fact]
+	public void JumpFadeSceneFadesSavesAndLoadsTheLevel()
+	{
+		using (var game = new Game("Loading"))
+		{
+			game.Run(0.1f);
+			var gm = GameManager.I;
+			gm.AppendFileManager.Load("0");
+			game.RunUntil(() => !gm.IsBusy);
+			gm.GameData.User.Name = "Saved";
+			gm.JumpFadeScene(eScene.Ranking);
+			game.Run(0.5f);
+			Assert.True(gm.isChangingScene);
+			Assert.True(gm.Fade.IsBusy);
+			game.RunUntil(() => !gm.isChangingScene);
+			Assert.Equal("Ranking", Application.loadedLevelName);
+			Assert.False(gm.Fade.IsFadeOut);
+			Assert.True(File.Exists(Path.Combine(Application.persistentDataPath, "Main0.sav")));
+			Assert.Equal((int)eScene.Ranking, gm.SceneManager.CurrentSceneNo);
+		}
+	}
+
+	[Fact]
+	public void SoundsPlayFromTheBundlesOneBgmAtATime()
+	{
+		using (var game = new Game("Loading"))
+		{
+			game.Run(0.1f);
+			var gm = GameManager.I;
+			gm.AppendFileManager.Load("0");
+			game.RunUntil(() => !gm.IsBusy);
+			Assert.True(gm.SoundManager.LoadAndPlayBGM("fv2_main"));
+			game.RunUntil(() => rSoundManager.I.CurrentBgm != null && rSoundManager.I.CurrentBgm.IsPlaying);
+			var first = rSoundManager.I.CurrentBgm;
+			Assert.True(gm.SoundManager.LoadAndPlayBGM("fv2_onlinerace"));
+			game.RunUntil(() => rSoundManager.I.CurrentBgm != first && rSoundManager.I.CurrentBgm.IsPlaying);
+			Assert.False(first.IsPlaying);
+			gm.SoundManager.PauseBGM();
+			Assert.False(rSoundManager.I.CurrentBgm.IsPlaying);
+			gm.SoundManager.ResumeBGM();
+			Assert.True(rSoundManager.I.CurrentBgm.IsPlaying);
+			gm.SoundManager.Stop();
+			Assert.False(rSoundManager.I.CurrentBgm.IsPlaying);
+			Assert.True(gm.SoundManager.LoadAndPlaySE("Click", false));
+		}
+	}
+}
