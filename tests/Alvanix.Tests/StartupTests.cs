@@ -123,8 +123,9 @@ public class StartupTests
 			Assert.False(rSoundManager.I.CurrentBgm.IsPlaying);
 			gm.SoundManager.ResumeBGM();
 			Assert.True(rSoundManager.I.CurrentBgm.IsPlaying);
+			var second = rSoundManager.I.CurrentBgm;
 			gm.SoundManager.Stop();
-			Assert.False(rSoundManager.I.CurrentBgm.IsPlaying);
+			Assert.False(second.IsPlaying);
 			Assert.True(gm.SoundManager.LoadAndPlaySE("Click", false));
 		}
 	}
