@@ -66,7 +66,7 @@ public static class Host
 			case "tilt": Input.acceleration = new Vector3(F(a[1]), F(a[2]), a.Length > 3 ? F(a[3]) : 0f); break;
 			case "key": Input.Press((KeyCode)Enum.Parse(typeof(KeyCode), a[1], true)); Engine.Step(); break;
 			case "type": TouchScreenKeyboard.Type(line.Trim().Length > 4 ? line.Trim().Substring(5) : ""); break;
-			case "gui": GUI.Press(line.Trim().Substring(4)); Engine.Step(); break;
+			case "gui": GUI.Press(line.Trim().Length > 3 ? line.Trim().Substring(4) : ""); Engine.Step(); break;
 			case "pause": Engine.Broadcast("OnApplicationPause", true); break;
 			case "resume": Engine.Broadcast("OnApplicationPause", false); break;
 			case "level": Console.WriteLine("level " + Application.loadedLevelName); break;

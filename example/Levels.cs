@@ -18,6 +18,11 @@ public static class Levels
 			movie.AutoPlay = true;
 			Root("Loading_1", typeof(FV2), typeof(ButtonEventHandler), typeof(Loading_1)).GetComponent<Loading_1>().movieObject = movie;
 		} },
+		{ "NameSet", () => {
+			Camera("Main Camera");
+			Root("ECPNManager", typeof(ECPNManager));
+			Root("NameSet_2", typeof(FV2), typeof(ButtonEventHandler), typeof(NameSet_2));
+		} },
 	};
 
 	/// <summary>Builds the named level's roots; a level the host doesn't know stays empty.</summary>

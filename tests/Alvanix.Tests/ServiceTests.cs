@@ -1,0 +1,95 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class ServiceTests
+{
+	/// <summary>Boots with no name, so Loading routes to NameSet.</summary>
+	static Game ToNameSet()
+	{
+		var game = new Game("Loading");
+		game.RunUntil(() => Application.loadedLevelName == "NameSet" && !GameManager.I.isChangingScene, 60f);
+		return game;
+	}
+
+	static void Enter(Game game, string name)
+	{
+		Host.Command("gui");
+		TouchScreenKeyboard.Type(name);
+		game.Run(0.1f);
+		Assert.True(pumpkin.SwfHost.Press("a31_ok_btn"));
+		game.Run(0.5f);
+	}
+
+	[Fact]
+	public void NameSetRegistersThePlayerAndGoesHome()
+	{
+		using (var game = ToNameSet())
+		{
+			Enter(game, "Rider");
+			game.RunUntil(() => Application.loadedLevelName == "HomeMenu" && !GameManager.I.isChangingScene);
+			var user = GameManager.I.GameData.User;
+			Assert.Equal("Rider", user.Name);
+			Assert.False(string.IsNullOrEmpty(user.GUID));
+			Assert.NotEqual(0, user.UserID);
+			Assert.Equal(Mirarix.UserData.eNotificationState.None, user.NotificationState & Mirarix.UserData.eNotificationState.Change);
+			Assert.True(GameManager.I.LoadGameSaveData(0));
+			Assert.Equal("Rider", GameManager.I.GameData.User.Name);
+		}
+	}
+
+	[Theory]
+	[InlineData("", "a31_jp_error_text2")]
+	[InlineData("ThirteenChars", "a31_jp_error_text")]
+	public void NameSetRejectsEmptyOrLongNames(string name, string error)
+	{
+		using (var game = ToNameSet())
+		{
+			Enter(game, name);
+			game.Run(1f);
+			Assert.Contains("A_3_1/" + error, pumpkin.SwfHost.Dump());
+			Assert.Null(GameManager.I.GameData.User.GUID);
+			Assert.Equal("NameSet", Application.loadedLevelName);
+		}
+	}
+
+	[Fact]
+	public void ServiceCallsLandWhereTheGameReadsThem()
+	{
+		using (var game = ToNameSet())
+		{
+			var fv2 = Object.FindObjectOfType<FV2>();
+			fv2.Register("Ranker");
+			game.RunUntil(fv2.GetAccessEnd);
+			var user = GameManager.I.GameData.User;
+
+			user.GetCar(5);
+			fv2.GetIlluminations();
+			game.RunUntil(fv2.GetAccessEnd);
+			game.Run(0.5f);
+			fv2.UnlockIllumination(7);
+			game.RunUntil(fv2.GetAccessEnd);
+			user.GetCar(9);
+			fv2.GetIlluminations();
+			game.RunUntil(fv2.GetAccessEnd);
+			game.Run(0.5f);
+			var www = new WWW(UniShare.OpenPlatformBase.GET_ILLUMINATIONS, System.Text.Encoding.ASCII.GetBytes("uuid=" + user.GUID));
+			game.RunUntil(() => www.isDone);
+			var onServer = UniShare.Json.JsonReader.Deserialize<System.Collections.Generic.Dictionary<string, object>>(www.text)["illuminations"] as int[];
+			Assert.True(onServer[5] != 0 && onServer[7] != 0 && onServer[9] != 0);
+			Assert.Equal(0, onServer[4]);
+
+			Assert.True(fv2.sendOnlineRecord(61000));
+			fv2.GetTotalRanking();
+			game.Run(0.2f);
+			var top = fv2.GetTotalRankData(1);
+			Assert.NotNull(top);
+			Assert.Equal(1, top.rank);
+			Assert.Contains(Enumerable.Range(1, 100).Select(fv2.GetTotalRankData).Where(r => r != null), r => r.nickname == "Ranker");
+
+			Assert.True(fv2.sendShakeData(20) > 0);
+			Assert.InRange(fv2.GetFinishType(), 1, 3);
+			Assert.Empty(Debug.Exceptions);
+		}
+	}
+}
