@@ -54,6 +54,24 @@ public class ServiceTests
 	}
 
 	[Fact]
+	public void NameSetShowsTheErrorDialogWhenTheServiceIsUnreachable()
+	{
+		using (var game = ToNameSet())
+		{
+			int port = Game.Server.Port;
+			Game.Server.Stop();
+			try
+			{
+				Enter(game, "Rider");
+				game.Run(1f);
+				Assert.Contains("E_1/e1_ok_btn", pumpkin.SwfHost.Dump());
+				Assert.Null(GameManager.I.GameData.User.GUID);
+			}
+			finally { Game.Server = GameServer.Server.Start(port, Game.Server.ContentDir, Game.ServerSettings, null); }
+		}
+	}
+
+	[Fact]
 	public void ServiceCallsLandWhereTheGameReadsThem()
 	{
 		using (var game = ToNameSet())
@@ -78,6 +96,13 @@ public class ServiceTests
 			var onServer = UniShare.Json.JsonReader.Deserialize<System.Collections.Generic.Dictionary<string, object>>(www.text)["illuminations"] as int[];
 			Assert.True(onServer[5] != 0 && onServer[7] != 0 && onServer[9] != 0);
 			Assert.Equal(0, onServer[4]);
+
+			fv2.SetIllumination(4);
+			game.RunUntil(fv2.GetAccessEnd);
+			fv2.GetUserData();
+			game.Run(0.2f);
+			game.RunUntil(fv2.GetAccessEnd);
+			Assert.Equal(4, fv2.GetIllumination());
 
 			Assert.True(fv2.sendOnlineRecord(61000));
 			fv2.GetTotalRanking();
