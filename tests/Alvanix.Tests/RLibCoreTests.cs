@@ -1,3 +1,4 @@
+#define USE_PERFORMANCE_METER // the meter's calls are compiled only where this is defined
 using System;
 using System.Collections;
 using System.Collections.Generic;
