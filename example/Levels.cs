@@ -3,7 +3,7 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 
-public static class Levels
+public static partial class Levels
 {
 	static readonly Dictionary<string, Action> s_levels = new Dictionary<string, Action>
 	{
@@ -24,6 +24,19 @@ public static class Levels
 			Root("NameSet_2", typeof(FV2), typeof(ButtonEventHandler), typeof(NameSet_2));
 		} },
 	};
+
+	static Levels()
+	{
+		AddHome(s_levels);
+		AddRace(s_levels);
+		AddChampionship(s_levels);
+		AddExtras(s_levels);
+	}
+
+	static partial void AddHome(Dictionary<string, Action> levels);
+	static partial void AddRace(Dictionary<string, Action> levels);
+	static partial void AddChampionship(Dictionary<string, Action> levels);
+	static partial void AddExtras(Dictionary<string, Action> levels);
 
 	/// <summary>Builds the named level's roots; a level the host doesn't know stays empty.</summary>
 	public static void Load(string name)
