@@ -30,12 +30,14 @@ public static partial class Levels
 		AddHome(s_levels);
 		AddRace(s_levels);
 		AddChampionship(s_levels);
+		AddJump(s_levels);
 		AddExtras(s_levels);
 	}
 
 	static partial void AddHome(Dictionary<string, Action> levels);
 	static partial void AddRace(Dictionary<string, Action> levels);
 	static partial void AddChampionship(Dictionary<string, Action> levels);
+	static partial void AddJump(Dictionary<string, Action> levels);
 	static partial void AddExtras(Dictionary<string, Action> levels);
 
 	/// <summary>Builds the named level's roots; a level the host doesn't know stays empty.</summary>
