@@ -174,7 +174,7 @@ public class MirarixDriver : MonoBehaviour {
 						_speed = DirtSpeed;
 					}
 				}
-				_wallAudio.Play();
+				if( _wallAudio ) _wallAudio.Play();
 				SetWallState( _hitState );
 			} else {
 				// The 0.25 drag term caps the speed where acceleration * speed = 0.25 * _speed, so
@@ -577,14 +577,15 @@ public class MirarixDriver : MonoBehaviour {
 		}
 	}
 	void SetBrakeState(bool onoff) {
+		// The brake and wall sounds exist only when InitSound ran (motor sound on).
 		if( onoff ) {
-			_brakeAudio.Play();
+			if( _brakeAudio ) _brakeAudio.Play();
 			if( _illumination.Fv2Illumination ) {
 				_illumination.Fv2Illumination.OnOffTailLamp( true );
 			}
 			
 		} else {
-			_brakeAudio.Stop();
+			if( _brakeAudio ) _brakeAudio.Stop();
 			if( _illumination.Fv2Illumination ) {
 				_illumination.Fv2Illumination.OnOffTailLamp( false );
 			}

@@ -203,34 +203,39 @@ namespace UnityEngine
 		public static void IgnoreCollision(Collider a, Collider b, bool ignore) { }
 		public static void IgnoreLayerCollision(int a, int b, bool ignore) { }
 
-		/// <summary>Sends OnTriggerEnter/OnTriggerExit when a trigger's bounds and another collider's bounds start or stop meeting; one of the two needs a Rigidbody, as in Unity.</summary>
+		/// <summary>Sends OnTriggerEnter/OnTriggerExit when two colliders under different roots, one a trigger and
+		/// one with a Rigidbody, start or stop meeting (bounds overlap). As in Unity each side hears it on its
+		/// collider's object and, if elsewhere, on its Rigidbody's object.</summary>
 		internal static void Step()
 		{
 			var all = All().Where(c => c.gameObject.activeInHierarchy).ToList();
 			var now = new HashSet<KeyValuePair<Collider, Collider>>();
-			foreach (var a in all)
-			{
-				if (!a.isTrigger) continue;
-				var ab = a.bounds;
-				foreach (var b in all)
+			for (int i = 0; i < all.Count; i++)
+				for (int j = i + 1; j < all.Count; j++)
 				{
-					if (b == a || b.transform.IsChildOf(a.transform.root) && b.transform.root == a.transform.root) continue;
+					Collider a = all[i], b = all[j];
+					if (!a.isTrigger && !b.isTrigger || a.transform.root == b.transform.root) continue;
 					if (a.attachedRigidbody == null && b.attachedRigidbody == null) continue;
-					if (ab.Intersects(b.bounds)) now.Add(new KeyValuePair<Collider, Collider>(a, b));
+					if (a.bounds.Intersects(b.bounds)) now.Add(new KeyValuePair<Collider, Collider>(a, b));
 				}
-			}
-			foreach (var p in now.Where(p => !s_touching.Contains(p)).ToList())
-			{
-				p.Key.gameObject.SendMessage("OnTriggerEnter", p.Value, SendMessageOptions.DontRequireReceiver);
-				if (!p.Value.isTrigger || !now.Contains(new KeyValuePair<Collider, Collider>(p.Value, p.Key))) p.Value.gameObject.SendMessage("OnTriggerEnter", p.Key, SendMessageOptions.DontRequireReceiver);
-			}
-			foreach (var p in s_touching.Where(p => !now.Contains(p)).ToList())
-			{
-				if (p.Key) p.Key.gameObject.SendMessage("OnTriggerExit", p.Value, SendMessageOptions.DontRequireReceiver);
-				if (p.Value && p.Key && (!p.Value.isTrigger || !now.Contains(new KeyValuePair<Collider, Collider>(p.Value, p.Key)))) p.Value.gameObject.SendMessage("OnTriggerExit", p.Key, SendMessageOptions.DontRequireReceiver);
-			}
+			foreach (var p in now.Where(p => !s_touching.Contains(p)).ToList()) Send("OnTriggerEnter", p);
+			foreach (var p in s_touching.Where(p => !now.Contains(p)).ToList()) Send("OnTriggerExit", p);
 			s_touching.Clear();
-			foreach (var p in now) s_touching.Add(p);
+			s_touching.UnionWith(now);
+		}
+
+		static void Send(string message, KeyValuePair<Collider, Collider> pair)
+		{
+			Tell(pair.Key, message, pair.Value);
+			Tell(pair.Value, message, pair.Key);
+		}
+
+		static void Tell(Collider self, string message, Collider other)
+		{
+			if (!self || !other) return;
+			self.gameObject.SendMessage(message, other, SendMessageOptions.DontRequireReceiver);
+			var body = self.attachedRigidbody;
+			if (body && body.gameObject != self.gameObject) body.gameObject.SendMessage(message, other, SendMessageOptions.DontRequireReceiver);
 		}
 	}
 }
