@@ -39,6 +39,8 @@ public static partial class Levels
 		manager.GetComponent<StandingStart>().count = 3;
 
 		var car = Car("Player", RaceCar.Type.Player);
+		// The tutorial's car drives itself until the switch point hands it to the player.
+		if (tutorial) car.GetComponent<MirarixDriver>().DriveType = MirarixDriver.eDriveType.Auto;
 		var cam = Inactive("Main Camera", typeof(UnityEngine.Camera), typeof(rAudioSource), typeof(CarSmoothFollow), typeof(BehindCamera));
 		cam.tag = "MainCamera";
 		cam.transform.position = new Vector3(0f, 3f, -8f);
@@ -59,17 +61,24 @@ public static partial class Levels
 		// the car and course that register with it.
 		foreach (var go in new[] { hudCamera, hud, result, cam, manager, car })
 			go.SetActive(true);
-		if (tutorial) Course("Tutorial0", CourseLength(1), 0);
+		if (tutorial)
+		{
+			var course = Course("Tutorial0", CourseLength(1), 0);
+			var sw = Child(course, "SwitchPoint", typeof(BoxCollider), typeof(RollingStart));
+			Box(sw, new Vector3(0f, 2f, 60f), new Vector3(RoadWidth, 4f, 1f));
+			sw.GetComponent<BoxCollider>().isTrigger = true;
+			sw.GetComponent<RollingStart>().switchPoint = sw.GetComponent<Collider>();
+		}
 		else courseManager.SetActive(true);
 	}
 
 	/// <summary>A car: RaceCar, MirarixDriver (with the AI package parts), its body swapped in by
 	/// IlluminationManager, four wheel colliders and the personal-area sphere.</summary>
-	static GameObject Car(string name, RaceCar.Type type)
+	public static GameObject Car(string name, RaceCar.Type type)
 	{
 		var car = Inactive(name, typeof(Rigidbody), typeof(SphereCollider), typeof(rAudioSource), typeof(AIDriverController),
 			typeof(AIWaypointEditor), typeof(SplinePathWaypoints), typeof(AIMotorMapping));
-		car.tag = "Player";
+		car.tag = type == RaceCar.Type.Player ? "Player" : "Untagged";
 		car.rigidbody.isKinematic = true;
 		var wheels = new WheelCollider[4];
 		var at = new[] { new Vector3(-0.8f, 0.4f, 0f), new Vector3(0.8f, 0.4f, 0f), new Vector3(0f, 0.4f, 1.2f), new Vector3(0f, 0.4f, -1.2f) };
@@ -87,7 +96,7 @@ public static partial class Levels
 		driver.backWheelCollider = wheels[3];
 		driver.maxSpeed = 30f;
 		driver.maxSteerAngle = 30f;
-		driver.acceleration = 10f;
+		driver.acceleration = 20f;
 		driver.breakMinSpeedRate = 0.2f;
 		driver.accelMaxSpeedRate = 1f;
 		driver.curveLean = 10f;

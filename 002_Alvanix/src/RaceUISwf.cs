@@ -124,6 +124,7 @@ public class RaceUISwf: MonoBehaviour
 
 	public void SetScore(int score)
 	{
+		scoreTF.text = string.Format("{0:#,0}", score);
 	}
 
 	public void SetCarName(string name)

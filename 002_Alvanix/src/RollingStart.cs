@@ -25,9 +25,9 @@ public class RollingStart : MonoBehaviour
     {
         // Looks up the driver on the entering car and, when one is present, hands control back to
         // manual input.
-        MirarixDriver driver = car.GetComponent<MirarixDriver>();
-        // The car may carry no MirarixDriver, so the switch to manual is skipped rather than
-        // failing.
+        MirarixDriver driver = car ? car.GetComponent<MirarixDriver>() : null;
+        // A collider without a RaceCar, or a car without a MirarixDriver, skips the switch to
+        // manual rather than failing.
         if (driver)
         {
             driver.DriveType = MirarixDriver.eDriveType.Manual;

@@ -81,14 +81,14 @@ public class TutorialScene : MonoBehaviour, rIScene {
 			data = (TutorialSceneData)_data;
 		}
 		else {
-			// Without scene data, car 0 is used directly; there is no +1 offset here, unlike the
-			// single race.
+			// Without scene data, car 0 is used; as in the single race, the illumination manager
+			// takes the car ID plus one.
 			data = new TutorialSceneData(-1, 0);
 		}
 
 		//車の選択
 		var im = FindObjectOfType(typeof(IlluminationManager)) as IlluminationManager;
-		im.Change(data.carID);
+		im.Change(data.carID + 1);
 
 		//データロード待機
 		foreach (var loader in FindObjectsOfType(typeof(AppendFileLoader)) as AppendFileLoader[]) {
@@ -97,13 +97,16 @@ public class TutorialScene : MonoBehaviour, rIScene {
 			}
 		}
 
+		// Ready shows the HUD and sets the car and course names before the race starts.
+		RaceManager rm = FindObjectOfType(typeof(RaceManager)) as RaceManager;
+		rm.Ready();
+
 		GameManager.I.Fade.FadeIn(1.0f);
 		GameManager.I.LoadingIcon = false;
 		while (GameManager.I.Fade.IsBusy) {
 			yield return 0;
 		}
 
-		RaceManager rm = FindObjectOfType(typeof(RaceManager)) as RaceManager;
 		rm.StartRace();
 	}
 
