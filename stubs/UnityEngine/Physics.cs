@@ -209,14 +209,15 @@ namespace UnityEngine
 		internal static void Step()
 		{
 			var all = All().Where(c => c.gameObject.activeInHierarchy).ToList();
+			var bounds = all.Select(c => c.bounds).ToList();
+			var body = all.Select(c => (bool)c.attachedRigidbody).ToList();
 			var now = new HashSet<KeyValuePair<Collider, Collider>>();
 			for (int i = 0; i < all.Count; i++)
 				for (int j = i + 1; j < all.Count; j++)
 				{
 					Collider a = all[i], b = all[j];
-					if (!a.isTrigger && !b.isTrigger || a.transform.root == b.transform.root) continue;
-					if (a.attachedRigidbody == null && b.attachedRigidbody == null) continue;
-					if (a.bounds.Intersects(b.bounds)) now.Add(new KeyValuePair<Collider, Collider>(a, b));
+					if (!a.isTrigger && !b.isTrigger || !body[i] && !body[j] || a.transform.root == b.transform.root) continue;
+					if (bounds[i].Intersects(bounds[j])) now.Add(new KeyValuePair<Collider, Collider>(a, b));
 				}
 			foreach (var p in now.Where(p => !s_touching.Contains(p)).ToList()) Send("OnTriggerEnter", p);
 			foreach (var p in s_touching.Where(p => !now.Contains(p)).ToList()) Send("OnTriggerExit", p);

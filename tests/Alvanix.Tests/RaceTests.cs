@@ -1,64 +1,141 @@
+using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Xunit;
 
 public class RaceTests
 {
-	/// <summary>Boots the game with its files downloaded, then starts the solo race as course select does.</summary>
-	static Game ToRace(int course, int car = 0)
+	/// <summary>Boots the game with its files downloaded and the database loaded.</summary>
+	static Game Boot()
 	{
 		var game = new Game();
 		var gm = GameManager.I;
 		gm.AppendFileManager.Load("0");
 		game.RunUntil(() => !gm.IsBusy, 60f);
-		gm.JumpFadeScene(eScene.RaceSolo, new SingleRaceSceneData(course, car));
+		return game;
+	}
+
+	/// <summary>Starts the solo race as course select does (Home_3.onButtonRace).</summary>
+	static Game ToRace(int course, int car, System.Action<Game> beforeStart = null)
+	{
+		var game = Boot();
+		var gm = GameManager.I;
+		if (beforeStart != null) beforeStart(game);
+		gm.JumpFadeScene(eScene.RaceSolo, new SingleRaceSceneData { courseNo = course, carID = car });
 		game.RunUntil(() => Application.loadedLevelName == "RaceSolo" && !gm.isChangingScene, 60f);
 		return game;
 	}
 
-	[Fact]
-	public void TutorialExplore()
+	static RaceCar Started(Game game)
 	{
-		using (var game = new Game())
+		var rm = Object.FindObjectOfType<RaceManager>();
+		game.RunUntil(() => rm.Player != null && rm.Player.IsOnRace, 30f);
+		return rm.Player;
+	}
+
+	/// <summary>The text of a shown text field (or "" for a shown clip); null if not shown.</summary>
+	static string Shown(string path)
+	{
+		foreach (var line in pumpkin.SwfHost.Dump().Split('\n'))
 		{
-			var gm = GameManager.I;
-			gm.AppendFileManager.Load("0");
-			game.RunUntil(() => !gm.IsBusy, 60f);
-			gm.JumpFadeScene(eScene.Tutorial);
-			game.RunUntil(() => Application.loadedLevelName == "Tutorial" && !gm.isChangingScene, 60f);
+			if (line == path) return "";
+			if (line.StartsWith(path + ": ")) return line.Substring(path.Length + 2);
+		}
+		return null;
+	}
+
+	static int TimeBonus(float remain)
+	{
+		int ms = (int)(remain * 1000);
+		return ms - ms % 100 + (ms % 100 >= 50 ? 100 : 0);
+	}
+
+	[Fact]
+	public void SoloRaceCountsDownDrivesToTheGoalAndSavesTheClear()
+	{
+		using (var game = ToRace(2, 2))
+		{
 			var rm = Object.FindObjectOfType<RaceManager>();
-			game.RunUntil(() => rm.Player != null && rm.Player.IsOnRace, 30f);
+			game.RunUntil(() => Shown("ON_G_1/on_g_countdown_num_dtext") != null, 30f);
+			// The chosen car (id 2 is the database's third car) and course (index 2 is Course03).
 			var p = rm.Player;
-			for (int i = 0; i < 40 && p.IsOnRace; i++)
+			Assert.Equal(3, p.CarID);
+			Assert.NotNull(p.GetComponent<IlluminationManager>().Body.GetComponent<FV2Illumination>());
+			Assert.Equal(130f / 3.6f, p.Driver.maxSpeed, 3);
+			Assert.Equal(3, rm.Course.StageNo);
+			Assert.Equal("Guide Glow", Shown("ON_G_1/on_g_illumination_dtext"));
+			Assert.Equal("COURSE 03 Bridge Run", Shown("ON_G_1/on_g_stage_dtext"));
+			Assert.Equal("TARGET TIME 1:10", Shown("ON_G_1/on_g_target_time_dtext"));
+
+			// 3-2-1 while the car stands at the start.
+			var seen = new List<string>();
+			game.RunUntil(() =>
 			{
-				System.Console.WriteLine("t={0:f1} z={1:f1} x={2:f2} v={4:f1} wp={5}/{6} score={7} coins={8} mode={9} remain={11:f1}", Time.time, p.transform.position.z, p.transform.position.x, p.transform.position.y, p.Driver.Speed, p.Driver.AIDriver.currentWaypoint, p.Driver.AIDriver.waypoints.Count, p.Score, p.GetCoinNum, p.Driver.DriveType, p.Driver.IsGround, p.TimeRemain);
-				game.Run(0.5f);
-			}
-			System.Console.WriteLine(pumpkin.SwfHost.Dump());
-			game.Run(5f);
-			System.Console.WriteLine(pumpkin.SwfHost.Dump());
-			foreach (var e in Debug.Exceptions) System.Console.WriteLine(e);
+				var t = Shown("ON_G_1/on_g_countdown_num_dtext");
+				if (t != null && (seen.Count == 0 || seen[seen.Count - 1] != t)) seen.Add(t);
+				if (!p.IsOnRace) Assert.Equal(Vector3.zero, p.transform.position);
+				return p.IsOnRace;
+			}, 10f);
+			Assert.Equal(new[] { "3", "2", "1" }, seen);
+			Assert.Null(Shown("ON_G_1/on_g_countdown_num_dtext"));
+
+			// The clock runs down on the HUD while the car drives forward.
+			game.Run(1f);
+			Assert.True(p.transform.position.z > 5f);
+			Assert.Equal(p.TimeRemain.ToString("f1"), Shown("ON_G_1/on_g_time_num_dtext"));
+			Assert.True(p.TimeRemain < 69.5f);
+
+			game.RunUntil(() => !p.IsOnRace, 60f);
+			float remain = p.TimeRemain;
+			Assert.True(remain > 30f);
+			Assert.Equal("", Shown("ON_G_1/on_g_cleared"));
+			game.RunUntil(() => Shown("OF_5/of5_ok_btn") != null && Shown("OF_5/of5_score") == TimeBonus(remain).ToString("#,0"), 10f);
+			Assert.Equal(TimeBonus(remain).ToString("#,0"), Shown("OF_5/of5_timebonus"));
+			Assert.Null(Shown("ON_G_1"));
+
+			Assert.True(pumpkin.SwfHost.Press("of5_ok_btn"));
+			game.RunUntil(() => Application.loadedLevelName == "HomeMenu" && !GameManager.I.isChangingScene, 30f);
+			var user = GameManager.I.GameData.User;
+			Assert.Equal(TimeBonus(remain), user.TotalScore);
+			Assert.True(user.IsAvailableCourse(4));
+			Assert.False(user.IsAvailableCourse(5));
+			Assert.True(user.IsAvailableCar(5));   // Bridge Beam: clear course 3
+			Assert.True(user.IsAvailableCar(12));  // Quick Ember: 30 s or more left
+			Assert.False(user.IsAvailableCar(13)); // Slow Lantern: 180 s on a course
+			Assert.False(user.IsAvailableCar(15)); // Pure Line: no gem taken
+
+			user.TotalScore = 0;
+			Assert.True(GameManager.I.LoadGameSaveData(0));
+			Assert.Equal(TimeBonus(remain), GameManager.I.GameData.User.TotalScore);
+			Assert.True(GameManager.I.GameData.User.IsAvailableCourse(4));
+			Assert.Empty(Debug.Exceptions);
 		}
 	}
 
 	[Fact]
-	public void SoloRaceRunsFromCountdownToResult()
+	public void RaceOverTheTargetTimeFailsWithoutBonusOrUnlocks()
 	{
-		using (var game = ToRace(0))
+		using (var game = ToRace(0, 0, g => GameManager.I.Database.Course[0].TargetTime = 5))
 		{
-			var rm = Object.FindObjectOfType<RaceManager>();
-			game.RunUntil(() => rm.Player != null && rm.Player.IsOnRace, 30f);
-			var p = rm.Player;
-			for (int i = 0; i < 40 && p.IsOnRace; i++)
-			{
-				System.Console.WriteLine("t={0:f1} z={1:f1} x={2:f2} y={3:f2} v={4:f1} wp={5}/{6} score={7} coins={8} scale={9} ground={10} remain={11:f1}", Time.time, p.transform.position.z, p.transform.position.x, p.transform.position.y, p.Driver.Speed, p.Driver.AIDriver.currentWaypoint, p.Driver.AIDriver.waypoints.Count, p.Score, p.GetCoinNum, p.ScoreScale, p.Driver.IsGround, p.TimeRemain);
-				game.Run(0.5f);
-			}
-			System.Console.WriteLine(pumpkin.SwfHost.Dump());
-			game.Run(5f);
-			System.Console.WriteLine(pumpkin.SwfHost.Dump());
-			foreach (var e in Debug.Exceptions) System.Console.WriteLine(e);
-			Assert.Empty(Debug.Exceptions);
+			// Tilted back all the way: the car brakes down to its slowest speed.
+			Input.acceleration = new Vector3(0f, -0.9f, 0f);
+			var p = Started(game);
+			game.RunUntil(() => !p.IsOnRace, 60f);
+			Input.acceleration = Vector3.zero;
+			Assert.True(p.TimeRemain < 0f);
+			Assert.Equal("", Shown("ON_G_1/on_g_faild"));
+			Assert.Null(Shown("ON_G_1/on_g_cleared"));
+			game.RunUntil(() => Shown("OF_5/of5_ok_btn") != null, 10f);
+			game.Run(1f);
+			Assert.Equal("0", Shown("OF_5/of5_timebonus"));
+			Assert.Equal("0", Shown("OF_5/of5_score"));
+			Assert.True(pumpkin.SwfHost.Press("of5_ok_btn"));
+			game.RunUntil(() => Application.loadedLevelName == "HomeMenu" && !GameManager.I.isChangingScene, 30f);
+			var user = GameManager.I.GameData.User;
+			Assert.Equal(0, user.TotalScore);
+			Assert.False(user.IsAvailableCourse(2));
+			Assert.False(user.IsAvailableCar(3));  // Harbor Runner: clear course 1
+			Assert.False(user.IsAvailableCar(12));
 		}
 	}
 }
