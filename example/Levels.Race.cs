@@ -169,7 +169,7 @@ public static partial class Levels
 		return course;
 	}
 
-	/// <summary>An item: the script with a kinematic Rigidbody on the object, its trigger on the child
+	/// <summary>An item: the script with a kinematic Rigidbody and a renderer on the object, its trigger on the child
 	/// "Collider" tagged "Item" (the magnet gathers such children).</summary>
 	static T Item<T>(Transform folder, string name, float z, float x, string se) where T : MirarixItem
 	{
@@ -177,6 +177,7 @@ public static partial class Levels
 		go.transform.SetParent(folder, false);
 		go.transform.localPosition = new Vector3(x, 1f, z);
 		go.AddComponent<Rigidbody>().isKinematic = true;
+		go.AddComponent<MeshRenderer>();
 		var col = Child(go, "Collider", typeof(SphereCollider));
 		col.tag = "Item";
 		col.GetComponent<SphereCollider>().isTrigger = true;

@@ -138,4 +138,60 @@ public class RaceTests
 			Assert.False(user.IsAvailableCar(12));
 		}
 	}
+
+	[Fact]
+	public void ItemsChangeTimeAndScoreAsTheirCodeSaysAndShowOnTheHud()
+	{
+		// Course01 uses its item layout Pattern1 (Pattern0 stays hidden); each item is worth 100, each
+		// gem takes 1 s off the clock.
+		using (var game = ToRace(0, 0))
+		{
+			var p = Started(game);
+			float t0 = Time.time;
+			System.Action<float> saved = s => Assert.InRange(Time.time - t0 - p.Time - s, -0.01f, 0.01f);
+			var items = Object.FindObjectOfType<ItemManager>().transform;
+			Assert.False(items.Find("Pattern0").gameObject.activeSelf);
+			Assert.True(items.Find("Pattern1").gameObject.activeSelf);
+
+			game.RunUntil(() => p.transform.position.z > 47f);
+			Assert.Equal(2, p.GetCoinNum);
+			Assert.Equal(200, p.Score);
+			saved(2f);
+
+			// Double: the score scale doubles for 5 s; the item stays, hidden, as the timer.
+			game.RunUntil(() => p.ScoreScale == 2f);
+			float doubled = Time.time;
+			Assert.Equal(300, p.Score);
+			Assert.Equal("DOUBLE", Shown("ON_G_1/race_gemtext"));
+			Assert.False(GameObject.Find("DOUBLE").GetComponentInChildren<Renderer>().enabled);
+			game.RunUntil(() => p.transform.position.z > 77f);
+			Assert.Equal(3, p.GetCoinNum);
+			Assert.Equal(500, p.Score);
+			saved(4f);
+
+			// Magnet: a "Magnet" trigger on the car pulls in the gems beside the road.
+			game.RunUntil(() => p.transform.Find("Magnet") != null);
+			Assert.Equal(700, p.Score);
+			Assert.Equal("MAGNET", Shown("ON_G_1/race_gemtext"));
+			game.RunUntil(() => p.transform.position.z > 125f);
+			Assert.Equal(5, p.GetCoinNum);
+			Assert.Equal(1100, p.Score);
+			saved(8f);
+
+			// Bomb: the gems within its range, off the car's path, are taken too.
+			game.RunUntil(() => p.transform.position.z > 155f);
+			Assert.Equal("BOMB", Shown("ON_G_1/race_gemtext"));
+			Assert.Equal(8, p.GetCoinNum);
+			Assert.Equal(1900, p.Score);
+			saved(14f);
+			Assert.Equal(0, Object.FindObjectOfType<ItemManager>().CoinNum);
+
+			game.RunUntil(() => p.ScoreScale == 1f);
+			Assert.InRange(Time.time - doubled, 4.9f, 5.1f);
+			Assert.Null(GameObject.Find("DOUBLE"));
+			Assert.Null(p.transform.Find("Magnet"));
+			Assert.Null(Shown("ON_G_1/race_gemtext"));
+			Assert.Empty(Debug.Exceptions);
+		}
+	}
 }
