@@ -194,4 +194,90 @@ public class RaceTests
 			Assert.Empty(Debug.Exceptions);
 		}
 	}
+
+	[Fact]
+	public void CourseOutPutsTheCarBackOnItsWaypoint()
+	{
+		using (var game = ToRace(0, 0))
+		{
+			var p = Started(game);
+			var ai = p.Driver.AIDriver;
+			// Off the left edge (no wall there): after recoverTime (1 s) in the air the car is put on
+			// the waypoint it was heading for.
+			game.Run(0.5f);
+			Assert.True(p.Driver.IsGround);
+			Input.acceleration = new Vector3(-0.5f, 0f, 0f);
+			game.RunUntil(() => !p.Driver.IsGround, 10f);
+			Input.acceleration = Vector3.zero;
+			float off = Time.time;
+			int wp = -1;
+			Assert.True(p.transform.position.x < -8f);
+			game.RunUntil(() => { if (p.Driver.IsGround) return true; wp = ai.currentWaypoint; return false; }, 5f);
+			Assert.InRange(Time.time - off, 1f, 1.1f);
+			Assert.InRange(wp, 0, ai.waypoints.Count - 1);
+			Assert.Equal(0f, p.transform.position.x, 1);
+			Assert.InRange(p.transform.position.z - ai.waypoints[wp].position.z, 0f, 1f);  // one frame's drive on
+			Assert.True(p.IsOnRace);
+
+			// Past the last waypoint (Single mode) it goes back to the first.
+			game.RunUntil(() => p.transform.position.z > 130f, 10f);
+			Input.acceleration = new Vector3(-0.8f, 0f, 0f);
+			game.RunUntil(() => !p.Driver.IsGround, 10f);
+			Input.acceleration = Vector3.zero;
+			Assert.Equal(ai.waypoints.Count, ai.currentWaypoint);
+			game.RunUntil(() => p.Driver.IsGround, 5f);
+			Assert.InRange(p.transform.position.z - ai.waypoints[0].position.z, 0f, 1f);
+			Assert.Empty(Debug.Exceptions);
+		}
+	}
+
+	[Fact]
+	public void TiltSteersTheCarWithDeadZoneRampAndGravityOrigin()
+	{
+		using (var game = ToRace(0, 0))
+		{
+			var mi = GameManager.I.MirarixInput;
+			var user = GameManager.I.GameData.User;
+			// X: dead zone 15, full at 70; Y: dead zone 5, full at 70; both from the origin (0, -50).
+			Input.acceleration = new Vector3(0.1f, -0.52f, 0f);
+			Assert.Equal(0f, mi.X);
+			Assert.Equal(0f, mi.Y);
+			Input.acceleration = new Vector3(0.425f, -0.15f, 0f);
+			Assert.Equal(0.5f, mi.X, 3);
+			Assert.Equal(0.5f, mi.Y, 3);
+			Input.acceleration = new Vector3(-0.8f, -1.3f, 0f);
+			Assert.Equal(-1f, mi.X);
+			Assert.Equal(-1f, mi.Y);
+			user.GravityOrigin = new Alvanix.rLib.rVector2i(40, -20);
+			Input.acceleration = new Vector3(0.5f, 0.1f, 0f);
+			Assert.Equal(0f, mi.X);
+			Assert.Equal(25f / 60f, mi.Y, 3);
+			user.GravityOrigin = new Alvanix.rLib.rVector2i(0, -50);
+
+			// Inside the dead zone the car runs straight.
+			Input.acceleration = new Vector3(0.1f, 0f, 0f);
+			var p = Started(game);
+			game.Run(1f);
+			Assert.Equal(0f, p.transform.position.x, 3);
+			Assert.Equal(0f, p.transform.eulerAngles.y, 3);
+
+			// Tilted right it turns right until the wall on the right: the assist keeps it off the
+			// wall, slowed to its dirt speed, and shows on the HUD.
+			Input.acceleration = new Vector3(0.3f, 0f, 0f);
+			game.Run(0.5f);
+			float yaw = p.transform.eulerAngles.y;
+			Assert.InRange(yaw, 1f, 10f);
+			Assert.True(p.transform.position.x > 0f);
+			Assert.Null(Shown("ON_G_1/on_g_drive_assist_active"));
+			game.RunUntil(() => p.Driver.HitState == MirarixDriver.WallHit.Right, 10f);
+			game.RunUntil(() => p.Driver.Speed < p.Driver.DirtSpeed * 3.6f + 0.1f, 3f);
+			game.Run(0.2f);
+			Assert.Equal(MirarixDriver.WallHit.Right, p.Driver.HitState);
+			Assert.Equal("", Shown("ON_G_1/on_g_drive_assist_active"));
+			Assert.InRange(p.transform.position.x, 5f, 10f);
+			Assert.InRange(p.Driver.Speed, p.Driver.DirtSpeed * 3.6f - 0.1f, p.Driver.DirtSpeed * 3.6f + 0.1f);
+			Input.acceleration = Vector3.zero;
+			Assert.Empty(Debug.Exceptions);
+		}
+	}
 }
