@@ -232,6 +232,40 @@ public class RaceTests
 	}
 
 	[Fact]
+	public void RankingOrdersTheCarsByWaypointThenDistance()
+	{
+		using (var game = ToRace(0, 0))
+		{
+			var rm = Object.FindObjectOfType<RaceManager>();
+			var p = Started(game);
+			// Two parked CPU cars beside the road, both still heading for the first waypoint (z 42).
+			var near = Levels.Car("Near", RaceCar.Type.CPU);
+			near.transform.position = new Vector3(-6f, 0f, 30f);
+			var far = Levels.Car("Far", RaceCar.Type.CPU);
+			far.transform.position = new Vector3(-6f, 0f, 100f);
+			near.SetActive(true);
+			far.SetActive(true);
+			RaceCar a = near.GetComponent<RaceCar>(), b = far.GetComponent<RaceCar>();
+			game.Run(0.05f);
+			Assert.Equal(new[] { 3, 2, 1 }, new[] { rm.GetRank(p), rm.GetRank(a), rm.GetRank(b) });
+
+			// On the same waypoint the car nearer the waypoint after it leads.
+			game.RunUntil(() => rm.GetRank(p) == 2, 5f);
+			Assert.Equal(0, p.Driver.AIDriver.currentWaypoint);
+			Assert.True(p.transform.position.z > 25f);
+			Assert.Equal(3, rm.GetRank(a));
+
+			// A car past more waypoints leads whatever the distance.
+			game.RunUntil(() => rm.GetRank(p) == 1, 5f);
+			Assert.Equal(1, p.Driver.AIDriver.currentWaypoint);
+			Assert.Equal(0, b.Driver.AIDriver.currentWaypoint);
+			Assert.True(p.transform.position.z < 50f);
+			Assert.Equal(2, rm.GetRank(b));
+			Assert.Empty(Debug.Exceptions);
+		}
+	}
+
+	[Fact]
 	public void TiltSteersTheCarWithDeadZoneRampAndGravityOrigin()
 	{
 		using (var game = ToRace(0, 0))
