@@ -129,6 +129,11 @@ public class RaceTests
 			game.Run(1f);
 			Assert.Equal("0", Shown("OF_5/of5_timebonus"));
 			Assert.Equal("0", Shown("OF_5/of5_score"));
+			// Without a linked account the share buttons do nothing.
+			Assert.True(pumpkin.SwfHost.Press("of5_fw_btn"));
+			Assert.True(pumpkin.SwfHost.Press("of5_tw_btn"));
+			game.Run(0.5f);
+			Assert.Null(Shown("SHARE_1"));
 			Assert.True(pumpkin.SwfHost.Press("of5_ok_btn"));
 			game.RunUntil(() => Application.loadedLevelName == "HomeMenu" && !GameManager.I.isChangingScene, 30f);
 			var user = GameManager.I.GameData.User;
@@ -261,6 +266,75 @@ public class RaceTests
 			Assert.Equal(0, b.Driver.AIDriver.currentWaypoint);
 			Assert.True(p.transform.position.z < 50f);
 			Assert.Equal(2, rm.GetRank(b));
+			Assert.Empty(Debug.Exceptions);
+		}
+	}
+
+	[Fact]
+	public void ResultSharesTheTextThroughTheLinkedAccounts()
+	{
+		using (var game = ToRace(0, 0, g => { Facebook.instance.Authorize(); Twitter.instance.Authorize(); }))
+		{
+			var shared = new List<string>();
+			Facebook.instance.OnCallBack += r => shared.Add("facebook " + r.returnType);
+			Twitter.instance.OnCallBack += r => shared.Add("twitter " + r.returnType);
+			var p = Started(game);
+			game.RunUntil(() => Shown("OF_5/of5_ok_btn") != null, 60f);
+			game.Run(1f);
+			string bonus = Shown("OF_5/of5_timebonus");
+
+			// Facebook: the dialog replaces the result with the editable text; OK shares it.
+			Assert.True(pumpkin.SwfHost.Press("of5_fw_btn"));
+			game.Run(0.5f);
+			Assert.Null(Shown("OF_5"));
+			Assert.Equal("", Shown("SHARE_1"));
+			Assert.Contains("[ COURSE 01 Harbor Lights ] TIME BONUS → " + bonus + " / TOTAL SCORE → " + bonus, GUI.Shown);
+			Assert.True(pumpkin.SwfHost.Press("share_ok_btn"));
+			game.Run(0.5f);
+			Assert.Equal(new[] { "facebook Success" }, shared);
+			Assert.Null(Shown("SHARE_1"));
+			Assert.Equal("", Shown("OF_5"));
+
+			// Twitter: cancel shares nothing; OK shares the tweet.
+			Assert.True(pumpkin.SwfHost.Press("of5_tw_btn"));
+			game.Run(0.5f);
+			Assert.Contains("SELROZO FV2 / COURSE 01 Harbor Lights /  SCORE → " + bonus + " >>> http://promo.example/ #fv2", GUI.Shown);
+			Assert.True(pumpkin.SwfHost.Press("share_cancel_btn"));
+			game.Run(0.5f);
+			Assert.Single(shared);
+			Assert.Empty(GUI.Shown.Where(t => t.Contains("SCORE")));
+			Assert.True(pumpkin.SwfHost.Press("of5_tw_btn"));
+			game.Run(0.5f);
+			Assert.True(pumpkin.SwfHost.Press("share_ok_btn"));
+			game.Run(0.5f);
+			Assert.Equal(new[] { "facebook Success", "twitter Success" }, shared);
+			Assert.Equal("RaceSolo", Application.loadedLevelName);
+			Assert.Empty(Debug.Exceptions);
+		}
+	}
+
+	[Fact]
+	public void TutorialDrivesItselfToTheSwitchPointThenRunsToTheGoal()
+	{
+		using (var game = Boot())
+		{
+			var gm = GameManager.I;
+			gm.JumpFadeScene(eScene.Tutorial);
+			game.RunUntil(() => Application.loadedLevelName == "Tutorial" && !gm.isChangingScene, 60f);
+			var p = Started(game);
+			// Without scene data the first car (id 1) is loaded; Ready has filled the HUD.
+			Assert.Equal(1, p.GetComponent<IlluminationManager>().ID);
+			Assert.NotNull(p.GetComponent<IlluminationManager>().Body);
+			Assert.Equal("", Shown("ON_G_1/on_g_tutorial_dtext"));
+			Assert.NotNull(Shown("ON_G_1/on_g_time_num_dtext"));
+			Assert.Equal(MirarixDriver.eDriveType.Auto, p.Driver.DriveType);
+
+			game.RunUntil(() => p.Driver.DriveType == MirarixDriver.eDriveType.Manual, 10f);
+			Assert.InRange(p.transform.position.z, 55f, 62f);
+			game.RunUntil(() => !p.IsOnRace, 30f);
+			Assert.True(p.Score > 0);
+			Assert.Equal(p.Score.ToString("#,0"), Shown("ON_G_1/on_g_score_dtext"));
+			Assert.Equal("Tutorial", Application.loadedLevelName);
 			Assert.Empty(Debug.Exceptions);
 		}
 	}
