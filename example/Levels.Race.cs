@@ -72,8 +72,9 @@ public static partial class Levels
 		else courseManager.SetActive(true);
 	}
 
-	/// <summary>A car: RaceCar, MirarixDriver (with the AI package parts), its body swapped in by
-	/// IlluminationManager, four wheel colliders and the personal-area sphere.</summary>
+	/// <summary>A car, built inactive: RaceCar, MirarixDriver (with the AI package parts), its body
+	/// swapped in by IlluminationManager, the driver figure, four wheel colliders and the
+	/// personal-area sphere. CPU cars are untagged, so only the player takes items.</summary>
 	public static GameObject Car(string name, RaceCar.Type type)
 	{
 		var car = Inactive(name, typeof(Rigidbody), typeof(SphereCollider), typeof(rAudioSource), typeof(AIDriverController),
@@ -103,6 +104,11 @@ public static partial class Levels
 		driver.wallSlowSpeed = 10f;
 		driver.gearSpeed = new[] { 10, 20, 30 };
 		driver.DriveType = MirarixDriver.eDriveType.Manual;
+		// The driver figure: its clips follow the handle and accelerator (MirarixAnimator).
+		var anim = Child(car, "char_anim", typeof(Animation)).GetComponent<Animation>();
+		anim.clips = Array.ConvertAll(new[] { "Accel", "Accel_back", "Brake", "Brake_back", "Left", "Left_back", "Right", "Right_back" },
+			n => new ClipInfo { name = n, length = 0.5f });
+		car.AddComponent<MirarixAnimator>();
 		car.AddComponent<IlluminationManager>();
 		car.AddComponent<MirarixCourseOutRecovery>().recoverTime = 1f;
 		car.AddComponent<RaceCar>().type = type;
