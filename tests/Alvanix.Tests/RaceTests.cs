@@ -102,6 +102,7 @@ public class RaceTests
 			Assert.True(user.IsAvailableCar(5));   // Bridge Beam: clear course 3
 			Assert.True(user.IsAvailableCar(12));  // Quick Ember: 30 s or more left
 			Assert.False(user.IsAvailableCar(13)); // Slow Lantern: 180 s on a course
+			Assert.True(user.IsAvailableCar(14));  // Gem Keeper: every gem taken (on a stage-clear goal)
 			Assert.False(user.IsAvailableCar(15)); // Pure Line: no gem taken
 
 			user.TotalScore = 0;
@@ -129,6 +130,7 @@ public class RaceTests
 			game.Run(1f);
 			Assert.Equal("0", Shown("OF_5/of5_timebonus"));
 			Assert.Equal("0", Shown("OF_5/of5_score"));
+			Assert.Equal(0, Object.FindObjectOfType<ItemManager>().CoinNum);
 			// Without a linked account the share buttons do nothing.
 			Assert.True(pumpkin.SwfHost.Press("of5_fw_btn"));
 			Assert.True(pumpkin.SwfHost.Press("of5_tw_btn"));
@@ -141,6 +143,7 @@ public class RaceTests
 			Assert.False(user.IsAvailableCourse(2));
 			Assert.False(user.IsAvailableCar(3));  // Harbor Runner: clear course 1
 			Assert.False(user.IsAvailableCar(12));
+			Assert.False(user.IsAvailableCar(14)); // every gem taken, but no clear
 		}
 	}
 
