@@ -7,41 +7,41 @@ using UnityEngine;
 
 public static partial class Levels
 {
-	const int CourseCount = 20;
-	const float RoadWidth = 20f;
+	const int RaceCourseCount = 20;
+	const float RaceRoadWidth = 20f;
 
 	static partial void AddRace(Dictionary<string, Action> levels)
 	{
 		levels["RaceSolo"] = () => RaceLevel(false);
 		levels["Tutorial"] = () => RaceLevel(true);
-		for (int n = 1; n <= CourseCount; n++)
+		for (int n = 1; n <= RaceCourseCount; n++)
 		{
 			int no = n;
-			levels[string.Format("SingleCourse{0:00}", no)] = () => Course("Course" + no.ToString("00"), CourseLength(no), no % 2);
+			levels[string.Format("SingleCourse{0:00}", no)] = () => RaceCourseRoots("Course" + no.ToString("00"), RaceCourseLength(no), no % 2);
 		}
 	}
 
 	/// <summary>Course n is a straight road of this length from the start to the goal.</summary>
-	public static float CourseLength(int n) { return 200f + 10f * n; }
+	static float RaceCourseLength(int n) { return 200f + 10f * n; }
 
 	/// <summary>The race's roots: HUD, result, the race manager, the player's car with its camera; the
 	/// solo race loads its course through CourseManager, the tutorial carries its own.</summary>
 	static void RaceLevel(bool tutorial)
 	{
-		var hudCamera = Inactive("HUDCamera", typeof(UnityEngine.Camera), typeof(MovieClipOverlayCameraBehaviour));
-		var hud = Inactive("HUD");
-		Child(hud, "swf", typeof(RaceUISwf));
+		var hudCamera = RaceInactive("HUDCamera", typeof(UnityEngine.Camera), typeof(MovieClipOverlayCameraBehaviour));
+		var hud = RaceInactive("HUD");
+		RaceChild(hud, "swf", typeof(RaceUISwf));
 		hud.AddComponent<RaceHUD>();
-		var result = Inactive("Result", typeof(RaceResultSwf));
+		var result = RaceInactive("Result", typeof(RaceResultSwf));
 
-		var manager = Inactive("RaceManager", typeof(RaceManager), typeof(StandingStart), typeof(StillGoal));
+		var manager = RaceInactive("RaceManager", typeof(RaceManager), typeof(StandingStart), typeof(StillGoal));
 		manager.GetComponent<TriggerManager>().triggers = new Collider[0];
 		manager.GetComponent<StandingStart>().count = 3;
 
-		var car = Car("Player", RaceCar.Type.Player);
+		var car = RaceCarRoot("Player", RaceCar.Type.Player);
 		// The tutorial's car drives itself until the switch point hands it to the player.
 		if (tutorial) car.GetComponent<MirarixDriver>().DriveType = MirarixDriver.eDriveType.Auto;
-		var cam = Inactive("Main Camera", typeof(UnityEngine.Camera), typeof(rAudioSource), typeof(CarSmoothFollow), typeof(BehindCamera));
+		var cam = RaceInactive("Main Camera", typeof(UnityEngine.Camera), typeof(rAudioSource), typeof(CarSmoothFollow), typeof(BehindCamera));
 		cam.tag = "MainCamera";
 		cam.transform.position = new Vector3(0f, 3f, -8f);
 		cam.GetComponent<CarSmoothFollow>().target = car.transform;
@@ -50,11 +50,11 @@ public static partial class Levels
 		GameObject courseManager = null;
 		if (!tutorial)
 		{
-			courseManager = Inactive("CourseManager", typeof(CourseManager));
+			courseManager = RaceInactive("CourseManager", typeof(CourseManager));
 			var cm = courseManager.GetComponent<CourseManager>();
 			cm.courseSceneList = new List<UnityEngine.Object>();
 			cm.sceneNameList = new List<string>();
-			for (int n = 1; n <= CourseCount; n++) cm.sceneNameList.Add(string.Format("SingleCourse{0:00}", n));
+			for (int n = 1; n <= RaceCourseCount; n++) cm.sceneNameList.Add(string.Format("SingleCourse{0:00}", n));
 		}
 
 		// Awake order as the scene needs it: the HUD and camera before the manager, the manager before
@@ -63,9 +63,9 @@ public static partial class Levels
 			go.SetActive(true);
 		if (tutorial)
 		{
-			var course = Course("Tutorial0", CourseLength(1), 0);
-			var sw = Child(course, "SwitchPoint", typeof(BoxCollider), typeof(RollingStart));
-			Box(sw, new Vector3(0f, 2f, 60f), new Vector3(RoadWidth, 4f, 1f));
+			var course = RaceCourseRoots("Tutorial0", RaceCourseLength(1), 0);
+			var sw = RaceChild(course, "SwitchPoint", typeof(BoxCollider), typeof(RollingStart));
+			RaceBox(sw, new Vector3(0f, 2f, 60f), new Vector3(RaceRoadWidth, 4f, 1f));
 			sw.GetComponent<BoxCollider>().isTrigger = true;
 			sw.GetComponent<RollingStart>().switchPoint = sw.GetComponent<Collider>();
 		}
@@ -75,9 +75,9 @@ public static partial class Levels
 	/// <summary>A car, built inactive: RaceCar, MirarixDriver (with the AI package parts), its body
 	/// swapped in by IlluminationManager, the driver figure, four wheel colliders and the
 	/// personal-area sphere. CPU cars are untagged, so only the player takes items.</summary>
-	public static GameObject Car(string name, RaceCar.Type type)
+	public static GameObject RaceCarRoot(string name, RaceCar.Type type)
 	{
-		var car = Inactive(name, typeof(Rigidbody), typeof(SphereCollider), typeof(rAudioSource), typeof(AIDriverController),
+		var car = RaceInactive(name, typeof(Rigidbody), typeof(SphereCollider), typeof(rAudioSource), typeof(AIDriverController),
 			typeof(AIWaypointEditor), typeof(SplinePathWaypoints), typeof(AIMotorMapping));
 		car.tag = type == RaceCar.Type.Player ? "Player" : "Untagged";
 		car.rigidbody.isKinematic = true;
@@ -86,7 +86,7 @@ public static partial class Levels
 		var names = new[] { "WheelLeft", "WheelRight", "WheelFront", "WheelBack" };
 		for (int i = 0; i < 4; i++)
 		{
-			wheels[i] = Child(car, names[i], typeof(WheelCollider)).GetComponent<WheelCollider>();
+			wheels[i] = RaceChild(car, names[i], typeof(WheelCollider)).GetComponent<WheelCollider>();
 			wheels[i].transform.localPosition = at[i];
 			wheels[i].radius = 0.4f;
 		}
@@ -105,7 +105,7 @@ public static partial class Levels
 		driver.gearSpeed = new[] { 10, 20, 30 };
 		driver.DriveType = MirarixDriver.eDriveType.Manual;
 		// The driver figure: its clips follow the handle and accelerator (MirarixAnimator).
-		var anim = Child(car, "char_anim", typeof(Animation)).GetComponent<Animation>();
+		var anim = RaceChild(car, "char_anim", typeof(Animation)).GetComponent<Animation>();
 		anim.clips = Array.ConvertAll(new[] { "Accel", "Accel_back", "Brake", "Brake_back", "Left", "Left_back", "Right", "Right_back" },
 			n => new ClipInfo { name = n, length = 0.5f });
 		car.AddComponent<MirarixAnimator>();
@@ -116,57 +116,57 @@ public static partial class Levels
 	}
 
 	/// <summary>A course level: RaceCourse (road, wall on the right, start, goal at the end of the road),
-	/// the waypoints every 50 units and the item patterns. Its name ends in the course number.</summary>
-	static GameObject Course(string name, float length, int pattern)
+	/// the waypoints spaced evenly up to the goal and the item patterns. Its name ends in the course number.</summary>
+	static GameObject RaceCourseRoots(string name, float length, int pattern)
 	{
-		var course = Inactive(name, typeof(RaceCourse));
+		var course = RaceInactive(name, typeof(RaceCourse));
 		var rc = course.GetComponent<RaceCourse>();
-		var road = Child(course, "Road", typeof(BoxCollider));
-		Box(road, new Vector3(0f, -0.5f, length / 2f), new Vector3(RoadWidth, 1f, length + 40f));
-		var wall = Child(course, "Wall", typeof(BoxCollider));
+		var road = RaceChild(course, "Road", typeof(BoxCollider));
+		RaceBox(road, new Vector3(0f, -0.5f, length / 2f), new Vector3(RaceRoadWidth, 1f, length + 40f));
+		var wall = RaceChild(course, "Wall", typeof(BoxCollider));
 		wall.layer = LayerMask.NameToLayer("Wall");
-		Box(wall, new Vector3(RoadWidth / 2f + 0.5f, 1f, length / 2f), new Vector3(1f, 2f, length + 40f));
-		var start = Child(course, "Start");
-		var goal = Child(course, "Goal", typeof(BoxCollider));
-		Box(goal, new Vector3(0f, 2f, length), new Vector3(RoadWidth, 4f, 1f));
+		RaceBox(wall, new Vector3(RaceRoadWidth / 2f + 0.5f, 1f, length / 2f), new Vector3(1f, 2f, length + 40f));
+		var start = RaceChild(course, "Start");
+		var goal = RaceChild(course, "Goal", typeof(BoxCollider));
+		RaceBox(goal, new Vector3(0f, 2f, length), new Vector3(RaceRoadWidth, 4f, 1f));
 		goal.GetComponent<BoxCollider>().isTrigger = true;
 		rc.road = road.transform;
 		rc.wall = wall.transform;
 		rc.startPoint = start.transform;
 		rc.goalPoint = goal.GetComponent<Collider>();
 
-		var waypoints = Inactive("Waypoints");
+		var waypoints = RaceInactive("Waypoints");
 		int count = (int)(length / 50f);
 		for (int i = 1; i <= count; i++)
 		{
-			var wp = Child(waypoints, "Waypoint_" + i, typeof(MeshRenderer), typeof(BoxCollider), typeof(AIWaypoint));
+			var wp = RaceChild(waypoints, "Waypoint_" + i, typeof(MeshRenderer), typeof(BoxCollider), typeof(AIWaypoint));
 			wp.GetComponent<AIWaypoint>().useTrigger = true;
-			Box(wp, Vector3.zero, new Vector3(RoadWidth, 4f, 1f));
+			RaceBox(wp, Vector3.zero, new Vector3(RaceRoadWidth, 4f, 1f));
 			wp.transform.localPosition = new Vector3(0f, 2f, i * length / (count + 1));
 		}
 
-		var items = Inactive("ItemManager", typeof(ItemManager));
+		var items = RaceInactive("ItemManager", typeof(ItemManager));
 		items.GetComponent<ItemManager>().pattern = pattern;
 		for (int p = 0; p < 2; p++)
 		{
-			var folder = Child(items, "Pattern" + p).transform;
+			var folder = RaceChild(items, "Pattern" + p).transform;
 			float z = 30f + 10f * p;
-			Item<ItemCoin>(folder, "GEM", z, 0f, "itemget_gem").addTime = 1f;
-			Item<ItemCoin>(folder, "GEM", z + 5f, 0f, "itemget_gem").addTime = 1f;
-			var dbl = Item<ItemDouble>(folder, "DOUBLE", z + 25f, 0f, "itemget_double");
+			RaceItem<ItemCoin>(folder, "GEM", z, 0f, "itemget_gem").addTime = 1f;
+			RaceItem<ItemCoin>(folder, "GEM", z + 5f, 0f, "itemget_gem").addTime = 1f;
+			var dbl = RaceItem<ItemDouble>(folder, "DOUBLE", z + 25f, 0f, "itemget_double");
 			dbl.scale = 2f;
 			dbl.time = 5f;
-			Item<ItemCoin>(folder, "GEM", z + 35f, 0f, "itemget_gem").addTime = 1f;
-			var magnet = Item<ItemMagnet>(folder, "MAGNET", z + 55f, 0f, "itemget_magnet");
+			RaceItem<ItemCoin>(folder, "GEM", z + 35f, 0f, "itemget_gem").addTime = 1f;
+			var magnet = RaceItem<ItemMagnet>(folder, "MAGNET", z + 55f, 0f, "itemget_magnet");
 			magnet.range = 6f;
 			magnet.speed = 20f;
 			magnet.time = 3f;
-			Item<ItemCoin>(folder, "GEM", z + 75f, -4f, "itemget_gem").addTime = 1f;
-			Item<ItemCoin>(folder, "GEM", z + 75f, 4f, "itemget_gem").addTime = 1f;
-			Item<ItemBomb>(folder, "BOMB", z + 100f, 0f, "itemget_bomb").range = 15f;
-			Item<ItemCoin>(folder, "GEM", z + 110f, -7f, "itemget_gem").addTime = 1f;
-			Item<ItemCoin>(folder, "GEM", z + 110f, 7f, "itemget_gem").addTime = 1f;
-			Item<ItemCoin>(folder, "GEM", z + 110f, -9f, "itemget_gem").addTime = 1f;
+			RaceItem<ItemCoin>(folder, "GEM", z + 75f, -4f, "itemget_gem").addTime = 1f;
+			RaceItem<ItemCoin>(folder, "GEM", z + 75f, 4f, "itemget_gem").addTime = 1f;
+			RaceItem<ItemBomb>(folder, "BOMB", z + 100f, 0f, "itemget_bomb").range = 15f;
+			RaceItem<ItemCoin>(folder, "GEM", z + 110f, -7f, "itemget_gem").addTime = 1f;
+			RaceItem<ItemCoin>(folder, "GEM", z + 110f, 7f, "itemget_gem").addTime = 1f;
+			RaceItem<ItemCoin>(folder, "GEM", z + 110f, -9f, "itemget_gem").addTime = 1f;
 		}
 
 		course.SetActive(true);
@@ -177,14 +177,14 @@ public static partial class Levels
 
 	/// <summary>An item: the script with a kinematic Rigidbody and a renderer on the object, its trigger on the child
 	/// "Collider" tagged "Item" (the magnet gathers such children).</summary>
-	static T Item<T>(Transform folder, string name, float z, float x, string se) where T : MirarixItem
+	static T RaceItem<T>(Transform folder, string name, float z, float x, string se) where T : MirarixItem
 	{
 		var go = new GameObject(name);
 		go.transform.SetParent(folder, false);
 		go.transform.localPosition = new Vector3(x, 1f, z);
 		go.AddComponent<Rigidbody>().isKinematic = true;
 		go.AddComponent<MeshRenderer>();
-		var col = Child(go, "Collider", typeof(SphereCollider));
+		var col = RaceChild(go, "Collider", typeof(SphereCollider));
 		col.tag = "Item";
 		col.GetComponent<SphereCollider>().isTrigger = true;
 		var item = go.AddComponent<T>();
@@ -195,14 +195,14 @@ public static partial class Levels
 		return item;
 	}
 
-	static void Box(GameObject go, Vector3 center, Vector3 size)
+	static void RaceBox(GameObject go, Vector3 center, Vector3 size)
 	{
 		go.transform.localPosition = center;
 		go.GetComponent<BoxCollider>().size = size;
 	}
 
 	/// <summary>A root built inactive, so its scripts wake once their fields are set (as in a scene).</summary>
-	static GameObject Inactive(string name, params Type[] scripts)
+	static GameObject RaceInactive(string name, params Type[] scripts)
 	{
 		var go = new GameObject(name);
 		go.SetActive(false);
@@ -210,7 +210,7 @@ public static partial class Levels
 		return go;
 	}
 
-	static GameObject Child(GameObject parent, string name, params Type[] scripts)
+	static GameObject RaceChild(GameObject parent, string name, params Type[] scripts)
 	{
 		var go = new GameObject(name);
 		go.transform.SetParent(parent.transform, false);

@@ -247,9 +247,9 @@ public class RaceTests
 			var rm = Object.FindObjectOfType<RaceManager>();
 			var p = Started(game);
 			// Two parked CPU cars beside the road, both still heading for the first waypoint (z 42).
-			var near = Levels.Car("Near", RaceCar.Type.CPU);
+			var near = Levels.RaceCarRoot("Near", RaceCar.Type.CPU);
 			near.transform.position = new Vector3(-6f, 0f, 30f);
-			var far = Levels.Car("Far", RaceCar.Type.CPU);
+			var far = Levels.RaceCarRoot("Far", RaceCar.Type.CPU);
 			far.transform.position = new Vector3(-6f, 0f, 100f);
 			near.SetActive(true);
 			far.SetActive(true);
