@@ -53,7 +53,8 @@ public class RaceTests
 	[Fact]
 	public void SoloRaceCountsDownDrivesToTheGoalAndSavesTheClear()
 	{
-		using (var game = ToRace(2, 2))
+		const int before = 450000;
+		using (var game = ToRace(2, 2, g => GameManager.I.GameData.User.TotalScore = before))
 		{
 			var rm = Object.FindObjectOfType<RaceManager>();
 			game.RunUntil(() => Shown("ON_G_1/on_g_countdown_num_dtext") != null, 30f);
@@ -89,14 +90,16 @@ public class RaceTests
 			float remain = p.TimeRemain;
 			Assert.True(remain > 30f);
 			Assert.Equal("", Shown("ON_G_1/on_g_cleared"));
-			game.RunUntil(() => Shown("OF_5/of5_ok_btn") != null && Shown("OF_5/of5_score") == TimeBonus(remain).ToString("#,0"), 10f);
+			// The total counts up from the saved total by the time bonus.
+			game.RunUntil(() => Shown("OF_5/of5_score") == before.ToString("#,0"), 10f);
+			game.RunUntil(() => Shown("OF_5/of5_score") == (before + TimeBonus(remain)).ToString("#,0"), 10f);
 			Assert.Equal(TimeBonus(remain).ToString("#,0"), Shown("OF_5/of5_timebonus"));
 			Assert.Null(Shown("ON_G_1"));
 
 			Assert.True(pumpkin.SwfHost.Press("of5_ok_btn"));
 			game.RunUntil(() => Application.loadedLevelName == "HomeMenu" && !GameManager.I.isChangingScene, 30f);
 			var user = GameManager.I.GameData.User;
-			Assert.Equal(TimeBonus(remain), user.TotalScore);
+			Assert.Equal(before + TimeBonus(remain), user.TotalScore);
 			Assert.True(user.IsAvailableCourse(4));
 			Assert.False(user.IsAvailableCourse(5));
 			Assert.True(user.IsAvailableCar(5));   // Bridge Beam: clear course 3
@@ -104,10 +107,12 @@ public class RaceTests
 			Assert.False(user.IsAvailableCar(13)); // Slow Lantern: 180 s on a course
 			Assert.True(user.IsAvailableCar(14));  // Gem Keeper: every gem taken (on a stage-clear goal)
 			Assert.False(user.IsAvailableCar(15)); // Pure Line: no gem taken
+			Assert.True(user.IsAvailableCar(18));  // Score Blaze: total 500,000, the highest total reached
+			Assert.False(user.IsAvailableCar(17)); // Score Glint (100,000): only the last matching total counts
 
 			user.TotalScore = 0;
 			Assert.True(GameManager.I.LoadGameSaveData(0));
-			Assert.Equal(TimeBonus(remain), GameManager.I.GameData.User.TotalScore);
+			Assert.Equal(before + TimeBonus(remain), GameManager.I.GameData.User.TotalScore);
 			Assert.True(GameManager.I.GameData.User.IsAvailableCourse(4));
 			Assert.Empty(Debug.Exceptions);
 		}
