@@ -386,7 +386,9 @@ namespace UnityEngine
 		/// <summary>Destroys every object and forgets all state (for a fresh start in one process).</summary>
 		public static void Reset()
 		{
-			foreach (var r in Roots().ToList()) DestroyNow(r);
+			// Again while OnDestroy handlers make new objects (an instance getter called there), so none outlives the reset.
+			for (var roots = Roots().ToList(); roots.Count > 0; roots = Roots().ToList())
+				foreach (var r in roots) DestroyNow(r);
 			s_objects.Clear(); s_behaviours.Clear(); s_coroutines.Clear(); s_destroy.Clear();
 			s_pendingLevel = null;
 			Time.Reset();
