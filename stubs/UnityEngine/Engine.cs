@@ -393,6 +393,7 @@ namespace UnityEngine
 			Input.Reset();
 			Application.Reset();
 			PlayerPrefs.DeleteAll();
+			Debug.Exceptions.Clear();
 		}
 	}
 }
