@@ -64,6 +64,7 @@ public static class Host
 			case "wait": Run(a.Length > 1 ? F(a[1]) : 1f); break;
 			case "tap": Input.Tap(new Vector2(F(a[1]), F(a[2]))); Run(0.1f); break;
 			case "tilt": Input.acceleration = new Vector3(F(a[1]), F(a[2]), a.Length > 3 ? F(a[3]) : 0f); break;
+			case "hand": Leap.Controller.SetHands(Enumerable.Range(0, (a.Length - 1) / 4).Select(i => { var p = new Leap.Vector(F(a[4 * i + 2]), F(a[4 * i + 3]), F(a[4 * i + 4])); return new Leap.Hand(int.Parse(a[4 * i + 1]), p, p); }).ToArray()); break;
 			case "key": Input.Press((KeyCode)Enum.Parse(typeof(KeyCode), a[1], true)); Engine.Step(); break;
 			case "type": TouchScreenKeyboard.Type(line.Trim().Length > 4 ? line.Trim().Substring(5) : ""); break;
 			case "gui": GUI.Press(line.Trim().Length > 3 ? line.Trim().Substring(4) : ""); Engine.Step(); break;

@@ -93,5 +93,12 @@ public class LeapCursor : MonoBehaviour
 				}
 			}
 		}
+		// Tells the listeners when the user's finger comes into or leaves the tracked area.
+		if (UserEngaged != _isEngaged)
+		{
+			_isEngaged = UserEngaged;
+			Action notify = _isEngaged ? OnUserEngage : OnUserDisengage;
+			if (notify != null) notify();
+		}
 	}
 }

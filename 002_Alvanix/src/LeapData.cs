@@ -35,6 +35,9 @@ public class LeapData : MonoBehaviour
 		hands = new Leap.HandList();
 		frame = controller.Frame();
 		Debug.Log(frame.Hands.Count);
+		_previousFrame = _currentFrame;
+		_currentFrame = frame;
+		RaiseHandEvents();
 		
 		// 手が無い時はエフェクトを消す
 		if (frame.Hands.Count == 0)
@@ -48,6 +51,44 @@ public class LeapData : MonoBehaviour
 			return;
 		}
 		hands = frame.Hands;
+	}
+	
+	// Compares this frame's hands with the previous frame's by Id: new hands are found, missing ones
+	// lost, and a change in a hand's finger count adds or loses that many fingers.
+	private void RaiseHandEvents()
+	{
+		if (_previousFrame != null)
+		{
+			foreach (Leap.Hand old in _previousFrame.Hands)
+			{
+				if (FindHand(_currentFrame, old.Id) == null && OnHandLost != null) OnHandLost(old);
+			}
+		}
+		foreach (Leap.Hand hand in _currentFrame.Hands)
+		{
+			_hand = _previousFrame != null ? FindHand(_previousFrame, hand.Id) : null;
+			if (_hand == null)
+			{
+				if (OnHandFound != null) OnHandFound(hand);
+			}
+			else if (hand.Fingers.Count > _hand.Fingers.Count && OnFingersAdded != null)
+			{
+				OnFingersAdded(hand, hand.Fingers.Count - _hand.Fingers.Count);
+			}
+			else if (hand.Fingers.Count < _hand.Fingers.Count && OnFingersLost != null)
+			{
+				OnFingersLost(hand, _hand.Fingers.Count - hand.Fingers.Count);
+			}
+		}
+	}
+	
+	private static Leap.Hand FindHand(Leap.Frame f, int id)
+	{
+		foreach (Leap.Hand h in f.Hands)
+		{
+			if (h.Id == id) return h;
+		}
+		return null;
 	}
 	
 	public static Vector3 ToUnity(Leap.Vector vector, bool scaled)

@@ -3,8 +3,7 @@ using System.Collections.Generic;
 
 
 /// <summary>
-/// Unity components cannot be created with new; this getter does not return a usable component
-/// through Add/GetComponent.
+/// Updates the registered rIExAnime every frame; Instance puts the manager on its own GameObject.
 /// </summary>
 public class rAnimationManager : MonoBehaviour
 {
@@ -15,16 +14,13 @@ public class rAnimationManager : MonoBehaviour
 		{
 			if (!_instance)
 			{
-				_instance = new rAnimationManager();
+				_instance = new GameObject("rAnimationManager").AddComponent<rAnimationManager>();
 			}
 
 			return _instance;
 		}
 	}
 
-	/// <summary>
-	/// The registered list is not read anywhere in this class.
-	/// </summary>
 	private List<rIExAnime> _animeList = new List<rIExAnime>();
 
 
@@ -43,6 +39,10 @@ public class rAnimationManager : MonoBehaviour
 	// Update is called once per frame
 	void Update()
 	{
+		foreach (rIExAnime anime in _animeList.ToArray())
+		{
+			anime.UpdateAnime();
+		}
 	}
 
 	public bool Regist(rIExAnime anime)

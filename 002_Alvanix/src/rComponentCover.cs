@@ -6,8 +6,8 @@ public class rComponentCover<T> where T : Component {
 
 	public void Init( Transform[] parents, Transform exclude ) {
 
+		_components.Clear();
 		if( parents == null ) {
-			_components.Clear();
 
 			T cmp;
 			var list = UnityEngine.Object.FindObjectsOfType( typeof(T) );

@@ -15,6 +15,7 @@ public class riTween : MonoBehaviour {
 	private Hashtable[]		_hashes;
 	private int				_index;
 	private string			_onCompleteFunc;
+	private GameObject		_onCompleteTarget;
 	private iTweenDelegater	_itween;
 
 	//==================================================
@@ -46,10 +47,9 @@ public class riTween : MonoBehaviour {
 
 	private void iTweenNextOnFinish() {
 		if(_onCompleteFunc!=null) {
-			GameObject target = null;
-			// _index is one past the hashtable just finished, since Awake sets it to 1 after hash
-			// 0 is started; a missing oncompletetarget falls back to this object.
-			if(_hashes!=null && _index<=_hashes.Length) { target = _hashes[_index-1]["oncompletetarget"] as GameObject; }
+			// The finished hashtable's oncompletetarget, kept by CreateHash; a missing one falls
+			// back to this object.
+			GameObject target = _onCompleteTarget;
 			if(target==null) { target = gameObject; }
 			target.SendMessage(_onCompleteFunc);
 		}
@@ -74,12 +74,14 @@ public class riTween : MonoBehaviour {
 		return tween;
 	}
 	private Hashtable CreateHash(Hashtable hash, string oncomplete) {
-		// The caller's hashtable is changed in place: its oncomplete name is kept in
-		// _onCompleteFunc and replaced by the chaining callback.
+		// The caller's hashtable is changed in place: its oncomplete name and target are kept in
+		// _onCompleteFunc and _onCompleteTarget and replaced by the chaining callback on this object.
 		object complete = hash["oncomplete"];
-		if(complete!=null) { _onCompleteFunc = complete.ToString(); }
+		_onCompleteFunc = (complete!=null) ? complete.ToString() : null;
+		_onCompleteTarget = hash["oncompletetarget"] as GameObject;
 		hash.Remove("oncomplete");
 		hash.Add("oncomplete", oncomplete);
+		hash["oncompletetarget"] = gameObject;
 		
 		return hash;
 	}

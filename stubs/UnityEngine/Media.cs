@@ -406,7 +406,8 @@ namespace UnityEngine
 		public int samples { get { return (int)(_length * frequency); } }
 		public int channels { get { return 1; } }
 		public int frequency { get { return 44100; } }
-		public bool isReadyToPlay { get { return true; } }
+		internal Func<bool> _ready;
+		public bool isReadyToPlay { get { return _ready == null || _ready(); } }
 		float[] _data;
 		public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool _3D, bool stream) { return new AudioClip { name = name, _length = (float)lengthSamples / frequency }; }
 		public bool SetData(float[] data, int offset) { _data = data; return true; }
