@@ -88,4 +88,271 @@ public class ExtrasTests
 			Assert.DoesNotContain(Object.FindObjectsOfType<Transform>(), t => t.name == "Ball(Clone)");
 		}
 	}
+
+	static GameObject R(string name) { return new GameObject(name, typeof(MeshRenderer)); }
+
+	static void Near(Vector3 expected, Vector3 actual)
+	{
+		Assert.True((expected - actual).magnitude < 1e-3f, "expected " + expected + " got " + actual);
+	}
+
+	/// <summary>Attaches each effect, lamp, camera and decoration script, runs frames and checks what its code changes.</summary>
+	[Fact]
+	public void EffectAndCameraScriptsChangeWhatTheyDrive()
+	{
+		using (var game = new Game())
+		{
+			Debug.Exceptions.Clear();
+			var cam = new GameObject("Main Camera", typeof(Camera));
+			cam.tag = "MainCamera";
+			cam.transform.position = new Vector3(0f, 0f, -10f);
+			var toCam = new Vector3(0f, 0f, -1f);
+
+			// Race body glow: scrolled lamps, billboard glows, body and tyres turned by Rot.
+			var body = new GameObject("body").AddComponent<FV2Illumination>();
+			body.Illum_Body_A = R("A"); body.Illum_Body_A_L = R("AL"); body.Illum_Body_A_R = R("AR"); body.Illum_Body_B = R("B");
+			body.Grow_Blake = R("Blake"); body.Grow_Autoblake_L = R("BlakeL"); body.Grow_Autoblake_R = R("BlakeR");
+			body.Rot_Tire_L = R("TireL"); body.Rot_Tire_R = R("TireR"); body.Rot_Body = R("Rot");
+			body.Player_Camera = cam.transform;
+			body.Driving_Speed = 100f;
+			body.Rot = 30f;
+			// Jump glow: speed from fv2_anim_speed, brake glows on the x/z/c keys.
+			var jump = new GameObject("jump_body").AddComponent<FV2Illumination_jump>();
+			jump.gameObject.AddComponent<fv2_anim_speed>().anim_speed = 200f;
+			jump.Illum_Body_A = R("JA"); jump.Illum_Body_B = R("JB"); jump.Illum_Door_B = R("JDoor");
+			jump.Grow_Blake = R("JBlake"); jump.Grow_Autoblake_L = R("JBlakeL"); jump.Grow_Autoblake_R = R("JBlakeR");
+			jump.Player_Camera = cam.transform;
+			var garage = new GameObject("garage_body").AddComponent<FV2Illumination_Garage>();
+			garage.Illum_Body_A = R("GA"); garage.Illum_Body_B = R("GB"); garage.Illum_Body_B2 = R("GB2");
+			garage.Driving_Speed = 50f;
+			Input.SetKey(KeyCode.X, true);
+			Frames(2);
+			Assert.Equal(30f, body.Rot_Body.transform.localEulerAngles.z, 3);
+			Assert.Equal(30f, body.Rot_Tire_R.transform.localEulerAngles.z, 3);
+			Near(toCam, body.Grow_Autoblake_L.transform.forward);
+			Near(toCam, jump.Grow_Blake.transform.forward);
+			float a = body.Illum_Body_A.renderer.material.mainTextureOffset.x;
+			Assert.True(a > 0f && a < 1f);
+			Assert.Equal(a, body.Illum_Body_A_R.renderer.material.mainTextureOffset.x);
+			Assert.Equal(a, body.Illum_Body_B.renderer.material.mainTextureOffset.x);
+			// The jump copy reads its speed after scrolling: frame 1 at speed 0 (rate Min_val 0), frame 2 at 200 (rate 2).
+			Assert.Equal(-2f * Engine.FrameTime, jump.Illum_Body_A.renderer.material.mainTextureOffset.x, 5);
+			Assert.Equal(-2f * Engine.FrameTime, jump.Illum_Door_B.renderer.material.mainTextureOffset.x, 5);
+			Assert.True(jump.Grow_Blake.renderer.enabled);
+			Assert.False(jump.Grow_Autoblake_L.renderer.enabled || jump.Grow_Autoblake_R.renderer.enabled);
+			Assert.Equal(garage.Illum_Body_B.renderer.material.mainTextureOffset, garage.Illum_Body_B2.renderer.material.mainTextureOffset);
+			Assert.NotEqual(0f, garage.Illum_Body_A.renderer.material.mainTextureOffset.x);
+			Input.SetKey(KeyCode.X, false);
+			body.OnOffTailLamp(false);
+			body.OnOffRightLamp(false);
+			body.OnOffLeftLamp(true);
+			Frames(1);
+			Assert.False(jump.Grow_Blake.renderer.enabled);
+			Assert.False(body.Grow_Blake.renderer.enabled || body.Grow_Autoblake_R.renderer.enabled);
+			Assert.True(body.Grow_Autoblake_L.renderer.enabled);
+
+			// Gems spin and glows face the camera only while seen.
+			var gem = R("Gem").AddComponent<Gem_Roll>();
+			gem.gem_rot = new Vector3(0f, 90f, 0f);
+			var glow = R("Glow");
+			glow.transform.position = new Vector3(0f, 0f, 5f);
+			glow.AddComponent<Gem_glow_billboard>();
+			var looker = new GameObject("Looker");
+			looker.transform.position = new Vector3(0f, 0f, 5f);
+			looker.AddComponent<LookatCamera>();
+			var kit = new GameObject("Kit").AddComponent<SpicyPixel.ConcurrencyKitRotateObject>();
+			Frames(30);
+			Assert.Equal(Quaternion.identity, gem.transform.rotation);
+			Assert.Equal(Quaternion.identity, glow.transform.rotation);
+			Near(toCam, looker.transform.forward);
+			Assert.Equal(360f - 1f, kit.transform.eulerAngles.y, 2);
+			gem.SendMessage("OnBecameVisible");
+			glow.SendMessage("OnBecameVisible");
+			Frames(30);
+			Assert.Equal(45f, gem.transform.eulerAngles.y, 2);
+			Near(toCam, glow.transform.forward);
+			gem.SendMessage("OnBecameInvisible");
+			Frames(30);
+			Assert.Equal(45f, gem.transform.eulerAngles.y, 2);
+
+			// Captions, drawn by OnGUI and switched by animation events.
+			var text1 = new GameObject("Text1").AddComponent<Text1>();
+			new GameObject("Focus").AddComponent<Text_Focus>();
+			new GameObject("SCR").AddComponent<SCR_Text>();
+			text1.SendMessage("Text_0");
+			text1.SendMessage("Text_3");
+			Frames(1);
+			Assert.Contains("!!! COUTION !!!", GUI.Shown);
+			Assert.Contains("入り口は３カ所", GUI.Shown);
+			Assert.Contains("FOCUS YOUR ENERGY ON FV2！", GUI.Shown);
+			Assert.Contains("SMART PHONE", GUI.Shown);
+			text1.SendMessage("Text_Clean");
+			text1.SendMessage("jimaku_off");
+			Assert.False(text1.jimaku);
+			Assert.Equal("", text1.TextL + text1.TextS);
+
+			// Floating text, accelerometer flash, gauges, the icon timer.
+			var sin = new GameObject("Sin").AddComponent<Text_sin>();
+			var flash = R("Flash").AddComponent<UI_flash>();
+			Input.acceleration = new Vector3(0f, -0.6f, 0f);
+			var shakerObj = new GameObject("Shaker");
+			shakerObj.SetActive(false);
+			var shaker = shakerObj.AddComponent<ShakeManager>();
+			shaker.serverCount = 7;
+			var gauge = R("Gauge").AddComponent<tamaru>();
+			gauge.size = 3f;
+			gauge.myShaker = shaker;
+			var scrScene = new GameObject("SCR_scene");
+			scrScene.SetActive(false);
+			scrScene.AddComponent<SCR_Jump_scene>().Shake_Val = 14;
+			var scrGauge = R("SCRGauge").AddComponent<SCR_tamaru>();
+			scrGauge.root = scrScene;
+			scrGauge.size = 1.5f;
+			var simScene = new GameObject("SIM_scene");
+			simScene.SetActive(false);
+			simScene.AddComponent<SIM_Jump_scene>().Shake_Val = 21;
+			var simGauge = R("SIMGauge").AddComponent<SIM_tamaru>();
+			simGauge.root = simScene;
+			var icon = new GameObject("Icon").AddComponent<IconTime>();
+			Frames(1);
+			Assert.Equal(0.05f * Mathf.Sin(Time.time * 4), sin.transform.position.y, 5);
+			Assert.Equal(0.4f, flash.renderer.material.color.a, 4);
+			Assert.Equal(1f, gauge.transform.localScale.z, 4);
+			Assert.Equal(1f, gauge.renderer.material.mainTextureScale.y, 4);
+			Assert.Equal(1f, scrGauge.transform.localScale.z, 4);
+			Assert.Equal(1f, simGauge.transform.localScale.z, 4);
+			game.Run(29f);
+			Assert.True(icon.gameObject.activeSelf);
+			game.Run(1.1f);
+			Assert.False(icon.gameObject.activeSelf);
+
+			// Column strips: UV_Anim (internal) holds column 0 for waitOff = 3 s, then steps.
+			var uv = R("UV");
+			uv.AddComponent(typeof(Noise_anim).Assembly.GetType("UV_Anim"));
+			var noise = R("Noise").AddComponent<Noise_anim>();
+			Material m0 = new Material(), m1 = new Material(), m2 = new Material();
+			noise.materials = new[] { m0, m1, m2 };
+			Frames(1);
+			Assert.Equal(0f, uv.renderer.sharedMaterial.mainTextureOffset.x);
+			game.Run(3.15f);
+			Assert.Equal(0.25f, uv.renderer.sharedMaterial.mainTextureOffset.x);
+			noise.SendMessage("Noise30s");
+			Assert.Same(m1, noise.renderer.material);
+			noise.SendMessage("Noise90s");
+			Assert.Same(m2, noise.renderer.material);
+			noise.SendMessage("Noise90g");
+			Assert.Same(m0, noise.renderer.material);
+
+			// Garage carousel spin after its Anim_start event; debug camera-roll panel; animation stopper.
+			var roll = new GameObject("Roll").AddComponent<Garage_roll>();
+			roll.FV2 = new[] { new GameObject("c1"), new GameObject("c2"), new GameObject("c3") };
+			roll.roll_speed = 60f;
+			var panel = new GameObject("Panel").AddComponent<tw_cam_roll>();
+			panel.roll_camera = new GameObject("RollCam", typeof(Animation));
+			panel.hSliderValue1 = 2f;
+			var stop = new GameObject("Stop", typeof(Animation)).AddComponent<fv2_anim_stop>();
+			var pict = new GameObject("Pict", typeof(Animation)).AddComponent<ContrlMovie>();
+			Frames(10);
+			Assert.Equal(Quaternion.identity, roll.FV2[2].transform.rotation);
+			Assert.True(pict.animation.IsPlaying("Cut_3_jump_pict"));
+			Assert.Equal(2f, panel.roll_camera.animation["Take 001"].time);
+			Assert.Equal(0f, panel.roll_camera.animation["Take 001"].speed);
+			Assert.Contains("Illumination Simulator", GUI.Shown);
+			roll.SendMessage("Anim_start");
+			stop.SendMessage("anim_speed_0");
+			Assert.Equal(0f, stop.animation["fv2_move"].speed);
+			Frames(60);
+			Assert.Equal(60f, roll.FV2[0].transform.eulerAngles.y, 2);
+			Assert.Equal(60f, roll.FV2[2].transform.eulerAngles.y, 2);
+
+			// Start cameras by event; a trigger that cuts to its camera and one that swaps the sky, once.
+			var starter = new GameObject("Starter").AddComponent<rpcam_starer>();
+			starter.rpcam_st1 = new GameObject("st1"); starter.rpcam_st2 = new GameObject("st2"); starter.rpcam_st3 = new GameObject("st3"); starter.rpcam_st4 = new GameObject("st4");
+			starter.CountDown321 = new GameObject("321");
+			starter.rpcam_st2.SetActive(false); starter.rpcam_st3.SetActive(false); starter.rpcam_st4.SetActive(false);
+			starter.SendMessage("rpcam2");
+			starter.SendMessage("rpcam3");
+			starter.SendMessage("rpcam4");
+			Assert.True(starter.rpcam_st4.activeSelf);
+			Assert.False(starter.rpcam_st1.activeSelf || starter.rpcam_st2.activeSelf || starter.rpcam_st3.activeSelf || starter.CountDown321.activeSelf);
+			var gate = new GameObject("Gate", typeof(BoxCollider));
+			gate.transform.position = new Vector3(100f, 0f, 0f);
+			gate.collider.isTrigger = true;
+			var switcher = gate.AddComponent<rpcam_switcher>();
+			switcher.cam = new GameObject("GateCam");
+			switcher.cam.transform.position = new Vector3(100f, 0f, -10f);
+			switcher.cam.SetActive(false);
+			switcher.precam = new GameObject("PreCam");
+			switcher.Lookat = true;
+			var sky = new GameObject("Sky", typeof(BoxCollider));
+			sky.transform.position = new Vector3(100f, 0f, 0f);
+			sky.collider.isTrigger = true;
+			var changer = sky.AddComponent<rp_changesky>();
+			changer.view_on = new[] { new GameObject("night") };
+			changer.view_on[0].SetActive(false);
+			changer.view_off = new[] { new GameObject("day") };
+			var car = new GameObject("Car", typeof(BoxCollider), typeof(Rigidbody));
+			Frames(2);
+			Assert.Null(switcher.car);
+			Assert.False(changer.view_on[0].activeSelf);
+			car.transform.position = new Vector3(100f, 0f, 0f);
+			Frames(2);
+			Assert.Same(car, switcher.car);
+			Assert.True(switcher.cam.activeSelf);
+			Assert.False(switcher.precam.activeSelf);
+			Assert.False(gate.collider.isTrigger);
+			Near(new Vector3(0f, 0f, 1f), switcher.cam.transform.forward);
+			Assert.True(changer.view_on[0].activeSelf);
+			Assert.False(changer.view_off[0].activeSelf);
+
+			// Old jump cut-scene events: cuts switched, the run-back frozen for the countdown, slow motion.
+			var cut = new GameObject("fv_jump").AddComponent<fv_jump_anim>();
+			foreach (var f in typeof(fv_jump_anim).GetFields().Where(f => f.FieldType == typeof(GameObject)))
+			{
+				var o = new GameObject(f.Name, typeof(Animation));
+				o.SetActive(f.Name == "Cut1" || f.Name == "Cut2" || f.Name == "MainAnim");
+				f.SetValue(cut, o);
+			}
+			cut.SendMessage("Cut_1");
+			cut.SendMessage("Cut_3");
+			Assert.True(cut.Cut1_Level_1.activeSelf && cut.Cut3.activeSelf);
+			Assert.False(cut.Cut2.activeSelf);
+			Assert.True(cut.Cut1.animation.IsPlaying("Cut_1_run"));
+			Assert.True(cut.Cut3.animation.IsPlaying("Cut_3_4_5"));
+			cut.SendMessage("Cut_4");
+			cut.SendMessage("Cut_4_Text_3_F");
+			Assert.True(cut.Cut4_Text_3.activeSelf);
+			Assert.False(cut.Cut3.activeSelf);
+			Assert.Equal(0f, cut.Cut1.animation["Cut_4_run_back"].speed);
+			cut.SendMessage("Cut_4_0_F");
+			Assert.Equal(0f, cut.MainAnim.animation["jump_animation"].speed);
+			game.Run(10.1f);
+			Assert.Equal(1f, cut.MainAnim.animation["jump_animation"].speed);
+			Assert.Equal(1f, cut.Cut1.animation["Cut_4_run_back"].speed);
+			cut.SendMessage("SlowMotion");
+			Assert.Equal(0.1f, Time.timeScale);
+			game.Run(1.5f);
+			Assert.Equal(0.1f, Time.timeScale);
+			game.Run(0.6f);
+			Assert.Equal(1f, Time.timeScale);
+
+			// Sample and debug pieces: the iTween link, the car list, the title singleton, empty holders.
+			new GameObject("Sample").AddComponent<SampleInfo>();
+			var show = new GameObject("Show").AddComponent<ShowExample>();
+			var db = AssetBundle.CreateFromMemoryImmediate(System.IO.File.ReadAllBytes(System.IO.Path.Combine(Host.RepoRoot(), "002_Alvanix", "Bundles", "Database.unity3d"))).Load("Database") as Database;
+			typeof(ShowExample).GetField("data", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(show, db);
+			new GameObject("Empty").AddComponent<DebugMenu>().gameObject.AddComponent<Car_num_Display>().gameObject.AddComponent<Sim_Movie_Play>();
+			GUI.Press("http://itween.pixelplacement.com");
+			Frames(1);
+			Assert.Contains("http://itween.pixelplacement.com", Application.OpenedURLs);
+			Assert.All(db.Car, c => Assert.Contains(c.ToString(), GUI.Shown));
+			var title = TitleManager.instance;
+			Assert.Same(title, TitleManager.instance);
+			Application.LoadLevel("Empty");
+			Frames(1);
+			Assert.True(title);
+			Assert.Equal("TitleManager", title.name);
+			Assert.Empty(Debug.Exceptions);
+		}
+	}
 }
