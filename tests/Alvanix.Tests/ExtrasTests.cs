@@ -355,4 +355,109 @@ public class ExtrasTests
 			Assert.Empty(Debug.Exceptions);
 		}
 	}
+
+	/// <summary>The glow's u offset runs at clamp((speed-Min)/(Max-Min))*(MaxVal-MinVal)+MinVal per second, backwards, wrapped into [0,1).</summary>
+	[Theory]
+	[InlineData(110f, 0.25f)]
+	[InlineData(400f, 0.75f)]
+	[InlineData(0f, 0.75f)]
+	public void GlowOffsetRunsAtTheRateOfTheSpeed(float speed, float offset)
+	{
+		using (var game = new Game())
+		{
+			var race = new GameObject("body").AddComponent<FV2Illumination>();
+			foreach (var f in typeof(FV2Illumination).GetFields().Where(f => f.FieldType == typeof(GameObject))) f.SetValue(race, R(f.Name));
+			var garage = new GameObject("garage").AddComponent<FV2Illumination_Garage>();
+			garage.Illum_Body_A = R("GA"); garage.Illum_Body_B = R("GB"); garage.Illum_Body_B2 = R("GB2");
+			race.Min_speed = garage.Min_speed = 20f;
+			race.Min_val = garage.Min_val = 0.5f;
+			race.Max_val = garage.Max_val = 2.5f;
+			race.Driving_Speed = garage.Driving_Speed = speed;
+			game.Run(0.5f);
+			Assert.Equal(offset, race.Illum_Body_A.renderer.material.mainTextureOffset.x, 4);
+			Assert.Equal(offset, race.Illum_Body_B.renderer.material.mainTextureOffset.x, 4);
+			Assert.Equal(offset, garage.Illum_Body_A.renderer.material.mainTextureOffset.x, 4);
+			Assert.Equal(offset, garage.Illum_Body_B2.renderer.material.mainTextureOffset.x, 4);
+		}
+	}
+
+	/// <summary>The noise strip steps its column 0 → columns-1 and back at framesPerSecond, holding waitOff at 0 and waitOn at the end.</summary>
+	[Fact]
+	public void NoiseStripPingPongsWithHoldsAtTheEnds()
+	{
+		using (var game = new Game())
+		{
+			var noise = R("Noise").AddComponent<Noise_anim>();
+			noise.waitOff = 0.5f;
+			noise.waitOn = 0.3f;
+			var seen = new System.Collections.Generic.List<(float u, float at)>();
+			for (int i = 0; i < 150; i++)
+			{
+				Engine.Step();
+				float u = noise.renderer.sharedMaterial.mainTextureOffset.x;
+				if (seen.Count == 0 || seen[seen.Count - 1].u != u) seen.Add((u, Time.time));
+			}
+			Assert.Equal(new[] { 0f, 0.25f, 0.5f, 0.75f, 0.5f, 0.25f, 0f, 0.25f }, seen.Take(8).Select(x => x.u));
+			// Holds: 0.5 s + 0.1 s at column 0, 0.1 s between steps, 0.3 s + 0.1 s at the last column.
+			Assert.Equal(0.6f, seen[1].at - seen[0].at, 1);
+			Assert.Equal(0.1f, seen[2].at - seen[1].at, 1);
+			Assert.Equal(0.4f, seen[4].at - seen[3].at, 1);
+			Assert.Equal(0.6f, seen[7].at - seen[6].at, 1);
+		}
+	}
+
+	/// <summary>Boots with no name, so Loading routes to NameSet, which waits for input with the game manager running.</summary>
+	static Game ToNameSet()
+	{
+		var game = new Game("Loading");
+		game.RunUntil(() => Application.loadedLevelName == "NameSet" && !GameManager.I.isChangingScene, 60f);
+		return game;
+	}
+
+	static void Touch(TouchPhase phase, float dy)
+	{
+		Input.SetTouches(new UnityEngine.Touch { fingerId = 0, position = new Vector2(500f, 300f), deltaPosition = new Vector2(0f, dy), phase = phase });
+		Engine.Step();
+	}
+
+	/// <summary>Drag scroller: the drag moves the value, a release carries on with 0.9 friction a frame, and past an edge a
+	/// pull of Bounce (0.1) times the overshoot builds up until the value snaps back onto the edge.</summary>
+	[Fact]
+	public void SlideMonitorCarriesOnWithFrictionAndBouncesBackFromTheEdge()
+	{
+		using (var game = ToNameSet())
+		{
+			var slide = new GameObject("Slide").AddComponent<SlideMonitor>();
+			slide.Range = new Rect(-10f, 0f, 20f, 500f);
+			float rate = rGraphics.I.GetScreenFitRate().height;
+			game.Run(0.1f);
+			Touch(TouchPhase.Moved, 100f * rate);
+			Assert.Equal(100f, slide.Value.y, 3);
+			Touch(TouchPhase.Ended, 20f * rate);
+			Assert.Equal(100f, slide.Value.y, 3);
+			Input.SetTouches();
+			float[] y = new float[4];
+			for (int i = 0; i < 4; i++) { Engine.Step(); y[i] = slide.Value.y; }
+			Assert.Equal(120f, y[0], 3);
+			Assert.Equal(138f, y[1], 3);
+			Assert.Equal(0.9f * (y[1] - y[0]), y[2] - y[1], 3);
+			Assert.Equal(0.9f * (y[2] - y[1]), y[3] - y[2], 3);
+
+			// Dragged 100 past the top, released at rest.
+			Touch(TouchPhase.Moved, (600f - y[3]) * rate);
+			Assert.Equal(600f, slide.Value.y, 3);
+			Touch(TouchPhase.Ended, 0f);
+			Input.SetTouches();
+			Engine.Step();
+			Assert.Equal(600f, slide.Value.y, 3);   // pull -10, then friction: -9
+			Engine.Step();
+			Assert.Equal(591f, slide.Value.y, 3);   // pull -9 - 9.1, friction: -16.29
+			Engine.Step();
+			Assert.Equal(574.71f, slide.Value.y, 2);
+			game.RunUntil(() => slide.Value.y <= 500f, 5f);
+			Assert.Equal(500f, slide.Value.y);
+			game.Run(0.5f);
+			Assert.Equal(500f, slide.Value.y);
+		}
+	}
 }
