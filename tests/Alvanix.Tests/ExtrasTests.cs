@@ -460,4 +460,58 @@ public class ExtrasTests
 			Assert.Equal(500f, slide.Value.y);
 		}
 	}
+
+	/// <summary>MoviePlayer loads its mp3 from the downloaded files, starts it with the movie, scales and shows the screen, and
+	/// tells the end (TestMobileTexture logs it); without an mp3 the movie plays alone, at its own size when pixel-perfect.</summary>
+	[Fact]
+	public void MoviePlayerPlaysTheMovieWithItsMp3AndTellsTheEnd()
+	{
+		using (var game = new Game())
+		{
+			Debug.Exceptions.Clear();
+			System.IO.File.Copy(System.IO.Path.Combine(Host.RepoRoot(), "002_Alvanix", "Bundles", "fv2_video2.mp3"), System.IO.Path.Combine(Application.temporaryCachePath, "fv2_video2.mp3"));
+			var player = new GameObject("Movie").AddComponent<MoviePlayer>();
+			player.MovieFile = "fv2_video2.ogv";
+			player.AudioFile = "fv2_video2";
+			player.SourceType = MobileMovieTexture.FileSourceType.Temporary;
+			player.Size = new Vector2(800f, 450f);
+			player.AutoPlay = true;
+			int finished = 0;
+			player.OnFinished += m => finished++;
+			var texture = player.GetComponentInChildren<MobileMovieTexture>();
+			texture.gameObject.AddComponent<TestMobileTexture>();
+			var screen = player.GetComponentsInChildren<Transform>().First(t => t.name == "Screen");
+			Assert.False(screen.renderer.enabled);
+			var log = new System.IO.StringWriter();
+			var console = System.Console.Out;
+			System.Console.SetOut(log);
+			try
+			{
+				game.RunUntil(() => player.IsPlaying, 2f);
+				Assert.Equal("fv2_video2.ogv", texture.Path);
+				Assert.Equal("fv2_video2", texture.audio.clip.name);
+				Assert.True(texture.audio.isPlaying);
+				Assert.True(screen.renderer.enabled);
+				Assert.Equal(new Vector3(800f, 450f, 1f), screen.localScale);
+				Assert.Equal(0, finished);
+				game.RunUntil(() => finished == 1, 10f);
+				Assert.False(player.IsPlaying);
+			}
+			finally { System.Console.SetOut(console); }
+			Assert.Contains("fv2_video2.ogv has finished", log.ToString());
+
+			var silent = new GameObject("Silent").AddComponent<MoviePlayer>();
+			silent.MovieFile = "fv2_video1.ogv";
+			silent.AudioFile = "";
+			silent.PixelPerfect = true;
+			var silentTexture = silent.GetComponentInChildren<MobileMovieTexture>();
+			game.Run(0.1f);
+			Assert.False(silent.IsPlaying);
+			silent.Play();
+			Assert.True(silent.IsPlaying);
+			Assert.Null(silentTexture.audio.clip);
+			Assert.Equal(new Vector3(silentTexture.width, silentTexture.height, 1f), silent.GetComponentsInChildren<Transform>().First(t => t.name == "Screen").localScale);
+			Assert.Empty(Debug.Exceptions);
+		}
+	}
 }
