@@ -514,4 +514,60 @@ public class ExtrasTests
 			Assert.Empty(Debug.Exceptions);
 		}
 	}
+
+	/// <summary>The clips the Sound constants name, loaded from the SE and BGM bundles in the order of their IDs.</summary>
+	static AudioClip[] Clips(Game game, System.Type names, System.Type ids, bool bgm)
+	{
+		var loaders = System.Enum.GetNames(ids).Where(n => n != "Max")
+			.Select(n => (string)names.GetField(n).GetValue(null))
+			.Select(clip => clip == "" ? null : bgm ? GameManager.I.SoundManager.LoadBGM(clip) : GameManager.I.SoundManager.LoadSE(clip)).ToList();
+		game.RunUntil(() => loaders.All(l => l == null || l.IsReady || l.IsError));
+		return loaders.Select(l => l == null ? null : (AudioClip)l.File).ToArray();
+	}
+
+	/// <summary>MirarixSoundManager plays the BGM and SE of the Sound IDs at the option volumes; every non-empty Sound constant
+	/// names a clip its bundle holds.</summary>
+	[Fact]
+	public void MirarixSoundManagerPlaysTheNamedClipsAtTheOptionVolumes()
+	{
+		using (var game = ToNameSet())
+		{
+			var se = Clips(game, typeof(Sound.SE), typeof(Sound.SE.ID), false);
+			var bgm = Clips(game, typeof(Sound.BGM), typeof(Sound.BGM.ID), true);
+			Assert.Equal((int)Sound.SE.ID.Max, se.Length);
+			Assert.Equal((int)Sound.BGM.ID.Max, bgm.Length);
+			Assert.Equal(Sound.SE.Jump2, se[(int)Sound.SE.ID.Jump2].name);
+			Assert.Equal(Sound.SE.Wall, se[(int)Sound.SE.ID.Wall].name);
+			Assert.Equal(Sound.BGM.Online, bgm[(int)Sound.BGM.ID.Online].name);
+			Assert.Equal(2, se.Count(c => c == null));   // the two tutorial SEs have no clip
+			Assert.All(bgm, c => Assert.NotNull(c));
+
+			var manager = MirarixSoundManager.Instance;
+			Assert.Same(manager, MirarixSoundManager.Instance);
+			manager.SE = se;
+			manager.BGM = bgm;
+			var sources = manager.GetComponents<AudioSource>();
+			Assert.Equal(17, sources.Length);
+			GameManager.I.GameData.Option.BgmVolume = 0.25f;
+			GameManager.I.GameData.Option.SEVolume = 0.5f;
+			manager.PlayBGM((int)Sound.BGM.ID.Online);
+			manager.PlaySE((int)Sound.SE.ID.Click);
+			manager.PlaySE((int)Sound.SE.ID.Countdown3);
+			manager.PlaySE((int)Sound.SE.ID.Max);
+			game.Run(0.1f);
+			Assert.Equal(0.25f, sources[0].volume);
+			Assert.All(sources.Skip(1), s => Assert.Equal(0.5f, s.volume));
+			Assert.Equal("fv2_onlinerace", sources[0].clip.name);
+			Assert.True(sources[0].isPlaying && sources[0].loop);
+			Assert.Equal(new[] { "Click", "countdown_3" }, sources.Skip(1).Where(s => s.isPlaying).Select(s => s.clip.name));
+			manager.PlayBGM((int)Sound.BGM.ID.OnlineGoal);
+			Assert.Equal("fv2_main", sources[0].clip.name);
+			manager.StopSE();
+			manager.StopBGM();
+			Assert.DoesNotContain(sources, s => s.isPlaying || s.clip != null);
+			Application.LoadLevel("NameSet");
+			game.Run(0.2f);
+			Assert.True(manager);
+		}
+	}
 }
