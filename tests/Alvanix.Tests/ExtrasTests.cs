@@ -570,4 +570,104 @@ public class ExtrasTests
 			Assert.True(manager);
 		}
 	}
+
+	/// <summary>riTween chains: each hash's own oncomplete goes to its own target (or the mover), a hash without one sends
+	/// nothing, and the chain goes on to the end, then the component goes.</summary>
+	[Fact]
+	public void RiTweenRunsTheChainAndHandsOnEachOncomplete()
+	{
+		using (var game = new Game())
+		{
+			var mover = new GameObject("Mover").AddComponent<Arrivals>();
+			var listener = new GameObject("Listener").AddComponent<Arrivals>();
+			riTween.MoveTo(mover.gameObject,
+				iTween.Hash("position", new Vector3(10f, 0f, 0f), "time", 0.5f, "oncomplete", "First", "oncompletetarget", listener.gameObject),
+				iTween.Hash("position", new Vector3(10f, 5f, 0f), "time", 0.5f),
+				iTween.Hash("position", Vector3.zero, "time", 0.5f, "oncomplete", "Last"));
+			game.RunUntil(() => listener.Got.Count > 0, 0.6f);
+			Near(new Vector3(10f, 0f, 0f), mover.transform.position);
+			Assert.Equal(new[] { "First" }, listener.Got);
+			Assert.Empty(mover.Got);
+			game.RunUntil(() => mover.transform.position.y >= 5f, 0.6f);
+			Near(new Vector3(10f, 5f, 0f), mover.transform.position);
+			game.Run(0.1f);
+			Assert.Equal(new[] { "First" }, listener.Got);
+			Assert.Empty(mover.Got);
+			game.Run(0.5f);
+			Near(Vector3.zero, mover.transform.position);
+			Assert.Equal(new[] { "Last" }, mover.Got);
+			Assert.Null(mover.GetComponent<riTween>());
+
+			riTween.MoveBy(mover.gameObject, iTween.Hash("amount", new Vector3(0f, 0f, 3f), "time", 0.2f), iTween.Hash("amount", new Vector3(0f, 0f, 3f), "time", 0.2f));
+			riTween.Tween(iTween.MoveTo, listener.gameObject, iTween.Hash("x", 4f, "time", 0.2f, "oncomplete", "Last", "oncompletetarget", mover.gameObject));
+			game.Run(0.5f);
+			Near(new Vector3(0f, 0f, 6f), mover.transform.position);
+			Assert.Equal(4f, listener.transform.position.x, 3);
+			Assert.Equal(new[] { "Last", "Last" }, mover.Got);
+			Assert.Null(listener.GetComponent<riTween>());
+		}
+	}
+
+	public class Arrivals : MonoBehaviour
+	{
+		public readonly System.Collections.Generic.List<string> Got = new System.Collections.Generic.List<string>();
+		void First() { Got.Add("First"); }
+		void Last() { Got.Add("Last"); }
+	}
+
+	class CountingAnime : rIExAnime
+	{
+		public int Updates;
+		public void OnCall() { }
+		public bool PlayAnime() { return true; }
+		public bool StopAnime() { return true; }
+		public bool UpdateAnime() { Updates++; return true; }
+	}
+
+	/// <summary>rAnimationManager updates what is registered each frame until it is removed; rComponentCover hides the active
+	/// components it collected (all but the excluded root, or those under the given parents, fresh on each Init) and shows
+	/// them again; a button's flags are cleared when it is enabled again.</summary>
+	[Fact]
+	public void LibraryPiecesUpdateCoverAndClearWhenCalled()
+	{
+		using (var game = new Game())
+		{
+			var manager = rAnimationManager.Instance;
+			Assert.Same(manager, rAnimationManager.Instance);
+			Assert.True(manager.gameObject);
+			var anime = new CountingAnime();
+			Assert.True(manager.Regist(anime));
+			Frames(3);
+			Assert.True(manager.Remove(anime));
+			Assert.False(manager.Remove(anime));
+			Frames(2);
+			Assert.Equal(3, anime.Updates);
+
+			GameObject a = R("a"), b = R("b"), c = R("c");
+			GameObject rootA = new GameObject("RootA"), rootB = new GameObject("RootB"), rootC = new GameObject("RootC");
+			a.transform.parent = rootA.transform;
+			b.transform.parent = rootB.transform;
+			c.transform.parent = rootC.transform;
+			var cover = new rComponentCover<MeshRenderer>();
+			cover.Init(null, rootC.transform);
+			cover.Start();
+			Assert.False(a.activeSelf || b.activeSelf);
+			Assert.True(c.activeSelf);
+			cover.Finish();
+			Assert.True(a.activeSelf && b.activeSelf);
+			cover.Init(new[] { rootA.transform }, null);
+			cover.Init(new[] { rootB.transform, rootC.transform }, rootC.transform);
+			cover.Start();
+			Assert.True(a.activeSelf && c.activeSelf);
+			Assert.False(b.activeSelf);
+			cover.Finish();
+			Assert.True(b.activeSelf);
+
+			var button = new GameObject("Button").AddComponent<rButton>();
+			button.push = button.hold = button.release = button.drop = true;
+			button.gameObject.SetActive(false);
+			button.gameObject.SetActive(true);
+			Assert.False(button.push || button.hold || button.release || button.drop);
+		}
+	}
 }
