@@ -670,4 +670,50 @@ public class ExtrasTests
 			Assert.False(button.push || button.hold || button.release || button.drop);
 		}
 	}
+
+	/// <summary>Scripts that show what the servers give: the goal camera cuts in once the server's race time has passed
+	/// (race start + RaceTimeLimit), and TopUser shows "????" and the default icon until the ranking names the top player,
+	/// then that player's name and downloaded icon.</summary>
+	[Fact]
+	public void GoalCameraAndTopUserFollowTheServers()
+	{
+		using (var game = ToNameSet())
+		{
+			Debug.Exceptions.Clear();
+			ServerProcess.TimeServerContact.I.SyncrGetServerTimes();
+			var goal = new GameObject("Goal").AddComponent<rpcam_goal>();
+			goal.goal_cam = new GameObject("GoalCam", typeof(Animation));
+			goal.goal_cam.SetActive(false);
+			goal.precam = new GameObject("PreCam");
+			game.Run(0.2f);
+			Assert.False(goal.goal_cam.activeSelf);
+			Assert.True(goal.precam.activeSelf);
+			Game.ServerSettings["GAMESERVER_RACE_START"] = "-1";
+			try { ServerProcess.TimeServerContact.I.SyncrGetServerTimes(); }
+			finally { Game.ServerSettings.Remove("GAMESERVER_RACE_START"); }
+			game.Run(0.1f);
+			Assert.True(goal.goal_cam.activeSelf);
+			Assert.False(goal.precam.activeSelf);
+			Assert.True(goal.goal_cam.animation.IsPlaying("rpcam_goal"));
+
+			var name = new GameObject("Name").AddComponent<TextMesh>();
+			var icon = R("User_icon");
+			new GameObject("TopUser").AddComponent<TopUser>();
+			game.Run(0.2f);
+			Assert.Equal("????", name.text);
+			var placeholder = icon.renderer.material.mainTexture;   // default_icon/i05: art this repository lacks
+			Assert.Equal("Unlit/Texture", icon.renderer.material.shader.name);
+
+			var fv2 = Object.FindObjectOfType<FV2>();
+			fv2.Register("Topper");
+			game.RunUntil(fv2.GetAccessEnd);
+			Assert.True(fv2.sendOnlineRecord(1));
+			fv2.GetTotalRanking();
+			game.RunUntil(() => name.text != "????", 5f);
+			Assert.Equal(fv2.GetTotalRankData(1).nickname, name.text);
+			Assert.NotSame(placeholder, icon.renderer.material.mainTexture);
+			Assert.NotEmpty(((Texture2D)icon.renderer.material.mainTexture).EncodedBytes);
+			Assert.Empty(Debug.Exceptions);
+		}
+	}
 }
