@@ -688,7 +688,7 @@ public class ExtrasTests
 			game.Run(0.2f);
 			Assert.False(goal.goal_cam.activeSelf);
 			Assert.True(goal.precam.activeSelf);
-			Game.ServerSettings["GAMESERVER_RACE_START"] = "-1";
+			Game.ServerSettings["GAMESERVER_RACE_START"] = (-1 - GameManager.I.GameData.System.RaceTimeLimit / 1000).ToString();
 			try { ServerProcess.TimeServerContact.I.SyncrGetServerTimes(); }
 			finally { Game.ServerSettings.Remove("GAMESERVER_RACE_START"); }
 			game.Run(0.1f);
