@@ -16,8 +16,11 @@ public static partial class Levels
 			var garage = Root("Garage", typeof(Garage_3));
 			var home = Root("Home", typeof(SlideMonitor), typeof(Home_3));
 			var setting = new GameObject("Setting");
-			new GameObject("Barcode", typeof(MeshRenderer)).transform.parent = setting.transform;
-			setting.AddComponent<SetMenu_4>();
+			setting.transform.parent = new GameObject("SettingMenu").transform;
+			var barcode = new GameObject("Barcode", typeof(MeshRenderer));
+			barcode.renderer.enabled = false;
+			barcode.transform.parent = setting.transform;
+			setting.AddComponent<SetMenu_4>().icon = Resources.Load("Prefabs/icon") as GameObject;
 			var carousel = new GameObject("Carousel");
 			carousel.SetActive(false);
 			var change = carousel.AddComponent<Change_fv2>();
