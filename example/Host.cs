@@ -63,6 +63,7 @@ public static class Host
 			case "quit": return false;
 			case "wait": Run(a.Length > 1 ? F(a[1]) : 1f); break;
 			case "tap": Input.Tap(new Vector2(F(a[1]), F(a[2]))); Run(0.1f); break;
+			case "hold": Hold(new Vector2(F(a[1]), F(a[2])), a.Length > 3 ? F(a[3]) : 0.5f); break;
 			case "tilt": Input.acceleration = new Vector3(F(a[1]), F(a[2]), a.Length > 3 ? F(a[3]) : 0f); break;
 			case "key": Input.Press((KeyCode)Enum.Parse(typeof(KeyCode), a[1], true)); Engine.Step(); break;
 			case "type": TouchScreenKeyboard.Type(line.Trim().Length > 4 ? line.Trim().Substring(5) : ""); break;
@@ -75,6 +76,18 @@ public static class Host
 			default: Console.WriteLine("unknown command: " + a[0]); break;
 		}
 		return true;
+	}
+
+	/// <summary>A finger touches at p, stays for the given seconds and lifts.</summary>
+	static void Hold(Vector2 p, float seconds)
+	{
+		Input.SetTouches(new Touch { fingerId = 0, position = p, phase = TouchPhase.Began, tapCount = 1 });
+		Engine.Step();
+		Input.SetTouches(new Touch { fingerId = 0, position = p, phase = TouchPhase.Stationary, tapCount = 1 });
+		Run(seconds);
+		Input.SetTouches(new Touch { fingerId = 0, position = p, phase = TouchPhase.Ended, tapCount = 1 });
+		Engine.Step();
+		Input.SetTouches();
 	}
 
 	public static void Main(string[] args)

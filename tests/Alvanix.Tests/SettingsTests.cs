@@ -57,6 +57,15 @@ public class SettingsTests
 		Assert.DoesNotContain(Debug.Exceptions, e => new[] { "SetMenu_4", "FV2.", "UniShare", "QRCode" }.Any(s => e.ToString().Contains(s)));
 	}
 
+	/// <summary>Presses the name field (an OnGUI button labelled with the text so far) and types.</summary>
+	static void TypeName(Game game, string text)
+	{
+		var field = GUI.Shown.Single(t => t.StartsWith("[") && t.EndsWith("]"));
+		Host.Command("gui " + field.Substring(1, field.Length - 2));
+		Host.Command("type " + text);
+		game.Run(0.1f);
+	}
+
 	static Mirarix.UserData User { get { return GameManager.I.GameData.User; } }
 
 	static System.Collections.Generic.Dictionary<string, object> Profile(Game game)
@@ -134,9 +143,7 @@ public class SettingsTests
 			{
 				Press(game, "s12_name_change_btn");
 				Assert.True(Shows("S_2_1/s21_ok_btn"));
-				Host.Command("gui Rider");
-				TouchScreenKeyboard.Type("Racer");
-				game.Run(0.1f);
+				TypeName(game, "Racer");
 				Press(game, "s21_ok_btn");
 				game.RunUntil(() => Shows("S_2_2/s22_ok_btn"), 5f);
 				Assert.Equal("Racer", User.Name);
@@ -157,31 +164,35 @@ public class SettingsTests
 			using (var game = ToSetting())
 			{
 				Press(game, "s12_name_change_btn");
+				var errors = new[] { "S_2_1/s21_jp_error_text", "S_2_1/s21_jp_error_text2" };
 				foreach (var bad in new[] { "", "ThirteenChars" })
 				{
-					Host.Command("gui");
-					Host.Command("gui Rider");
-					TouchScreenKeyboard.Type(bad);
-					game.Run(0.1f);
+					TypeName(game, bad);
 					Press(game, "s21_ok_btn");
-					Assert.Equal(bad == "" ? "S_2_1/s21_jp_error_text2" : "S_2_1/s21_jp_error_text", new[] { "S_2_1/s21_jp_error_text", "S_2_1/s21_jp_error_text2" }.Single(Shows));
-					Assert.Equal("Rider", User.Name);
+					Assert.Equal(bad == "" ? errors[1] : errors[0], errors.Single(Shows));
 				}
+				Assert.Equal("Rider", User.Name);
 
+				// The service can't be reached: the error text shows and OK is offered again.
 				int port = Game.Server.Port;
 				Game.Server.Stop();
 				try
 				{
-					Host.Command("gui ThirteenChars");
-					TouchScreenKeyboard.Type("Racer");
-					game.Run(0.1f);
+					TypeName(game, "Racer");
 					Press(game, "s21_ok_btn");
 					game.Run(1f);
-					Assert.True(Shows("S_2_1/s21_jp_error_text2"));
+					Assert.Equal(errors[1], errors.Single(Shows));
 					Assert.True(Shows("S_2_1/s21_ok_btn"));
 					Assert.Equal("Rider", User.Name);
 				}
 				finally { Game.Server = GameServer.Server.Start(port, Game.Server.ContentDir, Game.ServerSettings, null); }
+
+				// Once it answers again (to a player it no longer knows, as it restarted empty),
+				// its refusal shows the same text; nothing is kept.
+				Press(game, "s21_ok_btn");
+				game.Run(1f);
+				Assert.Equal(errors[1], errors.Single(Shows));
+				Assert.Equal("Rider", User.Name);
 				NoFaults();
 			}
 		}
@@ -204,8 +215,9 @@ public class SettingsTests
 				Assert.NotNull(Profile(game)["fb_id"]);
 				Assert.True(Shows("S_1_2/s12_facebook_no_act_btn"));
 				Assert.False(Shows("S_1_2/s12_facebook_act_btn"));
-				var tex = Avatar().renderer.material.mainTexture as Texture2D;
-				Assert.NotEmpty(tex.EncodedBytes);
+				var icon = new WWW(User.IconUrl + "?size=184");
+				game.RunUntil(() => icon.isDone);
+				Assert.Equal(icon.bytes, (Avatar().renderer.material.mainTexture as Texture2D).EncodedBytes);
 
 				Press(game, "s12_twitter_act_btn");
 				game.RunUntil(() => User.SNSSetFlag == 2, 5f);
@@ -305,19 +317,16 @@ public class SettingsTests
 				for (int i = 0; i < 30; i++)
 				{
 					Assert.False(User.IsAvailableCar(27));
-					Input.SetTouches(new Touch { position = new Vector2(100, 100), phase = TouchPhase.Stationary });
-					game.Run(0.15f);
-					Input.SetTouches();
-					game.Run(0.15f);
+					Host.Command("hold 100 100 0.15");
+					Host.Command("wait 0.15");
 				}
 				Assert.True(User.IsAvailableCar(27));
 
-				var rest = Input.acceleration;
 				for (int i = 0; i < 108; i++)
 				{
 					Assert.False(User.IsAvailableCar(29));
-					Input.acceleration = i % 2 == 0 ? rest * 2f : rest;
-					game.Run(0.15f);
+					Host.Command(i % 2 == 0 ? "tilt 0 -1.5 -0.8" : "tilt 0 -0.5 -0.8");
+					Host.Command("wait 0.15");
 				}
 				game.Run(0.15f);
 				Assert.True(User.IsAvailableCar(29));
