@@ -10,8 +10,9 @@ public static partial class Levels
 	{
 		levels.Add("HomeMenu", () => {
 			Camera("Main Camera");
-			Root("Platforms", typeof(FV2), typeof(RobbyManager));
+			// FV2's Awake finds the ECPNManager (the push token), so that comes first.
 			Root("ECPNManager", typeof(ECPNManager));
+			Root("Platforms", typeof(FV2), typeof(RobbyManager));
 			Root("MenuManager", typeof(ButtonEventHandler), typeof(HomeMenuManager));
 			var garage = Root("Garage", typeof(Garage_3));
 			var home = Root("Home", typeof(SlideMonitor), typeof(Home_3));
