@@ -5,13 +5,17 @@ using Xunit;
 using State = Mirarix.UserData.eNotificationState;
 
 /// <summary>The "Setting" menu (SetMenu_4) of the HomeMenu level.</summary>
-public class SettingsTests
+public class SettingsTests : IDisposable
 {
+	/// <summary>The event's entry is left unscheduled so its join alert stays shut.</summary>
+	public SettingsTests() { Game.ServerSettings["GAMESERVER_ENTRY_OPEN"] = "off"; }
+
+	public void Dispose() { Game.ServerSettings.Remove("GAMESERVER_ENTRY_OPEN"); }
+
 	/// <summary>Registers a player through NameSet, reaches HomeMenu and opens the Setting menu
-	/// as Garage's a41_set_btn does. The event's entry is left unscheduled so its join alert stays shut.</summary>
+	/// as Garage's a41_set_btn does.</summary>
 	static Game ToSetting(Action<Game> beforeMenu = null)
 	{
-		Game.ServerSettings["GAMESERVER_ENTRY_OPEN"] = "off";
 		var game = new Game("Loading");
 		game.RunUntil(() => Application.loadedLevelName == "NameSet" && !GameManager.I.isChangingScene, 60f);
 		Host.Command("gui");
@@ -31,8 +35,6 @@ public class SettingsTests
 		game.RunUntil(() => Shows("S_1_2/s12_cancel_btn"), 5f);
 		game.Run(1.5f);
 	}
-
-	static void Done() { Game.ServerSettings.Remove("GAMESERVER_ENTRY_OPEN"); }
 
 	static bool Shows(string clip)
 	{
@@ -100,239 +102,207 @@ public class SettingsTests
 	[Fact]
 	public void NotificationTickIsSavedAndSentOrWithdrawn()
 	{
-		try
+		using (var game = ToSetting())
 		{
-			using (var game = ToSetting())
-			{
-				Assert.True(Shows("S_1_2/s12_check_mark"));
-				Press(game, "s12_check_frame");
-				Assert.False(Shows("S_1_2/s12_check_mark"));
-				Assert.Equal(State.RegisterPermitted, User.NotificationState);
-				Press(game, "s12_cancel_btn");
-				game.Run(2f);
+			Assert.True(Shows("S_1_2/s12_check_mark"));
+			Press(game, "s12_check_frame");
+			Assert.False(Shows("S_1_2/s12_check_mark"));
+			Assert.Equal(State.RegisterPermitted, User.NotificationState);
+			Press(game, "s12_cancel_btn");
+			game.Run(2f);
 
-				// The next start reads the save and withdraws the token through SendDeviceToken.
-				Restart(game);
-				Assert.Equal(State.None, User.NotificationState);
-				Assert.Null(User.DeviceToken);
+			// The save keeps it, and SendDeviceToken (at the garage, at the next start) withdraws the token.
+			Restart(game);
+			Assert.Equal(State.None, User.NotificationState);
+			Assert.Null(User.DeviceToken);
 
-				OpenSetting(game);
-				Assert.False(Shows("S_1_2/s12_check_mark"));
-				Press(game, "s12_check_frame");
-				Assert.True(Shows("S_1_2/s12_check_mark"));
-				Assert.Equal(State.Use | State.RegisterPermitted, User.NotificationState);
-				Press(game, "s12_cancel_btn");
-				game.Run(2f);
+			OpenSetting(game);
+			Assert.False(Shows("S_1_2/s12_check_mark"));
+			Press(game, "s12_check_frame");
+			Assert.True(Shows("S_1_2/s12_check_mark"));
+			Assert.Equal(State.Use | State.RegisterPermitted, User.NotificationState);
+			Press(game, "s12_cancel_btn");
+			game.Run(2f);
 
-				Restart(game);
-				Assert.Equal(State.Use, User.NotificationState);
-				Assert.NotNull(User.DeviceToken);
-				Assert.Equal(UnityEngine.Object.FindObjectOfType<ECPNManager>().GetDevToken(), System.Text.Encoding.ASCII.GetString(User.DeviceToken));
-				NoFaults();
-			}
+			Restart(game);
+			Assert.Equal(State.Use, User.NotificationState);
+			Assert.NotNull(User.DeviceToken);
+			Assert.Equal(UnityEngine.Object.FindObjectOfType<ECPNManager>().GetDevToken(), System.Text.Encoding.ASCII.GetString(User.DeviceToken));
+			NoFaults();
 		}
-		finally { Done(); }
 	}
 
 	[Fact]
 	public void RenameSendsTheNameAndKeepsItAfterTheAnswer()
 	{
-		try
+		using (var game = ToSetting())
 		{
-			using (var game = ToSetting())
-			{
-				Press(game, "s12_name_change_btn");
-				Assert.True(Shows("S_2_1/s21_ok_btn"));
-				TypeName(game, "Racer");
-				Press(game, "s21_ok_btn");
-				game.RunUntil(() => Shows("S_2_2/s22_ok_btn"), 5f);
-				Assert.Equal("Racer", User.Name);
-				Assert.Equal("Racer", Profile(game)["nickname"]);
-				Press(game, "s22_ok_btn");
-				Assert.Equal("Racer", Text("S_1_2/s12_name_dtext"));
-				NoFaults();
-			}
+			Press(game, "s12_name_change_btn");
+			Assert.True(Shows("S_2_1/s21_ok_btn"));
+			TypeName(game, "Racer");
+			Press(game, "s21_ok_btn");
+			game.RunUntil(() => Shows("S_2_2/s22_ok_btn"), 5f);
+			Assert.Equal("Racer", User.Name);
+			Assert.Equal("Racer", Profile(game)["nickname"]);
+			Press(game, "s22_ok_btn");
+			Assert.Equal("Racer", Text("S_1_2/s12_name_dtext"));
+			NoFaults();
 		}
-		finally { Done(); }
 	}
 
 	[Fact]
 	public void RenameRejectsEmptyLongOrFailedNames()
 	{
-		try
+		using (var game = ToSetting())
 		{
-			using (var game = ToSetting())
+			Press(game, "s12_name_change_btn");
+			var errors = new[] { "S_2_1/s21_jp_error_text", "S_2_1/s21_jp_error_text2" };
+			foreach (var bad in new[] { "", "ThirteenChars" })
 			{
-				Press(game, "s12_name_change_btn");
-				var errors = new[] { "S_2_1/s21_jp_error_text", "S_2_1/s21_jp_error_text2" };
-				foreach (var bad in new[] { "", "ThirteenChars" })
-				{
-					TypeName(game, bad);
-					Press(game, "s21_ok_btn");
-					Assert.Equal(bad == "" ? errors[1] : errors[0], errors.Single(Shows));
-				}
-				Assert.Equal("Rider", User.Name);
+				TypeName(game, bad);
+				Press(game, "s21_ok_btn");
+				Assert.Equal(bad == "" ? errors[1] : errors[0], errors.Single(Shows));
+			}
+			Assert.Equal("Rider", User.Name);
 
-				// The service can't be reached: the error text shows and OK is offered again.
-				int port = Game.Server.Port;
-				Game.Server.Stop();
-				try
-				{
-					TypeName(game, "Racer");
-					Press(game, "s21_ok_btn");
-					game.Run(1f);
-					Assert.Equal(errors[1], errors.Single(Shows));
-					Assert.True(Shows("S_2_1/s21_ok_btn"));
-					Assert.Equal("Rider", User.Name);
-				}
-				finally { Game.Server = GameServer.Server.Start(port, Game.Server.ContentDir, Game.ServerSettings, null); }
-
-				// Once it answers again (to a player it no longer knows, as it restarted empty),
-				// its refusal shows the same text; nothing is kept.
+			// The service can't be reached: the error text shows and OK is offered again.
+			int port = Game.Server.Port;
+			Game.Server.Stop();
+			try
+			{
+				TypeName(game, "Racer");
 				Press(game, "s21_ok_btn");
 				game.Run(1f);
 				Assert.Equal(errors[1], errors.Single(Shows));
+				Assert.True(Shows("S_2_1/s21_ok_btn"));
 				Assert.Equal("Rider", User.Name);
-				NoFaults();
 			}
+			finally { Game.Server = GameServer.Server.Start(port, Game.Server.ContentDir, Game.ServerSettings, null); }
+
+			// Once it answers again (to a player it no longer knows, as it restarted empty),
+			// its refusal shows the same text; nothing is kept.
+			Press(game, "s21_ok_btn");
+			game.Run(1f);
+			Assert.Equal(errors[1], errors.Single(Shows));
+			Assert.Equal("Rider", User.Name);
+			NoFaults();
 		}
-		finally { Done(); }
 	}
 
 	[Fact]
 	public void LinkingFacebookOrTwitterSetsTheFlagAvatarAndCar()
 	{
-		try
+		using (var game = ToSetting())
 		{
-			using (var game = ToSetting())
-			{
-				Assert.False(User.IsAvailableCar(1));
-				Press(game, "s12_facebook_act_btn");
-				game.RunUntil(() => User.SNSSetFlag == 1, 5f);
-				game.Run(1f);
-				Assert.True(User.IsAvailableCar(1));
-				Assert.Contains("/fv2/icon/facebook/", User.IconUrl);
-				Assert.NotNull(Profile(game)["fb_id"]);
-				Assert.True(Shows("S_1_2/s12_facebook_no_act_btn"));
-				Assert.False(Shows("S_1_2/s12_facebook_act_btn"));
-				var icon = new WWW(User.IconUrl + "?size=184");
-				game.RunUntil(() => icon.isDone);
-				Assert.Equal(icon.bytes, (Avatar().renderer.material.mainTexture as Texture2D).EncodedBytes);
+			Assert.False(User.IsAvailableCar(1));
+			Press(game, "s12_facebook_act_btn");
+			game.RunUntil(() => User.SNSSetFlag == 1, 5f);
+			game.Run(1f);
+			Assert.True(User.IsAvailableCar(1));
+			Assert.Contains("/fv2/icon/facebook/", User.IconUrl);
+			Assert.NotNull(Profile(game)["fb_id"]);
+			Assert.True(Shows("S_1_2/s12_facebook_no_act_btn"));
+			Assert.False(Shows("S_1_2/s12_facebook_act_btn"));
+			var icon = new WWW(User.IconUrl + "?size=184");
+			game.RunUntil(() => icon.isDone);
+			Assert.Equal(icon.bytes, (Avatar().renderer.material.mainTexture as Texture2D).EncodedBytes);
 
-				Press(game, "s12_twitter_act_btn");
-				game.RunUntil(() => User.SNSSetFlag == 2, 5f);
-				game.Run(1f);
-				Assert.Contains("/fv2/icon/twitter/", User.IconUrl);
-				Assert.NotNull(Profile(game)["tw_id"]);
-				Assert.True(Shows("S_1_2/s12_twitter_no_act_btn"));
-				Assert.True(Shows("S_1_2/s12_facebook_act_btn"));
-				NoFaults();
-			}
+			Press(game, "s12_twitter_act_btn");
+			game.RunUntil(() => User.SNSSetFlag == 2, 5f);
+			game.Run(1f);
+			Assert.Contains("/fv2/icon/twitter/", User.IconUrl);
+			Assert.NotNull(Profile(game)["tw_id"]);
+			Assert.True(Shows("S_1_2/s12_twitter_no_act_btn"));
+			Assert.True(Shows("S_1_2/s12_facebook_act_btn"));
+			NoFaults();
 		}
-		finally { Done(); }
 	}
 
 	[Fact]
 	public void ARefusedLinkShowsTheErrorDialog()
 	{
-		try
+		using (var game = ToSetting())
 		{
-			using (var game = ToSetting())
-			{
-				// A service that no longer knows the player refuses the link.
-				int port = Game.Server.Port;
-				Game.Server.Stop();
-				Game.Server = GameServer.Server.Start(port, Game.Server.ContentDir, Game.ServerSettings, null);
-				Press(game, "s12_twitter_act_btn");
-				game.Run(1f);
-				Assert.True(Shows("E_1/e1_ok_btn"));
-				Assert.Equal(0, User.SNSSetFlag);
-				Assert.False(User.IsAvailableCar(1));
-				Press(game, "e1_ok_btn");
-				Assert.True(Shows("S_1_2/s12_twitter_act_btn"));
-				NoFaults();
-			}
+			// A service that no longer knows the player refuses the link.
+			int port = Game.Server.Port;
+			Game.Server.Stop();
+			Game.Server = GameServer.Server.Start(port, Game.Server.ContentDir, Game.ServerSettings, null);
+			Press(game, "s12_twitter_act_btn");
+			game.Run(1f);
+			Assert.True(Shows("E_1/e1_ok_btn"));
+			Assert.Equal(0, User.SNSSetFlag);
+			Assert.False(User.IsAvailableCar(1));
+			Press(game, "e1_ok_btn");
+			Assert.True(Shows("S_1_2/s12_twitter_act_btn"));
+			NoFaults();
 		}
-		finally { Done(); }
 	}
 
 	[Fact]
 	public void ProfileFillsIdAndAvatarAtTheMenusStart()
 	{
-		try
+		// The account gets another avatar on the service (linked elsewhere) and the save has
+		// no avatar URL: the next start's profile brings the URL, and the avatar is loaded from it.
+		using (var game = ToSetting(g => {
+			Post(g, UniShare.OpenPlatformBase.FACEBOOK_SET, "token=elsewhere");
+			Post(g, UniShare.OpenPlatformBase.SET_ICON, "kind=facebook");
+			User.IconUrl = null;
+			GameManager.I.SaveGameSaveData(0);
+			Restart(g);
+		}))
 		{
-			// The account gets another avatar on the service (linked elsewhere) and the save has
-			// no avatar URL: the next start's profile brings the URL, and the avatar is loaded from it.
-			using (var game = ToSetting(g => {
-				Post(g, UniShare.OpenPlatformBase.FACEBOOK_SET, "token=elsewhere");
-				Post(g, UniShare.OpenPlatformBase.SET_ICON, "kind=facebook");
-				User.IconUrl = null;
-				GameManager.I.SaveGameSaveData(0);
-				Restart(g);
-			}))
-			{
-				Assert.Contains("/fv2/icon/facebook/" + User.UserID + ".png", User.IconUrl);
-				Assert.Equal(Convert.ToInt32(Profile(game)["id"]), User.UserID);
-				Assert.Equal("Rider", Text("S_1_2/s12_name_dtext"));
-				var icon = new WWW(User.IconUrl + "?size=184");
-				game.RunUntil(() => icon.isDone);
-				Assert.Equal(icon.bytes, (Avatar().renderer.material.mainTexture as Texture2D).EncodedBytes);
-				NoFaults();
-			}
+			Assert.Contains("/fv2/icon/facebook/" + User.UserID + ".png", User.IconUrl);
+			Assert.Equal(Convert.ToInt32(Profile(game)["id"]), User.UserID);
+			Assert.Equal("Rider", Text("S_1_2/s12_name_dtext"));
+			var icon = new WWW(User.IconUrl + "?size=184");
+			game.RunUntil(() => icon.isDone);
+			Assert.Equal(icon.bytes, (Avatar().renderer.material.mainTexture as Texture2D).EncodedBytes);
+			NoFaults();
 		}
-		finally { Done(); }
 	}
 
 	[Fact]
 	public void PassCodeAndQrCodeCarryTheUser()
 	{
-		try
+		using (var game = ToSetting())
 		{
-			using (var game = ToSetting())
-			{
-				var barcode = GameObject.Find("Barcode").renderer;
-				Assert.False(barcode.enabled);
-				Press(game, "s12_experience_btn");
-				Assert.Equal(string.Format("{0:D3}-{1:D4}", User.UserID / 10000, User.UserID % 10000), Text("S_4/s4_passcode_dtext"));
-				Assert.True(barcode.enabled);
-				var shown = (Texture2D)barcode.material.mainTexture;
-				var expected = new QRCode.Codec.QRCodeEncoder().Encode("{\"name\":\"Rider\",\"id\":" + User.UserID + "}");
-				Assert.Equal(expected.GetPixels(), shown.GetPixels());
-				Press(game, "s4_cancel_btn");
-				Assert.False(barcode.enabled);
-				NoFaults();
-			}
+			var barcode = GameObject.Find("Barcode").renderer;
+			Assert.False(barcode.enabled);
+			Press(game, "s12_experience_btn");
+			Assert.Equal(string.Format("{0:D3}-{1:D4}", User.UserID / 10000, User.UserID % 10000), Text("S_4/s4_passcode_dtext"));
+			Assert.True(barcode.enabled);
+			var shown = (Texture2D)barcode.material.mainTexture;
+			var expected = new QRCode.Codec.QRCodeEncoder().Encode("{\"name\":\"Rider\",\"id\":" + User.UserID + "}");
+			Assert.Equal(expected.GetPixels(), shown.GetPixels());
+			Press(game, "s4_cancel_btn");
+			Assert.False(barcode.enabled);
+			NoFaults();
 		}
-		finally { Done(); }
 	}
 
 	[Fact]
 	public void EnoughTapsOrShakesGrantTheBonusCars()
 	{
-		try
+		using (var game = ToSetting())
 		{
-			using (var game = ToSetting())
+			Assert.False(User.IsAvailableCar(27) || User.IsAvailableCar(29));
+			for (int i = 0; i < 30; i++)
 			{
-				Assert.False(User.IsAvailableCar(27) || User.IsAvailableCar(29));
-				for (int i = 0; i < 30; i++)
-				{
-					Assert.False(User.IsAvailableCar(27));
-					Host.Command("hold 100 100 0.15");
-					Host.Command("wait 0.15");
-				}
-				Assert.True(User.IsAvailableCar(27));
-
-				for (int i = 0; i < 108; i++)
-				{
-					Assert.False(User.IsAvailableCar(29));
-					Host.Command(i % 2 == 0 ? "tilt 0 -1.5 -0.8" : "tilt 0 -0.5 -0.8");
-					Host.Command("wait 0.15");
-				}
-				game.Run(0.15f);
-				Assert.True(User.IsAvailableCar(29));
-				NoFaults();
+				Assert.False(User.IsAvailableCar(27));
+				Host.Command("hold 100 100 0.15");
+				Host.Command("wait 0.15");
 			}
+			Assert.True(User.IsAvailableCar(27));
+
+			for (int i = 0; i < 108; i++)
+			{
+				Assert.False(User.IsAvailableCar(29));
+				Host.Command(i % 2 == 0 ? "tilt 0 -1.5 -0.8" : "tilt 0 -0.5 -0.8");
+				Host.Command("wait 0.15");
+			}
+			game.Run(0.15f);
+			Assert.True(User.IsAvailableCar(29));
+			NoFaults();
 		}
-		finally { Done(); }
 	}
 }
