@@ -269,7 +269,9 @@ public class SettingsTests : IDisposable
 			var barcode = GameObject.Find("Barcode").renderer;
 			Assert.False(barcode.enabled);
 			Press(game, "s12_experience_btn");
-			Assert.Equal(string.Format("{0:D3}-{1:D4}", User.UserID / 10000, User.UserID % 10000), Text("S_4/s4_passcode_dtext"));
+			var code = Text("S_4/s4_passcode_dtext");
+			Assert.Matches(@"^\d{3}-\d{4}$", code);
+			Assert.Equal(User.UserID, int.Parse(code.Replace("-", "")));
 			Assert.True(barcode.enabled);
 			var shown = (Texture2D)barcode.material.mainTexture;
 			var expected = new QRCode.Codec.QRCodeEncoder().Encode("{\"name\":\"Rider\",\"id\":" + User.UserID + "}");
