@@ -257,7 +257,8 @@ namespace GameServer
 		/// <summary>
 		/// count is a player's shake total (0 to 21) sent every few seconds; 0 only asks. The finish
 		/// type comes from the mean of the non-zero counts received: below a third of the cap 1
-		/// (normal), below two thirds 2 (good), else 3 (best).
+		/// (normal), below two thirds 2 (good), else 3 (best). The reply's count is that mean (0 to
+		/// the cap), the level the game's shake gauge shows (tamaru: size / 21 * count).
 		/// </summary>
 		Reply Shake(Params p)
 		{
@@ -270,7 +271,7 @@ namespace GameServer
 			}
 			double mean = _shakeReports == 0 ? 0 : (double)_shakeTotal / _shakeReports;
 			int finish = mean < ShakeCap / 3.0 ? 1 : mean < ShakeCap * 2 / 3.0 ? 2 : 3;
-			return Reply.Ok(new Dictionary<string, object> { { "count", (int)Math.Min(_shakeTotal, int.MaxValue) }, { "finish", finish } });
+			return Reply.Ok(new Dictionary<string, object> { { "count", (int)Math.Round(mean) }, { "finish", finish } });
 		}
 
 		/// <summary>/fv2/icon/&lt;kind&gt;/&lt;id&gt;.png: a player's icon, a tiny PNG of one colour per kind.</summary>

@@ -83,7 +83,10 @@ namespace UnityEngine
 				AddClip(clip, c.name);
 			}
 		}
+		bool _started;
 		void Start() { Build(); if (playAutomatically && _states.Count > 0) Play(); }
+		/// <summary>Made by AddComponent: plays its default clip at its first active frame (playAutomatically).</summary>
+		internal void Added() { if (!s_all.Contains(this)) s_all.Add(this); }
 
 		public AnimationState this[string name]
 		{
@@ -170,7 +173,7 @@ namespace UnityEngine
 		internal static void StepAll(float dt)
 		{
 			s_all.RemoveAll(a => a._destroyed);
-			foreach (var a in s_all.ToList()) if (a.enabled && a.gameObject.activeInHierarchy) a.Advance(dt);
+			foreach (var a in s_all.ToList()) if (a.enabled && !a.gameObject._asset && a.gameObject.activeInHierarchy) { if (!a._started) { a._started = true; a.Start(); } a.Advance(dt); }
 		}
 	}
 }

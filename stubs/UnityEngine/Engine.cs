@@ -96,6 +96,7 @@ namespace UnityEngine
 
 		internal static void Added(Component c)
 		{
+			if (c is Animation) ((Animation)c).Added();
 			var b = c as MonoBehaviour;
 			if (b == null) return;
 			s_behaviours.Add(b);

@@ -1,0 +1,118 @@
+// The host's part of the championship's end: "Course_Jump" (posts the record and waits for the
+// jump), "JumpMode" (the level of JumpScene.unity3d: loaded additively by Couse_Jump it holds the
+// jump cut-scene "Course_Jump" and its timeline; opened as the level itself it holds the offline
+// jump demo) and "Ranking" (the top 100 and the reward cars). No art.
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+using UnityEngine;
+
+public static partial class Levels
+{
+	/// <summary>Events of the cut-scene's "jump_animation" clip (seconds). Scene_1, Skip1, Skip2 and
+	/// Noise_On jump the clip ahead to 2.5, 14.5, 18.5 and 25 s; Stop_10sec_2sec holds it for the shake.</summary>
+	static readonly KeyValuePair<float, string>[] s_jumpTimeline = {
+		new KeyValuePair<float, string>(0.5f, "Scene_1"),
+		new KeyValuePair<float, string>(3f, "Door"),
+		new KeyValuePair<float, string>(4f, "Scene_2"),
+		new KeyValuePair<float, string>(6f, "Brake_Animation"),
+		new KeyValuePair<float, string>(8f, "Idle_Change"),
+		new KeyValuePair<float, string>(10f, "Skip1"),
+		new KeyValuePair<float, string>(15f, "Cut3Cam3"),
+		new KeyValuePair<float, string>(17f, "Skip2"),
+		new KeyValuePair<float, string>(19f, "Seat"),
+		new KeyValuePair<float, string>(22f, "Noise_On"),
+		new KeyValuePair<float, string>(26f, "Scene_3"),
+		new KeyValuePair<float, string>(28f, "Pictgram"),
+		new KeyValuePair<float, string>(30f, "Pictgram_arrow_many"),
+		new KeyValuePair<float, string>(34f, "Pictgram_arrow_single"),
+		new KeyValuePair<float, string>(38f, "Pictgram_Off"),
+		new KeyValuePair<float, string>(40f, "Stop_FV2"),
+		new KeyValuePair<float, string>(41f, "Stop_10sec_2sec"),
+		new KeyValuePair<float, string>(43f, "Scene_4_Jump"),
+		new KeyValuePair<float, string>(44f, "SlowMotion"),
+		new KeyValuePair<float, string>(44.3f, "Whiteout_Anim"),
+	};
+
+	/// <summary>Cut-scene objects shown from the start; the others wait for their cue.</summary>
+	static readonly string[] s_jumpShown = { "Cut1_Level_1", "Cut1_Cam_1", "FV2_LED_p01", "CAM_L1", "Char_Anim", "Jump_Char_Anim", "CountDown", "Caution", "Noise_1", "Noise_2", "Noise_dot_1", "Noise_dot_2", "Noise_base_1", "Noise_base_2" };
+
+	static partial void AddJump(Dictionary<string, Action> levels)
+	{
+		levels.Add("Course_Jump", () => {
+			Camera("Main Camera");
+			Root("Platforms", typeof(FV2));
+			Root("ECPNManager", typeof(ECPNManager));
+			Root("Couse_Jump", typeof(Couse_Jump));
+		});
+		levels.Add("JumpMode", () => {
+			if (Application.loadedLevelName == "JumpMode") JumpDemo();
+			else JumpCutScene();
+		});
+		levels.Add("Ranking", () => {
+			Camera("Main Camera");
+			Root("Platforms", typeof(FV2));
+			Root("ECPNManager", typeof(ECPNManager));
+			Root("Camera", typeof(UnityEngine.Camera));
+			var movie = Root("MoviePlayer", typeof(MoviePlayer)).GetComponent<MoviePlayer>();
+			movie.MovieFile = "fv2_video2.ogv";
+			movie.AudioFile = "";
+			movie.SourceType = MobileMovieTexture.FileSourceType.Temporary;
+			movie.AutoPlay = true;
+			var rank = Root("ScreenRank", typeof(ScreenRank)).GetComponent<ScreenRank>();
+			rank.movieObject = movie;
+			rank.icon = new GameObject("icon", typeof(MeshRenderer));
+			rank.icon.transform.parent = rank.transform;
+			rank.waitSeconds = 5;
+		});
+	}
+
+	/// <summary>The cut-scene: every object Jump_scene names, the timeline on its own object, the
+	/// shake counter and the gauge that follows it.</summary>
+	static void JumpCutScene()
+	{
+		var root = Root("Course_Jump", typeof(Animation));
+		var scene = root.AddComponent<Jump_scene>();
+		foreach (var f in typeof(Jump_scene).GetFields(BindingFlags.Public | BindingFlags.Instance))
+		{
+			if (f.FieldType != typeof(GameObject) || f.Name == "MainAnim") continue;
+			var go = new GameObject(f.Name, typeof(Animation));
+			go.transform.parent = root.transform;
+			go.SetActive(Array.IndexOf(s_jumpShown, f.Name) >= 0);
+			f.SetValue(scene, go);
+		}
+		scene.MainAnim = root;
+		var clip = new ClipInfo { name = "jump_animation", length = 46f, events = new ClipEvent[s_jumpTimeline.Length] };
+		for (int i = 0; i < s_jumpTimeline.Length; i++) clip.events[i] = new ClipEvent { time = s_jumpTimeline[i].Key, functionName = s_jumpTimeline[i].Value };
+		root.GetComponent<Animation>().clips = new[] { clip };
+		var shake = new GameObject("ShakeManager");
+		shake.transform.parent = root.transform;
+		scene.shake = shake.AddComponent<ShakeManager>();
+		var gauge = new GameObject("tamaru", typeof(MeshRenderer));
+		gauge.transform.parent = scene.Shake_Count_Down.transform;
+		var t = gauge.AddComponent<tamaru>();
+		t.root = root;
+		t.myShaker = scene.shake;
+	}
+
+	/// <summary>The offline demo: the car, two jump levels and their A/B cameras (child 0 of each).</summary>
+	static void JumpDemo()
+	{
+		Camera("Main Camera");
+		var car = new GameObject("fv2", typeof(MirarixDriver));
+		car.AddComponent<IlluminationManager>();
+		var demo = Root("JumpMode", typeof(JumpMode)).GetComponent<JumpMode>();
+		demo.car = car;
+		demo.subobCameraChangeTime = 2f;
+		for (int level = 1; level <= 2; level++)
+		{
+			foreach (var name in new[] { "fv_jump_" + level + "_A", "fv_jump_" + level + "_B", "fv_jump_level_" + level + "_anim" })
+			{
+				var go = new GameObject(name, typeof(Animation));
+				go.transform.parent = demo.transform;
+				new GameObject("Camera", typeof(UnityEngine.Camera)).transform.parent = go.transform;
+				go.SetActive(false);
+			}
+		}
+	}
+}

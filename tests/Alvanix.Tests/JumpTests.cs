@@ -1,0 +1,139 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text;
+using UnityEngine;
+using Xunit;
+
+/// <summary>The championship's end: Course_Jump, the jump cut-scene and its shake, Ranking and its
+/// reward cars; and the offline jump demo (JumpMode).</summary>
+public class JumpTests
+{
+	/// <summary>Boots, registers a player and waits for HomeMenu.</summary>
+	static Game ToHome(string name)
+	{
+		var game = new Game("Loading");
+		game.RunUntil(() => Application.loadedLevelName == "NameSet" && !GameManager.I.isChangingScene, 60f);
+		Host.Command("gui");
+		TouchScreenKeyboard.Type(name);
+		game.Run(0.1f);
+		Assert.True(pumpkin.SwfHost.Press("a31_ok_btn"));
+		game.RunUntil(() => Application.loadedLevelName == "HomeMenu" && !GameManager.I.isChangingScene, 60f);
+		return game;
+	}
+
+	static Dictionary<string, object> Post(Game game, string url, string form)
+	{
+		var www = new WWW(url, Encoding.ASCII.GetBytes(form));
+		game.RunUntil(() => www.isDone);
+		return UniShare.Json.JsonReader.Deserialize<Dictionary<string, object>>(www.text);
+	}
+
+	/// <summary>Another player with the given record on the service.</summary>
+	static void Rival(Game game, string name, long record)
+	{
+		var uuid = Post(game, UniShare.OpenPlatformBase.REGISTER_PLAYER, "nickname=" + name)["uuid"];
+		Post(game, UniShare.OpenPlatformBase.REGISTER_RECORD, "uuid=" + uuid + "&record=" + record);
+	}
+
+	/// <summary>Sets the time server's race start (scene 11) this many real seconds from now.</summary>
+	static void RaceStartIn(double seconds)
+	{
+		Game.ServerSettings["GAMESERVER_RACE_START"] = ((long)Math.Round((DateTime.UtcNow - Game.Server.StartTime).TotalSeconds + seconds)).ToString();
+	}
+
+	static GameObject Cut(string name) { return GameObject.Find("Course_Jump").transform.Find(name).gameObject; }
+
+	[Fact]
+	public void CourseJumpPostsTheRecordRunsTheCutSceneCountsTheShakeAndGoesToRanking()
+	{
+		using (var game = ToHome("Shaker"))
+		{
+			Rival(game, "Leader", 1);
+			RaceStartIn(3);
+			try
+			{
+				var tmp = GameManager.I.GameData.Temporary;
+				tmp.ChampshipRanking = 2;
+				tmp.ChampshipTime = 65432;
+				GameManager.I.JumpFadeScene(eScene.Course_Jump);
+				// Waiting for the jump time: the record is on the service and BPTL2 shows.
+				game.RunUntil(() => GameObject.Find("BPTL2(Clone)") != null, 20f);
+				game.Run(0.5f);
+				Assert.Null(GameObject.Find("Course_Jump"));
+				var top = Post(game, UniShare.OpenPlatformBase.TOTAL_RANK_GET, "")["ranking"] as Dictionary<string, object>[];
+				Assert.Contains(top, r => ((Dictionary<string, object>)r["user"])["nickname"].ToString() == "Shaker");
+
+				// At the jump time the cut-scene level comes in additively; Jumper shows until Door.
+				game.RunUntil(() => GameObject.Find("Jumper(Clone)") != null, 600f);
+				Assert.Equal("Course_Jump", Application.loadedLevelName);
+				var scene = GameObject.Find("Course_Jump").GetComponent<Jump_scene>();
+				Assert.False(scene.IconDelFlg);
+				game.RunUntil(() => scene.IconDelFlg, 10f);
+				game.Run(0.1f);
+				Assert.Null(GameObject.Find("Jumper(Clone)"));
+				Assert.Null(GameObject.Find("BPTL2(Clone)"));
+
+				// The count-down, then ten seconds of shaking counted by ShakeManager and sent.
+				game.RunUntil(() => Cut("UI_Count_Down").activeSelf, 60f);
+				game.RunUntil(() => scene.shake.shakeFlg, 5f);
+				Assert.True(Cut("Shake_Count_Down").activeSelf);
+				for (int i = 0; scene.shake.shakeFlg; i++)
+				{
+					Input.acceleration = new Vector3(0f, i % 2 == 0 ? -2f : -0.5f, 0f);
+					Engine.Step();
+				}
+				Input.acceleration = new Vector3(0f, -1f, 0f);
+				Assert.Equal(21f, scene.shake.finishParam);
+				var gauge = Cut("Shake_Count_Down").transform.Find("tamaru");
+				Assert.Equal(scene.shake.serverCount / 21f, gauge.localScale.z, 3);
+				Assert.True(scene.shake.serverCount > 0);
+				var server = Post(game, UniShare.OpenPlatformBase.SEND_SHAKE, "count=0");
+				int finish = Convert.ToInt32(server["finish"]);
+				Assert.Equal(finish, scene.Shake_Result);
+
+				// The result cut of the server's finish type, then Ranking.
+				var result = new[] { null, "Result_Low", "Result_Mid", "Result_High" };
+				game.RunUntil(() => Cut(result[finish]).activeSelf, 60f);
+				Assert.True(Cut("Cut4_Cam_" + finish).activeSelf);
+				Assert.Equal(1, new[] { 1, 2, 3 }.Count(n => Cut(result[n]).activeSelf));
+				Assert.Equal(1f, Time.timeScale);
+				game.RunUntil(() => Application.loadedLevelName == "Ranking", 10f);
+				Assert.Empty(Debug.Exceptions);
+			}
+			finally { Game.ServerSettings.Remove("GAMESERVER_RACE_START"); }
+		}
+	}
+
+	[Theory]
+	[InlineData(1)]
+	[InlineData(2)]
+	public void RankingShowsTheTopAndGrantsTheRewardCars(int champRank)
+	{
+		using (var game = ToHome("Ranked" + champRank))
+		{
+			var user = GameManager.I.GameData.User;
+			Post(game, UniShare.OpenPlatformBase.REGISTER_RECORD, "uuid=" + user.GUID + "&record=" + (70000 + champRank));
+			int finish = Convert.ToInt32(Post(game, UniShare.OpenPlatformBase.SEND_SHAKE, "count=0")["finish"]);
+			int[] rewards = { eCarID.RRRCAR1993, eCarID.RRRCAR9, eCarID.RRRCAR90, eCarID.LAZER };
+			Assert.DoesNotContain(rewards, user.IsAvailableCar);
+			GameManager.I.GameData.Temporary.ChampshipRanking = champRank;
+			GameManager.I.JumpFadeScene(eScene.Ranking);
+			game.RunUntil(() => Application.loadedLevelName == "Ranking", 10f);
+
+			// After the movie the list shows the service's top 100 with names and icons.
+			game.RunUntil(() => pumpkin.SwfHost.Dump().Contains("Ranked" + champRank), 60f);
+			var icons = UnityEngine.Object.FindObjectsOfType<MeshRenderer>().Where(r => r.name == "icon(Clone)").ToList();
+			Assert.Equal(Math.Min(100, UnityEngine.Object.FindObjectOfType<FV2>().GetTotal()), icons.Count);
+			Assert.All(icons, r => Assert.NotNull(r.material.mainTexture));
+
+			// The reward car of the finish type, the extra one for rank 1, then back to Loading.
+			game.RunUntil(() => rewards.Any(user.IsAvailableCar), 60f);
+			Assert.True(user.IsAvailableCar(rewards[finish - 1]));
+			Assert.Equal(champRank == 1, user.IsAvailableCar(eCarID.LAZER));
+			Assert.Equal(champRank == 1 ? 2 : 1, rewards.Count(user.IsAvailableCar));
+			game.RunUntil(() => Application.loadedLevelName == "Loading", 30f);
+			Assert.Empty(Debug.Exceptions);
+		}
+	}
+}
