@@ -99,7 +99,7 @@ public static partial class Levels
 	static void JumpDemo()
 	{
 		Camera("Main Camera");
-		var car = new GameObject("fv2", typeof(MirarixDriver));
+		var car = new GameObject("fv2", typeof(SphereCollider), typeof(MirarixDriver));
 		car.AddComponent<IlluminationManager>();
 		var demo = Root("JumpMode", typeof(JumpMode)).GetComponent<JumpMode>();
 		demo.car = car;

@@ -32,6 +32,8 @@ public static partial class Levels
 		AddChampionship(s_levels);
 		AddJump(s_levels);
 		AddExtras(s_levels);
+		// The build settings' level list (Application.loadedLevel, LoadLevel(int)).
+		Application.Levels = new List<string>(s_levels.Keys).ToArray();
 	}
 
 	static partial void AddHome(Dictionary<string, Action> levels);

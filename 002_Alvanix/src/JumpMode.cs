@@ -24,9 +24,9 @@ public class JumpMode : MonoBehaviour
 
 				var im = car.GetComponent<IlluminationManager> ();
 				if (im) {
-						int illumination = GameManager.I.GameData.Temporary.UseIllumination;
-						// Zero or a negative value means no illumination was chosen, so the Normal
-						// type is used.
+						// UseIllumination is the zero-based garage index; Change takes the one-based
+						// id, as its other callers pass it. A negative value falls back to Normal.
+						int illumination = GameManager.I.GameData.Temporary.UseIllumination + 1;
 						if (illumination <= 0)
 								illumination = (int)IlluminationManager.eType.Normal;
 						im.Change (illumination);
@@ -81,7 +81,7 @@ public class JumpMode : MonoBehaviour
 		void OnGUI ()
 		{
 				if (GUI.Button (new Rect (0, 0, 200, 45), "Home")) {
-						Application.LoadLevel ("Home");
+						Application.LoadLevel ("HomeMenu");
 				}
 				if (GUI.Button (new Rect (0, 50, 200, 45), "Restart")) {
 						Application.LoadLevel (Application.loadedLevel);
@@ -128,9 +128,8 @@ public class JumpMode : MonoBehaviour
 		void SetupJump ()
 		{
 
-		// Next's upper bound is exclusive, so level is 1 or 2. The camera value is always 'A',
-		// because Next(0, 1) only returns 0.
-		int level = rRandom.sCommon.Next (1, 2+1);
+		// Next's upper bound is inclusive, so level is 1 or 2 and the camera 'A' or 'B'.
+		int level = rRandom.sCommon.Next (1, 2);
 		char camera = (char)('A' + rRandom.sCommon.Next (0, 1));
 
 		string objName = string.Format ("fv_jump_{0}_{1}", level, camera);

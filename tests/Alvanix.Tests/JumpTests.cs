@@ -136,4 +136,59 @@ public class JumpTests
 			Assert.Empty(Debug.Exceptions);
 		}
 	}
+
+	/// <summary>Waits for the JumpMode level opened on its own (as RobbyManager.LoadJumpScene does) to
+	/// load its car and fade in.</summary>
+	static JumpMode OpenDemo(Game game)
+	{
+		game.RunUntil(() => !Application.isLoadingLevel && UnityEngine.Object.FindObjectOfType<JumpMode>() != null);
+		var demo = UnityEngine.Object.FindObjectOfType<JumpMode>();
+		var im = demo.car.GetComponent<IlluminationManager>();
+		game.RunUntil(() => im.IsReady && im.Body != null);
+		game.Run(1.2f);
+		return demo;
+	}
+
+	[Fact]
+	public void JumpDemoTakesTheChosenCarJumpsOnATouchAndGoesHomeOrRestarts()
+	{
+		using (var game = ToHome("Demo"))
+		{
+			GameManager.I.GameData.Temporary.UseIllumination = 4;
+			Application.LoadLevel("JumpMode");
+			var demo = OpenDemo(game);
+			Assert.Equal(5, demo.car.GetComponent<IlluminationManager>().ID);
+			var seen = new HashSet<string>();
+			for (int run = 0; run < 6; run++)
+			{
+				var shown = Enumerable.Range(0, demo.transform.childCount).Select(demo.transform.GetChild).Where(t => t.gameObject.activeSelf).ToList();
+				Assert.Empty(shown);
+				Host.Command("tap 300 300");
+				game.Run(0.1f);
+				shown = Enumerable.Range(0, demo.transform.childCount).Select(demo.transform.GetChild).Where(t => t.gameObject.activeSelf).ToList();
+				Assert.Equal(2, shown.Count);
+				var cam = shown.Single(t => !t.name.Contains("level"));
+				var jump = shown.Single(t => t.name.Contains("level"));
+				Assert.Matches("^fv_jump_[12]_[AB]$", cam.name);
+				Assert.Equal("fv_jump_level_" + cam.name[8] + "_anim", jump.name);
+				Assert.Same(jump, demo.car.transform.parent);
+				Assert.False(cam.GetChild(0).gameObject.activeSelf);
+				game.Run(2.1f);
+				Assert.True(cam.GetChild(0).gameObject.activeSelf);
+				Assert.False(jump.GetChild(0).gameObject.activeSelf);
+				seen.Add(cam.name);
+
+				Host.Command("gui Restart");
+				game.Run(0.1f);
+				Assert.Equal("JumpMode", Application.loadedLevelName);
+				demo = OpenDemo(game);
+			}
+			Assert.True(seen.Count > 1);
+			Host.Command("gui Home");
+			game.Run(0.1f);
+			Assert.Equal("HomeMenu", Application.loadedLevelName);
+			Assert.Null(UnityEngine.Object.FindObjectOfType<JumpMode>());
+			Assert.Empty(Debug.Exceptions);
+		}
+	}
 }
