@@ -48,7 +48,9 @@ public class ScreenRank : UnityEngine.MonoBehaviour
 		this.stage.scaleY = rGraphics.I.GetScreenFitRate().height;
 		this.stage.x = rGraphics.I.GetScreenFitRate().x * rGraphics.I.TargetScreenSize.x;
 		this.stage.y = rGraphics.I.GetScreenFitRate().y * rGraphics.I.TargetScreenSize.y;
-		this.IconCamera = GameObject.Find("Camera");
+		// The icon camera is the level's root "Camera"; the bare name would also match the camera
+		// of the loading overlay, which still shows while the scene changes.
+		this.IconCamera = GameObject.Find("/Camera");
 		this.movieObject.OnFinished += new MobileMovieTexture.OnFinished(this.OnFinished);
 		this.movieObject.ScreenLayer = LayerMask.NameToLayer("UI");
 		base.StartCoroutine(this.LoadIcon());

@@ -123,6 +123,12 @@ public class JumpTests
 
 			// After the movie the list shows the service's top 100 with names and icons.
 			game.RunUntil(() => pumpkin.SwfHost.Dump().Contains("Ranked" + champRank), 60f);
+			// The icon camera (the level's "Camera") starts shifted by the list's overflow and scrolls back with it.
+			var iconCamera = GameObject.Find("/Camera").transform;
+			float y0 = iconCamera.position.y;
+			Assert.NotEqual(0f, y0);
+			game.Run(1f);
+			Assert.InRange(Math.Abs(iconCamera.position.y), 0f, Math.Abs(y0) - 1f);
 			var icons = UnityEngine.Object.FindObjectsOfType<MeshRenderer>().Where(r => r.name == "icon(Clone)").ToList();
 			Assert.Equal(Math.Min(100, UnityEngine.Object.FindObjectOfType<FV2>().GetTotal()), icons.Count);
 			Assert.All(icons, r => Assert.NotNull(r.material.mainTexture));
