@@ -80,10 +80,10 @@ public class JumpTests
 				Assert.True(Cut("Shake_Count_Down").activeSelf);
 				for (int i = 0; scene.shake.shakeFlg; i++)
 				{
-					Input.acceleration = new Vector3(0f, i % 2 == 0 ? -2f : -0.5f, 0f);
+					Host.Command(i % 2 == 0 ? "tilt 0 -2 0" : "tilt 0 -0.5 0");
 					Engine.Step();
 				}
-				Input.acceleration = new Vector3(0f, -1f, 0f);
+				Host.Command("tilt 0 -1 0");
 				Assert.Equal(21f, scene.shake.finishParam);
 				var gauge = Cut("Shake_Count_Down").transform.Find("tamaru");
 				Assert.Equal(scene.shake.serverCount / 21f, gauge.localScale.z, 3);
@@ -139,6 +139,8 @@ public class JumpTests
 			Assert.Equal(champRank == 1, user.IsAvailableCar(eCarID.LAZER));
 			Assert.Equal(champRank == 1 ? 2 : 1, rewards.Count(user.IsAvailableCar));
 			game.RunUntil(() => Application.loadedLevelName == "Loading", 30f);
+			Assert.True(GameManager.I.LoadGameSaveData(0));
+			Assert.True(GameManager.I.GameData.User.IsAvailableCar(rewards[finish - 1]));
 			Assert.Empty(Debug.Exceptions);
 		}
 	}
@@ -195,6 +197,48 @@ public class JumpTests
 			Assert.Equal("HomeMenu", Application.loadedLevelName);
 			Assert.Null(UnityEngine.Object.FindObjectOfType<JumpMode>());
 			Assert.Empty(Debug.Exceptions);
+		}
+	}
+
+	/// <summary>Shakes every frame for the given seconds.</summary>
+	static void Shake(float seconds)
+	{
+		for (int i = 0; i < seconds / Engine.FrameTime; i++)
+		{
+			Host.Command(i % 2 == 0 ? "tilt 0 -2 0" : "tilt 0 -0.5 0");
+			Engine.Step();
+		}
+		Host.Command("tilt 0 -1 0");
+	}
+
+	[Fact]
+	public void ShakeCountsOnlyForOthersThanTheTopAndShowsFourWhenTheSendFails()
+	{
+		using (var game = ToHome("Top"))
+		{
+			Post(game, UniShare.OpenPlatformBase.REGISTER_RECORD, "uuid=" + GameManager.I.GameData.User.GUID + "&record=0");
+			var go = new GameObject("Platforms", typeof(FV2), typeof(ShakeManager));
+			var shake = go.GetComponent<ShakeManager>();
+			game.Run(0.5f);
+			shake.shakeFlg = true;
+			Shake(3.5f);
+			Assert.Equal(0f, shake.finishParam);
+
+			// Not the top: counted; with the service gone the gauge level is 4 and the finish type 1.
+			GameManager.I.GameData.User.UserID = -1;
+			var fresh = new GameObject("Shaker", typeof(ShakeManager)).GetComponent<ShakeManager>();
+			game.Run(0.5f);
+			fresh.shakeFlg = true;
+			int port = Game.Server.Port;
+			Game.Server.Stop();
+			try
+			{
+				Shake(3f);
+				Assert.True(fresh.finishParam > 0f);
+				Assert.Equal(4, fresh.serverCount);
+				Assert.Equal(1, fresh.finishType);
+			}
+			finally { Game.Server = GameServer.Server.Start(port, Game.Server.ContentDir, Game.ServerSettings, null); }
 		}
 	}
 }
