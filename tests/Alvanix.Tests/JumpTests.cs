@@ -36,10 +36,12 @@ public class JumpTests
 		Post(game, UniShare.OpenPlatformBase.REGISTER_RECORD, "uuid=" + uuid + "&record=" + record);
 	}
 
-	/// <summary>Sets the time server's race start (scene 11) this many real seconds from now.</summary>
+	/// <summary>Sets the time server's race start (scene 11) this many real seconds from now, and
+	/// fetches the schedule as the garage did before the race.</summary>
 	static void RaceStartIn(double seconds)
 	{
 		Game.ServerSettings["GAMESERVER_RACE_START"] = ((long)Math.Round((DateTime.UtcNow - Game.Server.StartTime).TotalSeconds + seconds)).ToString();
+		ServerProcess.TimeServerContact.I.SyncrGetServerTimes();
 	}
 
 	static GameObject Cut(string name) { return GameObject.Find("Course_Jump").transform.Find(name).gameObject; }
@@ -65,7 +67,9 @@ public class JumpTests
 				Assert.Contains(top, r => ((Dictionary<string, object>)r["user"])["nickname"].ToString() == "Shaker");
 
 				// At the jump time the cut-scene level comes in additively; Jumper shows until Door.
-				game.RunUntil(() => GameObject.Find("Jumper(Clone)") != null, 600f);
+				Assert.Null(GameObject.Find("Jumper(Clone)"));
+				for (var end = DateTime.UtcNow.AddSeconds(30); GameObject.Find("Jumper(Clone)") == null && DateTime.UtcNow < end; ) Engine.Step();
+				Assert.True(ServerProcess.TimeServerContact.I.GetNowTime() >= ServerProcess.TimeServerContact.I.GetSceneTime(11));
 				Assert.Equal("Course_Jump", Application.loadedLevelName);
 				var scene = GameObject.Find("Course_Jump").GetComponent<Jump_scene>();
 				Assert.False(scene.IconDelFlg);
