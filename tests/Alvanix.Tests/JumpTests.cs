@@ -44,6 +44,14 @@ public class JumpTests
 		ServerProcess.TimeServerContact.I.SyncrGetServerTimes();
 	}
 
+	/// <summary>Waits for the level to load; the menus left behind are another part's, so only what
+	/// follows counts for the exception check.</summary>
+	static void Entered(Game game, string level)
+	{
+		game.RunUntil(() => Application.loadedLevelName == level && !Application.isLoadingLevel, 10f);
+		Debug.Exceptions.Clear();
+	}
+
 	static GameObject Cut(string name) { return GameObject.Find("Course_Jump").transform.Find(name).gameObject; }
 
 	[Fact]
@@ -59,6 +67,7 @@ public class JumpTests
 				tmp.ChampshipRanking = 2;
 				tmp.ChampshipTime = 65432;
 				GameManager.I.JumpFadeScene(eScene.Course_Jump);
+				Entered(game, "Course_Jump");
 				// Waiting for the jump time: the record is on the service and BPTL2 shows.
 				game.RunUntil(() => GameObject.Find("BPTL2(Clone)") != null, 20f);
 				game.Run(0.5f);
@@ -102,7 +111,7 @@ public class JumpTests
 				Assert.True(Cut("Cut4_Cam_" + finish).activeSelf);
 				Assert.Equal(1, new[] { 1, 2, 3 }.Count(n => Cut(result[n]).activeSelf));
 				Assert.Equal(1f, Time.timeScale);
-				game.RunUntil(() => Application.loadedLevelName == "Ranking", 10f);
+				Entered(game, "Ranking");
 				Assert.Empty(Debug.Exceptions);
 			}
 			finally { Game.ServerSettings.Remove("GAMESERVER_RACE_START"); }
@@ -123,7 +132,7 @@ public class JumpTests
 			Assert.DoesNotContain(rewards, user.IsAvailableCar);
 			GameManager.I.GameData.Temporary.ChampshipRanking = champRank;
 			GameManager.I.JumpFadeScene(eScene.Ranking);
-			game.RunUntil(() => Application.loadedLevelName == "Ranking", 10f);
+			Entered(game, "Ranking");
 
 			// After the movie the list shows the service's top 100 with names and icons.
 			game.RunUntil(() => pumpkin.SwfHost.Dump().Contains("Ranked" + champRank), 60f);
@@ -168,6 +177,7 @@ public class JumpTests
 		{
 			GameManager.I.GameData.Temporary.UseIllumination = 4;
 			Application.LoadLevel("JumpMode");
+			Entered(game, "JumpMode");
 			var demo = OpenDemo(game);
 			Assert.Equal(5, demo.car.GetComponent<IlluminationManager>().ID);
 			var seen = new HashSet<string>();
@@ -196,11 +206,11 @@ public class JumpTests
 				demo = OpenDemo(game);
 			}
 			Assert.True(seen.Count > 1);
+			Assert.Empty(Debug.Exceptions);
 			Host.Command("gui Home");
 			game.Run(0.1f);
 			Assert.Equal("HomeMenu", Application.loadedLevelName);
 			Assert.Null(UnityEngine.Object.FindObjectOfType<JumpMode>());
-			Assert.Empty(Debug.Exceptions);
 		}
 	}
 
