@@ -111,8 +111,8 @@ public class JumpTests
 				Assert.True(Cut("Cut4_Cam_" + finish).activeSelf);
 				Assert.Equal(1, new[] { 1, 2, 3 }.Count(n => Cut(result[n]).activeSelf));
 				Assert.Equal(1f, Time.timeScale);
-				Entered(game, "Ranking");
 				Assert.Empty(Debug.Exceptions);
+				game.RunUntil(() => Application.loadedLevelName == "Ranking", 10f);
 			}
 			finally { Game.ServerSettings.Remove("GAMESERVER_RACE_START"); }
 		}
