@@ -85,7 +85,7 @@ namespace UnityEngine
 		}
 		bool _started;
 		void Start() { Build(); if (playAutomatically && _states.Count > 0) Play(); }
-		/// <summary>Made by AddComponent: plays its default clip at its first active frame (playAutomatically).</summary>
+		/// <summary>Registered when added, so its default clip plays at its first active frame (playAutomatically).</summary>
 		internal void Added() { if (!s_all.Contains(this)) s_all.Add(this); }
 
 		public AnimationState this[string name]
