@@ -1,7 +1,9 @@
-// The host's part of the "HomeMenu" level: the menu manager, the three uniSWF menus, the
-// platform services and the garage carousel, no art.
+// The host's part of the "HomeMenu" level: the menu manager, the three uniSWF menus (each on a
+// child of its own root, which its Visible setter turns on and off), the platform services, the
+// garage carousel and the new-car dialog's car, no art.
 using System;
 using System.Collections.Generic;
+using System.Reflection;
 using UnityEngine;
 
 public static partial class Levels
@@ -12,29 +14,83 @@ public static partial class Levels
 			Camera("Main Camera");
 			Root("Platforms", typeof(FV2), typeof(RobbyManager));
 			Root("ECPNManager", typeof(ECPNManager));
-			Root("MenuManager", typeof(ButtonEventHandler), typeof(HomeMenuManager));
-			var garage = Root("Garage", typeof(Garage_3));
-			var home = Root("Home", typeof(SlideMonitor), typeof(Home_3));
-			var setting = new GameObject("Setting");
-			new GameObject("Barcode", typeof(MeshRenderer)).transform.parent = setting.transform;
-			setting.AddComponent<SetMenu_4>();
-			var carousel = new GameObject("Carousel");
-			carousel.SetActive(false);
+			var menuManager = Root("MenuManager", typeof(ButtonEventHandler));
+
+			// HomeMenuManager.Start hides every menu through setters that need the menu's own
+			// Start to have run, and Start follows the order scripts were added (as a script-order
+			// setting would have it). So the menus' scripts come first, on inactive roots, and the
+			// roots are activated (Awake: the menus register) once HomeMenuManager is there.
+			var garageMenu = Inactive("GarageMenu");
+			var garage = Child("Garage", garageMenu, typeof(Garage_3));
+			var movie = Child("EventMovie", garageMenu, typeof(MoviePlayer)).GetComponent<MoviePlayer>();
+			movie.MovieFile = "fv2_video2.ogv";
+			movie.AudioFile = "";
+			movie.SourceType = MobileMovieTexture.FileSourceType.Streaming;
+			garage.GetComponent<Garage_3>().movieObject = movie;
+			var carousel = Child("Carousel", garageMenu, typeof(Animation));
+			carousel.GetComponent<Animation>().clips = new[] { new ClipInfo { name = "fv2_garage_in", length = 3f } };
 			var change = carousel.AddComponent<Change_fv2>();
 			change.Garage_Obj = garage;
-			change.pre_fv2 = HomeCar("fv2_pre", carousel);
-			change.main_fv2 = HomeCar("fv2_main", carousel);
-			change.next_fv2 = HomeCar("fv2_next", carousel);
-			home.GetComponent<Home_3>().Origin_obj = change.main_fv2.gameObject;
-			carousel.SetActive(true);
+			change.pre_fv2 = HomeCar("fv2_pre", carousel, true);
+			change.main_fv2 = HomeCar("fv2_main", carousel, true);
+			change.next_fv2 = HomeCar("fv2_next", carousel, true);
+
+			var homeMenu = Inactive("HomeMenu");
+			var home = Child("Home", homeMenu, typeof(SlideMonitor), typeof(Home_3));
+			home.GetComponent<Home_3>().Origin_obj = HomeCar("fv2_dialog", homeMenu, false).gameObject;
+
+			var setting = new GameObject("Setting");
+			setting.transform.parent = Inactive("SettingMenu").transform;
+			new GameObject("Barcode", typeof(MeshRenderer)).transform.parent = setting.transform;
+			setting.AddComponent<SetMenu_4>();
+
+			menuManager.AddComponent<HomeMenuManager>();
+			garageMenu.SetActive(true);
+			homeMenu.SetActive(true);
+			setting.transform.parent.gameObject.SetActive(true);
 		});
 	}
 
-	/// <summary>A carousel car: the IlluminationManager loads its body on Change.</summary>
-	static IlluminationManager HomeCar(string name, GameObject parent)
+	static GameObject Inactive(string name)
 	{
-		var car = new GameObject(name, typeof(MirarixDriver));
+		var go = new GameObject(name);
+		go.SetActive(false);
+		return go;
+	}
+
+	static GameObject Child(string name, GameObject parent, params Type[] scripts)
+	{
+		var go = new GameObject(name);
+		go.transform.parent = parent.transform;
+		foreach (var t in scripts) go.AddComponent(t);
+		return go;
+	}
+
+	/// <summary>
+	/// A car showing garage bodies: its IlluminationManager loads the body on Change. A carousel
+	/// car also has a driver (whose figures Change sets from the Database), a starting body with
+	/// the wheels the driver follows, and the carousel's move clips.
+	/// </summary>
+	static IlluminationManager HomeCar(string name, GameObject parent, bool carousel)
+	{
+		var car = new GameObject(name);
 		car.transform.parent = parent.transform;
-		return car.AddComponent<IlluminationManager>();
+		if (carousel)
+		{
+			var body = new GameObject("body");
+			body.transform.parent = car.transform;
+			var wheelL = new GameObject("tire_L").transform;
+			var wheelR = new GameObject("tire_R").transform;
+			wheelL.parent = wheelR.parent = body.transform;
+			car.AddComponent<SphereCollider>();
+			var driver = car.AddComponent<MirarixDriver>();
+			driver.leftWheel = wheelL;
+			driver.rightWheel = wheelR;
+			car.AddComponent<Animation>().clips = new[] {
+				new ClipInfo { name = "fv2_move 01" }, new ClipInfo { name = "fv2_move 12" }, new ClipInfo { name = "fv2_move 23" } };
+		}
+		var manager = car.AddComponent<IlluminationManager>();
+		typeof(IlluminationManager).GetField("_type", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(manager, IlluminationManager.Type.Garage);
+		return manager;
 	}
 }
