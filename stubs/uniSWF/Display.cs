@@ -103,6 +103,7 @@ namespace pumpkin.display
 		}
 
 		public bool isPlaying { get { Advance(); return _playing; } }
+		public int currentFrame { get { Advance(); return _frame; } }
 
 		public void play()
 		{
