@@ -125,7 +125,7 @@ public class Home_3 : MonoBehaviour, iSwfMenu
 		graphParts = new MovieClip[]
 		{
 			graphMc.getChildByName<MovieClip>("Graph_lt"),
-			graphMc.getChildByName<MovieClip>("Graaph_rt"),
+			graphMc.getChildByName<MovieClip>("Graph_rt"),
 			graphMc.getChildByName<MovieClip>("Graph_rb"),
 			graphMc.getChildByName<MovieClip>("Graph_lb"),
 		};

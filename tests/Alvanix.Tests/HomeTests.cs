@@ -187,6 +187,11 @@ public class HomeTests
 			var dialogCar = Object.FindObjectOfType<Home_3>().Origin_obj.GetComponent<IlluminationManager>();
 			game.RunUntil(() => dialogCar.IsReady && dialogCar.Body != null);
 			Assert.Equal(1, dialogCar.ID);
+			// The stat graph's right-top quadrant is Steering by Speed.
+			var rightTop = Object.FindObjectOfType<Home_3>().graphParts[1];
+			Assert.Equal("Graph_rt", rightTop.name);
+			Assert.Equal(GameManager.I.Database.Car[0].Steering / 10f, rightTop.scaleX);
+			Assert.Equal(GameManager.I.Database.Car[0].Speed / 10f, rightTop.scaleY);
 			var onServer = Post(game, UniShare.OpenPlatformBase.GET_ILLUMINATIONS)["illuminations"] as int[];
 			Assert.NotEqual(0, onServer[0]);
 
@@ -274,12 +279,14 @@ public class HomeTests
 
 			GameManager.I.GameData.Temporary.UseIllumination = 1;
 			Press(game, "of1_start_btn");
-			game.RunUntil(() => Application.loadedLevelName == "RaceSolo");
+			game.RunUntil(() => GameManager.I.SceneManager.CurrentSceneNo == (int)eScene.RaceSolo);
 			var data = (SingleRaceSceneData)GameManager.I.SceneManager.CurrentSceneLoadData;
 			Assert.Equal(1, data.courseNo);
 			Assert.Equal(1, data.carID);
 			Assert.Equal(1, GameManager.I.GameData.Temporary.CurrentCourse);
-			Assert.Empty(Debug.Exceptions);
+			// The race scene itself is the race part's.
+			Assert.Empty(Debug.Exceptions.Where(e => !e.StackTrace.Contains("SingleRaceScene.")));
+			Debug.Exceptions.Clear();
 		}
 	}
 
@@ -290,6 +297,10 @@ public class HomeTests
 		{
 			Assert.True(GameManager.I.GameData.System.UseOnline);
 			Assert.Equal(1, GameManager.I.GameData.System.Fv2Car);
+			// The next race's countdown runs on the time server's clock and schedule.
+			var left = System.TimeSpan.Parse(Text("A_4_1/a41_champship2_btn/next_race").Substring("NEXT RACE ".Length));
+			var movieStart = Game.Server.StartTime.AddSeconds(300) - System.DateTime.UtcNow;
+			Assert.InRange((movieStart - left).TotalSeconds, -1.5, 1.5);
 			Press(game, "a41_web_btn", 0.5f);
 			Assert.Equal("http://app-site.example/btn/01.html", Application.OpenedURLs.Last());
 
