@@ -102,6 +102,8 @@ public class HomeTests
 			Assert.Equal("ILLUMINATION  1 / 3", Text("A_4_1/a41_illumi_dtext"));
 			Assert.Equal(db.Car[0].Name, Text("A_4_1/a41_illumi_name_dtext"));
 
+			// A second press while the cars still move is dropped.
+			Press(game, "a41_r_btn", 0.3f);
 			Press(game, "a41_r_btn");
 			Assert.Equal("ILLUMINATION  2 / 3", Text("A_4_1/a41_illumi_dtext"));
 			Assert.Equal(db.Car[1].Name, Text("A_4_1/a41_illumi_name_dtext"));
@@ -287,6 +289,30 @@ public class HomeTests
 			// The race scene itself is the race part's.
 			Assert.Empty(Debug.Exceptions.Where(e => !e.StackTrace.Contains("SingleRaceScene.")));
 			Debug.Exceptions.Clear();
+		}
+	}
+
+	[Fact]
+	public void CourseSelectWithOneCourseHidesTheArrowsAndTutorialLeftGoesHome()
+	{
+		using (var game = ToGarage())
+		{
+			GameManager.I.GameData.User.TutorialFlag = 1;
+			Press(game, "a41_stage_btn");
+			Assert.Equal(GameManager.I.Database.Course[0].Name, Text("OF_1/of1_stage_dtext"));
+			Assert.False(Shows("OF_1/of1_l_btn"));
+			Assert.False(Shows("OF_1/of1_r_btn"));
+			// Back from a finished tutorial's course select goes home.
+			Press(game, "of1_cancel_btn");
+			game.RunUntil(() => Shows("A_4_1/a41_ab_btn"), 10f);
+
+			GameManager.I.GameData.User.TutorialFlag = 0;
+			Press(game, "a41_stage_btn");
+			Assert.True(Shows("T_1/t1_l_btn"));
+			Press(game, "t1_l_btn");
+			game.RunUntil(() => Shows("A_4_1/a41_ab_btn"), 10f);
+			Assert.Equal(0, GameManager.I.GameData.User.TutorialFlag);
+			Assert.Empty(Debug.Exceptions);
 		}
 	}
 
