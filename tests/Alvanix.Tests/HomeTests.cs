@@ -69,12 +69,15 @@ public class HomeTests
 			Assert.False(Shows("A_4_1/a41_ab_btn"));
 			var user = GameManager.I.GameData.User;
 			user.TotalScore = 1234;
-			Press(game, "I1_ok_btn", 0.2f);
-			// Closing it goes home again: no new car now, so the garage; buttons wait for the fade.
-			Assert.False(Object.FindObjectOfType<ButtonEventHandler>().Enable);
-			game.RunUntil(() => Shows("A_4_1/a41_ab_btn"), 5f);
-			game.Run(1f);
-			Assert.True(Object.FindObjectOfType<ButtonEventHandler>().Enable);
+			// Closing it goes home again: no new car now, so the garage. The old menu stays while
+			// the screen fades out, and buttons wait for the fade.
+			var buttons = Object.FindObjectOfType<ButtonEventHandler>();
+			Press(game, "I1_ok_btn", 0f);
+			game.RunUntil(() => !buttons.Enable, 5f);
+			Assert.True(GameManager.I.Fade.IsBusy);
+			Assert.True(Shows("I_1/I1_ok_btn"));
+			game.RunUntil(() => Shows("A_4_1/a41_ab_btn"), 10f);
+			Assert.True(buttons.Enable);
 			Assert.False(Shows("I_1"));
 			user.TotalScore = 0;
 			Assert.True(GameManager.I.LoadGameSaveData(0));
