@@ -20,14 +20,14 @@ public static partial class Levels
 			// Start to have run, and Start follows the order scripts were added (as a script-order
 			// setting would have it). So the menus' scripts come first, on inactive roots, and the
 			// roots are activated (Awake: the menus register) once HomeMenuManager is there.
-			var garageMenu = Inactive("GarageMenu");
-			var garage = Child("Garage", garageMenu, typeof(Garage_3));
-			var movie = Child("EventMovie", garageMenu, typeof(MoviePlayer)).GetComponent<MoviePlayer>();
+			var garageMenu = HomeInactive("GarageMenu");
+			var garage = HomeChild("Garage", garageMenu, typeof(Garage_3));
+			var movie = HomeChild("EventMovie", garageMenu, typeof(MoviePlayer)).GetComponent<MoviePlayer>();
 			movie.MovieFile = "fv2_video2.ogv";
 			movie.AudioFile = "";
 			movie.SourceType = MobileMovieTexture.FileSourceType.Streaming;
 			garage.GetComponent<Garage_3>().movieObject = movie;
-			var carousel = Child("Carousel", garageMenu, typeof(Animation));
+			var carousel = HomeChild("Carousel", garageMenu, typeof(Animation));
 			carousel.GetComponent<Animation>().clips = new[] { new ClipInfo { name = "fv2_garage_in", length = 3f } };
 			var change = carousel.AddComponent<Change_fv2>();
 			change.Garage_Obj = garage;
@@ -35,12 +35,12 @@ public static partial class Levels
 			change.main_fv2 = HomeCar("fv2_main", carousel, true);
 			change.next_fv2 = HomeCar("fv2_next", carousel, true);
 
-			var homeMenu = Inactive("HomeMenu");
-			var home = Child("Home", homeMenu, typeof(SlideMonitor), typeof(Home_3));
+			var homeMenu = HomeInactive("HomeMenu");
+			var home = HomeChild("Home", homeMenu, typeof(SlideMonitor), typeof(Home_3));
 			home.GetComponent<Home_3>().Origin_obj = HomeCar("fv2_dialog", homeMenu, false).gameObject;
 
 			var setting = new GameObject("Setting");
-			setting.transform.parent = Inactive("SettingMenu").transform;
+			setting.transform.parent = HomeInactive("SettingMenu").transform;
 			new GameObject("Barcode", typeof(MeshRenderer)).transform.parent = setting.transform;
 			setting.AddComponent<SetMenu_4>();
 
@@ -51,14 +51,14 @@ public static partial class Levels
 		});
 	}
 
-	static GameObject Inactive(string name)
+	static GameObject HomeInactive(string name)
 	{
 		var go = new GameObject(name);
 		go.SetActive(false);
 		return go;
 	}
 
-	static GameObject Child(string name, GameObject parent, params Type[] scripts)
+	static GameObject HomeChild(string name, GameObject parent, params Type[] scripts)
 	{
 		var go = new GameObject(name);
 		go.transform.parent = parent.transform;
