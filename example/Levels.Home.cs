@@ -12,8 +12,8 @@ public static partial class Levels
 	{
 		levels.Add("HomeMenu", () => {
 			Camera("Main Camera");
+			Root("ECPNManager", typeof(ECPNManager));	// FV2 finds it in Awake
 			Root("Platforms", typeof(FV2), typeof(RobbyManager));
-			Root("ECPNManager", typeof(ECPNManager));
 			var menuManager = Root("MenuManager", typeof(ButtonEventHandler));
 
 			// HomeMenuManager.Start hides every menu through setters that need the menu's own

@@ -97,6 +97,20 @@ public class HomeTests
 	}
 
 	[Fact]
+	public void AReturningPlayerStartsInTheGarage()
+	{
+		using (var game = ToGarage())
+		{
+			Host.Boot(game.Data, "Loading");
+			game.RunUntil(() => Application.loadedLevelName == "HomeMenu" && Shows("A_4_1/a41_ab_btn"), 60f);
+			Assert.False(Shows("I_1"));
+			Assert.Equal("ILLUMINATION  1 / 1", Text("A_4_1/a41_illumi_dtext"));
+			Assert.NotNull(Object.FindObjectOfType<Change_fv2>().main_fv2.Body);
+			Assert.Empty(Debug.Exceptions);
+		}
+	}
+
+	[Fact]
 	public void ArrowsTurnTheCarouselAndTheChoiceIsSent()
 	{
 		using (var game = ToGarage(1, 2))
