@@ -102,7 +102,12 @@ public class HomeTests
 		using (var game = ToGarage())
 		{
 			Host.Boot(game.Data, "Loading");
-			game.RunUntil(() => Application.loadedLevelName == "HomeMenu" && Shows("A_4_1/a41_ab_btn"), 60f);
+			game.RunUntil(() => Application.loadedLevelName == "HomeMenu", 60f);
+			// A token to send (the player has just allowed notifications): the garage sends it when shown.
+			var user = GameManager.I.GameData.User;
+			user.NotificationState |= Mirarix.UserData.eNotificationState.Change;
+			game.RunUntil(() => Shows("A_4_1/a41_ab_btn"), 10f);
+			game.RunUntil(() => (user.NotificationState & Mirarix.UserData.eNotificationState.Change) == 0, 10f);
 			Assert.False(Shows("I_1"));
 			Assert.Equal("ILLUMINATION  1 / 1", Text("A_4_1/a41_illumi_dtext"));
 			Assert.NotNull(Object.FindObjectOfType<Change_fv2>().main_fv2.Body);
