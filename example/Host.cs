@@ -63,7 +63,8 @@ public static class Host
 			case "quit": return false;
 			case "wait": Run(a.Length > 1 ? F(a[1]) : 1f); break;
 			case "tap": Input.Tap(new Vector2(F(a[1]), F(a[2]))); Run(0.1f); break;
-			case "hold": Hold(new Vector2(F(a[1]), F(a[2])), a.Length > 3 ? F(a[3]) : 0.5f); break;
+			case "hold": Hold(new Vector2(F(a[1]), F(a[2])), a.Length > 3 ? F(a[3]) : 0.5f, Vector2.zero); break;
+			case "drag": Hold(new Vector2(F(a[1]), F(a[2])), Engine.FrameTime, new Vector2(F(a[3]), F(a[4]))); Engine.Step(); break;
 			case "tilt": Input.acceleration = new Vector3(F(a[1]), F(a[2]), a.Length > 3 ? F(a[3]) : 0f); break;
 			case "hand": Leap.Controller.SetHands(Enumerable.Range(0, (a.Length - 1) / 4).Select(i => { var p = new Leap.Vector(F(a[4 * i + 2]), F(a[4 * i + 3]), F(a[4 * i + 4])); return new Leap.Hand(int.Parse(a[4 * i + 1]), p, p); }).ToArray()); break;
 			case "key": Input.Press((KeyCode)Enum.Parse(typeof(KeyCode), a[1], true)); Engine.Step(); break;
@@ -79,14 +80,14 @@ public static class Host
 		return true;
 	}
 
-	/// <summary>A finger touches at p, stays for the given seconds and lifts.</summary>
-	static void Hold(Vector2 p, float seconds)
+	/// <summary>A finger touches at p, moves by delta, stays for the given seconds and lifts.</summary>
+	static void Hold(Vector2 p, float seconds, Vector2 delta)
 	{
 		Input.SetTouches(new Touch { fingerId = 0, position = p, phase = TouchPhase.Began, tapCount = 1 });
 		Engine.Step();
-		Input.SetTouches(new Touch { fingerId = 0, position = p, phase = TouchPhase.Stationary, tapCount = 1 });
+		Input.SetTouches(new Touch { fingerId = 0, position = p + delta, deltaPosition = delta, phase = delta == Vector2.zero ? TouchPhase.Stationary : TouchPhase.Moved, tapCount = 1 });
 		Run(seconds);
-		Input.SetTouches(new Touch { fingerId = 0, position = p, phase = TouchPhase.Ended, tapCount = 1 });
+		Input.SetTouches(new Touch { fingerId = 0, position = p + delta, phase = TouchPhase.Ended, tapCount = 1 });
 		Engine.Step();
 		Input.SetTouches();
 	}

@@ -261,14 +261,7 @@ public class HomeTests
 
 	static void Drag(Game game, float dx, float dy)
 	{
-		Input.SetTouches(new Touch { phase = TouchPhase.Began, position = new Vector2(500, 300) });
-		Engine.Step();
-		Input.SetTouches(new Touch { phase = TouchPhase.Moved, position = new Vector2(500 + dx, 300 + dy), deltaPosition = new Vector2(dx, dy) });
-		Engine.Step();
-		Input.SetTouches(new Touch { phase = TouchPhase.Ended, position = new Vector2(500 + dx, 300 + dy) });
-		Engine.Step();
-		Input.SetTouches();
-		Engine.Step();
+		Host.Command(string.Format(System.Globalization.CultureInfo.InvariantCulture, "drag 500 300 {0} {1}", dx, dy));
 	}
 
 	[Fact]
