@@ -118,6 +118,21 @@ public class RaceTests
 		}
 	}
 
+	[Theory]
+	[InlineData(25, 20)] // past the list: the last course
+	[InlineData(-1, 1)]  // none chosen: CourseManager's own selection, the first
+	public void CourseNumberOutsideTheListFallsBackToACourseOfTheList(int chosen, int loaded)
+	{
+		using (var game = ToRace(chosen, 0))
+		{
+			var rm = Object.FindObjectOfType<RaceManager>();
+			game.RunUntil(() => Shown("ON_G_1/on_g_countdown_num_dtext") != null, 30f);
+			Assert.Equal(loaded, rm.Course.StageNo);
+			Assert.Equal(GameManager.I.Database.Course[loaded - 1].Name, Shown("ON_G_1/on_g_stage_dtext"));
+			Assert.Empty(Debug.Exceptions);
+		}
+	}
+
 	[Fact]
 	public void RaceOverTheTargetTimeFailsWithoutBonusOrUnlocks()
 	{
