@@ -388,8 +388,8 @@ namespace UnityEngine
 		public static void Reset()
 		{
 			// Again while OnDestroy handlers make new objects (an instance getter called there), so none outlives the reset.
-			for (var roots = Roots().ToList(); roots.Count > 0; roots = Roots().ToList())
-				foreach (var r in roots) DestroyNow(r);
+			for (int pass = 0; pass < 8 && Roots().Any(); pass++)
+				foreach (var r in Roots().ToList()) DestroyNow(r);
 			s_objects.Clear(); s_behaviours.Clear(); s_coroutines.Clear(); s_destroy.Clear();
 			s_pendingLevel = null;
 			Time.Reset();
