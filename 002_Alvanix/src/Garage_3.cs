@@ -220,7 +220,7 @@ public class Garage_3 : MonoBehaviour, iSwfMenu
 		Camera.main.clearFlags = CameraClearFlags.Depth;
 
 		movieObject.gameObject.SetActive(false);
-		_movieafter.Visible = true;
+		if (_movieafter != null) _movieafter.Visible = true;
 
 		GameManager.I.Fade.FadeOut(0.0f);
 		GameManager.I.SoundManager.ResumeBGM();
@@ -569,7 +569,7 @@ public class Garage_3 : MonoBehaviour, iSwfMenu
 				
 				// The race hand-over starts RaceWaitTime before scene time 11. sceneChange makes
 				// it happen only once, and _movieafter is destroyed here, so OnFinished after this
-				// point would touch a null field.
+				// point leaves it alone.
 				if(startTime2 != 0 && startTime2 - GameManager.I.GameData.System.RaceWaitTime <= nowTime && !sceneChange &&
 				   robby.IsPlayable() && robby.ChangeStatePlayable()) {
 					sceneChange = true;

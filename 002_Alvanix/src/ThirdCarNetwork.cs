@@ -41,7 +41,7 @@ public class ThirdCarNetwork : Photon.MonoBehaviour
 		}
 		
 		if (isMyCar) {
-			tmesh = FindObjectOfType(typeof(TextMesh)) as TextMesh;
+			tmesh = GetComponentInChildren<TextMesh>();
 			tmesh.text = string.Empty;
 			
 			minePlayer.SetActive (true);
@@ -51,7 +51,7 @@ public class ThirdCarNetwork : Photon.MonoBehaviour
 		}
 		
 		
-		mrender = FindObjectOfType(typeof(MeshRenderer)) as MeshRenderer;
+		mrender = GetComponentInChildren<MeshRenderer>();
 		mrender.enabled = false;
 	}
 	
@@ -63,7 +63,7 @@ public class ThirdCarNetwork : Photon.MonoBehaviour
 	{
 		float[] initPosX = {0, -3.5f, 3.5f, -7.5f, 7.5f};
 		if (isMyCar) {
-			correctPlayerPos = transform.position = new Vector3(initPosX[photonView.ownerId - 1], 0,0);
+			SetInitPos(photonView.ownerId - 1);
 		}
 		
 		if(isMyCar)

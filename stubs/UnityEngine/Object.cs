@@ -378,8 +378,8 @@ namespace UnityEngine
 			position = point + q * (position - point);
 			rotation = q * rotation;
 		}
-		public void LookAt(Transform target) { LookAt(target.position, Vector3.up); }
-		public void LookAt(Transform target, Vector3 up) { LookAt(target.position, up); }
+		public void LookAt(Transform target) { if (target) LookAt(target.position, Vector3.up); }
+		public void LookAt(Transform target, Vector3 up) { if (target) LookAt(target.position, up); }
 		public void LookAt(Vector3 p) { LookAt(p, Vector3.up); }
 		public void LookAt(Vector3 p, Vector3 up) { var d = p - position; if (d != Vector3.zero) rotation = Quaternion.LookRotation(d, up); }
 

@@ -449,7 +449,8 @@ namespace Mirarix
 
 			AppendFileVersion = "0";
             RaceWaitTime = 0;
-            RaceTimeLimit = 0;
+            // The online race length in ms, the 117 s NetworkGameManager gives the HUD clock.
+            RaceTimeLimit = 117000;
             JumpWaitTime = 0;
             Fv2Car = 0;
             //--------------

@@ -1,0 +1,106 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using ServerProcess;
+using UnityEngine;
+using Xunit;
+
+public class ChampionshipTests
+{
+	/// <summary>Boots with no name, registers one and waits for the HomeMenu level.</summary>
+	static Game ToHome(string name = "Racer")
+	{
+		var game = new Game("Loading");
+		game.RunUntil(() => Application.loadedLevelName == "NameSet" && !GameManager.I.isChangingScene, 60f);
+		Host.Command("gui");
+		TouchScreenKeyboard.Type(name);
+		game.Run(0.1f);
+		Assert.True(pumpkin.SwfHost.Press("a31_ok_btn"));
+		game.RunUntil(() => Application.loadedLevelName == "HomeMenu" && !GameManager.I.isChangingScene, 60f);
+		return game;
+	}
+
+	/// <summary>Seconds since the stand-in server started, plus the given offset, as a schedule setting.</summary>
+	static string At(double offset)
+	{
+		return ((long)Math.Round((DateTime.UtcNow - Game.Server.StartTime).TotalSeconds + offset)).ToString();
+	}
+
+	/// <summary>Sets schedule settings for one test and puts the old values back on Dispose.</summary>
+	sealed class Schedule : IDisposable
+	{
+		readonly Dictionary<string, string> _old = new Dictionary<string, string>();
+
+		public Schedule Set(string name, string value)
+		{
+			if (!_old.ContainsKey(name)) _old[name] = Game.ServerSettings.TryGetValue(name, out var v) ? v : null;
+			Game.ServerSettings[name] = value;
+			return this;
+		}
+
+		public void Dispose()
+		{
+			foreach (var kv in _old)
+				if (kv.Value == null) Game.ServerSettings.Remove(kv.Key);
+				else Game.ServerSettings[kv.Key] = kv.Value;
+		}
+	}
+
+	static GameObject MyCar()
+	{
+		return GameObject.FindGameObjectsWithTag("NetworkPlayer").FirstOrDefault(c => c.GetComponent<ThirdCarNetwork>().IsMyCar());
+	}
+
+	[Fact]
+	public void OnlineRaceStartsAtTheServersRaceStartAndEndsInCourseJump()
+	{
+		using (var schedule = new Schedule())
+		using (var game = ToHome())
+		{
+			schedule.Set("GAMESERVER_ENTRY_OPEN", At(-60)).Set("GAMESERVER_APP_DEADLINE", At(-20))
+				.Set("GAMESERVER_MOVIE_START", At(-10)).Set("GAMESERVER_RACE_START", At(1)).Set("GAMESERVER_JOIN_COUNT", "50");
+			TimeServerContact.I.SyncrGetServerTimes();
+			long raceStart = TimeServerContact.I.GetSceneTime(eDataCenterID.FV2_CourseJump);
+
+			var robby = UnityEngine.Object.FindObjectOfType<RobbyManager>();
+			robby.ProcessStart(RoomMode.Race);
+			Assert.True(robby.ChangeStatePlayable());
+			game.RunUntil(() => Application.loadedLevelName == "RaceMulti" && !GameManager.I.isChangingScene);
+			int before = Debug.Exceptions.Count;
+
+			// The car comes through Photon, owned by the local player, and the course is loaded.
+			game.RunUntil(() => MyCar() != null && UnityEngine.Object.FindObjectOfType<RaceCourse>() != null);
+			var car = MyCar().GetComponent<RaceCar>();
+			Assert.True(car.GetComponent<PhotonView>().isMine);
+			Assert.False(car.IsOnRace);
+
+			// The race starts no earlier than the server's race start, and the HUD shows the
+			// entrants and a rank among them.
+			game.RunUntil(() => pumpkin.SwfHost.Dump().Contains("race_gemtext: 50 PLAYERS JOINED!"), 600f);
+			Assert.True(TimeServerContact.I.GetNowTime() >= raceStart);
+			Assert.True(car.IsOnRace);
+			Assert.Matches(@"on_g_position_num_dtext: \d+/50", pumpkin.SwfHost.Dump());
+
+			// Past the first section the course switch swaps the scenery; then the car crosses the
+			// goal line.
+			game.RunUntil(() => car.GetComponent<SkyChanger>().GoalCheck(), 117f);
+			Assert.Null(GameObject.Find("scenery1"));
+			Assert.NotNull(GameObject.Find("sky2"));
+
+			// The race ends, the record goes to the service, and the
+			// game moves on to the jump.
+			game.RunUntil(() => Application.loadedLevelName == "Course_Jump", 200f);
+			var temp = GameManager.I.GameData.Temporary;
+			Assert.Equal(1, temp.ChampshipRanking);
+			Assert.InRange(temp.ChampshipTime, 10000, 117000);
+			Assert.False(temp.JoinFlg);
+			Assert.Equal(ChampSeq.NOT_JOIN, GameManager.I.GameData.User.ChampshipJoinFlag);
+			Assert.True(GameManager.I.GameData.User.IsAvailableCar(0x13));
+			var www = new WWW(UniShare.OpenPlatformBase.MY_TOTAL_RANK_GET + "?uuid=" + GameManager.I.GameData.User.GUID);
+			game.RunUntil(() => www.isDone);
+			var reply = UniShare.Json.JsonReader.Deserialize<Dictionary<string, object>>(www.text);
+			Assert.True(Convert.ToInt32(reply["rank"]) >= 1, www.text);
+			Assert.Empty(Debug.Exceptions.Skip(before));
+		}
+	}
+}
