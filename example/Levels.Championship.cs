@@ -30,12 +30,12 @@ public static partial class Levels
 		});
 		levels.Add("OnlineCourse01", () => {
 			var course = new GameObject("OnlineCourse01");
-			var road = Box("road", course, new Vector3(0, -0.5f, 2500), new Vector3(40, 1, 5200));
-			var wall = Box("wall", course, new Vector3(0, -50, 0), new Vector3(1, 1, 1));
+			var road = ChampBox("road", course, new Vector3(0, -0.5f, 2500), new Vector3(40, 1, 5200));
+			var wall = ChampBox("wall", course, new Vector3(0, -50, 0), new Vector3(1, 1, 1));
 			var start = new GameObject("start");
 			start.transform.parent = course.transform;
 			start.transform.localPosition = new Vector3(0, 0, 5);
-			var goal = Box("goal", course, new Vector3(0, 2, 2500), new Vector3(40, 4, 1));
+			var goal = ChampBox("goal", course, new Vector3(0, 2, 2500), new Vector3(40, 4, 1));
 			goal.GetComponent<BoxCollider>().isTrigger = true;
 			var rc = course.AddComponent<RaceCourse>();
 			rc.road = road.transform;
@@ -50,48 +50,48 @@ public static partial class Levels
 			sw.SetActive(false);
 			var cs = sw.AddComponent<CourseSwitch>();
 			cs.changer = new[] {
-				Box("changer1", sw, new Vector3(0, 1, 800), new Vector3(40, 4, 1)).transform,
-				Box("changer2", sw, new Vector3(0, 1, 2000), new Vector3(40, 4, 1)).transform,
-				Box("changer3", sw, new Vector3(0, 1, 2100), new Vector3(40, 4, 1)).transform,
+				ChampBox("changer1", sw, new Vector3(0, 1, 800), new Vector3(40, 4, 1)).transform,
+				ChampBox("changer2", sw, new Vector3(0, 1, 2000), new Vector3(40, 4, 1)).transform,
+				ChampBox("changer3", sw, new Vector3(0, 1, 2100), new Vector3(40, 4, 1)).transform,
 			};
-			cs.deleter = new[] { Child("scenery1", sw), Child("scenery2", sw), Child("scenery3", sw) };
+			cs.deleter = new[] { ChampChild("scenery1", sw), ChampChild("scenery2", sw), ChampChild("scenery3", sw) };
 			cs.disperPunctuation = 1;
-			cs.disper = new[] { Child("sky1", sw), Child("sky2", sw), Child("sky3", sw), Child("sky4", sw) };
+			cs.disper = new[] { ChampChild("sky1", sw), ChampChild("sky2", sw), ChampChild("sky3", sw), ChampChild("sky4", sw) };
 			sw.SetActive(true);
 
 			var waypoints = new GameObject("Waypoints");
 			for (int i = 1; i <= 6; i++)
-				Child("Waypoint_" + i, waypoints).transform.position = new Vector3(0, 0, 600 * i);
+				ChampChild("Waypoint_" + i, waypoints).transform.position = new Vector3(0, 0, 600 * i);
 
 			// The venue screen's cameras, cut to as the cars pass their triggers.
 			var screen = new GameObject("Screen");
 			var setter = screen.AddComponent<ScreenCameraSetter>();
-			setter.Cameras = new[] { ScreenCamera("rpcam_1", screen, 400), ScreenCamera("rpcam_2", screen, 1600) };
+			setter.Cameras = new[] { ChampScreenCamera("rpcam_1", screen, 400), ChampScreenCamera("rpcam_2", screen, 1600) };
 		});
 	}
 
-	static GameObject Child(string name, GameObject parent)
+	static GameObject ChampChild(string name, GameObject parent)
 	{
 		var go = new GameObject(name);
 		go.transform.parent = parent.transform;
 		return go;
 	}
 
-	static GameObject Box(string name, GameObject parent, Vector3 position, Vector3 size)
+	static GameObject ChampBox(string name, GameObject parent, Vector3 position, Vector3 size)
 	{
-		var go = Child(name, parent);
+		var go = ChampChild(name, parent);
 		go.transform.position = position;
 		go.AddComponent<BoxCollider>().size = size;
 		return go;
 	}
 
-	static GameObject ScreenCamera(string name, GameObject parent, float z)
+	static GameObject ChampScreenCamera(string name, GameObject parent, float z)
 	{
-		var go = Box(name, parent, new Vector3(0, 1, z), new Vector3(40, 4, 1));
+		var go = ChampBox(name, parent, new Vector3(0, 1, z), new Vector3(40, 4, 1));
 		go.GetComponent<BoxCollider>().isTrigger = true;
 		var sw = go.AddComponent<rpcam_switcher>();
-		sw.cam = Child(name + "_cam", go);
-		sw.precam = Child(name + "_precam", go);
+		sw.cam = ChampChild(name + "_cam", go);
+		sw.precam = ChampChild(name + "_precam", go);
 		return go;
 	}
 }

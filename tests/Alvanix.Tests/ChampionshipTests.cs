@@ -103,4 +103,46 @@ public class ChampionshipTests
 			Assert.Empty(Debug.Exceptions.Skip(before));
 		}
 	}
+
+	[Fact]
+	public void JoinCountsDownPlaysTheEventMovieAndHandsOverToTheRace()
+	{
+		using (var schedule = new Schedule())
+		using (var game = ToHome())
+		{
+			schedule.Set("GAMESERVER_ENTRY_OPEN", At(-60)).Set("GAMESERVER_APP_DEADLINE", At(4))
+				.Set("GAMESERVER_MOVIE_START", At(6)).Set("GAMESERVER_RACE_START", At(10));
+			TimeServerContact.CreateInstance();
+			long movieStart = (long)(Game.Server.StartTime.AddSeconds(long.Parse(Game.ServerSettings["GAMESERVER_MOVIE_START"])) - TimeServerContact.Jan1st1970).TotalMilliseconds;
+			game.RunUntil(() => Math.Abs(TimeServerContact.I.GetMovieStart() - movieStart) < 2);
+			Assert.True(pumpkin.SwfHost.Press("I1_ok_btn"));
+
+			// The garage offers the championship in the entry window; its join dialog starts the
+			// Photon room.
+			game.RunUntil(() => pumpkin.SwfHost.Dump().Contains("A_4_1/a41_champship2_btn/next_race: NEXT RACE 00:00:0"));
+			var garage = UnityEngine.Object.FindObjectOfType<Garage_3>();
+			Assert.True(pumpkin.SwfHost.Press("a41_champship2_btn"));
+			game.RunUntil(() => pumpkin.SwfHost.Dump().Contains("C_1/c1_join_btn"));
+			Assert.True(pumpkin.SwfHost.Press("c1_join_btn"));
+			game.Run(0.5f);
+			var robby = UnityEngine.Object.FindObjectOfType<RobbyManager>();
+			Assert.True(GameManager.I.GameData.Temporary.JoinFlg);
+			Assert.True(robby.IsPlayable());
+			Assert.True(PhotonNetwork.offlineMode);
+			Assert.Equal("Racer", PhotonNetwork.playerName);
+			Assert.Single(PhotonNetwork.playerList);
+			Assert.Equal(ChampSeq.SET_JOIN, GameManager.I.GameData.User.ChampshipJoinFlag);
+			Assert.True(pumpkin.SwfHost.Press("c2_ok_btn"));
+
+			// The garage counts down to the event and plays the event movie at its start.
+			game.RunUntil(() => pumpkin.SwfHost.Dump().Contains("A_4_1/a41_champship3_btn/nextrace: NEXT RACE 00:00:0"));
+			game.RunUntil(() => garage.movieObject.IsPlaying, 6000f);
+			Assert.Equal(ChampSeq.WAITING_EVENT, GameManager.I.GameData.User.ChampshipJoinFlag);
+			Assert.True(TimeServerContact.I.GetNowTime() >= TimeServerContact.I.GetMovieStart());
+
+			// At the race start the garage hands over to the online race.
+			game.RunUntil(() => Application.loadedLevelName == "RaceMulti", 6000f);
+			Assert.True(TimeServerContact.I.GetNowTime() >= TimeServerContact.I.GetSceneTime(eDataCenterID.FV2_CourseJump));
+		}
+	}
 }
