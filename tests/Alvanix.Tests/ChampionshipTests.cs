@@ -104,27 +104,40 @@ public class ChampionshipTests
 		}
 	}
 
+	/// <summary>Sets the event schedule (seconds from now) and waits until the game has it.</summary>
+	static void SetSchedule(Game game, Schedule schedule, double deadline, double movie, double race)
+	{
+		schedule.Set("GAMESERVER_ENTRY_OPEN", At(-60)).Set("GAMESERVER_APP_DEADLINE", At(deadline))
+			.Set("GAMESERVER_MOVIE_START", At(movie)).Set("GAMESERVER_RACE_START", At(race));
+		TimeServerContact.CreateInstance();
+		long movieStart = (long)(Game.Server.StartTime.AddSeconds(long.Parse(Game.ServerSettings["GAMESERVER_MOVIE_START"])) - TimeServerContact.Jan1st1970).TotalMilliseconds;
+		game.RunUntil(() => Math.Abs(TimeServerContact.I.GetMovieStart() - movieStart) < 2);
+	}
+
+	/// <summary>From the first garage visit: the new-car dialog, then the championship's check and join dialogs.</summary>
+	static Garage_3 Join(Game game)
+	{
+		Assert.True(pumpkin.SwfHost.Press("I1_ok_btn"));
+		game.RunUntil(() => pumpkin.SwfHost.Dump().Contains("A_4_1/a41_champship2_btn/next_race: NEXT RACE"));
+		var garage = UnityEngine.Object.FindObjectOfType<Garage_3>();
+		Assert.True(pumpkin.SwfHost.Press("a41_champship2_btn"));
+		game.RunUntil(() => pumpkin.SwfHost.Dump().Contains("C_1/c1_join_btn"));
+		Assert.True(pumpkin.SwfHost.Press("c1_join_btn"));
+		game.Run(0.5f);
+		return garage;
+	}
+
 	[Fact]
 	public void JoinCountsDownPlaysTheEventMovieAndHandsOverToTheRace()
 	{
 		using (var schedule = new Schedule())
 		using (var game = ToHome())
 		{
-			schedule.Set("GAMESERVER_ENTRY_OPEN", At(-60)).Set("GAMESERVER_APP_DEADLINE", At(4))
-				.Set("GAMESERVER_MOVIE_START", At(6)).Set("GAMESERVER_RACE_START", At(10));
-			TimeServerContact.CreateInstance();
-			long movieStart = (long)(Game.Server.StartTime.AddSeconds(long.Parse(Game.ServerSettings["GAMESERVER_MOVIE_START"])) - TimeServerContact.Jan1st1970).TotalMilliseconds;
-			game.RunUntil(() => Math.Abs(TimeServerContact.I.GetMovieStart() - movieStart) < 2);
-			Assert.True(pumpkin.SwfHost.Press("I1_ok_btn"));
+			SetSchedule(game, schedule, 4, 6, 10);
 
 			// The garage offers the championship in the entry window; its join dialog starts the
 			// Photon room.
-			game.RunUntil(() => pumpkin.SwfHost.Dump().Contains("A_4_1/a41_champship2_btn/next_race: NEXT RACE 00:00:0"));
-			var garage = UnityEngine.Object.FindObjectOfType<Garage_3>();
-			Assert.True(pumpkin.SwfHost.Press("a41_champship2_btn"));
-			game.RunUntil(() => pumpkin.SwfHost.Dump().Contains("C_1/c1_join_btn"));
-			Assert.True(pumpkin.SwfHost.Press("c1_join_btn"));
-			game.Run(0.5f);
+			var garage = Join(game);
 			var robby = UnityEngine.Object.FindObjectOfType<RobbyManager>();
 			Assert.True(GameManager.I.GameData.Temporary.JoinFlg);
 			Assert.True(robby.IsPlayable());
@@ -144,5 +157,29 @@ public class ChampionshipTests
 			game.RunUntil(() => Application.loadedLevelName == "RaceMulti", 6000f);
 			Assert.True(TimeServerContact.I.GetNowTime() >= TimeServerContact.I.GetSceneTime(eDataCenterID.FV2_CourseJump));
 		}
+	}
+
+	[Fact]
+	public void ResumeAfterTheRaceStartGoesToTheJump()
+	{
+		using (var schedule = new Schedule())
+		using (var game = ToHome())
+		{
+			SetSchedule(game, schedule, 4, 6, 600);
+			var garage = Join(game);
+			Assert.True(pumpkin.SwfHost.Press("c2_ok_btn"));
+			game.RunUntil(() => garage.movieObject.IsPlaying, 6000f);
+
+			// Paused during the event movie, resumed after the race start (the server clock has
+			// moved on): the server time is fetched again and the game goes on to the jump.
+			Host.Command("pause");
+			schedule.Set("GAMESERVER_CLOCK_OFFSET", "900");
+			Host.Command("resume");
+			Assert.True(TimeServerContact.I.GetNowTime() >= TimeServerContact.I.GetSceneTime(eDataCenterID.FV2_CourseJump));
+			game.RunUntil(() => Application.loadedLevelName == "Course_Jump");
+			Assert.Equal(1, GameManager.I.GameData.Temporary.JoinNum);
+			Assert.Equal(1, GameManager.I.GameData.Temporary.ChampshipRanking);
+		}
+		TimeServerContact.I.SyncrGetServerTimes();
 	}
 }
