@@ -100,6 +100,7 @@ public class ChampionshipTests
 			game.RunUntil(() => www.isDone);
 			var reply = UniShare.Json.JsonReader.Deserialize<Dictionary<string, object>>(www.text);
 			Assert.True(Convert.ToInt32(reply["rank"]) >= 1, www.text);
+			Assert.Equal("", PlayerPrefs.GetString("playerName"));
 			Assert.Empty(Debug.Exceptions.Skip(before));
 		}
 	}
@@ -179,6 +180,52 @@ public class ChampionshipTests
 			game.RunUntil(() => Application.loadedLevelName == "Course_Jump");
 			Assert.Equal(1, GameManager.I.GameData.Temporary.JoinNum);
 			Assert.Equal(1, GameManager.I.GameData.Temporary.ChampshipRanking);
+		}
+		TimeServerContact.I.SyncrGetServerTimes();
+	}
+
+	/// <summary>From HomeMenu straight into the online race, which then waits for its start.</summary>
+	static void ToRace(Game game)
+	{
+		var robby = UnityEngine.Object.FindObjectOfType<RobbyManager>();
+		robby.ProcessStart(RoomMode.Race);
+		Assert.True(robby.ChangeStatePlayable());
+		game.RunUntil(() => Application.loadedLevelName == "RaceMulti" && !GameManager.I.isChangingScene);
+		game.RunUntil(() => MyCar() != null && UnityEngine.Object.FindObjectOfType<RaceCourse>() != null);
+		game.Run(1f);
+	}
+
+	[Fact]
+	public void ResumeInTheRaceGoesToTheJumpOnlyWhenTheServerSaysTheRaceHasStarted()
+	{
+		// Before the race start, the time server unreachable: back home, out of the event.
+		using (var schedule = new Schedule())
+		using (var game = ToHome())
+		{
+			SetSchedule(game, schedule, -30, -20, 600);
+			ToRace(game);
+			Host.Command("pause");
+			int port = Game.Server.Port;
+			Game.Server.Stop();
+			try { Host.Command("resume"); }
+			finally { Game.Server = GameServer.Server.Start(port, Game.Server.ContentDir, Game.ServerSettings, null); }
+			Assert.NotNull(TimeServerContact.I.Exception);
+			game.RunUntil(() => Application.loadedLevelName == "HomeMenu" && !GameManager.I.isChangingScene);
+			Assert.False(GameManager.I.GameData.Temporary.JoinFlg);
+		}
+
+		// The server reachable and past the race start: on to the jump.
+		using (var schedule = new Schedule())
+		using (var game = ToHome())
+		{
+			SetSchedule(game, schedule, -30, -20, 600);
+			ToRace(game);
+			Assert.False(MyCar().GetComponent<RaceCar>().IsOnRace);
+			Host.Command("pause");
+			schedule.Set("GAMESERVER_CLOCK_OFFSET", "900");
+			Host.Command("resume");
+			Assert.Null(TimeServerContact.I.Exception);
+			game.RunUntil(() => Application.loadedLevelName == "Course_Jump");
 		}
 		TimeServerContact.I.SyncrGetServerTimes();
 	}
