@@ -30,12 +30,13 @@ public static partial class Levels
 		});
 		levels.Add("OnlineCourse01", () => {
 			var course = new GameObject("OnlineCourse01");
+			course.SetActive(false);
 			var road = ChampBox("road", course, new Vector3(0, -0.5f, 2500), new Vector3(40, 1, 5200));
 			var wall = ChampBox("wall", course, new Vector3(0, -50, 0), new Vector3(1, 1, 1));
 			var start = new GameObject("start");
 			start.transform.parent = course.transform;
 			start.transform.localPosition = new Vector3(0, 0, 5);
-			var goal = ChampBox("goal", course, new Vector3(0, 2, 2500), new Vector3(40, 4, 1));
+			var goal = ChampBox("goal", course, new Vector3(0, 2, 2000), new Vector3(40, 4, 1));
 			goal.GetComponent<BoxCollider>().isTrigger = true;
 			var rc = course.AddComponent<RaceCourse>();
 			rc.road = road.transform;
@@ -43,9 +44,10 @@ public static partial class Levels
 			rc.startPoint = start.transform;
 			rc.goalPoint = goal.GetComponent<BoxCollider>();
 			rc.Name = "ONLINE COURSE";
+			course.SetActive(true);
 
-			// The course switch: section 1 (at 800) swaps the scenery, section 2 (at 2000) is the
-			// goal line, section 3 (at 2100) stops the car.
+			// The course switch: section 1 (at 800) swaps the scenery, section 2 (at 2000, with the goal
+			// trigger) is the goal line, section 3 (at 2100) stops the car.
 			var sw = new GameObject("CourseSwitch");
 			sw.SetActive(false);
 			var cs = sw.AddComponent<CourseSwitch>();

@@ -86,6 +86,10 @@ public class ChampionshipTests
 			game.RunUntil(() => car.GetComponent<SkyChanger>().GoalCheck(), 117f);
 			Assert.Null(GameObject.Find("scenery1"));
 			Assert.NotNull(GameObject.Find("sky2"));
+			// At the goal the car's race is over and the camera rises.
+			game.Run(1f);
+			Assert.False(car.IsOnRace);
+			Assert.True(Camera.main.transform.position.y > 3.5f);
 
 			// The race ends, the record goes to the service, and the
 			// game moves on to the jump.
