@@ -57,9 +57,8 @@ public class ChampionshipTests
 		using (var schedule = new Schedule())
 		using (var game = ToHome())
 		{
-			schedule.Set("GAMESERVER_ENTRY_OPEN", At(-60)).Set("GAMESERVER_APP_DEADLINE", At(-20))
-				.Set("GAMESERVER_MOVIE_START", At(-10)).Set("GAMESERVER_RACE_START", At(1)).Set("GAMESERVER_JOIN_COUNT", "50");
-			TimeServerContact.I.SyncrGetServerTimes();
+			schedule.Set("GAMESERVER_JOIN_COUNT", "50");
+			SetSchedule(game, schedule, -20, -10, 1);
 			long raceStart = TimeServerContact.I.GetSceneTime(eDataCenterID.FV2_CourseJump);
 
 			var robby = UnityEngine.Object.FindObjectOfType<RobbyManager>();
@@ -112,11 +111,28 @@ public class ChampionshipTests
 	/// <summary>Sets the event schedule (seconds from now) and waits until the game has it.</summary>
 	static void SetSchedule(Game game, Schedule schedule, double deadline, double movie, double race)
 	{
-		schedule.Set("GAMESERVER_ENTRY_OPEN", At(-60)).Set("GAMESERVER_APP_DEADLINE", At(deadline))
-			.Set("GAMESERVER_MOVIE_START", At(movie)).Set("GAMESERVER_RACE_START", At(race));
-		TimeServerContact.CreateInstance();
-		long movieStart = (long)(Game.Server.StartTime.AddSeconds(long.Parse(Game.ServerSettings["GAMESERVER_MOVIE_START"])) - TimeServerContact.Jan1st1970).TotalMilliseconds;
-		game.RunUntil(() => Math.Abs(TimeServerContact.I.GetMovieStart() - movieStart) < 2);
+		SetSchedule(game, schedule, -60, deadline, movie, race);
+	}
+
+	/// <summary>The same with the entry opening too; null leaves a time unscheduled.</summary>
+	static void SetSchedule(Game game, Schedule schedule, double? entry, double? deadline, double? movie, double? race)
+	{
+		Func<string, double?, long> set = (name, offset) => {
+			schedule.Set(name, offset.HasValue ? At(offset.Value) : "off");
+			return offset.HasValue ? (long)(Game.Server.StartTime.AddSeconds(long.Parse(Game.ServerSettings[name])) - TimeServerContact.Jan1st1970).TotalMilliseconds : 0;
+		};
+		long e = set("GAMESERVER_ENTRY_OPEN", entry), d = set("GAMESERVER_APP_DEADLINE", deadline);
+		long m = set("GAMESERVER_MOVIE_START", movie), r = set("GAMESERVER_RACE_START", race);
+		// Fetches the schedule again once a fetch under way (a scene's Awake starts one) has ended.
+		var t = TimeServerContact.I;
+		for (int i = 0; ; i++)
+		{
+			System.Threading.Thread.Sleep(100);
+			t.SyncrGetServerTimes();
+			if (Math.Abs(t.GetSceneTime(1) - e) < 2 && Math.Abs(t.GetAppDeadline() - d) < 2
+				&& Math.Abs(t.GetMovieStart() - m) < 2 && Math.Abs(t.GetSceneTime(eDataCenterID.FV2_CourseJump) - r) < 2) break;
+			Assert.True(i < 20, "schedule not fetched");
+		}
 	}
 
 	/// <summary>From the first garage visit: the new-car dialog, then the championship's check and join dialogs.</summary>
@@ -232,5 +248,31 @@ public class ChampionshipTests
 			game.RunUntil(() => Application.loadedLevelName == "Course_Jump");
 		}
 		TimeServerContact.I.SyncrGetServerTimes();
+	}
+
+	[Fact]
+	public void TheGarageOffersTheChampionshipOnlyInsideAScheduledEntryWindow()
+	{
+		using (var schedule = new Schedule())
+		using (var game = ToHome())
+		{
+			Assert.True(pumpkin.SwfHost.Press("I1_ok_btn"));
+			game.RunUntil(() => pumpkin.SwfHost.Dump().Contains("A_4_1/a41_mis_btn"));
+			Func<bool> offered = () => pumpkin.SwfHost.Dump().Contains("A_4_1/a41_champship2_btn/next_race: NEXT RACE");
+			var cases = new[] {
+				new double?[] { -60, 30, 40, 50 },		// open
+				new double?[] { 20, 30, 40, 50 },		// entry not open yet
+				new double?[] { -60, -5, 40, 50 },		// entry closed
+				new double?[] { -60, 30, 40, -1 },		// race already started
+				new double?[] { null, 30, 40, 50 },		// entry not scheduled
+				new double?[] { -60, 30, 40, null },	// race not scheduled
+			};
+			for (int i = 0; i < cases.Length; i++)
+			{
+				SetSchedule(game, schedule, cases[i][0], cases[i][1], cases[i][2], cases[i][3]);
+				game.Run(1f);
+				Assert.True(offered() == (i == 0), "case " + i);
+			}
+		}
 	}
 }
