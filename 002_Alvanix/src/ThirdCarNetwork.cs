@@ -61,7 +61,6 @@ public class ThirdCarNetwork : Photon.MonoBehaviour
 	
 	void Start()
 	{
-		float[] initPosX = {0, -3.5f, 3.5f, -7.5f, 7.5f};
 		if (isMyCar) {
 			SetInitPos(photonView.ownerId - 1);
 		}

@@ -75,7 +75,12 @@ public class ChampionshipTests
 
 			// The race starts no earlier than the server's race start, and the HUD shows the
 			// entrants and a rank among them.
-			game.RunUntil(() => pumpkin.SwfHost.Dump().Contains("race_gemtext: 50 PLAYERS JOINED!"), 600f);
+			// (Frames are paced to the clock meanwhile, as the player runs them, so that the race
+			// length the car counts in game time starts with the server's race start.)
+			game.RunUntil(() => {
+				System.Threading.Thread.Sleep((int)(Engine.FrameTime * 1000));
+				return pumpkin.SwfHost.Dump().Contains("race_gemtext: 50 PLAYERS JOINED!");
+			}, 60f);
 			Assert.True(TimeServerContact.I.GetNowTime() >= raceStart);
 			Assert.True(car.IsOnRace);
 			Assert.Matches(@"on_g_position_num_dtext: \d+/50", pumpkin.SwfHost.Dump());
