@@ -58,7 +58,7 @@ public class ChampionshipTests
 		using (var game = ToHome())
 		{
 			schedule.Set("GAMESERVER_JOIN_COUNT", "50");
-			SetSchedule(game, schedule, -20, -10, 1);
+			SetSchedule(schedule, -20, -10, 1);
 			long raceStart = TimeServerContact.I.GetSceneTime(eDataCenterID.FV2_CourseJump);
 
 			var robby = UnityEngine.Object.FindObjectOfType<RobbyManager>();
@@ -114,13 +114,13 @@ public class ChampionshipTests
 	}
 
 	/// <summary>Sets the event schedule (seconds from now) and waits until the game has it.</summary>
-	static void SetSchedule(Game game, Schedule schedule, double deadline, double movie, double race)
+	static void SetSchedule(Schedule schedule, double deadline, double movie, double race)
 	{
-		SetSchedule(game, schedule, -60, deadline, movie, race);
+		SetSchedule(schedule, -60, deadline, movie, race);
 	}
 
 	/// <summary>The same with the entry opening too; null leaves a time unscheduled.</summary>
-	static void SetSchedule(Game game, Schedule schedule, double? entry, double? deadline, double? movie, double? race)
+	static void SetSchedule(Schedule schedule, double? entry, double? deadline, double? movie, double? race)
 	{
 		Func<string, double?, long> set = (name, offset) => {
 			schedule.Set(name, offset.HasValue ? At(offset.Value) : "off");
@@ -159,7 +159,7 @@ public class ChampionshipTests
 		using (var schedule = new Schedule())
 		using (var game = ToHome())
 		{
-			SetSchedule(game, schedule, 4, 6, 10);
+			SetSchedule(schedule, 6, 8, 12);
 
 			// The garage offers the championship in the entry window; its join dialog starts the
 			// Photon room.
@@ -191,7 +191,7 @@ public class ChampionshipTests
 		using (var schedule = new Schedule())
 		using (var game = ToHome())
 		{
-			SetSchedule(game, schedule, 4, 6, 600);
+			SetSchedule(schedule, 4, 6, 600);
 			var garage = Join(game);
 			Assert.True(pumpkin.SwfHost.Press("c2_ok_btn"));
 			game.RunUntil(() => garage.movieObject.IsPlaying, 6000f);
@@ -227,7 +227,7 @@ public class ChampionshipTests
 		using (var schedule = new Schedule())
 		using (var game = ToHome())
 		{
-			SetSchedule(game, schedule, -30, -20, 600);
+			SetSchedule(schedule, -30, -20, 600);
 			ToRace(game);
 			Host.Command("pause");
 			int port = Game.Server.Port;
@@ -243,7 +243,7 @@ public class ChampionshipTests
 		using (var schedule = new Schedule())
 		using (var game = ToHome())
 		{
-			SetSchedule(game, schedule, -30, -20, 600);
+			SetSchedule(schedule, -30, -20, 600);
 			ToRace(game);
 			Assert.False(MyCar().GetComponent<RaceCar>().IsOnRace);
 			Host.Command("pause");
@@ -274,7 +274,7 @@ public class ChampionshipTests
 			};
 			for (int i = 0; i < cases.Length; i++)
 			{
-				SetSchedule(game, schedule, cases[i][0], cases[i][1], cases[i][2], cases[i][3]);
+				SetSchedule(schedule, cases[i][0], cases[i][1], cases[i][2], cases[i][3]);
 				game.Run(1f);
 				Assert.True(offered() == (i == 0), "case " + i);
 			}
