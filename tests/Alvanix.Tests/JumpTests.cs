@@ -36,10 +36,13 @@ public class JumpTests
 		Post(game, UniShare.OpenPlatformBase.REGISTER_RECORD, "uuid=" + uuid + "&record=" + record);
 	}
 
-	/// <summary>Sets the time server's race start (scene 11) this many real seconds from now, and
-	/// fetches the schedule as the garage did before the race.</summary>
-	static void RaceStartIn(double seconds)
+	/// <summary>Sets the time server's race start (scene 11) so that the jump (race start, race
+	/// length and jump wait) comes this many real seconds from now, and fetches the schedule as the
+	/// garage did before the race.</summary>
+	static void JumpIn(double seconds)
 	{
+		var system = GameManager.I.GameData.System;
+		seconds -= (system.RaceTimeLimit + system.JumpWaitTime) / 1000.0;
 		Game.ServerSettings["GAMESERVER_RACE_START"] = ((long)Math.Round((DateTime.UtcNow - Game.Server.StartTime).TotalSeconds + seconds)).ToString();
 		ServerProcess.TimeServerContact.I.SyncrGetServerTimes();
 	}
@@ -60,7 +63,7 @@ public class JumpTests
 		using (var game = ToHome("Shaker"))
 		{
 			Rival(game, "Leader", 1);
-			RaceStartIn(3);
+			JumpIn(3);
 			try
 			{
 				var tmp = GameManager.I.GameData.Temporary;
