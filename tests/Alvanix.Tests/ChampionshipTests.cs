@@ -10,14 +10,7 @@ public class ChampionshipTests
 	/// <summary>Boots with no name, registers one and waits for the HomeMenu level.</summary>
 	static Game ToHome(string name = "Racer")
 	{
-		var game = new Game("Loading");
-		game.RunUntil(() => Application.loadedLevelName == "NameSet" && !GameManager.I.isChangingScene, 60f);
-		Host.Command("gui");
-		TouchScreenKeyboard.Type(name);
-		game.Run(0.1f);
-		Assert.True(pumpkin.SwfHost.Press("a31_ok_btn"));
-		game.RunUntil(() => Application.loadedLevelName == "HomeMenu" && !GameManager.I.isChangingScene, 60f);
-		return game;
+		return Game.AtHome(name);
 	}
 
 	/// <summary>Seconds since the stand-in server started, plus the given offset, as a schedule setting.</summary>

@@ -406,14 +406,6 @@ public class ExtrasTests
 		}
 	}
 
-	/// <summary>Boots with no name, so Loading routes to NameSet, which waits for input with the game manager running.</summary>
-	static Game ToNameSet()
-	{
-		var game = new Game("Loading");
-		game.RunUntil(() => Application.loadedLevelName == "NameSet" && !GameManager.I.isChangingScene, 60f);
-		return game;
-	}
-
 	static void Touch(TouchPhase phase, float dy)
 	{
 		Input.SetTouches(new UnityEngine.Touch { fingerId = 0, position = new Vector2(500f, 300f), deltaPosition = new Vector2(0f, dy), phase = phase });
@@ -425,7 +417,7 @@ public class ExtrasTests
 	[Fact]
 	public void SlideMonitorCarriesOnWithFrictionAndBouncesBackFromTheEdge()
 	{
-		using (var game = ToNameSet())
+		using (var game = Game.AtNameSet())
 		{
 			var slide = new GameObject("Slide").AddComponent<SlideMonitor>();
 			slide.Range = new Rect(-10f, 0f, 20f, 500f);
@@ -530,7 +522,7 @@ public class ExtrasTests
 	[Fact]
 	public void MirarixSoundManagerPlaysTheNamedClipsAtTheOptionVolumes()
 	{
-		using (var game = ToNameSet())
+		using (var game = Game.AtNameSet())
 		{
 			var se = Clips(game, typeof(Sound.SE), typeof(Sound.SE.ID), false);
 			var bgm = Clips(game, typeof(Sound.BGM), typeof(Sound.BGM.ID), true);
@@ -677,7 +669,7 @@ public class ExtrasTests
 	[Fact]
 	public void GoalCameraAndTopUserFollowTheServers()
 	{
-		using (var game = ToNameSet())
+		using (var game = Game.AtNameSet())
 		{
 			Debug.Exceptions.Clear();
 			ServerProcess.TimeServerContact.I.SyncrGetServerTimes();

@@ -22,6 +22,32 @@ public class Game : IDisposable
 
 	public void Run(float seconds) { Host.Run(seconds); }
 
+	/// <summary>Boots with no name, so Loading routes to NameSet, which waits for input.</summary>
+	public static Game AtNameSet()
+	{
+		var game = new Game("Loading");
+		game.RunUntil(() => Application.loadedLevelName == "NameSet" && !GameManager.I.isChangingScene, 60f);
+		return game;
+	}
+
+	/// <summary>Types the name into NameSet's field and presses OK.</summary>
+	public void Register(string name)
+	{
+		Host.Command("gui");
+		TouchScreenKeyboard.Type(name);
+		Run(0.1f);
+		Assert.True(pumpkin.SwfHost.Press("a31_ok_btn"));
+	}
+
+	/// <summary>Boots, registers the player through NameSet and waits for the HomeMenu level.</summary>
+	public static Game AtHome(string name)
+	{
+		var game = AtNameSet();
+		game.Register(name);
+		game.RunUntil(() => Application.loadedLevelName == "HomeMenu" && !GameManager.I.isChangingScene, 60f);
+		return game;
+	}
+
 	/// <summary>Runs frames until the condition holds, failing after the given game time.</summary>
 	public void RunUntil(Func<bool> done, float seconds = 30f)
 	{

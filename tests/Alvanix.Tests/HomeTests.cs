@@ -12,12 +12,8 @@ public class HomeTests
 	static Game ToHome()
 	{
 		Debug.Exceptions.Clear();
-		var game = new Game("Loading");
-		game.RunUntil(() => Application.loadedLevelName == "NameSet" && !GameManager.I.isChangingScene, 60f);
-		Host.Command("gui");
-		TouchScreenKeyboard.Type("Rider");
-		game.Run(0.1f);
-		Assert.True(pumpkin.SwfHost.Press("a31_ok_btn"));
+		var game = Game.AtNameSet();
+		game.Register("Rider");
 		game.RunUntil(() => Application.loadedLevelName == "HomeMenu" && !GameManager.I.isChangingScene && Shows("I_1/I1_ok_btn"));
 		// The stand-in server's event takes entries now; its join alert (once a run) counts as seen.
 		GameManager.I.GameData.User.AlertDialogFlag = true;

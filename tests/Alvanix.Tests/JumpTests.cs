@@ -12,14 +12,7 @@ public class JumpTests
 	/// <summary>Boots, registers a player and waits for HomeMenu.</summary>
 	static Game ToHome(string name)
 	{
-		var game = new Game("Loading");
-		game.RunUntil(() => Application.loadedLevelName == "NameSet" && !GameManager.I.isChangingScene, 60f);
-		Host.Command("gui");
-		TouchScreenKeyboard.Type(name);
-		game.Run(0.1f);
-		Assert.True(pumpkin.SwfHost.Press("a31_ok_btn"));
-		game.RunUntil(() => Application.loadedLevelName == "HomeMenu" && !GameManager.I.isChangingScene, 60f);
-		return game;
+		return Game.AtHome(name);
 	}
 
 	static Dictionary<string, object> Post(Game game, string url, string form)

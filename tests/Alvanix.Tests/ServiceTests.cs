@@ -4,27 +4,16 @@ using Xunit;
 
 public class ServiceTests
 {
-	/// <summary>Boots with no name, so Loading routes to NameSet.</summary>
-	static Game ToNameSet()
-	{
-		var game = new Game("Loading");
-		game.RunUntil(() => Application.loadedLevelName == "NameSet" && !GameManager.I.isChangingScene, 60f);
-		return game;
-	}
-
 	static void Enter(Game game, string name)
 	{
-		Host.Command("gui");
-		TouchScreenKeyboard.Type(name);
-		game.Run(0.1f);
-		Assert.True(pumpkin.SwfHost.Press("a31_ok_btn"));
+		game.Register(name);
 		game.Run(0.5f);
 	}
 
 	[Fact]
 	public void NameSetRegistersThePlayerAndGoesHome()
 	{
-		using (var game = ToNameSet())
+		using (var game = Game.AtNameSet())
 		{
 			Enter(game, "Rider");
 			game.RunUntil(() => Application.loadedLevelName == "HomeMenu" && !GameManager.I.isChangingScene);
@@ -43,7 +32,7 @@ public class ServiceTests
 	[InlineData("ThirteenChars", "a31_jp_error_text")]
 	public void NameSetRejectsEmptyOrLongNames(string name, string error)
 	{
-		using (var game = ToNameSet())
+		using (var game = Game.AtNameSet())
 		{
 			Enter(game, name);
 			game.Run(1f);
@@ -56,7 +45,7 @@ public class ServiceTests
 	[Fact]
 	public void NameSetShowsTheErrorDialogWhenTheServiceIsUnreachable()
 	{
-		using (var game = ToNameSet())
+		using (var game = Game.AtNameSet())
 		{
 			int port = Game.Server.Port;
 			Game.Server.Stop();
@@ -74,7 +63,7 @@ public class ServiceTests
 	[Fact]
 	public void ServiceCallsLandWhereTheGameReadsThem()
 	{
-		using (var game = ToNameSet())
+		using (var game = Game.AtNameSet())
 		{
 			var fv2 = Object.FindObjectOfType<FV2>();
 			fv2.Register("Ranker");

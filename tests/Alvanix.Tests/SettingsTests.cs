@@ -16,13 +16,7 @@ public class SettingsTests : IDisposable
 	/// as Garage's a41_set_btn does.</summary>
 	static Game ToSetting(Action<Game> beforeMenu = null)
 	{
-		var game = new Game("Loading");
-		game.RunUntil(() => Application.loadedLevelName == "NameSet" && !GameManager.I.isChangingScene, 60f);
-		Host.Command("gui");
-		TouchScreenKeyboard.Type("Rider");
-		game.Run(0.1f);
-		Assert.True(pumpkin.SwfHost.Press("a31_ok_btn"));
-		game.RunUntil(() => Application.loadedLevelName == "HomeMenu" && !GameManager.I.isChangingScene);
+		var game = Game.AtHome("Rider");
 		game.Run(1f);
 		if (beforeMenu != null) beforeMenu(game);
 		OpenSetting(game);
