@@ -102,7 +102,6 @@ public class ExtrasTests
 	{
 		using (var game = new Game())
 		{
-			Debug.Exceptions.Clear();
 			var cam = new GameObject("Main Camera", typeof(Camera));
 			cam.tag = "MainCamera";
 			cam.transform.position = new Vector3(0f, 0f, -10f);
@@ -460,7 +459,6 @@ public class ExtrasTests
 	{
 		using (var game = new Game())
 		{
-			Debug.Exceptions.Clear();
 			System.IO.File.Copy(System.IO.Path.Combine(Host.RepoRoot(), "002_Alvanix", "Bundles", "fv2_video2.mp3"), System.IO.Path.Combine(Application.temporaryCachePath, "fv2_video2.mp3"));
 			var player = new GameObject("Movie").AddComponent<MoviePlayer>();
 			player.MovieFile = "fv2_video2.ogv";
@@ -671,7 +669,6 @@ public class ExtrasTests
 	{
 		using (var game = Game.AtNameSet())
 		{
-			Debug.Exceptions.Clear();
 			ServerProcess.TimeServerContact.I.SyncrGetServerTimes();
 			var goal = new GameObject("Goal").AddComponent<rpcam_goal>();
 			goal.goal_cam = new GameObject("GoalCam", typeof(Animation));

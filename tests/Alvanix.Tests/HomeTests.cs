@@ -11,7 +11,6 @@ public class HomeTests
 	/// </summary>
 	static Game ToHome()
 	{
-		Debug.Exceptions.Clear();
 		var game = Game.AtNameSet();
 		game.Register("Rider");
 		game.RunUntil(() => Application.loadedLevelName == "HomeMenu" && !GameManager.I.isChangingScene && Shows("I_1/I1_ok_btn"));
@@ -297,9 +296,7 @@ public class HomeTests
 			Assert.Equal(1, data.courseNo);
 			Assert.Equal(1, data.carID);
 			Assert.Equal(1, GameManager.I.GameData.Temporary.CurrentCourse);
-			// The race scene itself is the race part's.
-			Assert.Empty(Debug.Exceptions.Where(e => !e.StackTrace.Contains("SingleRaceScene.")));
-			Debug.Exceptions.Clear();
+			Assert.Empty(Debug.Exceptions);
 		}
 	}
 

@@ -40,12 +40,10 @@ public class JumpTests
 		ServerProcess.TimeServerContact.I.SyncrGetServerTimes();
 	}
 
-	/// <summary>Waits for the level to load; the menus left behind are another part's, so only what
-	/// follows counts for the exception check.</summary>
+	/// <summary>Waits for the level to load.</summary>
 	static void Entered(Game game, string level)
 	{
 		game.RunUntil(() => Application.loadedLevelName == level && !Application.isLoadingLevel, 10f);
-		Debug.Exceptions.Clear();
 	}
 
 	static GameObject Cut(string name) { return GameObject.Find("Course_Jump").transform.Find(name).gameObject; }
