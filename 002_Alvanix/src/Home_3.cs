@@ -416,7 +416,7 @@ public class Home_3 : MonoBehaviour, iSwfMenu
 		robby.ProcessStart(RoomMode.Race);
 		// Tutorial and course select are rebuilt on entry, so from those the join goes home rather
 		// than back to the remembered sequence.
-		if(now_seq == HomeSeq.TUTORIAL || now_seq == HomeSeq.COURSE_SELECT)
+		if(alert_pos_seq == HomeSeq.TUTORIAL || alert_pos_seq == HomeSeq.COURSE_SELECT)
 			onHomeMenu();
 		else
 			Seq_change(alert_pos_seq, 0, true);

@@ -301,7 +301,7 @@ public class HomeTests
 	}
 
 	[Fact]
-	public void CourseSelectWithOneCourseHidesTheArrowsAndTutorialLeftGoesHome()
+	public void CourseSelectWithOneCourseHidesTheArrowsAndTutorialLeftOrAJoinGoesHome()
 	{
 		using (var game = ToGarage())
 		{
@@ -320,6 +320,16 @@ public class HomeTests
 			Press(game, "t1_l_btn");
 			game.RunUntil(() => Shows("A_4_1/a41_ab_btn"), 10f);
 			Assert.Equal(0, GameManager.I.GameData.User.TutorialFlag);
+
+			// The event's join alert over course select: joining goes home, not back to it.
+			GameManager.I.GameData.User.TutorialFlag = 1;
+			Press(game, "a41_stage_btn");
+			GameManager.I.GameData.User.AlertDialogFlag = false;
+			game.RunUntil(() => Shows("D_1/d1_join_btn"), 10f);
+			Press(game, "d1_join_btn");
+			game.RunUntil(() => Shows("A_4_1/a41_ab_btn"), 10f);
+			Assert.False(Shows("OF_1/of1_stage_dtext"));
+			Assert.True(GameManager.I.GameData.Temporary.JoinFlg);
 			Assert.Empty(Debug.Exceptions);
 		}
 	}
