@@ -325,7 +325,7 @@ public class RaceTests
 			Assert.True(pumpkin.SwfHost.Press("share_cancel_btn"));
 			game.Run(0.5f);
 			Assert.Single(shared);
-			Assert.Empty(GUI.Shown.Where(t => t.Contains("SCORE")));
+			Assert.DoesNotContain(GUI.Shown, t => t.Contains("SCORE"));
 			Assert.True(pumpkin.SwfHost.Press("of5_tw_btn"));
 			game.Run(0.5f);
 			Assert.True(pumpkin.SwfHost.Press("share_ok_btn"));
