@@ -72,12 +72,21 @@ public static class Host
 			case "gui": GUI.Press(line.Trim().Length > 3 ? line.Trim().Substring(4) : ""); Engine.Step(); break;
 			case "pause": Engine.Broadcast("OnApplicationPause", true); break;
 			case "resume": Engine.Broadcast("OnApplicationPause", false); break;
-			case "level": Console.WriteLine("level " + Application.loadedLevelName); break;
+			case "level": if (a.Length > 1) OpenLevel(a[1]); Console.WriteLine("level " + Application.loadedLevelName); break;
 			case "press": Console.WriteLine(pumpkin.SwfHost.Press(a[1]) ? "pressed " + a[1] : "no clip " + a[1]); Run(0.5f); break;
 			case "show": Console.Write(pumpkin.SwfHost.Dump()); break;
 			default: Console.WriteLine("unknown command: " + a[0]); break;
 		}
 		return true;
+	}
+
+	/// <summary>A scene of the game goes through its scene manager (which adds the scene's script);
+	/// any other level opens as an editor opens it.</summary>
+	static void OpenLevel(string name)
+	{
+		eScene scene;
+		if (Enum.TryParse(name, out scene)) { GameManager.I.JumpFadeScene(scene); Run(3f); }
+		else { Application.LoadLevel(name); Engine.Step(); }
 	}
 
 	/// <summary>A finger touches at p, moves by delta, stays for the given seconds and lifts.</summary>
