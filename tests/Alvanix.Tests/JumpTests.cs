@@ -170,7 +170,7 @@ public class JumpTests
 		using (var game = ToHome("Demo"))
 		{
 			GameManager.I.GameData.Temporary.UseIllumination = 4;
-			Application.LoadLevel("JumpMode");
+			Host.Command("level JumpMode");
 			Entered(game, "JumpMode");
 			var demo = OpenDemo(game);
 			Assert.Equal(5, demo.car.GetComponent<IlluminationManager>().ID);

@@ -342,7 +342,7 @@ public class RaceTests
 		using (var game = Boot())
 		{
 			var gm = GameManager.I;
-			gm.JumpFadeScene(eScene.Tutorial);
+			Host.Command("level Tutorial");
 			game.RunUntil(() => Application.loadedLevelName == "Tutorial" && !gm.isChangingScene, 60f);
 			var p = Started(game);
 			// Without scene data the first car (id 1) is loaded; Ready has filled the HUD.
