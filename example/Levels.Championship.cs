@@ -69,6 +69,36 @@ public static partial class Levels
 			var screen = new GameObject("Screen");
 			var setter = screen.AddComponent<ScreenCameraSetter>();
 			setter.Cameras = new[] { ChampScreenCamera("rpcam_1", screen, 400), ChampScreenCamera("rpcam_2", screen, 1600) };
+			// The start cameras st1..st4, cut by the events of their clip (the count-down hides at st4),
+			// and the goal camera that takes over from the last screen camera when the race time is over.
+			var starter = ChampChild("rpcam_start", screen);
+			starter.SetActive(false);
+			starter.AddComponent<Animation>().clips = new[] { new ClipInfo { name = "rpcam_start", length = 4f, events = new[] {
+				new ClipEvent { time = 1f, functionName = "rpcam2" }, new ClipEvent { time = 2f, functionName = "rpcam3" },
+				new ClipEvent { time = 3f, functionName = "rpcam4" } } } };
+			var st = starter.AddComponent<rpcam_starer>();
+			st.rpcam_st1 = ChampChild("rpcam_st1", starter);
+			st.rpcam_st2 = ChampChild("rpcam_st2", starter);
+			st.rpcam_st3 = ChampChild("rpcam_st3", starter);
+			st.rpcam_st4 = ChampChild("rpcam_st4", starter);
+			st.CountDown321 = ChampChild("CountDown321", starter);
+			st.rpcam_st2.SetActive(false);
+			st.rpcam_st3.SetActive(false);
+			st.rpcam_st4.SetActive(false);
+			starter.SetActive(true);
+			var goalCam = ChampChild("rpcam_goal", screen).AddComponent<rpcam_goal>();
+			goalCam.goal_cam = ChampChild("rpcam_goal_cam", goalCam.gameObject);
+			goalCam.goal_cam.AddComponent<Animation>().clips = new[] { new ClipInfo { name = "rpcam_goal", length = 5f } };
+			goalCam.goal_cam.SetActive(false);
+			goalCam.precam = setter.Cameras[1].GetComponent<rpcam_switcher>().cam;
+
+			// The sky change at the middle of the course: the car's first pass swaps the two skies.
+			var sky = ChampBox("rp_changesky", new GameObject("SkyChange"), new Vector3(0, 1, 1200), new Vector3(40, 4, 1));
+			sky.GetComponent<BoxCollider>().isTrigger = true;
+			var changer = sky.AddComponent<rp_changesky>();
+			changer.view_on = new[] { ChampChild("rp_sky_after", sky) };
+			changer.view_off = new[] { ChampChild("rp_sky_before", sky) };
+			changer.view_on[0].SetActive(false);
 		});
 	}
 

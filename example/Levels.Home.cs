@@ -28,12 +28,17 @@ public static partial class Levels
 			movie.SourceType = MobileMovieTexture.FileSourceType.Streaming;
 			garage.GetComponent<Garage_3>().movieObject = movie;
 			var carousel = HomeChild("Carousel", garageMenu, typeof(Animation));
-			carousel.GetComponent<Animation>().clips = new[] { new ClipInfo { name = "fv2_garage_in", length = 3f } };
+			// The entry clip ends in Garage_roll's Anim_start: from then the three cars turn on the spot.
+			carousel.GetComponent<Animation>().clips = new[] { new ClipInfo { name = "fv2_garage_in", length = 3f,
+				events = new[] { new ClipEvent { time = 3f, functionName = "Anim_start" } } } };
 			var change = carousel.AddComponent<Change_fv2>();
 			change.Garage_Obj = garage;
 			change.pre_fv2 = HomeCar("fv2_pre", carousel, true);
 			change.main_fv2 = HomeCar("fv2_main", carousel, true);
 			change.next_fv2 = HomeCar("fv2_next", carousel, true);
+			var roll = carousel.AddComponent<Garage_roll>();
+			roll.FV2 = new[] { change.pre_fv2.gameObject, change.main_fv2.gameObject, change.next_fv2.gameObject };
+			roll.roll_speed = 20f;
 
 			var homeMenu = HomeInactive("HomeMenu");
 			var home = HomeChild("Home", homeMenu, typeof(SlideMonitor), typeof(Home_3));

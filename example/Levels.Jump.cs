@@ -93,6 +93,37 @@ public static partial class Levels
 		var t = gauge.AddComponent<tamaru>();
 		t.root = root;
 		t.myShaker = scene.shake;
+
+		// The cut-scene car FV2_LED_p01: its glows scroll at its anim speed and face the camera CAM_L1.
+		var led = scene.FV2_LED_p01;
+		led.AddComponent<fv2_anim_speed>().anim_speed = 100f;
+		var glow = led.AddComponent<FV2Illumination_jump>();
+		glow.Illum_Body_A = JumpRendered("Illum_Body_A", led);
+		glow.Illum_Body_B = JumpRendered("Illum_Body_B", led);
+		glow.Illum_Door_B = JumpRendered("Illum_Door_B", led);
+		glow.Grow_Blake = JumpRendered("Grow_Blake", led);
+		glow.Grow_Autoblake_L = JumpRendered("Grow_Autoblake_L", led);
+		glow.Grow_Autoblake_R = JumpRendered("Grow_Autoblake_R", led);
+		glow.Player_Camera = scene.CAM_L1.transform;
+		glow.Min_val = 0.5f;
+		// The noise strips, the pictogram's own clip, and the shake phase's caption and flash.
+		foreach (var noise in new[] { scene.Noise_1, scene.Noise_2 })
+		{
+			noise.AddComponent<MeshRenderer>();
+			noise.AddComponent<Noise_anim>().materials = new[] { new Material(), new Material(), new Material() };
+		}
+		scene.Cut3_Pictgram.GetComponent<Animation>().clips = new[] { new ClipInfo { name = "Cut_3_jump_pict", length = 2f } };
+		scene.Cut3_Pictgram.AddComponent<ContrlMovie>();
+		scene.UI_Tameru.AddComponent<MeshRenderer>();
+		scene.UI_Tameru.AddComponent<UI_flash>();
+		scene.UI_Tameru.AddComponent<Text_Focus>();
+	}
+
+	static GameObject JumpRendered(string name, GameObject parent)
+	{
+		var go = new GameObject(name, typeof(MeshRenderer));
+		go.transform.parent = parent.transform;
+		return go;
 	}
 
 	/// <summary>The offline demo: the car, two jump levels and their A/B cameras (child 0 of each).</summary>

@@ -187,6 +187,12 @@ public static partial class Levels
 		var col = RaceChild(go, "Collider", typeof(SphereCollider));
 		col.tag = "Item";
 		col.GetComponent<SphereCollider>().isTrigger = true;
+		// A gem spins and its glow faces the camera (both only while seen).
+		if (name == "GEM")
+		{
+			go.AddComponent<Gem_Roll>().gem_rot = new Vector3(0f, 90f, 0f);
+			RaceChild(go, "glow", typeof(MeshRenderer), typeof(Gem_glow_billboard));
+		}
 		var item = go.AddComponent<T>();
 		item.tag = "Item";
 		item.point = 100f;

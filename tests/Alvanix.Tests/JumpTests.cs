@@ -95,6 +95,8 @@ public class JumpTests
 				var gauge = Cut("Shake_Count_Down").transform.Find("tamaru");
 				Assert.Equal(scene.shake.serverCount / 21f, gauge.localScale.z, 3);
 				Assert.True(scene.shake.serverCount > 0);
+				// The cut-scene car's body glow has scrolled (FV2Illumination_jump).
+				Assert.NotEqual(0f, Cut("FV2_LED_p01").transform.Find("Illum_Body_A").renderer.material.mainTextureOffset.x);
 				var server = Post(game, UniShare.OpenPlatformBase.SEND_SHAKE, "count=0");
 				int finish = Convert.ToInt32(server["finish"]);
 				Assert.Equal(finish, scene.Shake_Result);
