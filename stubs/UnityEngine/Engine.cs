@@ -362,6 +362,7 @@ namespace UnityEngine
 			}
 			Each("LateUpdate");
 			Animation.StepAll(Time.deltaTime);
+			Visibility();
 			GUI.BeginPass();
 			Each("OnGUI");
 			GUI.EndPass();
@@ -378,6 +379,17 @@ namespace UnityEngine
 			Input.EndFrame();
 		}
 
+		/// <summary>OnBecameVisible / OnBecameInvisible to a renderer's object when its isVisible (enabled and
+		/// active; no camera culling) turns on or off.</summary>
+		static HashSet<Renderer> s_visible = new HashSet<Renderer>();
+		static void Visibility()
+		{
+			var now = new HashSet<Renderer>(AllObjects().SelectMany(g => g._components).OfType<Renderer>().Where(r => !r._destroyed && r.isVisible));
+			foreach (var r in now.Where(r => !s_visible.Contains(r)).ToList()) r.gameObject.SendMessage("OnBecameVisible", SendMessageOptions.DontRequireReceiver);
+			foreach (var r in s_visible.Where(r => !now.Contains(r) && !r._destroyed).ToList()) r.gameObject.SendMessage("OnBecameInvisible", SendMessageOptions.DontRequireReceiver);
+			s_visible = now;
+		}
+
 		static void Each(string message)
 		{
 			foreach (var b in s_behaviours.ToArray())
@@ -390,7 +402,7 @@ namespace UnityEngine
 			// Again while OnDestroy handlers make new objects (an instance getter called there), so none outlives the reset.
 			for (int pass = 0; pass < 8 && Roots().Any(); pass++)
 				foreach (var r in Roots().ToList()) DestroyNow(r);
-			s_objects.Clear(); s_behaviours.Clear(); s_coroutines.Clear(); s_destroy.Clear();
+			s_objects.Clear(); s_behaviours.Clear(); s_coroutines.Clear(); s_destroy.Clear(); s_visible.Clear();
 			s_pendingLevel = null;
 			Time.Reset();
 			Input.Reset();

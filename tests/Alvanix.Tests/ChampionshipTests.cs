@@ -83,6 +83,11 @@ public class ChampionshipTests
 			game.RunUntil(() => car.GetComponent<SkyChanger>().GoalCheck(), 117f);
 			Assert.Null(GameObject.Find("scenery1"));
 			Assert.NotNull(GameObject.Find("sky2"));
+			// The start cameras have cut to the fourth (the count-down hidden) and the car has swapped the skies.
+			Assert.NotNull(GameObject.Find("rpcam_st4"));
+			Assert.Null(GameObject.Find("CountDown321"));
+			Assert.NotNull(GameObject.Find("rp_sky_after"));
+			Assert.Null(GameObject.Find("rp_sky_before"));
 			// At the goal the car's race is over and the camera rises.
 			game.Run(1f);
 			Assert.False(car.IsOnRace);

@@ -160,6 +160,8 @@ public class ExtrasTests
 			looker.transform.position = new Vector3(0f, 0f, 5f);
 			looker.AddComponent<LookatCamera>();
 			var kit = new GameObject("Kit").AddComponent<SpicyPixel.ConcurrencyKitRotateObject>();
+			// Renderers off, so the engine sends no visibility of its own and the messages below decide.
+			gem.renderer.enabled = glow.renderer.enabled = false;
 			Frames(30);
 			Assert.Equal(Quaternion.identity, gem.transform.rotation);
 			Assert.Equal(Quaternion.identity, glow.transform.rotation);

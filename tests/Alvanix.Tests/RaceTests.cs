@@ -78,6 +78,10 @@ public class RaceTests
 				return p.IsOnRace;
 			}, 10f);
 			Assert.Equal(new[] { "3", "2", "1" }, seen);
+			// The course's gems spin (Gem_Roll) and their glow faces the camera (Gem_glow_billboard).
+			var gem = GameObject.Find("GEM").transform;
+			Assert.NotEqual(0f, gem.eulerAngles.y);
+			Assert.NotEqual(Quaternion.identity, gem.Find("glow").rotation);
 			Assert.Null(Shown("ON_G_1/on_g_countdown_num_dtext"));
 
 			// The clock runs down on the HUD while the car drives forward.
