@@ -154,6 +154,10 @@ public class HomeTests
 			Press(game, "a41_l_btn");
 			Assert.Equal("ILLUMINATION  3 / 3", Text("A_4_1/a41_illumi_dtext"));
 			Assert.Equal(2, GameManager.I.GameData.Temporary.UseIllumination);
+			// The shown body's glow scrolls (FV2Illumination_Garage) and the turntable turns the cars (Garage_roll).
+			game.Run(3f);
+			Assert.NotEqual(0f, change.main_fv2.Body.transform.Find("Illum_Body_A").renderer.material.mainTextureOffset.x);
+			Assert.NotEqual(Quaternion.identity, change.main_fv2.transform.rotation);
 			Assert.Empty(Debug.Exceptions);
 		}
 	}
