@@ -69,19 +69,21 @@ public static partial class Levels
 			var screen = new GameObject("Screen");
 			var setter = screen.AddComponent<ScreenCameraSetter>();
 			setter.Cameras = new[] { ChampScreenCamera("rpcam_1", screen, 400), ChampScreenCamera("rpcam_2", screen, 1600) };
-			// The start cameras st1..st4, cut by the events of their clip (the count-down hides at st4),
-			// and the goal camera that takes over from the last screen camera when the race time is over.
+			// The start cameras st1..st4, cut by the events of their clip; the ten-second count-down
+			// (Countdown321) hides at st4. Then the goal camera takes over from the last screen camera when
+			// the race time is over.
 			var starter = ChampChild("rpcam_start", screen);
 			starter.SetActive(false);
-			starter.AddComponent<Animation>().clips = new[] { new ClipInfo { name = "rpcam_start", length = 4f, events = new[] {
-				new ClipEvent { time = 1f, functionName = "rpcam2" }, new ClipEvent { time = 2f, functionName = "rpcam3" },
-				new ClipEvent { time = 3f, functionName = "rpcam4" } } } };
+			starter.AddComponent<Animation>().clips = new[] { new ClipInfo { name = "rpcam_start", length = 10f, events = new[] {
+				new ClipEvent { time = 4f, functionName = "rpcam2" }, new ClipEvent { time = 7f, functionName = "rpcam3" },
+				new ClipEvent { time = 10f, functionName = "rpcam4" } } } };
 			var st = starter.AddComponent<rpcam_starer>();
 			st.rpcam_st1 = ChampChild("rpcam_st1", starter);
 			st.rpcam_st2 = ChampChild("rpcam_st2", starter);
 			st.rpcam_st3 = ChampChild("rpcam_st3", starter);
 			st.rpcam_st4 = ChampChild("rpcam_st4", starter);
 			st.CountDown321 = ChampChild("CountDown321", starter);
+			st.CountDown321.AddComponent<Countdown321>();
 			st.rpcam_st2.SetActive(false);
 			st.rpcam_st3.SetActive(false);
 			st.rpcam_st4.SetActive(false);
