@@ -379,12 +379,13 @@ namespace UnityEngine
 			Input.EndFrame();
 		}
 
-		/// <summary>OnBecameVisible / OnBecameInvisible to a renderer's object when its isVisible (enabled and
-		/// active; no camera culling) turns on or off.</summary>
+		/// <summary>OnBecameVisible / OnBecameInvisible to a renderer's object when it comes into or leaves sight:
+		/// isVisible (enabled and active) while some camera is on; no culling.</summary>
 		static HashSet<Renderer> s_visible = new HashSet<Renderer>();
 		static void Visibility()
 		{
-			var now = new HashSet<Renderer>(AllObjects().SelectMany(g => g._components).OfType<Renderer>().Where(r => !r._destroyed && r.isVisible));
+			bool camera = FindAll(typeof(Camera)).Any();
+			var now = new HashSet<Renderer>(AllObjects().SelectMany(g => g._components).OfType<Renderer>().Where(r => camera && !r._destroyed && r.isVisible));
 			foreach (var r in now.Where(r => !s_visible.Contains(r)).ToList()) r.gameObject.SendMessage("OnBecameVisible", SendMessageOptions.DontRequireReceiver);
 			foreach (var r in s_visible.Where(r => !now.Contains(r) && !r._destroyed).ToList()) r.gameObject.SendMessage("OnBecameInvisible", SendMessageOptions.DontRequireReceiver);
 			s_visible = now;
