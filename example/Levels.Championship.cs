@@ -56,14 +56,14 @@ public static partial class Levels
 				ChampBox("changer2", sw, new Vector3(0, 1, 2000), new Vector3(40, 4, 1)).transform,
 				ChampBox("changer3", sw, new Vector3(0, 1, 2100), new Vector3(40, 4, 1)).transform,
 			};
-			cs.deleter = new[] { ChampChild("scenery1", sw), ChampChild("scenery2", sw), ChampChild("scenery3", sw) };
+			cs.deleter = new[] { Child("scenery1", sw), Child("scenery2", sw), Child("scenery3", sw) };
 			cs.disperPunctuation = 1;
-			cs.disper = new[] { ChampChild("sky1", sw), ChampChild("sky2", sw), ChampChild("sky3", sw), ChampChild("sky4", sw) };
+			cs.disper = new[] { Child("sky1", sw), Child("sky2", sw), Child("sky3", sw), Child("sky4", sw) };
 			sw.SetActive(true);
 
 			var waypoints = new GameObject("Waypoints");
 			for (int i = 1; i <= 6; i++)
-				ChampChild("Waypoint_" + i, waypoints).transform.position = new Vector3(0, 0, 600 * i);
+				Child("Waypoint_" + i, waypoints).transform.position = new Vector3(0, 0, 600 * i);
 
 			// The venue screen's cameras, cut to as the cars pass their triggers.
 			var screen = new GameObject("Screen");
@@ -72,24 +72,24 @@ public static partial class Levels
 			// The start cameras st1..st4, cut by the events of their clip; the ten-second count-down
 			// (Countdown321) hides at st4. Then the goal camera takes over from the last screen camera when
 			// the race time is over.
-			var starter = ChampChild("rpcam_start", screen);
+			var starter = Child("rpcam_start", screen);
 			starter.SetActive(false);
 			starter.AddComponent<Animation>().clips = new[] { new ClipInfo { name = "rpcam_start", length = 10f, events = new[] {
 				new ClipEvent { time = 4f, functionName = "rpcam2" }, new ClipEvent { time = 7f, functionName = "rpcam3" },
 				new ClipEvent { time = 10f, functionName = "rpcam4" } } } };
 			var st = starter.AddComponent<rpcam_starer>();
-			st.rpcam_st1 = ChampChild("rpcam_st1", starter);
-			st.rpcam_st2 = ChampChild("rpcam_st2", starter);
-			st.rpcam_st3 = ChampChild("rpcam_st3", starter);
-			st.rpcam_st4 = ChampChild("rpcam_st4", starter);
-			st.CountDown321 = ChampChild("CountDown321", starter);
+			st.rpcam_st1 = Child("rpcam_st1", starter);
+			st.rpcam_st2 = Child("rpcam_st2", starter);
+			st.rpcam_st3 = Child("rpcam_st3", starter);
+			st.rpcam_st4 = Child("rpcam_st4", starter);
+			st.CountDown321 = Child("CountDown321", starter);
 			st.CountDown321.AddComponent<Countdown321>();
 			st.rpcam_st2.SetActive(false);
 			st.rpcam_st3.SetActive(false);
 			st.rpcam_st4.SetActive(false);
 			starter.SetActive(true);
-			var goalCam = ChampChild("rpcam_goal", screen).AddComponent<rpcam_goal>();
-			goalCam.goal_cam = ChampChild("rpcam_goal_cam", goalCam.gameObject);
+			var goalCam = Child("rpcam_goal", screen).AddComponent<rpcam_goal>();
+			goalCam.goal_cam = Child("rpcam_goal_cam", goalCam.gameObject);
 			goalCam.goal_cam.AddComponent<Animation>().clips = new[] { new ClipInfo { name = "rpcam_goal", length = 5f } };
 			goalCam.goal_cam.SetActive(false);
 			goalCam.precam = setter.Cameras[1].GetComponent<rpcam_switcher>().cam;
@@ -98,22 +98,15 @@ public static partial class Levels
 			var sky = ChampBox("rp_changesky", new GameObject("SkyChange"), new Vector3(0, 1, 1200), new Vector3(40, 4, 1));
 			sky.GetComponent<BoxCollider>().isTrigger = true;
 			var changer = sky.AddComponent<rp_changesky>();
-			changer.view_on = new[] { ChampChild("rp_sky_after", sky) };
-			changer.view_off = new[] { ChampChild("rp_sky_before", sky) };
+			changer.view_on = new[] { Child("rp_sky_after", sky) };
+			changer.view_off = new[] { Child("rp_sky_before", sky) };
 			changer.view_on[0].SetActive(false);
 		});
 	}
 
-	static GameObject ChampChild(string name, GameObject parent)
-	{
-		var go = new GameObject(name);
-		go.transform.parent = parent.transform;
-		return go;
-	}
-
 	static GameObject ChampBox(string name, GameObject parent, Vector3 position, Vector3 size)
 	{
-		var go = ChampChild(name, parent);
+		var go = Child(name, parent);
 		go.transform.position = position;
 		go.AddComponent<BoxCollider>().size = size;
 		return go;
@@ -124,8 +117,8 @@ public static partial class Levels
 		var go = ChampBox(name, parent, new Vector3(0, 1, z), new Vector3(40, 4, 1));
 		go.GetComponent<BoxCollider>().isTrigger = true;
 		var sw = go.AddComponent<rpcam_switcher>();
-		sw.cam = ChampChild(name + "_cam", go);
-		sw.precam = ChampChild(name + "_precam", go);
+		sw.cam = Child(name + "_cam", go);
+		sw.precam = Child(name + "_precam", go);
 		return go;
 	}
 }

@@ -20,14 +20,14 @@ public static partial class Levels
 			// Start to have run, and Start follows the order scripts were added (as a script-order
 			// setting would have it). So the menus' scripts come first, on inactive roots, and the
 			// roots are activated (Awake: the menus register) once HomeMenuManager is there.
-			var garageMenu = HomeInactive("GarageMenu");
-			var garage = HomeChild("Garage", garageMenu, typeof(Garage_3));
-			var movie = HomeChild("EventMovie", garageMenu, typeof(MoviePlayer)).GetComponent<MoviePlayer>();
+			var garageMenu = Inactive("GarageMenu");
+			var garage = Child("Garage", garageMenu, typeof(Garage_3));
+			var movie = Child("EventMovie", garageMenu, typeof(MoviePlayer)).GetComponent<MoviePlayer>();
 			movie.MovieFile = "fv2_video2.ogv";
 			movie.AudioFile = "";
 			movie.SourceType = MobileMovieTexture.FileSourceType.Streaming;
 			garage.GetComponent<Garage_3>().movieObject = movie;
-			var carousel = HomeChild("Carousel", garageMenu, typeof(Animation));
+			var carousel = Child("Carousel", garageMenu, typeof(Animation));
 			// The entry clip ends in Garage_roll's Anim_start: from then the three cars turn on the spot.
 			carousel.GetComponent<Animation>().clips = new[] { new ClipInfo { name = "fv2_garage_in", length = 3f,
 				events = new[] { new ClipEvent { time = 3f, functionName = "Anim_start" } } } };
@@ -40,12 +40,12 @@ public static partial class Levels
 			roll.FV2 = new[] { change.pre_fv2.gameObject, change.main_fv2.gameObject, change.next_fv2.gameObject };
 			roll.roll_speed = 20f;
 
-			var homeMenu = HomeInactive("HomeMenu");
-			var home = HomeChild("Home", homeMenu, typeof(SlideMonitor), typeof(Home_3));
+			var homeMenu = Inactive("HomeMenu");
+			var home = Child("Home", homeMenu, typeof(SlideMonitor), typeof(Home_3));
 			home.GetComponent<Home_3>().Origin_obj = HomeCar("fv2_dialog", homeMenu, false).gameObject;
 
 			var setting = new GameObject("Setting");
-			setting.transform.parent = HomeInactive("SettingMenu").transform;
+			setting.transform.parent = Inactive("SettingMenu").transform;
 			var barcode = new GameObject("Barcode", typeof(MeshRenderer));
 			barcode.renderer.enabled = false;
 			barcode.transform.parent = setting.transform;
@@ -56,21 +56,6 @@ public static partial class Levels
 			homeMenu.SetActive(true);
 			setting.transform.parent.gameObject.SetActive(true);
 		});
-	}
-
-	static GameObject HomeInactive(string name)
-	{
-		var go = new GameObject(name);
-		go.SetActive(false);
-		return go;
-	}
-
-	static GameObject HomeChild(string name, GameObject parent, params Type[] scripts)
-	{
-		var go = new GameObject(name);
-		go.transform.parent = parent.transform;
-		foreach (var t in scripts) go.AddComponent(t);
-		return go;
 	}
 
 	/// <summary>

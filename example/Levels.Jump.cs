@@ -98,12 +98,12 @@ public static partial class Levels
 		var led = scene.FV2_LED_p01;
 		led.AddComponent<fv2_anim_speed>().anim_speed = 100f;
 		var glow = led.AddComponent<FV2Illumination_jump>();
-		glow.Illum_Body_A = JumpRendered("Illum_Body_A", led);
-		glow.Illum_Body_B = JumpRendered("Illum_Body_B", led);
-		glow.Illum_Door_B = JumpRendered("Illum_Door_B", led);
-		glow.Grow_Blake = JumpRendered("Grow_Blake", led);
-		glow.Grow_Autoblake_L = JumpRendered("Grow_Autoblake_L", led);
-		glow.Grow_Autoblake_R = JumpRendered("Grow_Autoblake_R", led);
+		glow.Illum_Body_A = Child("Illum_Body_A", led, typeof(MeshRenderer));
+		glow.Illum_Body_B = Child("Illum_Body_B", led, typeof(MeshRenderer));
+		glow.Illum_Door_B = Child("Illum_Door_B", led, typeof(MeshRenderer));
+		glow.Grow_Blake = Child("Grow_Blake", led, typeof(MeshRenderer));
+		glow.Grow_Autoblake_L = Child("Grow_Autoblake_L", led, typeof(MeshRenderer));
+		glow.Grow_Autoblake_R = Child("Grow_Autoblake_R", led, typeof(MeshRenderer));
 		glow.Player_Camera = scene.CAM_L1.transform;
 		glow.Min_val = 0.5f;
 		// The noise strips, the pictogram's own clip, and the shake phase's caption and flash.
@@ -117,13 +117,6 @@ public static partial class Levels
 		scene.UI_Tameru.AddComponent<MeshRenderer>();
 		scene.UI_Tameru.AddComponent<UI_flash>();
 		scene.UI_Tameru.AddComponent<Text_Focus>();
-	}
-
-	static GameObject JumpRendered(string name, GameObject parent)
-	{
-		var go = new GameObject(name, typeof(MeshRenderer));
-		go.transform.parent = parent.transform;
-		return go;
 	}
 
 	/// <summary>The offline demo: the car, two jump levels and their A/B cameras (child 0 of each).</summary>

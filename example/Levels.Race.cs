@@ -28,20 +28,20 @@ public static partial class Levels
 	/// solo race loads its course through CourseManager, the tutorial carries its own.</summary>
 	static void RaceLevel(bool tutorial)
 	{
-		var hudCamera = RaceInactive("HUDCamera", typeof(UnityEngine.Camera), typeof(MovieClipOverlayCameraBehaviour));
-		var hud = RaceInactive("HUD");
-		RaceChild(hud, "swf", typeof(RaceUISwf));
+		var hudCamera = Inactive("HUDCamera", typeof(UnityEngine.Camera), typeof(MovieClipOverlayCameraBehaviour));
+		var hud = Inactive("HUD");
+		Child("swf", hud, typeof(RaceUISwf));
 		hud.AddComponent<RaceHUD>();
-		var result = RaceInactive("Result", typeof(RaceResultSwf));
+		var result = Inactive("Result", typeof(RaceResultSwf));
 
-		var manager = RaceInactive("RaceManager", typeof(RaceManager), typeof(StandingStart), typeof(StillGoal));
+		var manager = Inactive("RaceManager", typeof(RaceManager), typeof(StandingStart), typeof(StillGoal));
 		manager.GetComponent<TriggerManager>().triggers = new Collider[0];
 		manager.GetComponent<StandingStart>().count = 3;
 
 		var car = RaceCarRoot("Player", RaceCar.Type.Player);
 		// The tutorial's car drives itself until the switch point hands it to the player.
 		if (tutorial) car.GetComponent<MirarixDriver>().DriveType = MirarixDriver.eDriveType.Auto;
-		var cam = RaceInactive("Main Camera", typeof(UnityEngine.Camera), typeof(rAudioSource), typeof(CarSmoothFollow), typeof(BehindCamera));
+		var cam = Inactive("Main Camera", typeof(UnityEngine.Camera), typeof(rAudioSource), typeof(CarSmoothFollow), typeof(BehindCamera));
 		cam.tag = "MainCamera";
 		cam.transform.position = new Vector3(0f, 3f, -8f);
 		cam.GetComponent<CarSmoothFollow>().target = car.transform;
@@ -50,7 +50,7 @@ public static partial class Levels
 		GameObject courseManager = null;
 		if (!tutorial)
 		{
-			courseManager = RaceInactive("CourseManager", typeof(CourseManager));
+			courseManager = Inactive("CourseManager", typeof(CourseManager));
 			var cm = courseManager.GetComponent<CourseManager>();
 			cm.courseSceneList = new List<UnityEngine.Object>();
 			cm.sceneNameList = new List<string>();
@@ -64,7 +64,7 @@ public static partial class Levels
 		if (tutorial)
 		{
 			var course = RaceCourseRoots("Tutorial0", RaceCourseLength(1), 0);
-			var sw = RaceChild(course, "SwitchPoint", typeof(BoxCollider), typeof(RollingStart));
+			var sw = Child("SwitchPoint", course, typeof(BoxCollider), typeof(RollingStart));
 			RaceBox(sw, new Vector3(0f, 2f, 60f), new Vector3(RaceRoadWidth, 4f, 1f));
 			sw.GetComponent<BoxCollider>().isTrigger = true;
 			sw.GetComponent<RollingStart>().switchPoint = sw.GetComponent<Collider>();
@@ -77,7 +77,7 @@ public static partial class Levels
 	/// personal-area sphere. CPU cars are untagged, so only the player takes items.</summary>
 	public static GameObject RaceCarRoot(string name, RaceCar.Type type)
 	{
-		var car = RaceInactive(name, typeof(Rigidbody), typeof(SphereCollider), typeof(rAudioSource), typeof(AIDriverController),
+		var car = Inactive(name, typeof(Rigidbody), typeof(SphereCollider), typeof(rAudioSource), typeof(AIDriverController),
 			typeof(AIWaypointEditor), typeof(SplinePathWaypoints), typeof(AIMotorMapping));
 		car.tag = type == RaceCar.Type.Player ? "Player" : "Untagged";
 		car.rigidbody.isKinematic = true;
@@ -86,7 +86,7 @@ public static partial class Levels
 		var names = new[] { "WheelLeft", "WheelRight", "WheelFront", "WheelBack" };
 		for (int i = 0; i < 4; i++)
 		{
-			wheels[i] = RaceChild(car, names[i], typeof(WheelCollider)).GetComponent<WheelCollider>();
+			wheels[i] = Child(names[i], car, typeof(WheelCollider)).GetComponent<WheelCollider>();
 			wheels[i].transform.localPosition = at[i];
 			wheels[i].radius = 0.4f;
 		}
@@ -105,7 +105,7 @@ public static partial class Levels
 		driver.gearSpeed = new[] { 10, 20, 30 };
 		driver.DriveType = MirarixDriver.eDriveType.Manual;
 		// The driver figure: its clips follow the handle and accelerator (MirarixAnimator).
-		var anim = RaceChild(car, "char_anim", typeof(Animation)).GetComponent<Animation>();
+		var anim = Child("char_anim", car, typeof(Animation)).GetComponent<Animation>();
 		anim.clips = Array.ConvertAll(new[] { "Accel", "Accel_back", "Brake", "Brake_back", "Left", "Left_back", "Right", "Right_back" },
 			n => new ClipInfo { name = n, length = 0.5f });
 		car.AddComponent<MirarixAnimator>();
@@ -119,15 +119,15 @@ public static partial class Levels
 	/// the waypoints spaced evenly up to the goal and the item patterns. Its name ends in the course number.</summary>
 	static GameObject RaceCourseRoots(string name, float length, int pattern)
 	{
-		var course = RaceInactive(name, typeof(RaceCourse));
+		var course = Inactive(name, typeof(RaceCourse));
 		var rc = course.GetComponent<RaceCourse>();
-		var road = RaceChild(course, "Road", typeof(BoxCollider));
+		var road = Child("Road", course, typeof(BoxCollider));
 		RaceBox(road, new Vector3(0f, -0.5f, length / 2f), new Vector3(RaceRoadWidth, 1f, length + 40f));
-		var wall = RaceChild(course, "Wall", typeof(BoxCollider));
+		var wall = Child("Wall", course, typeof(BoxCollider));
 		wall.layer = LayerMask.NameToLayer("Wall");
 		RaceBox(wall, new Vector3(RaceRoadWidth / 2f + 0.5f, 1f, length / 2f), new Vector3(1f, 2f, length + 40f));
-		var start = RaceChild(course, "Start");
-		var goal = RaceChild(course, "Goal", typeof(BoxCollider));
+		var start = Child("Start", course);
+		var goal = Child("Goal", course, typeof(BoxCollider));
 		RaceBox(goal, new Vector3(0f, 2f, length), new Vector3(RaceRoadWidth, 4f, 1f));
 		goal.GetComponent<BoxCollider>().isTrigger = true;
 		rc.road = road.transform;
@@ -135,21 +135,21 @@ public static partial class Levels
 		rc.startPoint = start.transform;
 		rc.goalPoint = goal.GetComponent<Collider>();
 
-		var waypoints = RaceInactive("Waypoints");
+		var waypoints = Inactive("Waypoints");
 		int count = (int)(length / 50f);
 		for (int i = 1; i <= count; i++)
 		{
-			var wp = RaceChild(waypoints, "Waypoint_" + i, typeof(MeshRenderer), typeof(BoxCollider), typeof(AIWaypoint));
+			var wp = Child("Waypoint_" + i, waypoints, typeof(MeshRenderer), typeof(BoxCollider), typeof(AIWaypoint));
 			wp.GetComponent<AIWaypoint>().useTrigger = true;
 			RaceBox(wp, Vector3.zero, new Vector3(RaceRoadWidth, 4f, 1f));
 			wp.transform.localPosition = new Vector3(0f, 2f, i * length / (count + 1));
 		}
 
-		var items = RaceInactive("ItemManager", typeof(ItemManager));
+		var items = Inactive("ItemManager", typeof(ItemManager));
 		items.GetComponent<ItemManager>().pattern = pattern;
 		for (int p = 0; p < 2; p++)
 		{
-			var folder = RaceChild(items, "Pattern" + p).transform;
+			var folder = Child("Pattern" + p, items).transform;
 			float z = 30f + 10f * p;
 			RaceItem<ItemCoin>(folder, "GEM", z, 0f, "itemget_gem").addTime = 1f;
 			RaceItem<ItemCoin>(folder, "GEM", z + 5f, 0f, "itemget_gem").addTime = 1f;
@@ -184,14 +184,14 @@ public static partial class Levels
 		go.transform.localPosition = new Vector3(x, 1f, z);
 		go.AddComponent<Rigidbody>().isKinematic = true;
 		go.AddComponent<MeshRenderer>();
-		var col = RaceChild(go, "Collider", typeof(SphereCollider));
+		var col = Child("Collider", go, typeof(SphereCollider));
 		col.tag = "Item";
 		col.GetComponent<SphereCollider>().isTrigger = true;
 		// A gem spins and its glow faces the camera (both only while seen).
 		if (name == "GEM")
 		{
 			go.AddComponent<Gem_Roll>().gem_rot = new Vector3(0f, 90f, 0f);
-			RaceChild(go, "glow", typeof(MeshRenderer), typeof(Gem_glow_billboard));
+			Child("glow", go, typeof(MeshRenderer), typeof(Gem_glow_billboard));
 		}
 		var item = go.AddComponent<T>();
 		item.tag = "Item";
@@ -205,22 +205,5 @@ public static partial class Levels
 	{
 		go.transform.localPosition = center;
 		go.GetComponent<BoxCollider>().size = size;
-	}
-
-	/// <summary>A root built inactive, so its scripts wake once their fields are set (as in a scene).</summary>
-	static GameObject RaceInactive(string name, params Type[] scripts)
-	{
-		var go = new GameObject(name);
-		go.SetActive(false);
-		foreach (var t in scripts) go.AddComponent(t);
-		return go;
-	}
-
-	static GameObject RaceChild(GameObject parent, string name, params Type[] scripts)
-	{
-		var go = new GameObject(name);
-		go.transform.SetParent(parent.transform, false);
-		foreach (var t in scripts) go.AddComponent(t);
-		return go;
 	}
 }

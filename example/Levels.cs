@@ -63,4 +63,22 @@ public static partial class Levels
 		foreach (var t in scripts) go.AddComponent(t);
 		return go;
 	}
+
+	/// <summary>A root built inactive, so its scripts wake once their fields are set (as in a scene).</summary>
+	static GameObject Inactive(string name, params Type[] scripts)
+	{
+		var go = new GameObject(name);
+		go.SetActive(false);
+		foreach (var t in scripts) go.AddComponent(t);
+		return go;
+	}
+
+	/// <summary>A child at its parent's origin, as in a scene.</summary>
+	static GameObject Child(string name, GameObject parent, params Type[] scripts)
+	{
+		var go = new GameObject(name);
+		go.transform.SetParent(parent.transform, false);
+		foreach (var t in scripts) go.AddComponent(t);
+		return go;
+	}
 }
