@@ -8,11 +8,6 @@ using Xunit;
 public class ChampionshipTests
 {
 	/// <summary>Boots with no name, registers one and waits for the HomeMenu level.</summary>
-	static Game ToHome(string name = "Racer")
-	{
-		return Game.AtHome(name);
-	}
-
 	/// <summary>Seconds since the stand-in server started, plus the given offset, as a schedule setting.</summary>
 	static string At(double offset)
 	{
@@ -48,7 +43,7 @@ public class ChampionshipTests
 	public void OnlineRaceStartsAtTheServersRaceStartAndEndsInCourseJump()
 	{
 		using (var schedule = new Schedule())
-		using (var game = ToHome())
+		using (var game = Game.AtHome("Racer"))
 		{
 			schedule.Set("GAMESERVER_JOIN_COUNT", "50");
 			SetSchedule(schedule, -20, -10, 1);
@@ -155,7 +150,7 @@ public class ChampionshipTests
 	public void JoinCountsDownPlaysTheEventMovieAndHandsOverToTheRace()
 	{
 		using (var schedule = new Schedule())
-		using (var game = ToHome())
+		using (var game = Game.AtHome("Racer"))
 		{
 			SetSchedule(schedule, 6, 8, 12);
 
@@ -187,7 +182,7 @@ public class ChampionshipTests
 	public void ResumeAfterTheRaceStartGoesToTheJump()
 	{
 		using (var schedule = new Schedule())
-		using (var game = ToHome())
+		using (var game = Game.AtHome("Racer"))
 		{
 			SetSchedule(schedule, 4, 6, 600);
 			var garage = Join(game);
@@ -223,7 +218,7 @@ public class ChampionshipTests
 	{
 		// Before the race start, the time server unreachable: back home, out of the event.
 		using (var schedule = new Schedule())
-		using (var game = ToHome())
+		using (var game = Game.AtHome("Racer"))
 		{
 			SetSchedule(schedule, -30, -20, 600);
 			ToRace(game);
@@ -239,7 +234,7 @@ public class ChampionshipTests
 
 		// The server reachable and past the race start: on to the jump.
 		using (var schedule = new Schedule())
-		using (var game = ToHome())
+		using (var game = Game.AtHome("Racer"))
 		{
 			SetSchedule(schedule, -30, -20, 600);
 			ToRace(game);
@@ -257,7 +252,7 @@ public class ChampionshipTests
 	public void TheGarageOffersTheChampionshipOnlyInsideAScheduledEntryWindow()
 	{
 		using (var schedule = new Schedule())
-		using (var game = ToHome())
+		using (var game = Game.AtHome("Racer"))
 		{
 			Assert.True(pumpkin.SwfHost.Press("I1_ok_btn"));
 			game.RunUntil(() => pumpkin.SwfHost.Dump().Contains("A_4_1/a41_mis_btn"));

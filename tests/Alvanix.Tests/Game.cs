@@ -22,6 +22,14 @@ public class Game : IDisposable
 
 	public void Run(float seconds) { Host.Run(seconds); }
 
+	/// <summary>Posts the form to the stand-in web service and reads its JSON answer.</summary>
+	public System.Collections.Generic.Dictionary<string, object> Post(string url, string form)
+	{
+		var www = new WWW(url, System.Text.Encoding.ASCII.GetBytes(form));
+		RunUntil(() => www.isDone);
+		return UniShare.Json.JsonReader.Deserialize<System.Collections.Generic.Dictionary<string, object>>(www.text);
+	}
+
 	/// <summary>Boots with no name, so Loading routes to NameSet, which waits for input.</summary>
 	public static Game AtNameSet()
 	{

@@ -48,13 +48,6 @@ public class HomeTests
 		return MovieClipOverlayCameraBehaviour.instance.stage.getChildByName<pumpkin.display.MovieClip>(symbol);
 	}
 
-	static Dictionary<string, object> Post(Game game, string url)
-	{
-		var www = new WWW(url, System.Text.Encoding.ASCII.GetBytes("uuid=" + GameManager.I.GameData.User.GUID));
-		game.RunUntil(() => www.isDone);
-		return UniShare.Json.JsonReader.Deserialize<Dictionary<string, object>>(www.text);
-	}
-
 	[Fact]
 	public void MenusSwitchWithAFadeAndASave()
 	{
@@ -146,7 +139,7 @@ public class HomeTests
 			Assert.Same(far.Body.transform, driver.leftWheel.parent);
 
 			game.Run(0.5f);
-			var profile = Post(game, UniShare.OpenPlatformBase.USER_PROFILE_GET + "?uuid=" + GameManager.I.GameData.User.GUID + "&id=" + GameManager.I.GameData.User.UserID);
+			var profile = game.Post(UniShare.OpenPlatformBase.USER_PROFILE_GET + "?uuid=" + GameManager.I.GameData.User.GUID + "&id=" + GameManager.I.GameData.User.UserID, "uuid=" + GameManager.I.GameData.User.GUID);
 			Assert.Equal(2, System.Convert.ToInt32(profile["illumination"]));
 
 			// Back, and back again past the first car wraps to the last.
@@ -215,7 +208,7 @@ public class HomeTests
 			Assert.Equal("Graph_rt", rightTop.name);
 			Assert.Equal(GameManager.I.Database.Car[0].Steering / 10f, rightTop.scaleX);
 			Assert.Equal(GameManager.I.Database.Car[0].Speed / 10f, rightTop.scaleY);
-			var onServer = Post(game, UniShare.OpenPlatformBase.GET_ILLUMINATIONS)["illuminations"] as int[];
+			var onServer = game.Post(UniShare.OpenPlatformBase.GET_ILLUMINATIONS, "uuid=" + GameManager.I.GameData.User.GUID)["illuminations"] as int[];
 			Assert.NotEqual(0, onServer[0]);
 
 			// With the mission button asked for, the mission version of the dialog names the car.

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Text;
 using UnityEngine;
 using Xunit;
 
@@ -10,23 +9,11 @@ using Xunit;
 public class JumpTests
 {
 	/// <summary>Boots, registers a player and waits for HomeMenu.</summary>
-	static Game ToHome(string name)
-	{
-		return Game.AtHome(name);
-	}
-
-	static Dictionary<string, object> Post(Game game, string url, string form)
-	{
-		var www = new WWW(url, Encoding.ASCII.GetBytes(form));
-		game.RunUntil(() => www.isDone);
-		return UniShare.Json.JsonReader.Deserialize<Dictionary<string, object>>(www.text);
-	}
-
 	/// <summary>Another player with the given record on the service.</summary>
 	static void Rival(Game game, string name, long record)
 	{
-		var uuid = Post(game, UniShare.OpenPlatformBase.REGISTER_PLAYER, "nickname=" + name)["uuid"];
-		Post(game, UniShare.OpenPlatformBase.REGISTER_RECORD, "uuid=" + uuid + "&record=" + record);
+		var uuid = game.Post(UniShare.OpenPlatformBase.REGISTER_PLAYER, "nickname=" + name)["uuid"];
+		game.Post(UniShare.OpenPlatformBase.REGISTER_RECORD, "uuid=" + uuid + "&record=" + record);
 	}
 
 	/// <summary>Sets the time server's race start (scene 11) so that the jump (race start, race
@@ -51,7 +38,7 @@ public class JumpTests
 	[Fact]
 	public void CourseJumpPostsTheRecordRunsTheCutSceneCountsTheShakeAndGoesToRanking()
 	{
-		using (var game = ToHome("Shaker"))
+		using (var game = Game.AtHome("Shaker"))
 		{
 			Rival(game, "Leader", 1);
 			JumpIn(3);
@@ -66,7 +53,7 @@ public class JumpTests
 				game.RunUntil(() => GameObject.Find("BPTL2(Clone)") != null, 20f);
 				game.Run(0.5f);
 				Assert.Null(GameObject.Find("Course_Jump"));
-				var top = Post(game, UniShare.OpenPlatformBase.TOTAL_RANK_GET, "")["ranking"] as Dictionary<string, object>[];
+				var top = game.Post(UniShare.OpenPlatformBase.TOTAL_RANK_GET, "")["ranking"] as Dictionary<string, object>[];
 				Assert.Contains(top, r => ((Dictionary<string, object>)r["user"])["nickname"].ToString() == "Shaker");
 
 				// At the jump time the cut-scene level comes in additively; Jumper shows until Door.
@@ -97,7 +84,7 @@ public class JumpTests
 				Assert.True(scene.shake.serverCount > 0);
 				// The cut-scene car's body glow has scrolled (FV2Illumination_jump).
 				Assert.NotEqual(0f, Cut("FV2_LED_p01").transform.Find("Illum_Body_A").renderer.material.mainTextureOffset.x);
-				var server = Post(game, UniShare.OpenPlatformBase.SEND_SHAKE, "count=0");
+				var server = game.Post(UniShare.OpenPlatformBase.SEND_SHAKE, "count=0");
 				int finish = Convert.ToInt32(server["finish"]);
 				Assert.Equal(finish, scene.Shake_Result);
 
@@ -119,11 +106,11 @@ public class JumpTests
 	[InlineData(2)]
 	public void RankingShowsTheTopAndGrantsTheRewardCars(int champRank)
 	{
-		using (var game = ToHome("Ranked" + champRank))
+		using (var game = Game.AtHome("Ranked" + champRank))
 		{
 			var user = GameManager.I.GameData.User;
-			Post(game, UniShare.OpenPlatformBase.REGISTER_RECORD, "uuid=" + user.GUID + "&record=" + (70000 + champRank));
-			int finish = Convert.ToInt32(Post(game, UniShare.OpenPlatformBase.SEND_SHAKE, "count=0")["finish"]);
+			game.Post(UniShare.OpenPlatformBase.REGISTER_RECORD, "uuid=" + user.GUID + "&record=" + (70000 + champRank));
+			int finish = Convert.ToInt32(game.Post(UniShare.OpenPlatformBase.SEND_SHAKE, "count=0")["finish"]);
 			int[] rewards = { eCarID.RRRCAR1993, eCarID.RRRCAR9, eCarID.RRRCAR90, eCarID.LAZER };
 			Assert.DoesNotContain(rewards, user.IsAvailableCar);
 			GameManager.I.GameData.Temporary.ChampshipRanking = champRank;
@@ -169,7 +156,7 @@ public class JumpTests
 	[Fact]
 	public void JumpDemoTakesTheChosenCarJumpsOnATouchAndGoesHomeOrRestarts()
 	{
-		using (var game = ToHome("Demo"))
+		using (var game = Game.AtHome("Demo"))
 		{
 			GameManager.I.GameData.Temporary.UseIllumination = 4;
 			Host.Command("level JumpMode");
@@ -224,9 +211,9 @@ public class JumpTests
 	[Fact]
 	public void ShakeCountsOnlyForOthersThanTheTopAndShowsFourWhenTheSendFails()
 	{
-		using (var game = ToHome("Top"))
+		using (var game = Game.AtHome("Top"))
 		{
-			Post(game, UniShare.OpenPlatformBase.REGISTER_RECORD, "uuid=" + GameManager.I.GameData.User.GUID + "&record=0");
+			game.Post(UniShare.OpenPlatformBase.REGISTER_RECORD, "uuid=" + GameManager.I.GameData.User.GUID + "&record=0");
 			var go = new GameObject("Platforms", typeof(FV2), typeof(ShakeManager));
 			var shake = go.GetComponent<ShakeManager>();
 			game.Run(0.5f);
