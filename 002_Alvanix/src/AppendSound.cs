@@ -68,8 +68,8 @@ public class AppendSound : MonoBehaviour
             return;
         }
         // Until PlaySound has set _sound this check fails, so the component waits for loading
-        // before it can remove itself.
-        if ( null != _sound && !_sound.IsPlaying )
+        // before it can remove itself; the manager's BGM stays while paused, so it can be resumed.
+        if ( null != _sound && !_sound.IsPlaying && !rSoundManager.I.IsPlayBGM(_sound) )
         {
             U.SafeDestroy( ref _loader );
             rUtility.SafeDestroy( ref _sound );

@@ -449,7 +449,7 @@ public class FV2 : MonoBehaviour {
 	private IEnumerator _Register(string name){
 		fv2_AccessEnd = false;
 		AllParamInit();
-		string postData = "nickname=" + name;
+		string postData = "nickname=" + WWW.EscapeURL(name);
 		commonReqestAsync(OpenPlatformBase.REGISTER_PLAYER, postData);
 		// Done once OpenJsonData has stored both id and uuid. A failed request never sets them, so
 		// this keeps waiting.

@@ -17,6 +17,8 @@ public class ItemDouble : MirarixItem
     /// </summary>
     public override bool GetItem(RaceCar player)
     {
+        // Taken once: the hidden object stays a trigger while it times the effect.
+        if (this._target) return false;
         base.GetItem(player);
 
         player.RaceManager.HUD.GetItem(name, point, time);

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using ServerProcess;
+using Alvanix.rLib;
 using UnityEngine;
 using Xunit;
 
@@ -171,6 +172,9 @@ public class ChampionshipTests
 			game.RunUntil(() => garage.movieObject.IsPlaying, 6000f);
 			Assert.Equal(ChampSeq.WAITING_EVENT, GameManager.I.GameData.User.ChampshipJoinFlag);
 			Assert.True(TimeServerContact.I.GetNowTime() >= TimeServerContact.I.GetMovieStart());
+			// After the movie the garage music plays again.
+			game.RunUntil(() => !garage.movieObject.IsPlaying);
+			Assert.True(rSoundManager.I.CurrentBgm.IsPlaying && rSoundManager.I.CurrentBgm.Clip.name == "fv2_main");
 
 			// At the race start the garage hands over to the online race.
 			game.RunUntil(() => Application.loadedLevelName == "RaceMulti", 6000f);

@@ -190,6 +190,14 @@ public class RLibCoreTests : IDisposable
 		Assert.Equal(expected, rEasing.Ease(type, 0, 1, ratio), 4);
 	}
 
+	/// <summary>EaseInOut runs each curve over its half of the ratio and of the range, as the InOut types do.</summary>
+	[Fact]
+	public void EaseInOutJoinsTheTwoCurvesAtTheMiddle()
+	{
+		foreach (var r in new[] { 0.25f, 0.49f, 0.51f, 0.75f })
+			Assert.Equal(rEasing.Ease(EasingType.QuadraticInOut, 0, 100, r), rEasing.EaseInOut(EasingType.QuadraticIn, EasingType.QuadraticOut, 0, 100, r), 3);
+	}
+
 	/// <summary>Chained easings run one after another, the leftover of each step going into the next, and the chain loops.</summary>
 	[Fact]
 	public void ChainedEasingsCarryTheLeftoverTime()
@@ -359,6 +367,13 @@ public class RLibCoreTests : IDisposable
 		RLib.Frame();
 		var r = cam.rect;
 		Assert.Equal(new[] { x, y, width, height }, new[] { r.x, r.y, r.width, r.height }, new FloatNear());
+		// The fit in pixels: the target scaled to the screen and centred; a target point lands inside it.
+		var fit = cam.GetComponent<rResolutionFit>();
+		float s = Mathf.Min(w / 1136f, h / 640f), fx = (w - 1136 * s) / 2, fy = (h - 640 * s) / 2;
+		var p = fit.ConvertTargetToReal(new rVector2(10, 20));
+		var want = new[] { fx, fy, 1136 * s, 640 * s, fx + 10 * 1136 * s / w, fy + 20 * 640 * s / h };
+		var got = new[] { fit.Rect.x, fit.Rect.y, fit.Rect.width, fit.Rect.height, p.x, p.y };
+		for (int i = 0; i < want.Length; i++) Assert.Equal(want[i], got[i], 2);
 		Assert.Equal(new Rect(0, 0, 1, 1), back.camera.rect);
 		Assert.Equal(0, back.camera.cullingMask);
 	}

@@ -151,6 +151,8 @@ public class RLibFileTests : IDisposable
 		Assert.Equal(c, file.GetFile(2).bytes);
 		Assert.Equal(new byte[] { 4, 5 }, rBindFile.GetFile(bytes, 1, 1, 2).bytes);
 		Assert.Equal(new byte[] { 4, 5 }, rBindFile.GetFile(new MemoryStream(bytes), 1, 1, 2).bytes);
+		Assert.Equal(new byte[] { 4, 5, 6 }, rBindFile.GetFile(bytes, 1, 1, -1).bytes);
+		Assert.Equal(new byte[] { 4, 5, 6 }, rBindFile.GetFile(new MemoryStream(bytes), 1, 1, -1).bytes);
 		Assert.Equal(a, rBindFile.GetFile(new MemoryStream(bytes), 0).bytes);
 	}
 
@@ -181,6 +183,9 @@ public class RLibFileTests : IDisposable
 		Assert.Equal(Encoding.UTF8.GetBytes("abc"), url.Buffer.bytes);
 		url.Close();
 		Assert.Null(url.Buffer);
+		var streamed = new rFile();
+		Assert.True(streamed.OpenStreamingAsset("d.txt") && streamed.ReadAllWait());
+		Assert.Equal("abc", streamed.Text);
 	}
 
 	[Fact]

@@ -73,6 +73,10 @@ public class RLibTouchTests : IDisposable
 		seen.Add("release " + btn.release);
 		Assert.Equal(new[] { "push True hold False", "push False hold True", "release True", "release False" }, seen);
 		Assert.Same(btn, btn.touchData.target);
+		// Three quick taps, each while the 0.1 s revert is pending, leave it back where it rests.
+		for (int i = 0; i < 3; i++) { RLib.Frame(RLib.T(568, 320, TouchPhase.Began)); RLib.Frame(RLib.T(568, 320, TouchPhase.Ended)); }
+		for (int i = 0; i < 10; i++) RLib.Frame();
+		Assert.Equal(Vector3.zero, btn.transform.localPosition);
 	}
 
 	[Fact]

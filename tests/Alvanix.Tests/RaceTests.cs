@@ -228,6 +228,27 @@ public class RaceTests
 	}
 
 	[Fact]
+	public void TheDoubleIsTakenOnceThoughACourseOutPutsTheCarBackBeforeIt()
+	{
+		// Course01 tilted left for 14 s: a course-out puts the car back before the double within
+		// its 5 s and it drives through it again; the scale doubles once and comes back to 1.
+		using (var game = ToRace(0, 0))
+		{
+			var p = Started(game);
+			float most = 1f;
+			Input.acceleration = new Vector3(-0.6f, 0f, 0f);
+			for (float t = 0; p.IsOnRace; t += Engine.FrameTime)
+			{
+				if (t >= 14f) Input.acceleration = Vector3.zero;
+				Engine.Step();
+				most = Mathf.Max(most, p.ScoreScale);
+			}
+			Assert.Equal(2f, most);
+			Assert.Equal(1f, p.ScoreScale);
+		}
+	}
+
+	[Fact]
 	public void CourseOutPutsTheCarBackOnItsWaypoint()
 	{
 		using (var game = ToRace(0, 0))

@@ -15,15 +15,18 @@ public class ServiceTests
 	{
 		using (var game = Game.AtNameSet())
 		{
-			Enter(game, "Rider");
+			Enter(game, "Kai&Co ケイ");
 			game.RunUntil(() => Application.loadedLevelName == "HomeMenu" && !GameManager.I.isChangingScene);
 			var user = GameManager.I.GameData.User;
-			Assert.Equal("Rider", user.Name);
+			Assert.Equal("Kai&Co ケイ", user.Name);
+			var www = new WWW(UniShare.OpenPlatformBase.USER_PROFILE_GET + "?uuid=" + user.GUID);
+			game.RunUntil(() => www.isDone);
+			Assert.Equal("Kai&Co ケイ", UniShare.Json.JsonReader.Deserialize<System.Collections.Generic.Dictionary<string, object>>(www.text)["nickname"]);
 			Assert.False(string.IsNullOrEmpty(user.GUID));
 			Assert.NotEqual(0, user.UserID);
 			Assert.Equal(Mirarix.UserData.eNotificationState.None, user.NotificationState & Mirarix.UserData.eNotificationState.Change);
 			Assert.True(GameManager.I.LoadGameSaveData(0));
-			Assert.Equal("Rider", GameManager.I.GameData.User.Name);
+			Assert.Equal("Kai&Co ケイ", GameManager.I.GameData.User.Name);
 		}
 	}
 

@@ -136,9 +136,10 @@ namespace Alvanix.rLib
 				// bounds check against the file count.
 				int fileblock_pos = HEADER_SIZE + FILED_DATA_SIZE * no;
 				int start         = BitConverter.ToInt32(source, fileblock_pos+0);
-				int size          = BitConverter.ToInt32(source, fileblock_pos+4);
+				int size          = BitConverter.ToInt32(source, fileblock_pos+4) - offset;
 
-				// A getsize of 0 or more shortens the entry; -1 (the default) keeps the full size.
+				// A getsize of 0 or more shortens the entry; -1 (the default) keeps the rest of it
+				// after offset.
 				if(0 <= getsize && getsize < size)
 				{
 					size = getsize;
@@ -185,7 +186,7 @@ namespace Alvanix.rLib
 					source.Seek(fileblock_pos, SeekOrigin.Begin);
 					source.Read(buf, 0, FILED_DATA_SIZE);
 					int start = BitConverter.ToInt32(buf, 0);
-					int size  = BitConverter.ToInt32(buf, 4);
+					int size  = BitConverter.ToInt32(buf, 4) - offset;
 					if(0 <= getsize && getsize < size)
 					{
 						size = getsize;

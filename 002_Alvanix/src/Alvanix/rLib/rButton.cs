@@ -108,7 +108,11 @@ namespace Alvanix.rLib
 			if (!enabled)
 				return;
 
-			// -1 stops the pending revert timer, so it cannot undo the hover look.
+			// A pending revert means the button is still pushed down: it goes back to its rest
+			// position first, so that is what gets saved below. -1 then stops the timer, so it
+			// cannot undo the hover look.
+			if (0.0f <= _backCnt && !_style.hover.background)
+				transform.localPosition = _prevPos;
 			_backCnt = -1;
 
 			if (_style.hover.background)

@@ -241,17 +241,13 @@ namespace Alvanix.rLib {
 		}
 
 		public static float EaseInOut( EasingType easeInType, EasingType easeOutType, float start, float end, float ratio ) {
-			Easing easing = new Easing();
-			easing.Set( 1.0f, start, end );
-			// Below 0.5 the in-curve is used, from 0.5 up the out-curve, each over the whole 0 to
-			// 1 range.
+			// Below 0.5 the in-curve runs from start to the middle, from 0.5 up the out-curve from
+			// the middle to end, each over its half of the ratio.
+			float middle = ( start + end ) * 0.5f;
 			if( ratio < 0.5 ) {
-				easing.SetEaseType( easeInType );
-			} else {
-				easing.SetEaseType( easeOutType );
+				return Ease( easeInType, start, middle, ratio * 2 );
 			}
-			easing.Add( ratio );
-			return easing.Current;
+			return Ease( easeOutType, middle, end, ratio * 2 - 1 );
 		}
 
 		protected override void SetEaseObject( EasingType type ) {

@@ -228,7 +228,7 @@ namespace Alvanix.rLib
 
         public bool OpenStreamingAsset(string name)
         {
-            return Open(GetStreamingFilePath(name));
+            return Open(GetStreamingFileURL(name));
         }
 
         /// <summary>

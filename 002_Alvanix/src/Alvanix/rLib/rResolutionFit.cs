@@ -191,7 +191,7 @@ namespace Alvanix.rLib
 			// here.
 			if (!_exclusion) {
 				rRect r = CalcResolutionFittingRect(rGraphics.I.TargetScreenSize, rGraphics.I.ScreenSize);
-				RectRate = new rRect(r.x * rGraphics.I.ScreenSize.x, r.y * rGraphics.I.ScreenSize.y, r.width * rGraphics.I.ScreenSize.x, r.height * rGraphics.I.ScreenSize.y);
+				RectRate = r;
 				//set viewport
 				if (camera) {
 					// Camera.rect takes normalised values; the camera's own viewport (the whole
