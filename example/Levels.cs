@@ -32,6 +32,7 @@ public static partial class Levels
 		AddChampionship(s_levels);
 		AddJump(s_levels);
 		AddExtras(s_levels);
+		AddLibrary(s_levels);
 		// The build settings' level list (Application.loadedLevel, LoadLevel(int)).
 		Application.Levels = new List<string>(s_levels.Keys).ToArray();
 	}
@@ -41,6 +42,7 @@ public static partial class Levels
 	static partial void AddChampionship(Dictionary<string, Action> levels);
 	static partial void AddJump(Dictionary<string, Action> levels);
 	static partial void AddExtras(Dictionary<string, Action> levels);
+	static partial void AddLibrary(Dictionary<string, Action> levels);
 
 	/// <summary>Builds the named level's roots; a level the host doesn't know stays empty.</summary>
 	public static void Load(string name)

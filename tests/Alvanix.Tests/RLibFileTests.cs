@@ -127,16 +127,6 @@ public class RLibFileTests : IDisposable
 		return z.ToArray();
 	}
 
-	[Fact]
-	public void BindArchiveIsWrittenAndReadBackFromAUrl()
-	{
-		byte[] a = { 1, 2 }, b = { 3, 4, 5 }, c = { 6 };
-		var file = new rBindFile(rFile.ConvertURL(Put(Path.Combine(Application.DataRoot, "arc.bind"), Archive(false, a, b, c))));
-		Assert.True(file.ReadAllWait());
-		Assert.Equal(3, file.FileNum);
-		Assert.Equal(b, file.GetFile(1).bytes);
-	}
-
 	/// <summary>BIND and COMZ archives read alike from a URL, from bytes and from a stream; entries can be cut by offset and size.</summary>
 	[Theory]
 	[InlineData(false)]
@@ -335,35 +325,5 @@ public class RLibFileTests : IDisposable
 		File.Delete(path);
 		Assert.Equal("one", io.Load("opt.xml").Name);
 		Assert.Null(io.Load("none.xml"));
-	}
-
-	[Fact]
-	public void FrameAnimeSwapsTheFaceTextureAtTheDatFrames()
-	{
-		foreach (var n in new[] { "face.5.png", "face.7.png" }) Put(Path.Combine(_res, "Face", n), new byte[] { 1 });
-		var data = new[] { new ImportData.FrameExtensionData { textureName = "face.01.png", dates = new[] { new ImportData.FrameExtensionData.Data { frame = 3, fileNo = 5 }, new ImportData.FrameExtensionData.Data { frame = 9, fileNo = 7 } } } };
-		var ms = new MemoryStream();
-#pragma warning disable SYSLIB0011
-		new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter().Serialize(ms, data);
-#pragma warning restore SYSLIB0011
-		Put(Path.Combine(Application.streamingAssetsPath, "Chara", "run.dat"), ms.ToArray());
-		var go = new GameObject("Chara");
-		go.SetActive(false);
-		go.AddComponent<Animation>().clips = new[] { new ClipInfo { name = "run 01", length = 1f, loop = true } };
-		var anime = go.AddComponent<rFrameExtensionAnime>();
-		anime._sourcePath = "Chara";
-		anime._textureDirectory = "Face/";
-		var body = new GameObject("Body").AddComponent<SkinnedMeshRenderer>();
-		body.transform.parent = go.transform;
-		body.material = new Material { mainTexture = new Texture2D { name = "face.1" } };
-		go.SetActive(true);
-		go.animation.Play("run 01");
-		RLib.Frame();
-		Assert.Equal("face.1", body.material.mainTexture.name);
-		for (int i = 0; i < 6; i++) RLib.Frame();
-		Assert.Equal("face.5", body.material.mainTexture.name);
-		for (int i = 0; i < 12; i++) RLib.Frame();
-		Assert.Equal("face.7", body.material.mainTexture.name);
-		Assert.Empty(Debug.Exceptions);
 	}
 }

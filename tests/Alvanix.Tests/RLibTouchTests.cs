@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using Alvanix.rLib;
 using UnityEngine;
 using Xunit;
@@ -283,16 +284,6 @@ public class RLibTouchTests : IDisposable
 		Assert.Equal(-160f, list.list[2].localPosition.y, 3);
 	}
 
-	[Fact]
-	public void ScrollListReportsTheTappedRow()
-	{
-		var list = MakeList(new Rows());
-		RLib.Frame(RLib.T(568, 320, TouchPhase.Began));
-		RLib.Frame(RLib.T(568, 320, TouchPhase.Ended));
-		Assert.Equal(0, list.selected);
-		Assert.Same(list.list[0].GetComponent<rButton>(), list.selectedButton);
-	}
-
 	/// <summary>The knob (at the bar's far end) follows a drag along its axis and is clamped at the ends; the value follows the knob.</summary>
 	[Theory]
 	[InlineData("bar", false, -50, 0.75f, 50f)]
@@ -326,5 +317,26 @@ public class RLibTouchTests : IDisposable
 		Assert.Equal(knob, vertical ? point.y : point.x, 3);
 		Assert.Equal(value, c is rScrollbar ? ((rScrollbar)c).value : ((rSlider)c).value, 4);
 		if (c is rSlider) Assert.Equal(200f * value, c.transform.Find("Bar").localScale.x, 3);
+	}
+
+	/// <summary>The library example level, opened by the host: each piece prints its line for the README's taps and drags.</summary>
+	[Fact]
+	public void LibraryExampleLevelPrintsEachPiecesEvent()
+	{
+		var log = new StringWriter();
+		var console = Console.Out;
+		Console.SetOut(log);
+		try
+		{
+			using (var game = new Game())
+			{
+				foreach (var c in new[] { "level LibraryExample", "wait 2", "tap 168 500", "tap 368 500", "tap 200 350", "tap 568 320", "drag 568 160 0 100", "drag 368 120 -100 0" })
+					Host.Command(c);
+				Assert.Empty(Debug.Exceptions);
+			}
+		}
+		finally { Console.SetOut(console); }
+		var events = log.ToString().Split('\n').Select(l => l.Trim()).Where(l => l.StartsWith("frame shown") || l.EndsWith("released") || l.EndsWith("selected") || l.Contains("value "));
+		Assert.Equal(new[] { "frame shown: face.2", "frame shown: face.1", "ButtonA released", "ButtonB released", "GUIButton released", "row 0 selected", "scrollbar value 0.125", "slider value 0.5" }, events);
 	}
 }
