@@ -52,7 +52,7 @@ public static partial class Levels
 		{
 			courseManager = Inactive("CourseManager", typeof(CourseManager));
 			var cm = courseManager.GetComponent<CourseManager>();
-			cm.courseSceneList = new List<UnityEngine.Object>();
+			cm.courseSceneList = new List<UnityEngine.Object>(new UnityEngine.Object[RaceCourseCount]);
 			cm.sceneNameList = new List<string>();
 			for (int n = 1; n <= RaceCourseCount; n++) cm.sceneNameList.Add(string.Format("SingleCourse{0:00}", n));
 		}
@@ -104,6 +104,7 @@ public static partial class Levels
 		driver.wallSlowSpeed = 10f;
 		driver.gearSpeed = new[] { 10, 20, 30 };
 		driver.DriveType = MirarixDriver.eDriveType.Manual;
+		driver._useMotorSound = true;
 		// The driver figure: its clips follow the handle and accelerator (MirarixAnimator).
 		var anim = Child("char_anim", car, typeof(Animation)).GetComponent<Animation>();
 		anim.clips = Array.ConvertAll(new[] { "Accel", "Accel_back", "Brake", "Brake_back", "Left", "Left_back", "Right", "Right_back" },

@@ -22,8 +22,8 @@ public class CourseManager : MonoBehaviour
     }
 
     /// <summary>
-    /// A negative number falls back to selectCourse; the result is then clamped to the range of the
-    /// scene name list it indexes. With three courses, 7 becomes 2.
+    /// A negative number falls back to selectCourse; the result is then clamped to the course list
+    /// range. With three courses, 7 becomes 2.
     /// </summary>
     public void LoadCourse(int no)
     {
@@ -32,8 +32,8 @@ public class CourseManager : MonoBehaviour
 
         if (no < 0)
             no = 0;
-        else if (sceneNameList.Count <= no)
-            no = sceneNameList.Count - 1;
+        else if (courseSceneList.Count <= no)
+            no = courseSceneList.Count - 1;
 
         selectCourse = no;
 

@@ -453,7 +453,7 @@ public class FV2 : MonoBehaviour {
 		commonReqestAsync(OpenPlatformBase.REGISTER_PLAYER, postData);
 		// Done once OpenJsonData has stored both id and uuid. A failed request never sets them, so
 		// this keeps waiting.
-		while(GameManager.I.GameData.User.UserID == 0 || string.IsNullOrEmpty(GameManager.I.GameData.User.GUID)){
+		while(GameManager.I.GameData.User.UserID == 0 || GameManager.I.GameData.User.GUID == string.Empty){
 				yield return 0;
 		}
 		

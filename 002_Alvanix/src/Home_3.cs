@@ -125,7 +125,7 @@ public class Home_3 : MonoBehaviour, iSwfMenu
 		graphParts = new MovieClip[]
 		{
 			graphMc.getChildByName<MovieClip>("Graph_lt"),
-			graphMc.getChildByName<MovieClip>("Graph_rt"),
+			graphMc.getChildByName<MovieClip>("Graaph_rt"),
 			graphMc.getChildByName<MovieClip>("Graph_rb"),
 			graphMc.getChildByName<MovieClip>("Graph_lb"),
 		};
@@ -281,7 +281,7 @@ public class Home_3 : MonoBehaviour, iSwfMenu
 		c1_time_dtext = ChampshipCheckMc.getChildByName<TextField>("c1_time_dtext");
 		// This only seeds the countdown text. Update rewrites it every frame while the check
 		// dialog is open.
-		var time = TimeServerContact.I.GetSceneTime(ServerProcess.eDataCenterID.FV2_CourseJump) - TimeServerContact.I.GetNowTime();
+		var time = TimeServerContact.I.GetSceneTime(11) - TimeServerContact.I.GetNowTime();
 		c1_time_dtext.text = GetTimeStr(time);
 		if(Jp)
 		{

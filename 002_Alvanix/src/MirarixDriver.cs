@@ -174,7 +174,7 @@ public class MirarixDriver : MonoBehaviour {
 						_speed = DirtSpeed;
 					}
 				}
-				if( _wallAudio ) _wallAudio.Play();
+				_wallAudio.Play();
 				SetWallState( _hitState );
 			} else {
 				// The 0.25 drag term caps the speed where acceleration * speed = 0.25 * _speed, so
@@ -577,15 +577,14 @@ public class MirarixDriver : MonoBehaviour {
 		}
 	}
 	void SetBrakeState(bool onoff) {
-		// The brake and wall sounds exist only when InitSound ran (motor sound on).
 		if( onoff ) {
-			if( _brakeAudio ) _brakeAudio.Play();
+			_brakeAudio.Play();
 			if( _illumination.Fv2Illumination ) {
 				_illumination.Fv2Illumination.OnOffTailLamp( true );
 			}
 			
 		} else {
-			if( _brakeAudio ) _brakeAudio.Stop();
+			_brakeAudio.Stop();
 			if( _illumination.Fv2Illumination ) {
 				_illumination.Fv2Illumination.OnOffTailLamp( false );
 			}

@@ -42,7 +42,8 @@ public class RobbyManager : Photon.MonoBehaviour
 		PhotonNetwork.offlineMode = false;
 		GameManager.I.GameData.Temporary.JoinFlg = false;
 		PhotonNetwork.playerName = string.Empty;
-		PlayerPrefs.SetString("playerName", PhotonNetwork.playerName);
+		// Stores the literal text "PhotonNetwork.playerName", not the value of the property.
+		PlayerPrefs.SetString("playerName", "PhotonNetwork.playerName");
 		this.state = RobbyManager.TitleState.StartWait;
 	}
 

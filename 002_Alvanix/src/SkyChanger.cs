@@ -47,7 +47,7 @@ public class SkyChanger : MonoBehaviour {
 	}
 
 	private IEnumerator LoopProc(){
-		long endTime = ServerProcess.TimeServerContact.I.GetSceneTime(ServerProcess.eDataCenterID.FV2_CourseJump) + GameManager.I.GameData.System.RaceTimeLimit;
+		long endTime = ServerProcess.TimeServerContact.I.GetSceneTime(11) + GameManager.I.GameData.System.RaceTimeLimit;
 		if( endTime > ServerProcess.TimeServerContact.I.GetNowTime()){
 			yield return new WaitForSeconds( (endTime - ServerProcess.TimeServerContact.I.GetNowTime()) / 1000.0f );
 		}
@@ -112,7 +112,7 @@ public class SkyChanger : MonoBehaviour {
 				PhotonNetwork.Disconnect();
 				GameManager.I.GameData.Temporary.JoinFlg = false;
 				PhotonNetwork.playerName = string.Empty;
-				PlayerPrefs.SetString("playerName",PhotonNetwork.playerName);
+				PlayerPrefs.SetString("playerName","PhotonNetwork.playerName");
 				GameManager.I.JumpFadeScene( eScene.Course_Jump );
                 gotoJump = 3;
             }

@@ -41,7 +41,7 @@ public class ThirdCarNetwork : Photon.MonoBehaviour
 		}
 		
 		if (isMyCar) {
-			tmesh = GetComponentInChildren<TextMesh>();
+			tmesh = FindObjectOfType(typeof(TextMesh)) as TextMesh;
 			tmesh.text = string.Empty;
 			
 			minePlayer.SetActive (true);
@@ -51,7 +51,7 @@ public class ThirdCarNetwork : Photon.MonoBehaviour
 		}
 		
 		
-		mrender = GetComponentInChildren<MeshRenderer>();
+		mrender = FindObjectOfType(typeof(MeshRenderer)) as MeshRenderer;
 		mrender.enabled = false;
 	}
 	
@@ -61,8 +61,9 @@ public class ThirdCarNetwork : Photon.MonoBehaviour
 	
 	void Start()
 	{
+		float[] initPosX = {0, -3.5f, 3.5f, -7.5f, 7.5f};
 		if (isMyCar) {
-			SetInitPos(photonView.ownerId - 1);
+			correctPlayerPos = transform.position = new Vector3(initPosX[photonView.ownerId - 1], 0,0);
 		}
 		
 		if(isMyCar)

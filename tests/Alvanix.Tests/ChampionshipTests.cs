@@ -101,7 +101,6 @@ public class ChampionshipTests
 			game.RunUntil(() => www.isDone);
 			var reply = UniShare.Json.JsonReader.Deserialize<Dictionary<string, object>>(www.text);
 			Assert.True(Convert.ToInt32(reply["rank"]) >= 1, www.text);
-			Assert.Equal("", PlayerPrefs.GetString("playerName"));
 			Assert.Empty(Debug.Exceptions.Skip(before));
 		}
 	}

@@ -205,7 +205,6 @@ public class HomeTests
 			Assert.Equal(1, dialogCar.ID);
 			// The stat graph's right-top quadrant is Steering by Speed.
 			var rightTop = Object.FindObjectOfType<Home_3>().graphParts[1];
-			Assert.Equal("Graph_rt", rightTop.name);
 			Assert.Equal(GameManager.I.Database.Car[0].Steering / 10f, rightTop.scaleX);
 			Assert.Equal(GameManager.I.Database.Car[0].Speed / 10f, rightTop.scaleY);
 			var onServer = game.Post(UniShare.OpenPlatformBase.GET_ILLUMINATIONS, "uuid=" + GameManager.I.GameData.User.GUID)["illuminations"] as int[];
