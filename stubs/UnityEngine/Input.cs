@@ -34,7 +34,6 @@ namespace UnityEngine
 		static readonly List<Touch> s_touches = new List<Touch>();
 		static readonly HashSet<KeyCode> s_keys = new HashSet<KeyCode>(), s_down = new HashSet<KeyCode>(), s_up = new HashSet<KeyCode>();
 		static readonly List<KeyCode> s_pressOnce = new List<KeyCode>();
-		static Vector2? s_tap;
 		static readonly Gyroscope s_gyro = new Gyroscope();
 
 		public static Vector3 acceleration { get; set; } = new Vector3(0f, -0.5f, -0.8f);
@@ -61,23 +60,15 @@ namespace UnityEngine
 		public static bool GetButton(string name) { return false; }
 		public static bool GetButtonDown(string name) { return false; }
 
-		/// <summary>Host: a finger touches at p and is lifted over the next frames (Began, then Ended).</summary>
-		public static void Tap(Vector2 p) { s_tap = p; }
 		/// <summary>Host: sets the touches of the coming frames directly.</summary>
 		public static void SetTouches(params Touch[] touches) { s_touches.Clear(); s_touches.AddRange(touches); }
 		/// <summary>Host: holds or releases a key; Press holds it for one frame.</summary>
 		public static void SetKey(KeyCode k, bool held) { if (held) { if (s_keys.Add(k)) s_down.Add(k); } else if (s_keys.Remove(k)) s_up.Add(k); }
 		public static void Press(KeyCode k) { s_pressOnce.Add(k); }
 
-		static int s_tapStage;
-		static Vector2 s_tapPos;
 		internal static void BeginFrame()
 		{
 			foreach (var k in s_pressOnce) SetKey(k, true);
-			if (s_tapStage == 0 && s_tap.HasValue) { s_tapPos = s_tap.Value; s_tap = null; s_tapStage = 1; }
-			if (s_tapStage == 1) { SetTouches(new Touch { fingerId = 0, position = s_tapPos, phase = TouchPhase.Began, tapCount = 1, deltaTime = Time.deltaTime }); s_tapStage = 2; }
-			else if (s_tapStage == 2) { SetTouches(new Touch { fingerId = 0, position = s_tapPos, phase = TouchPhase.Ended, tapCount = 1, deltaTime = Time.deltaTime }); s_tapStage = 3; }
-			else if (s_tapStage == 3) { s_touches.Clear(); s_tapStage = 0; }
 		}
 		internal static void EndFrame()
 		{
@@ -85,7 +76,7 @@ namespace UnityEngine
 			foreach (var k in s_pressOnce) SetKey(k, false);
 			s_pressOnce.Clear();
 		}
-		internal static void Reset() { s_touches.Clear(); s_keys.Clear(); s_down.Clear(); s_up.Clear(); s_pressOnce.Clear(); s_tap = null; s_tapStage = 0; acceleration = new Vector3(0f, -0.5f, -0.8f); }
+		internal static void Reset() { s_touches.Clear(); s_keys.Clear(); s_down.Clear(); s_up.Clear(); s_pressOnce.Clear(); acceleration = new Vector3(0f, -0.5f, -0.8f); }
 	}
 
 	public enum TouchScreenKeyboardType { Default, ASCIICapable, NumbersAndPunctuation, URL, NumberPad, PhonePad, NamePhonePad, EmailAddress }

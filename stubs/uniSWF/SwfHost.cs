@@ -3,6 +3,7 @@
 // active) and the clip of each active MovieClipBehaviour; hidden clips hide their children.
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Text;
 using UnityEngine;
 using pumpkin.display;
@@ -32,7 +33,9 @@ namespace pumpkin
 
 		/// <summary>
 		/// What the screen shows, one line each, depth-first in drawing order: the path of each shown
-		/// clip ("A_1/a1_gauge_bar"), and "path: text" for each shown text field.
+		/// clip ("A_1/a1_gauge_bar", with the frame it stopped on and its position where they aren't
+		/// the first: "U_1 (frame 16)", "M_1/m1_clear_list (at 0, 60)"), and "path: text" for each
+		/// shown text field.
 		/// </summary>
 		public static string Dump()
 		{
@@ -42,6 +45,11 @@ namespace pumpkin
 				sb.Append(path);
 				var tf = d as TextField;
 				if (tf != null) sb.Append(": ").Append((tf.text ?? string.Empty).Replace("\n", "\\n"));
+				var mc = d as MovieClip;
+				var at = new List<string>();
+				if (mc != null && !mc.isPlaying && mc.currentFrame != 1) at.Add("frame " + mc.currentFrame);
+				if (mc != null && (d.x != 0f || d.y != 0f)) at.Add(string.Format(CultureInfo.InvariantCulture, "at {0:0.##}, {1:0.##}", d.x, d.y));
+				if (at.Count > 0) sb.Append(" (").Append(string.Join(", ", at)).Append(')');
 				sb.Append('\n');
 			});
 			return sb.ToString();

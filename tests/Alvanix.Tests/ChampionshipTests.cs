@@ -179,23 +179,27 @@ public class ChampionshipTests
 	}
 
 	[Fact]
-	public void ResumeAfterTheRaceStartGoesToTheJump()
+	public void PausedPastTheRaceStartTheGarageJumpsOnResume()
 	{
 		using (var schedule = new Schedule())
 		using (var game = Game.AtHome("Racer"))
 		{
-			SetSchedule(schedule, 4, 6, 600);
+			SetSchedule(schedule, 4, 6, 8);
 			var garage = Join(game);
 			Assert.True(pumpkin.SwfHost.Press("c2_ok_btn"));
 			game.RunUntil(() => garage.movieObject.IsPlaying, 6000f);
 
-			// Paused during the event movie, resumed after the race start (the server clock has
-			// moved on): the server time is fetched again and the game goes on to the jump.
+			// Paused during the event movie: no frames run while real time passes the race start.
+			// On resume the garage fetches the server time again and jumps itself, its entrant
+			// count and ranking from the room and a one-day time.
+			int frame = Time.frameCount;
 			Host.Command("pause");
-			schedule.Set("GAMESERVER_CLOCK_OFFSET", "900");
+			Host.Command("wait 3");
+			Assert.Equal(frame, Time.frameCount);
 			Host.Command("resume");
 			Assert.True(TimeServerContact.I.GetNowTime() >= TimeServerContact.I.GetSceneTime(eDataCenterID.FV2_CourseJump));
-			game.RunUntil(() => Application.loadedLevelName == "Course_Jump");
+			Assert.True(GameManager.I.isChangingScene);
+			Assert.Equal(86400000, GameManager.I.GameData.Temporary.ChampshipTime);
 			Assert.Equal(1, GameManager.I.GameData.Temporary.JoinNum);
 			Assert.Equal(1, GameManager.I.GameData.Temporary.ChampshipRanking);
 		}

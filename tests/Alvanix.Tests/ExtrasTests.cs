@@ -54,6 +54,9 @@ public class ExtrasTests
 			// A second hand high on the right: the cursor follows the last hand, to the top right edge.
 			Host.Command("hand 7 0 150 0 9 100 300 50");
 			game.Run(0.1f);
+			// A wrong argument is reported and the run goes on, the hands as they were.
+			Assert.True(Host.Command("hand seven 0 150 0"));
+			game.Run(0.1f);
 			Assert.Equal(new Vector2(Screen.width, 0f), cursor.ScreenPosition);
 			Assert.True(lamp.animation.IsPlaying("Effect_Off"));
 			Assert.Equal(2, Object.FindObjectsOfType<Transform>().Count(t => t.name == "Ball(Clone)"));

@@ -39,7 +39,7 @@ public class HomeTests
 	}
 
 	static string[] Screen() { return pumpkin.SwfHost.Dump().Split('\n'); }
-	static bool Shows(string line) { return Screen().Contains(line); }
+	static bool Shows(string line) { return Screen().Any(s => s == line || s.StartsWith(line + " (")); }
 	static string Text(string path) { var l = Screen().FirstOrDefault(s => s.StartsWith(path + ": ")); return l == null ? null : l.Substring(path.Length + 2); }
 
 	static pumpkin.display.MovieClip Shown(string symbol)
@@ -249,6 +249,32 @@ public class HomeTests
 			Assert.Equal(0f, list.y, 3);
 			Assert.Empty(Debug.Exceptions);
 		}
+	}
+
+	[Fact]
+	public void ShowListsTheScrolledMissionListTheMusicAndTheJumpDemosButtons()
+	{
+		using (var game = ToGarage())
+		{
+			Press(game, "a41_mis_btn");
+			Drag(game, 0f, 60f * Alvanix.rLib.rGraphics.I.GetScreenFitRate().height);
+			var shown = ShowCommand();
+			Assert.Contains("\nM_1/m1_clear_list (at 0, 60)\n", shown);
+			Assert.Contains("\nsound: fv2_main BGM looped\n", shown);
+			Host.Command("level JumpMode");
+			game.Run(1f);
+			Assert.Contains("\ngui: [Restart]\n", ShowCommand());
+		}
+	}
+
+	static string ShowCommand()
+	{
+		var log = new System.IO.StringWriter();
+		var console = System.Console.Out;
+		System.Console.SetOut(log);
+		try { Host.Command("show"); }
+		finally { System.Console.SetOut(console); }
+		return log.ToString();
 	}
 
 	static void Drag(Game game, float dx, float dy)

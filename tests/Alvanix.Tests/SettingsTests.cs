@@ -32,7 +32,7 @@ public class SettingsTests : IDisposable
 
 	static bool Shows(string clip)
 	{
-		return pumpkin.SwfHost.Dump().Split('\n').Any(l => l == clip || l.StartsWith(clip + ":"));
+		return pumpkin.SwfHost.Dump().Split('\n').Any(l => l == clip || l.StartsWith(clip + ":") || l.StartsWith(clip + " ("));
 	}
 
 	static string Text(string clip)
@@ -285,7 +285,7 @@ public class SettingsTests : IDisposable
 			for (int i = 0; i < 30; i++)
 			{
 				Assert.False(User.IsAvailableCar(27));
-				Host.Command("hold 100 100 0.15");
+				Host.Command("tap 100 100");
 				Host.Command("wait 0.15");
 			}
 			Assert.True(User.IsAvailableCar(27));
