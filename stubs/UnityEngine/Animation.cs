@@ -46,11 +46,8 @@ namespace UnityEngine
 		public float weight { get; set; } = 1f;
 		public int layer { get; set; }
 		public WrapMode wrapMode { get; set; }
-		public AnimationBlendMode blendMode { get; set; }
 		public float length { get { return clip.length; } }
 		public float normalizedTime { get { return length > 0f ? time / length : 0f; } set { time = value * length; } }
-		public float normalizedSpeed { get { return length > 0f ? speed / length : 0f; } set { speed = value * length; } }
-		public void AddMixingTransform(Transform t) { }
 	}
 
 	/// <summary>Clips as the inspector lists them: name, length and events.</summary>
@@ -68,7 +65,6 @@ namespace UnityEngine
 		bool _built;
 		public bool playAutomatically { get; set; } = true;
 		public WrapMode wrapMode { get; set; }
-		public bool animatePhysics { get; set; }
 		public AnimationClip clip { get { Build(); return _states.Count > 0 ? _states[0].clip : null; } set { Build(); if (value != null) AddClip(value, value.name); } }
 
 		void Build()
@@ -98,8 +94,6 @@ namespace UnityEngine
 				return s;
 			}
 		}
-		public int GetClipCount() { Build(); return _states.Count; }
-		public AnimationClip GetClip(string name) { return this[name].clip; }
 		public void AddClip(AnimationClip clip, string name)
 		{
 			Build();
@@ -107,7 +101,6 @@ namespace UnityEngine
 			_states.Add(new AnimationState { _owner = this, clip = clip, name = name, wrapMode = clip.wrapMode });
 		}
 		public void AddClip(AnimationClip clip, string name, int first, int last) { AddClip(clip, name); }
-		public void RemoveClip(string name) { _states.RemoveAll(s => s.name == name); }
 		public IEnumerator GetEnumerator() { Build(); return _states.ToList().GetEnumerator(); }
 		public bool isPlaying { get { Build(); return _states.Any(s => s.enabled); } }
 		public bool IsPlaying(string name) { Build(); return _states.Any(s => s.name == name && s.enabled); }

@@ -22,9 +22,6 @@ namespace UnityEngine
 	{
 		public bool enabled { get; set; }
 		public Vector3 gravity { get { return Input.acceleration; } }
-		public Vector3 userAcceleration { get; set; }
-		public Vector3 rotationRate { get; set; }
-		public Quaternion attitude { get; set; } = Quaternion.identity;
 	}
 
 	public enum KeyCode { None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32, Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9, A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z, UpArrow = 273, DownArrow, RightArrow, LeftArrow, Mouse0 = 323, Mouse1, Mouse2 }
@@ -39,14 +36,9 @@ namespace UnityEngine
 
 		public static Vector3 acceleration { get; set; } = new Vector3(0f, -0.5f, -0.8f);
 		public static Gyroscope gyro { get { return s_gyro; } }
-		public static bool multiTouchEnabled { get; set; } = true;
-		public static DeviceOrientation deviceOrientation { get; set; } = DeviceOrientation.LandscapeLeft;
 		public static int touchCount { get { return s_touches.Count; } }
 		public static Touch[] touches { get { return s_touches.ToArray(); } }
 		public static Touch GetTouch(int i) { return s_touches[i]; }
-		public static Vector3 mousePosition { get; set; }
-		public static bool anyKey { get { return s_keys.Count > 0 || s_touches.Count > 0; } }
-		public static bool anyKeyDown { get { return s_down.Count > 0; } }
 		public static bool GetKey(KeyCode k) { return s_keys.Contains(k); }
 		public static bool GetKeyDown(KeyCode k) { return s_down.Contains(k); }
 		public static bool GetKeyUp(KeyCode k) { return s_up.Contains(k); }
@@ -54,12 +46,7 @@ namespace UnityEngine
 		public static bool GetKeyDown(string k) { return GetKeyDown(Parse(k)); }
 		public static bool GetKeyUp(string k) { return GetKeyUp(Parse(k)); }
 		static KeyCode Parse(string k) { KeyCode c; return System.Enum.TryParse(k, true, out c) ? c : KeyCode.None; }
-		public static bool GetMouseButton(int b) { return s_touches.Count > 0 && b == 0 && s_touches[0].phase != TouchPhase.Ended; }
-		public static bool GetMouseButtonDown(int b) { return s_touches.Count > 0 && b == 0 && s_touches[0].phase == TouchPhase.Began; }
-		public static bool GetMouseButtonUp(int b) { return s_touches.Count > 0 && b == 0 && s_touches[0].phase == TouchPhase.Ended; }
 		public static float GetAxis(string name) { return 0f; }
-		public static bool GetButton(string name) { return false; }
-		public static bool GetButtonDown(string name) { return false; }
 
 		/// <summary>Host: a finger touches at p and is lifted over the next frames (Began, then Ended).</summary>
 		public static void Tap(Vector2 p) { s_tap = p; }
@@ -97,8 +84,6 @@ namespace UnityEngine
 		public string text { get; set; }
 		public bool active { get; set; }
 		public bool done { get; set; }
-		public bool wasCanceled { get; set; }
-		public static bool hideInput { get; set; }
 		public static bool visible { get { return Current != null && Current.active; } }
 		public static TouchScreenKeyboard Open(string text) { return Open(text, TouchScreenKeyboardType.Default); }
 		public static TouchScreenKeyboard Open(string text, TouchScreenKeyboardType type) { return Open(text, type, true, false, false, false, ""); }

@@ -10,7 +10,6 @@ namespace UnityEngine
 	public class Shader : Object
 	{
 		public static Shader Find(string name) { return new Shader { name = name }; }
-		public static int PropertyToID(string name) { return name.GetHashCode(); }
 	}
 
 	public class Material : Object
@@ -23,19 +22,13 @@ namespace UnityEngine
 		public Texture mainTexture { get; set; }
 		public Vector2 mainTextureOffset { get { return GetTextureOffset("_MainTex"); } set { SetTextureOffset("_MainTex", value); } }
 		public Vector2 mainTextureScale { get { return GetTextureScale("_MainTex"); } set { SetTextureScale("_MainTex", value); } }
-		public int renderQueue { get; set; }
 		T Get<T>(string k, T d) { object v; return _props.TryGetValue(k, out v) ? (T)v : d; }
 		public void SetTextureOffset(string n, Vector2 v) { _props["off" + n] = v; }
 		public Vector2 GetTextureOffset(string n) { return Get("off" + n, Vector2.zero); }
 		public void SetTextureScale(string n, Vector2 v) { _props["scl" + n] = v; }
 		public Vector2 GetTextureScale(string n) { return Get("scl" + n, Vector2.one); }
-		public void SetColor(string n, Color c) { if (n == "_Color") color = c; else _props["col" + n] = c; }
-		public Color GetColor(string n) { return n == "_Color" ? color : Get("col" + n, Color.white); }
 		public void SetFloat(string n, float f) { _props["f" + n] = f; }
 		public float GetFloat(string n) { return Get("f" + n, 0f); }
-		public void SetTexture(string n, Texture t) { if (n == "_MainTex") mainTexture = t; else _props["t" + n] = t; }
-		public Texture GetTexture(string n) { return n == "_MainTex" ? mainTexture : Get<Texture>("t" + n, null); }
-		public bool HasProperty(string n) { return true; }
 		public Material() { }
 	}
 
@@ -44,27 +37,19 @@ namespace UnityEngine
 		Material[] _materials = { new Material() };
 		public bool enabled { get; set; } = true;
 		public bool isVisible { get { return enabled && gameObject.activeInHierarchy; } }
-		public bool castShadows { get; set; }
-		public bool receiveShadows { get; set; }
-		public int sortingOrder { get; set; }
 		public Material material { get { return _materials[0]; } set { _materials[0] = value; } }
 		public Material sharedMaterial { get { return _materials[0]; } set { _materials[0] = value; } }
 		public Material[] materials { get { return _materials; } set { _materials = value; } }
-		public Material[] sharedMaterials { get { return _materials; } set { _materials = value; } }
 		public Bounds bounds { get { var c = GetComponent<Collider>(); return c != null ? c.bounds : new Bounds(transform.position, Vector3.one); } }
 	}
 	public class MeshRenderer : Renderer { }
 	public class SkinnedMeshRenderer : Renderer { public Mesh sharedMesh { get; set; } }
-	public class LineRenderer : Renderer { public void SetPosition(int i, Vector3 p) { } public void SetVertexCount(int n) { } public void SetWidth(float a, float b) { } }
-	public class TrailRenderer : Renderer { public float time { get; set; } }
 	public class ParticleSystem : Component
 	{
 		public bool isPlaying { get; private set; }
-		public bool enableEmission { get; set; } = true;
 		public void Play() { isPlaying = true; }
 		public void Stop() { isPlaying = false; }
 		public void Clear() { }
-		public void Emit(int n) { }
 	}
 
 	public class Mesh : Object
@@ -73,19 +58,9 @@ namespace UnityEngine
 		public int[] triangles { get; set; } = new int[0];
 		public Vector2[] uv { get; set; } = new Vector2[0];
 		public Vector3[] normals { get; set; } = new Vector3[0];
-		public Color[] colors { get; set; } = new Color[0];
 		public Bounds bounds { get; set; }
 		public int vertexCount { get { return vertices.Length; } }
 		public void Clear() { vertices = new Vector3[0]; triangles = new int[0]; uv = new Vector2[0]; }
-		public void RecalculateNormals() { normals = new Vector3[vertices.Length]; }
-		public void RecalculateBounds()
-		{
-			if (vertices.Length == 0) { bounds = new Bounds(); return; }
-			var b = new Bounds(vertices[0], Vector3.zero);
-			foreach (var v in vertices) b.Encapsulate(v);
-			bounds = b;
-		}
-		public void Optimize() { }
 	}
 	public class MeshFilter : Component { public Mesh mesh { get; set; } = new Mesh(); public Mesh sharedMesh { get { return mesh; } set { mesh = value; } } }
 
@@ -96,9 +71,7 @@ namespace UnityEngine
 	{
 		public virtual int width { get; set; }
 		public virtual int height { get; set; }
-		public FilterMode filterMode { get; set; }
 		public TextureWrapMode wrapMode { get; set; }
-		public int anisoLevel { get; set; }
 	}
 	/// <summary>A texture that keeps its pixels (white by default).</summary>
 	public class Texture2D : Texture
@@ -110,18 +83,13 @@ namespace UnityEngine
 		public TextureFormat format { get; private set; }
 		public bool Resize(int w, int h) { width = w; height = h; _pixels = Enumerable.Repeat(Color.white, w * h).ToArray(); return true; }
 		public void SetPixel(int x, int y, Color c) { if (x >= 0 && y >= 0 && x < width && y < height) _pixels[y * width + x] = c; }
-		public Color GetPixel(int x, int y) { return _pixels[Mathf.Clamp(y, 0, height - 1) * width + Mathf.Clamp(x, 0, width - 1)]; }
 		public Color[] GetPixels() { return (Color[])_pixels.Clone(); }
-		public void SetPixels(Color[] c) { _pixels = (Color[])c.Clone(); }
-		public Color32[] GetPixels32() { return _pixels.Select(c => (Color32)c).ToArray(); }
-		public void SetPixels32(Color32[] c) { _pixels = c.Select(x => (Color)x).ToArray(); }
 		public void Apply() { }
 		public void Apply(bool mip) { }
 		public void Apply(bool mip, bool noLonger) { }
 		/// <summary>Keeps the image bytes; the size stays as is (no decoder).</summary>
 		public bool LoadImage(byte[] data) { EncodedBytes = data; return data != null; }
 		public byte[] EncodedBytes { get; private set; }
-		public byte[] EncodeToPNG() { return EncodedBytes ?? new byte[0]; }
 	}
 	public class RenderTexture : Texture
 	{
@@ -138,7 +106,6 @@ namespace UnityEngine
 		public static Camera main { get { return FindObjectsOfType(typeof(Camera)).Cast<Camera>().FirstOrDefault(c => c.CompareTag("MainCamera")); } }
 		public static Camera current { get { return main; } }
 		public static Camera[] allCameras { get { return FindObjectsOfType(typeof(Camera)).Cast<Camera>().Where(c => c.enabled).ToArray(); } }
-		public static int allCamerasCount { get { return allCameras.Length; } }
 		public float depth { get; set; }
 		public Rect rect { get; set; } = new Rect(0, 0, 1, 1);
 		public Rect pixelRect { get { var r = rect; return new Rect(r.x * Screen.width, r.y * Screen.height, r.width * Screen.width, r.height * Screen.height); } set { rect = new Rect(value.x / Screen.width, value.y / Screen.height, value.width / Screen.width, value.height / Screen.height); } }
@@ -146,14 +113,11 @@ namespace UnityEngine
 		public float pixelHeight { get { return pixelRect.height; } }
 		public int cullingMask { get; set; } = -1;
 		public float fieldOfView { get; set; } = 60f;
-		public float nearClipPlane { get; set; } = 0.3f;
-		public float farClipPlane { get; set; } = 1000f;
 		public bool orthographic { get; set; }
 		public float orthographicSize { get; set; } = 5f;
 		public float aspect { get { return pixelHeight == 0 ? 1f : pixelWidth / pixelHeight; } set { } }
 		public CameraClearFlags clearFlags { get; set; } = CameraClearFlags.Skybox;
 		public Color backgroundColor { get; set; }
-		public RenderTexture targetTexture { get; set; }
 		public Ray ScreenPointToRay(Vector3 p)
 		{
 			var r = pixelRect;
@@ -166,7 +130,6 @@ namespace UnityEngine
 			float t = Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad);
 			return new Ray(transform.position, transform.TransformDirection(new Vector3(nx * t * aspect, ny * t, 1f)));
 		}
-		public Ray ViewportPointToRay(Vector3 p) { var r = pixelRect; return ScreenPointToRay(new Vector3(r.x + p.x * r.width, r.y + p.y * r.height, p.z)); }
 		public Vector3 WorldToScreenPoint(Vector3 w)
 		{
 			var l = transform.InverseTransformPoint(w);
@@ -176,18 +139,12 @@ namespace UnityEngine
 			if (l.z == 0f) l.z = 1E-05f;
 			return new Vector3(r.x + (l.x / (l.z * t * aspect) + 1f) * 0.5f * r.width, r.y + (l.y / (l.z * t) + 1f) * 0.5f * r.height, l.z);
 		}
-		public Vector3 WorldToViewportPoint(Vector3 w) { var s = WorldToScreenPoint(w); var r = pixelRect; return new Vector3((s.x - r.x) / r.width, (s.y - r.y) / r.height, s.z); }
 		public Vector3 ScreenToWorldPoint(Vector3 p) { var ray = ScreenPointToRay(p); return orthographic ? ray.origin + ray.direction * p.z : transform.position + ray.direction * p.z / Vector3.Dot(ray.direction, transform.forward); }
-		public Vector3 ViewportToWorldPoint(Vector3 p) { var r = pixelRect; return ScreenToWorldPoint(new Vector3(r.x + p.x * r.width, r.y + p.y * r.height, p.z)); }
-		public Vector3 ViewportToScreenPoint(Vector3 p) { var r = pixelRect; return new Vector3(r.x + p.x * r.width, r.y + p.y * r.height, p.z); }
-		public Vector3 ScreenToViewportPoint(Vector3 p) { var r = pixelRect; return new Vector3((p.x - r.x) / r.width, (p.y - r.y) / r.height, p.z); }
 		public void Render() { }
 	}
 	public enum LightType { Spot, Directional, Point }
 	public class Light : Behaviour { public Color color { get; set; } = Color.white; public float intensity { get; set; } = 1f; public float range { get; set; } = 10f; public LightType type { get; set; } }
-	public class AudioListener : Behaviour { public static float volume { get; set; } = 1f; public static bool pause { get; set; } }
 	public class Skybox : Behaviour { public Material material { get; set; } }
-	public static class RenderSettings { public static Material skybox { get; set; } public static bool fog { get; set; } public static Color ambientLight { get; set; } }
 
 	public class Font : Object { public Material material { get; set; } = new Material(); }
 	public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
@@ -198,7 +155,6 @@ namespace UnityEngine
 		public string text { get; set; }
 		public Font font { get; set; }
 		public int fontSize { get; set; }
-		public float characterSize { get; set; } = 1f;
 		public Color color { get; set; } = Color.white;
 		public TextAnchor anchor { get; set; }
 		public TextAlignment alignment { get; set; }
@@ -236,8 +192,6 @@ namespace UnityEngine
 		public Vector2 pixelOffset { get; set; }
 		public TextAnchor anchor { get; set; }
 		public TextAlignment alignment { get; set; }
-		public float lineSpacing { get; set; }
-		public float tabSize { get; set; }
 		public bool richText { get; set; }
 	}
 	public class GUILayer : Behaviour
@@ -268,27 +222,13 @@ namespace UnityEngine
 		public GUIStyleState normal { get; set; } = new GUIStyleState();
 		public GUIStyleState hover { get; set; } = new GUIStyleState();
 		public GUIStyleState active { get; set; } = new GUIStyleState();
-		public GUIStyleState focused { get; set; } = new GUIStyleState();
-		public GUIStyleState onNormal { get; set; } = new GUIStyleState();
-		public GUIStyleState onHover { get; set; } = new GUIStyleState();
-		public GUIStyleState onActive { get; set; } = new GUIStyleState();
 		public Font font { get; set; }
 		public int fontSize { get; set; }
 		public FontStyle fontStyle { get; set; }
 		public TextAnchor alignment { get; set; }
-		public bool wordWrap { get; set; }
 		public bool richText { get; set; }
-		public bool stretchWidth { get; set; }
-		public bool stretchHeight { get; set; }
-		public float fixedWidth { get; set; }
-		public float fixedHeight { get; set; }
-		public ImagePosition imagePosition { get; set; }
 		public RectOffset margin { get; set; } = new RectOffset();
-		public RectOffset padding { get; set; } = new RectOffset();
 		public RectOffset border { get; set; } = new RectOffset();
-		public Vector2 contentOffset { get; set; }
-		public TextClipping clipping { get; set; }
-		public Vector2 CalcSize(GUIContent c) { return new Vector2((c.text ?? "").Length * fontSize * 0.6f, fontSize * 1.2f); }
 	}
 	public enum TextClipping { Overflow, Clip }
 	public class GUIContent
@@ -308,10 +248,7 @@ namespace UnityEngine
 		public GUIStyle box { get; set; } = new GUIStyle();
 		public GUIStyle textField { get; set; } = new GUIStyle();
 		public GUIStyle textArea { get; set; } = new GUIStyle();
-		public GUIStyle toggle { get; set; } = new GUIStyle();
 		public GUIStyle window { get; set; } = new GUIStyle();
-		public GUIStyle horizontalSlider { get; set; } = new GUIStyle();
-		public GUIStyle horizontalSliderThumb { get; set; } = new GUIStyle();
 	}
 
 	/// <summary>Immediate-mode GUI: nothing is drawn. A button reports a click when the host
@@ -332,7 +269,6 @@ namespace UnityEngine
 		public static Matrix4x4 matrix { get; set; } = Matrix4x4.identity;
 		public static Color color { get; set; } = Color.white;
 		public static Color backgroundColor { get; set; } = Color.white;
-		public static Color contentColor { get; set; } = Color.white;
 		public static bool enabled { get; set; } = true;
 		public static bool changed { get; set; }
 		public static int depth { get; set; }
@@ -355,8 +291,6 @@ namespace UnityEngine
 		public static bool Button(Rect r, GUIContent c, GUIStyle s) { return Clicked(c.text); }
 		public static bool Button(Rect r, Texture t) { return Clicked(t != null ? t.name : ""); }
 		public static bool Button(Rect r, Texture t, GUIStyle s) { return Clicked(t != null ? t.name : ""); }
-		public static bool RepeatButton(Rect r, string text) { return Clicked(text); }
-		public static bool Toggle(Rect r, bool v, string text) { return Clicked(text) ? !v : v; }
 		public static string TextField(Rect r, string text) { s_shown.Add(text); return text; }
 		public static string TextField(Rect r, string text, GUIStyle s) { s_shown.Add(text); return text; }
 		public static string TextField(Rect r, string text, int max) { s_shown.Add(text); return text; }
@@ -366,10 +300,6 @@ namespace UnityEngine
 		public static string TextArea(Rect r, string text, int max, GUIStyle s) { s_shown.Add(text); return text; }
 		public static float HorizontalSlider(Rect r, float v, float min, float max) { return v; }
 		public static float VerticalSlider(Rect r, float v, float min, float max) { return v; }
-		public static void BeginGroup(Rect r) { }
-		public static void EndGroup() { }
-		public static void FocusControl(string name) { }
-		public static void SetNextControlName(string name) { }
 	}
 	public enum ScaleMode { StretchToFill, ScaleAndCrop, ScaleToFit }
 	public class GUILayoutOption { }
@@ -383,19 +313,13 @@ namespace UnityEngine
 		public static float HorizontalSlider(float v, float min, float max, params GUILayoutOption[] o) { return v; }
 		public static void BeginArea(Rect r) { }
 		public static void BeginArea(Rect r, GUIStyle s) { }
-		public static void EndArea() { }
 		public static void BeginHorizontal(params GUILayoutOption[] o) { }
 		public static void EndHorizontal() { }
 		public static void BeginVertical(params GUILayoutOption[] o) { }
 		public static void BeginVertical(GUIStyle s, params GUILayoutOption[] o) { }
-		public static void EndVertical() { }
-		public static Vector2 BeginScrollView(Vector2 p, params GUILayoutOption[] o) { return p; }
-		public static void EndScrollView() { }
 		public static void Space(float p) { }
-		public static void FlexibleSpace() { }
 		public static GUILayoutOption Width(float w) { return new GUILayoutOption(); }
 		public static GUILayoutOption Height(float h) { return new GUILayoutOption(); }
-		public static GUILayoutOption ExpandWidth(bool e) { return new GUILayoutOption(); }
 	}
 
 	public enum AudioRolloffMode { Logarithmic, Linear, Custom }
@@ -424,18 +348,9 @@ namespace UnityEngine
 		public float volume { get; set; } = 1f;
 		public float pitch { get; set; } = 1f;
 		public float time { get; set; }
-		public bool mute { get; set; }
 		public bool playOnAwake { get; set; } = true;
-		public float minDistance { get; set; } = 1f;
-		public float maxDistance { get; set; } = 500f;
-		public float panLevel { get; set; }
-		public float dopplerLevel { get; set; }
 		public float spread { get; set; }
 		public int priority { get; set; }
-		public AudioRolloffMode rolloffMode { get; set; }
-		public bool ignoreListenerVolume { get; set; }
-		public bool ignoreListenerPause { get; set; }
-		public bool bypassEffects { get; set; }
 		public bool isPlaying
 		{
 			get
@@ -447,10 +362,8 @@ namespace UnityEngine
 		}
 		public void Play() { _playing = true; _paused = false; _started = Time.time; }
 		public void Play(ulong delay) { Play(); }
-		public void PlayDelayed(float delay) { Play(); }
 		public void Stop() { _playing = false; _paused = false; }
 		public void Pause() { if (_playing) _paused = true; }
-		public void UnPause() { _paused = false; }
 		public void PlayOneShot(AudioClip c) { }
 		public void PlayOneShot(AudioClip c, float volumeScale) { }
 		public static void PlayClipAtPoint(AudioClip c, Vector3 p) { }

@@ -15,8 +15,6 @@ namespace UnityEngine
 		internal bool _destroyed;
 		string _name;
 		public virtual string name { get { return _name; } set { _name = value; } }
-		public HideFlags hideFlags { get; set; }
-		public int GetInstanceID() { return _id; }
 
 		static bool IsNull(Object o) { return ReferenceEquals(o, null) || o._destroyed; }
 		public static implicit operator bool(Object o) { return !IsNull(o); }
@@ -35,7 +33,6 @@ namespace UnityEngine
 		public static void Destroy(Object obj, float t) { if (!IsNull(obj)) Engine.ScheduleDestroy(obj, t); }
 		public static void DestroyImmediate(Object obj) { if (!IsNull(obj)) Engine.DestroyNow(obj); }
 		public static void DestroyImmediate(Object obj, bool allowAssets) { DestroyImmediate(obj); }
-		public static void DestroyObject(Object obj) { Destroy(obj); }
 		public static void DontDestroyOnLoad(Object obj)
 		{
 			GameObject go = obj as GameObject ?? (obj is Component ? ((Component)obj).gameObject : null);
@@ -70,7 +67,6 @@ namespace UnityEngine
 		public Transform transform { get; private set; }
 		public string tag { get; set; }
 		public int layer { get; set; }
-		public bool isStatic { get; set; }
 
 		public GameObject() : this("New Game Object") { }
 		public GameObject(string name) : this(name, true) { }
@@ -99,7 +95,6 @@ namespace UnityEngine
 			_active = value;
 			Engine.ActiveChanged(this, was);
 		}
-		public void SetActiveRecursively(bool value) { foreach (var t in transform.GetComponentsInChildren<Transform>(true)) t.gameObject.SetActive(value); }
 		public bool CompareTag(string t) { return tag == t; }
 
 		public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
@@ -162,17 +157,8 @@ namespace UnityEngine
 			}
 			return Engine.AllObjects().FirstOrDefault(g => g.name == name && g.activeInHierarchy);
 		}
-		public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
 		public static GameObject FindGameObjectWithTag(string tag) { return FindGameObjectsWithTag(tag).FirstOrDefault(); }
 		public static GameObject[] FindGameObjectsWithTag(string tag) { return Engine.AllObjects().Where(g => g.tag == tag && g.activeInHierarchy).ToArray(); }
-		public static GameObject CreatePrimitive(PrimitiveType type)
-		{
-			var go = new GameObject(type.ToString());
-			go.AddComponent<MeshFilter>();
-			go.AddComponent<MeshRenderer>();
-			if (type == PrimitiveType.Sphere) go.AddComponent<SphereCollider>(); else go.AddComponent<BoxCollider>();
-			return go;
-		}
 
 		// Unity 4 shortcuts
 		public Renderer renderer { get { return GetComponent<Renderer>(); } }
@@ -221,7 +207,6 @@ namespace UnityEngine
 		public GUITexture guiTexture { get { return _go.guiTexture; } }
 		public GUIText guiText { get { return _go.guiText; } }
 		public Light light { get { return _go.light; } }
-		public ParticleSystem particleSystem { get { return _go.GetComponent<ParticleSystem>(); } }
 	}
 
 	public class Behaviour : Component
@@ -238,17 +223,14 @@ namespace UnityEngine
 					Engine.Invoke(this, value ? "OnEnable" : "OnDisable", null, false);
 			}
 		}
-		public bool isActiveAndEnabled { get { return _enabled && _go.activeInHierarchy; } }
 	}
 
 	public class MonoBehaviour : Behaviour
 	{
 		internal bool _awoken, _started;
-		public bool useGUILayout { get; set; }
 		public static void print(object message) { Debug.Log(message); }
 
 		public Coroutine StartCoroutine(IEnumerator routine) { return Engine.StartCoroutine(this, routine, null); }
-		public Coroutine StartCoroutine_Auto(IEnumerator routine) { return StartCoroutine(routine); }
 		public Coroutine StartCoroutine(string methodName) { return StartCoroutine(methodName, null); }
 		public Coroutine StartCoroutine(string methodName, object value)
 		{
@@ -260,12 +242,9 @@ namespace UnityEngine
 		public void StopCoroutine(string methodName) { Engine.StopCoroutines(this, c => c.Name == methodName); }
 		public void StopCoroutine(IEnumerator routine) { Engine.StopCoroutines(this, c => c.Root == routine); }
 		public void StopCoroutine(Coroutine routine) { Engine.StopCoroutines(this, c => c == routine); }
-		public void StopAllCoroutines() { Engine.StopCoroutines(this, c => true); }
 		public void Invoke(string methodName, float time) { Engine.StartCoroutine(this, Engine.InvokeLater(this, methodName, time, -1f), "__invoke_" + methodName); }
-		public void InvokeRepeating(string methodName, float time, float rate) { Engine.StartCoroutine(this, Engine.InvokeLater(this, methodName, time, rate), "__invoke_" + methodName); }
 		public void CancelInvoke() { Engine.StopCoroutines(this, c => c.Name != null && c.Name.StartsWith("__invoke_")); }
 		public void CancelInvoke(string methodName) { Engine.StopCoroutines(this, c => c.Name == "__invoke_" + methodName); }
-		public bool IsInvoking(string methodName) { return Engine.HasCoroutine(this, "__invoke_" + methodName); }
 	}
 
 	public class Transform : Component, IEnumerable
@@ -323,11 +302,6 @@ namespace UnityEngine
 		public Transform root { get { var t = this; while (t._parent != null) t = t._parent; return t; } }
 		public int childCount { get { return _children.Count; } }
 		public Transform GetChild(int i) { return _children[i]; }
-		public int GetSiblingIndex() { return _parent == null ? 0 : _parent._children.IndexOf(this); }
-		public void SetAsFirstSibling() { if (_parent != null) { _parent._children.Remove(this); _parent._children.Insert(0, this); } }
-		public void SetAsLastSibling() { if (_parent != null) { _parent._children.Remove(this); _parent._children.Add(this); } }
-		public bool IsChildOf(Transform p) { for (var t = this; t != null; t = t._parent) if (t == p) return true; return false; }
-		public void DetachChildren() { foreach (var c in _children.ToArray()) c.parent = null; }
 		public IEnumerator GetEnumerator() { return _children.ToList().GetEnumerator(); }
 
 		/// <summary>Finds a child by name or by a path "a/b/c", inactive children included.</summary>
@@ -349,9 +323,6 @@ namespace UnityEngine
 		public Vector3 InverseTransformPoint(Vector3 p) { return worldToLocalMatrix.MultiplyPoint3x4(p); }
 		public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
 		public Vector3 TransformDirection(float x, float y, float z) { return rotation * new Vector3(x, y, z); }
-		public Vector3 InverseTransformDirection(Vector3 d) { return Quaternion.Inverse(rotation) * d; }
-		public Vector3 TransformVector(Vector3 v) { return localToWorldMatrix.MultiplyVector(v); }
-		public Vector3 InverseTransformVector(Vector3 v) { return worldToLocalMatrix.MultiplyVector(v); }
 
 		public void Translate(Vector3 t) { Translate(t, Space.Self); }
 		public void Translate(Vector3 t, Space space) { position += space == Space.World ? t : TransformDirection(t); }
@@ -371,12 +342,6 @@ namespace UnityEngine
 		{
 			if (space == Space.Self) _lr = _lr * Quaternion.AngleAxis(angle, axis);
 			else rotation = Quaternion.AngleAxis(angle, axis) * rotation;
-		}
-		public void RotateAround(Vector3 point, Vector3 axis, float angle)
-		{
-			var q = Quaternion.AngleAxis(angle, axis);
-			position = point + q * (position - point);
-			rotation = q * rotation;
 		}
 		public void LookAt(Transform target) { if (target) LookAt(target.position, Vector3.up); }
 		public void LookAt(Transform target, Vector3 up) { if (target) LookAt(target.position, up); }

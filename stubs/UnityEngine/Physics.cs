@@ -19,7 +19,6 @@ namespace UnityEngine
 		public Collider collider { get; set; }
 		public Transform transform { get { return collider != null ? collider.transform : null; } }
 		public Rigidbody rigidbody { get { return collider != null ? collider.attachedRigidbody : null; } }
-		public Vector2 textureCoord { get; set; }
 	}
 
 	public struct ContactPoint
@@ -27,7 +26,6 @@ namespace UnityEngine
 		public Vector3 point { get; set; }
 		public Vector3 normal { get; set; }
 		public Collider thisCollider { get; set; }
-		public Collider otherCollider { get; set; }
 	}
 
 	public class Collision
@@ -37,7 +35,6 @@ namespace UnityEngine
 		public Transform transform { get { return collider != null ? collider.transform : null; } }
 		public Rigidbody rigidbody { get { return collider != null ? collider.attachedRigidbody : null; } }
 		public ContactPoint[] contacts { get; set; } = new ContactPoint[0];
-		public Vector3 relativeVelocity { get; set; }
 	}
 
 	public class ControllerColliderHit
@@ -89,7 +86,6 @@ namespace UnityEngine
 			hit = new RaycastHit { point = p, distance = d, collider = this, normal = n };
 			return true;
 		}
-		public Vector3 ClosestPointOnBounds(Vector3 p) { var b = bounds; return Vector3.Max(b.min, Vector3.Min(b.max, p)); }
 	}
 
 	public class BoxCollider : Collider
@@ -104,66 +100,31 @@ namespace UnityEngine
 		public float radius { get; set; } = 0.5f;
 		internal override Bounds LocalBounds { get { return new Bounds(center, Vector3.one * radius * 2f); } }
 	}
-	public class CapsuleCollider : Collider
-	{
-		public Vector3 center { get; set; }
-		public float radius { get; set; } = 0.5f;
-		public float height { get; set; } = 2f;
-		internal override Bounds LocalBounds { get { return new Bounds(center, new Vector3(radius * 2f, height, radius * 2f)); } }
-	}
-	public class MeshCollider : Collider
-	{
-		public Mesh sharedMesh { get; set; }
-		public bool convex { get; set; }
-	}
 	public struct WheelHit { public Vector3 point; public Vector3 normal; public Collider collider; public float force; }
 	public class WheelCollider : Collider
 	{
 		public Vector3 center { get; set; }
 		public float radius { get; set; } = 0.5f;
-		public float suspensionDistance { get; set; }
-		public float motorTorque { get; set; }
-		public float brakeTorque { get; set; }
-		public float steerAngle { get; set; }
-		public float rpm { get; set; }
-		public bool isGrounded { get { return false; } }
-		public bool GetGroundHit(out WheelHit hit) { hit = new WheelHit(); return false; }
 		internal override Bounds LocalBounds { get { return new Bounds(center, Vector3.one * radius * 2f); } }
 	}
 
 	public class Rigidbody : Component
 	{
 		public Vector3 velocity { get; set; }
-		public Vector3 angularVelocity { get; set; }
 		public float mass { get; set; } = 1f;
 		public float drag { get; set; }
-		public float angularDrag { get; set; }
 		public bool isKinematic { get; set; }
-		public bool useGravity { get; set; } = true;
-		public bool detectCollisions { get; set; } = true;
-		public bool freezeRotation { get; set; }
-		public Vector3 centerOfMass { get; set; }
-		public RigidbodyConstraints constraints { get; set; }
-		public CollisionDetectionMode collisionDetectionMode { get; set; }
-		public RigidbodyInterpolation interpolation { get; set; }
 		public Vector3 position { get { return transform.position; } set { transform.position = value; } }
 		public Quaternion rotation { get { return transform.rotation; } set { transform.rotation = value; } }
 		public void AddForce(Vector3 f) { AddForce(f, ForceMode.Force); }
 		public void AddForce(Vector3 f, ForceMode m) { velocity += m == ForceMode.Impulse || m == ForceMode.VelocityChange ? f / (m == ForceMode.Impulse ? mass : 1f) : f * Time.deltaTime / mass; }
-		public void AddRelativeForce(Vector3 f) { AddForce(transform.TransformDirection(f)); }
-		public void AddTorque(Vector3 t) { }
-		public void MovePosition(Vector3 p) { transform.position = p; }
-		public void MoveRotation(Quaternion r) { transform.rotation = r; }
 		public void Sleep() { }
-		public void WakeUp() { }
-		public bool IsSleeping() { return false; }
 	}
 
 	public static class Physics
 	{
 		public static Vector3 gravity { get; set; } = new Vector3(0, -9.81f, 0);
 		public const int DefaultRaycastLayers = -5;
-		public const int AllLayers = -1;
 		static readonly HashSet<KeyValuePair<Collider, Collider>> s_touching = new HashSet<KeyValuePair<Collider, Collider>>();
 
 		static IEnumerable<Collider> All() { return Object.FindObjectsOfType(typeof(Collider)).Cast<Collider>().Where(c => c.enabled); }
@@ -201,7 +162,6 @@ namespace UnityEngine
 		public static Collider[] OverlapSphere(Vector3 p, float r, int layerMask) { return OverlapSphere(p, r).Where(c => ((1 << c.gameObject.layer) & layerMask) != 0).ToArray(); }
 		public static void IgnoreCollision(Collider a, Collider b) { }
 		public static void IgnoreCollision(Collider a, Collider b, bool ignore) { }
-		public static void IgnoreLayerCollision(int a, int b, bool ignore) { }
 
 		/// <summary>Sends OnTriggerEnter/OnTriggerExit when two colliders under different roots, one a trigger and
 		/// one with a Rigidbody, start or stop meeting (bounds overlap). As in Unity each side hears it on its

@@ -10,13 +10,11 @@ namespace UnityEngine
 	public class YieldInstruction { }
 	public sealed class WaitForSeconds : YieldInstruction { internal float seconds; public WaitForSeconds(float seconds) { this.seconds = seconds; } }
 	public sealed class WaitForEndOfFrame : YieldInstruction { }
-	public sealed class WaitForFixedUpdate : YieldInstruction { }
 	public class AsyncOperation : YieldInstruction
 	{
 		public virtual bool isDone { get; internal set; }
 		public virtual float progress { get { return isDone ? 1f : 0f; } }
 		public int priority { get; set; }
-		public bool allowSceneActivation { get; set; }
 	}
 
 	public static class Time
@@ -25,11 +23,8 @@ namespace UnityEngine
 		public static float deltaTime { get; private set; }
 		public static float unscaledDeltaTime { get; private set; }
 		public static float realtimeSinceStartup { get; private set; }
-		public static float timeSinceLevelLoad { get { return time; } }
 		public static float timeScale { get; set; } = 1f;
 		public static float fixedDeltaTime { get; set; } = 0.02f;
-		public static float fixedTime { get { return time; } }
-		public static float smoothDeltaTime { get { return deltaTime; } }
 		public static int frameCount { get; private set; }
 		internal static void Advance(float dt)
 		{
@@ -49,14 +44,7 @@ namespace UnityEngine
 	{
 		public static int width { get; set; } = 1136;
 		public static int height { get; set; } = 640;
-		public static float dpi { get { return 326f; } }
 		public static int sleepTimeout { get; set; }
-		public static ScreenOrientation orientation { get; set; } = ScreenOrientation.LandscapeLeft;
-		public static bool autorotateToPortrait { get; set; }
-		public static bool autorotateToPortraitUpsideDown { get; set; }
-		public static bool autorotateToLandscapeLeft { get; set; }
-		public static bool autorotateToLandscapeRight { get; set; }
-		public static bool fullScreen { get; set; }
 		public static void SetResolution(int w, int h, bool full) { width = w; height = h; }
 	}
 
@@ -75,21 +63,17 @@ namespace UnityEngine
 		public static string persistentDataPath { get { return Dir("persistent"); } }
 		public static string temporaryCachePath { get { return Dir("cache"); } }
 		public static string streamingAssetsPath { get { return Dir("StreamingAssets"); } }
-		public static string dataPath { get { return Dir("data"); } }
 		static string Dir(string n) { var p = Path.Combine(s_root, n); Directory.CreateDirectory(p); return p; }
 
 		public static string loadedLevelName { get { return _loadedLevelName; } }
 		/// <summary>Level index: the host's level list when it sets one, else -1.</summary>
 		public static string[] Levels { get; set; } = new string[0];
 		public static int loadedLevel { get { return Array.IndexOf(Levels, _loadedLevelName); } }
-		public static int levelCount { get { return Levels.Length; } }
 		public static bool isLoadingLevel { get; internal set; }
 		public static void LoadLevel(string name) { Engine.RequestLevel(name, false); }
 		public static void LoadLevel(int index) { Engine.RequestLevel(Levels[index], false); }
 		public static void LoadLevelAdditive(string name) { Engine.RequestLevel(name, true); }
 		public static void LoadLevelAdditive(int index) { Engine.RequestLevel(Levels[index], true); }
-		public static AsyncOperation LoadLevelAsync(string name) { Engine.RequestLevel(name, false); return new AsyncOperation { isDone = true }; }
-		public static AsyncOperation LoadLevelAdditiveAsync(string name) { Engine.RequestLevel(name, true); return new AsyncOperation { isDone = true }; }
 
 		/// <summary>URLs opened and whether Quit was called, for the host to report.</summary>
 		public static readonly List<string> OpenedURLs = new List<string>();
@@ -99,19 +83,14 @@ namespace UnityEngine
 
 		public static SystemLanguage systemLanguage { get; set; } = SystemLanguage.Japanese;
 		public static int targetFrameRate { get; set; }
-		public static bool runInBackground { get; set; }
 		public static NetworkReachability internetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
 		public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
-		public static bool isEditor { get { return false; } }
 		public static bool isPlaying { get { return true; } }
-		public static bool isMobilePlatform { get { return true; } }
-		public static string unityVersion { get { return "4.6.0"; } }
 		internal static void Reset() { OpenedURLs.Clear(); QuitRequested = false; _loadedLevelName = ""; isLoadingLevel = false; }
 	}
 
 	public static class Debug
 	{
-		public static bool isDebugBuild { get { return true; } }
 		public static void Log(object message) { Console.WriteLine(message); }
 		public static void Log(object message, Object context) { Log(message); }
 		public static void LogWarning(object message) { Console.WriteLine("Warning: " + message); }
@@ -134,7 +113,6 @@ namespace UnityEngine
 	{
 		static readonly Dictionary<string, object> s_values = new Dictionary<string, object>();
 		public static void SetString(string k, string v) { s_values[k] = v; }
-		public static void SetInt(string k, int v) { s_values[k] = v; }
 		public static void SetFloat(string k, float v) { s_values[k] = v; }
 		public static string GetString(string k) { return GetString(k, ""); }
 		public static string GetString(string k, string d) { object v; return s_values.TryGetValue(k, out v) && v is string ? (string)v : d; }
@@ -142,8 +120,6 @@ namespace UnityEngine
 		public static int GetInt(string k, int d) { object v; return s_values.TryGetValue(k, out v) && v is int ? (int)v : d; }
 		public static float GetFloat(string k) { return GetFloat(k, 0f); }
 		public static float GetFloat(string k, float d) { object v; return s_values.TryGetValue(k, out v) && v is float ? (float)v : d; }
-		public static bool HasKey(string k) { return s_values.ContainsKey(k); }
-		public static void DeleteKey(string k) { s_values.Remove(k); }
 		public static void DeleteAll() { s_values.Clear(); }
 		public static void Save() { }
 	}
@@ -155,8 +131,6 @@ namespace UnityEngine
 		public static float value { get { return (float)s_rand.NextDouble(); } }
 		public static float Range(float min, float max) { return min + (float)s_rand.NextDouble() * (max - min); }
 		public static int Range(int min, int max) { return max <= min ? min : s_rand.Next(min, max); }
-		public static Vector3 insideUnitSphere { get { return new Vector3(Range(-1f, 1f), Range(-1f, 1f), Range(-1f, 1f)).normalized * value; } }
-		public static Vector2 insideUnitCircle { get { return new Vector2(Range(-1f, 1f), Range(-1f, 1f)).normalized * value; } }
 		public static Quaternion rotation { get { return Quaternion.Euler(Range(0f, 360f), Range(0f, 360f), Range(0f, 360f)); } }
 	}
 
@@ -172,7 +146,6 @@ namespace UnityEngine
 		public RequireComponent(Type t, Type t1, Type t2) { m_Type0 = t; m_Type1 = t1; m_Type2 = t2; }
 	}
 	public sealed class AddComponentMenu : Attribute { public AddComponentMenu(string menu) { } }
-	public sealed class ExecuteInEditMode : Attribute { }
 	public sealed class ContextMenu : Attribute { public ContextMenu(string name) { } }
 	public sealed class RangeAttribute : Attribute { public RangeAttribute(float min, float max) { } }
 	public sealed class TooltipAttribute : Attribute { public TooltipAttribute(string t) { } }
@@ -201,6 +174,5 @@ namespace UnityEngine
 		public static implicit operator int(LayerMask m) { return m._mask; }
 		public static implicit operator LayerMask(int i) { return new LayerMask { _mask = i }; }
 		public static int NameToLayer(string name) { return Array.IndexOf(s_names, name); }
-		public static string LayerToName(int layer) { return layer >= 0 && layer < s_names.Length ? s_names[layer] : ""; }
 	}
 }
