@@ -12,7 +12,6 @@ namespace UnityEngine
 	public enum WrapMode { Once = 1, Loop = 2, PingPong = 4, Default = 0, ClampForever = 8, Clamp = 1 }
 	public enum PlayMode { StopSameLayer = 0, StopAll = 4 }
 	public enum QueueMode { CompleteOthers = 0, PlayNow = 2 }
-	public enum AnimationBlendMode { Blend, Additive }
 
 	public sealed class AnimationEvent
 	{
@@ -122,14 +121,8 @@ namespace UnityEngine
 		public void Blend(string name) { this[name].enabled = true; }
 		public void Blend(string name, float weight) { Blend(name); }
 		public void Blend(string name, float weight, float fade) { Blend(name); }
-		public AnimationState PlayQueued(string name) { Play(name); return this[name]; }
-		public AnimationState PlayQueued(string name, QueueMode q) { Play(name); return this[name]; }
-		public AnimationState CrossFadeQueued(string name) { Play(name); return this[name]; }
-		public AnimationState CrossFadeQueued(string name, float fade, QueueMode q) { Play(name); return this[name]; }
 		public void Stop() { Build(); foreach (var s in _states) { s.enabled = false; s.time = 0f; } }
 		public void Stop(string name) { var s = this[name]; s.enabled = false; s.time = 0f; }
-		public void Rewind() { Build(); foreach (var s in _states) s.time = 0f; }
-		public void Rewind(string name) { this[name].time = 0f; }
 		public void Sample() { }
 
 		void Advance(float dt)

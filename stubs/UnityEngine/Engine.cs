@@ -150,7 +150,6 @@ namespace UnityEngine
 		{
 			foreach (var c in s_coroutines.Where(c => c.Owner == (object)owner && !c.Done && match(c)).ToList()) c.Done = true;
 		}
-		internal static bool HasCoroutine(MonoBehaviour owner, string name) { return s_coroutines.Any(c => c.Owner == (object)owner && !c.Done && c.Name == name); }
 
 		internal static IEnumerator InvokeLater(MonoBehaviour b, string name, float time, float rate)
 		{

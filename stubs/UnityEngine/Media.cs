@@ -27,7 +27,6 @@ namespace UnityEngine
 		public Vector2 GetTextureOffset(string n) { return Get("off" + n, Vector2.zero); }
 		public void SetTextureScale(string n, Vector2 v) { _props["scl" + n] = v; }
 		public Vector2 GetTextureScale(string n) { return Get("scl" + n, Vector2.one); }
-		public void SetFloat(string n, float f) { _props["f" + n] = f; }
 		public float GetFloat(string n) { return Get("f" + n, 0f); }
 		public Material() { }
 	}
@@ -44,20 +43,12 @@ namespace UnityEngine
 	}
 	public class MeshRenderer : Renderer { }
 	public class SkinnedMeshRenderer : Renderer { public Mesh sharedMesh { get; set; } }
-	public class ParticleSystem : Component
-	{
-		public bool isPlaying { get; private set; }
-		public void Play() { isPlaying = true; }
-		public void Stop() { isPlaying = false; }
-		public void Clear() { }
-	}
 
 	public class Mesh : Object
 	{
 		public Vector3[] vertices { get; set; } = new Vector3[0];
 		public int[] triangles { get; set; } = new int[0];
 		public Vector2[] uv { get; set; } = new Vector2[0];
-		public Vector3[] normals { get; set; } = new Vector3[0];
 		public Bounds bounds { get; set; }
 		public int vertexCount { get { return vertices.Length; } }
 		public void Clear() { vertices = new Vector3[0]; triangles = new int[0]; uv = new Vector2[0]; }
@@ -65,7 +56,6 @@ namespace UnityEngine
 	public class MeshFilter : Component { public Mesh mesh { get; set; } = new Mesh(); public Mesh sharedMesh { get { return mesh; } set { mesh = value; } } }
 
 	public enum TextureFormat { Alpha8 = 1, ARGB4444, RGB24, RGBA32, ARGB32 }
-	public enum FilterMode { Point, Bilinear, Trilinear }
 	public enum TextureWrapMode { Repeat, Clamp }
 	public class Texture : Object
 	{
@@ -130,16 +120,6 @@ namespace UnityEngine
 			float t = Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad);
 			return new Ray(transform.position, transform.TransformDirection(new Vector3(nx * t * aspect, ny * t, 1f)));
 		}
-		public Vector3 WorldToScreenPoint(Vector3 w)
-		{
-			var l = transform.InverseTransformPoint(w);
-			var r = pixelRect;
-			if (orthographic) return new Vector3(r.x + (l.x / (orthographicSize * aspect) + 1f) * 0.5f * r.width, r.y + (l.y / orthographicSize + 1f) * 0.5f * r.height, l.z);
-			float t = Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad);
-			if (l.z == 0f) l.z = 1E-05f;
-			return new Vector3(r.x + (l.x / (l.z * t * aspect) + 1f) * 0.5f * r.width, r.y + (l.y / (l.z * t) + 1f) * 0.5f * r.height, l.z);
-		}
-		public Vector3 ScreenToWorldPoint(Vector3 p) { var ray = ScreenPointToRay(p); return orthographic ? ray.origin + ray.direction * p.z : transform.position + ray.direction * p.z / Vector3.Dot(ray.direction, transform.forward); }
 		public void Render() { }
 	}
 	public enum LightType { Spot, Directional, Point }
@@ -158,7 +138,6 @@ namespace UnityEngine
 		public Color color { get; set; } = Color.white;
 		public TextAnchor anchor { get; set; }
 		public TextAlignment alignment { get; set; }
-		public FontStyle fontStyle { get; set; }
 	}
 
 	public class GUIElement : Behaviour
@@ -173,7 +152,6 @@ namespace UnityEngine
 		public Texture texture { get; set; }
 		public Color color { get; set; } = new Color(0.5f, 0.5f, 0.5f, 0.5f);
 		public Rect pixelInset { get; set; }
-		public RectOffset border { get; set; } = new RectOffset();
 		public override Rect GetScreenRect()
 		{
 			var p = transform.position;
@@ -186,13 +164,11 @@ namespace UnityEngine
 		public string text { get; set; }
 		public Font font { get; set; }
 		public int fontSize { get; set; }
-		public FontStyle fontStyle { get; set; }
 		public Material material { get; set; } = new Material();
 		public Color color { get; set; } = Color.white;
 		public Vector2 pixelOffset { get; set; }
 		public TextAnchor anchor { get; set; }
 		public TextAlignment alignment { get; set; }
-		public bool richText { get; set; }
 	}
 	public class GUILayer : Behaviour
 	{
@@ -212,7 +188,6 @@ namespace UnityEngine
 		public int vertical { get { return top + bottom; } }
 	}
 	public class GUIStyleState { public Texture2D background { get; set; } public Color textColor { get; set; } = Color.black; }
-	public enum ImagePosition { ImageLeft, ImageAbove, ImageOnly, TextOnly }
 	public class GUIStyle
 	{
 		public GUIStyle() { }
@@ -224,13 +199,9 @@ namespace UnityEngine
 		public GUIStyleState active { get; set; } = new GUIStyleState();
 		public Font font { get; set; }
 		public int fontSize { get; set; }
-		public FontStyle fontStyle { get; set; }
 		public TextAnchor alignment { get; set; }
-		public bool richText { get; set; }
 		public RectOffset margin { get; set; } = new RectOffset();
-		public RectOffset border { get; set; } = new RectOffset();
 	}
-	public enum TextClipping { Overflow, Clip }
 	public class GUIContent
 	{
 		public string text; public Texture image; public string tooltip;
@@ -282,9 +253,6 @@ namespace UnityEngine
 		public static void Box(Rect r, string text, GUIStyle s) { s_shown.Add(text); }
 		public static void Box(Rect r, GUIContent c) { }
 		public static void Box(Rect r, Texture t) { }
-		public static void DrawTexture(Rect r, Texture t) { }
-		public static void DrawTexture(Rect r, Texture t, ScaleMode m) { }
-		public static void DrawTexture(Rect r, Texture t, ScaleMode m, bool alpha) { }
 		public static bool Button(Rect r, string text) { return Clicked(text); }
 		public static bool Button(Rect r, string text, GUIStyle s) { return Clicked(text); }
 		public static bool Button(Rect r, GUIContent c) { return Clicked(c.text); }
@@ -311,18 +279,13 @@ namespace UnityEngine
 		public static bool Button(string text, GUIStyle s, params GUILayoutOption[] o) { return GUI.Button(new Rect(), text); }
 		public static string TextField(string text, params GUILayoutOption[] o) { return text; }
 		public static float HorizontalSlider(float v, float min, float max, params GUILayoutOption[] o) { return v; }
-		public static void BeginArea(Rect r) { }
-		public static void BeginArea(Rect r, GUIStyle s) { }
 		public static void BeginHorizontal(params GUILayoutOption[] o) { }
 		public static void EndHorizontal() { }
-		public static void BeginVertical(params GUILayoutOption[] o) { }
-		public static void BeginVertical(GUIStyle s, params GUILayoutOption[] o) { }
 		public static void Space(float p) { }
 		public static GUILayoutOption Width(float w) { return new GUILayoutOption(); }
 		public static GUILayoutOption Height(float h) { return new GUILayoutOption(); }
 	}
 
-	public enum AudioRolloffMode { Logarithmic, Linear, Custom }
 	public class AudioClip : Object
 	{
 		internal float _length = 1f;
@@ -364,8 +327,6 @@ namespace UnityEngine
 		public void Play(ulong delay) { Play(); }
 		public void Stop() { _playing = false; _paused = false; }
 		public void Pause() { if (_playing) _paused = true; }
-		public void PlayOneShot(AudioClip c) { }
-		public void PlayOneShot(AudioClip c, float volumeScale) { }
 		public static void PlayClipAtPoint(AudioClip c, Vector3 p) { }
 		public static void PlayClipAtPoint(AudioClip c, Vector3 p, float volume) { }
 	}

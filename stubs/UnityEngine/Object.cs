@@ -54,7 +54,6 @@ namespace UnityEngine
 		public static T[] FindObjectsOfType<T>() where T : Object { return (T[])FindObjectsOfType(typeof(T)); }
 	}
 
-	public enum HideFlags { None = 0, HideInHierarchy = 1, HideInInspector = 2, DontSave = 4, NotEditable = 8, HideAndDontSave = 13 }
 	public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
 	public enum Space { World, Self }
 
@@ -157,7 +156,6 @@ namespace UnityEngine
 			}
 			return Engine.AllObjects().FirstOrDefault(g => g.name == name && g.activeInHierarchy);
 		}
-		public static GameObject FindGameObjectWithTag(string tag) { return FindGameObjectsWithTag(tag).FirstOrDefault(); }
 		public static GameObject[] FindGameObjectsWithTag(string tag) { return Engine.AllObjects().Where(g => g.tag == tag && g.activeInHierarchy).ToArray(); }
 
 		// Unity 4 shortcuts
@@ -172,7 +170,6 @@ namespace UnityEngine
 		public Light light { get { return GetComponent<Light>(); } }
 	}
 
-	public enum PrimitiveType { Sphere, Capsule, Cylinder, Cube, Plane, Quad }
 
 	public class Component : Object
 	{
@@ -243,8 +240,6 @@ namespace UnityEngine
 		public void StopCoroutine(IEnumerator routine) { Engine.StopCoroutines(this, c => c.Root == routine); }
 		public void StopCoroutine(Coroutine routine) { Engine.StopCoroutines(this, c => c == routine); }
 		public void Invoke(string methodName, float time) { Engine.StartCoroutine(this, Engine.InvokeLater(this, methodName, time, -1f), "__invoke_" + methodName); }
-		public void CancelInvoke() { Engine.StopCoroutines(this, c => c.Name != null && c.Name.StartsWith("__invoke_")); }
-		public void CancelInvoke(string methodName) { Engine.StopCoroutines(this, c => c.Name == "__invoke_" + methodName); }
 	}
 
 	public class Transform : Component, IEnumerable

@@ -7,9 +7,6 @@ using System.Linq;
 namespace UnityEngine
 {
 	public enum ForceMode { Force, Impulse, VelocityChange, Acceleration }
-	public enum RigidbodyConstraints { None = 0, FreezeAll = 126 }
-	public enum CollisionDetectionMode { Discrete, Continuous, ContinuousDynamic }
-	public enum RigidbodyInterpolation { None, Interpolate, Extrapolate }
 
 	public struct RaycastHit
 	{
@@ -100,7 +97,6 @@ namespace UnityEngine
 		public float radius { get; set; } = 0.5f;
 		internal override Bounds LocalBounds { get { return new Bounds(center, Vector3.one * radius * 2f); } }
 	}
-	public struct WheelHit { public Vector3 point; public Vector3 normal; public Collider collider; public float force; }
 	public class WheelCollider : Collider
 	{
 		public Vector3 center { get; set; }
@@ -160,8 +156,6 @@ namespace UnityEngine
 		public static RaycastHit[] RaycastAll(Ray ray) { return RaycastAll(ray, float.PositiveInfinity, DefaultRaycastLayers); }
 		public static Collider[] OverlapSphere(Vector3 p, float r) { var b = new Bounds(p, Vector3.one * r * 2f); return All().Where(c => c.bounds.Intersects(b)).ToArray(); }
 		public static Collider[] OverlapSphere(Vector3 p, float r, int layerMask) { return OverlapSphere(p, r).Where(c => ((1 << c.gameObject.layer) & layerMask) != 0).ToArray(); }
-		public static void IgnoreCollision(Collider a, Collider b) { }
-		public static void IgnoreCollision(Collider a, Collider b, bool ignore) { }
 
 		/// <summary>Sends OnTriggerEnter/OnTriggerExit when two colliders under different roots, one a trigger and
 		/// one with a Rigidbody, start or stop meeting (bounds overlap). As in Unity each side hears it on its

@@ -37,7 +37,6 @@ namespace UnityEngine
 		internal static void Reset() { time = deltaTime = realtimeSinceStartup = 0f; frameCount = 0; timeScale = 1f; }
 	}
 
-	public enum ScreenOrientation { Unknown, Portrait, PortraitUpsideDown, LandscapeLeft, LandscapeRight, AutoRotation, Landscape = 3 }
 	public static class SleepTimeout { public const int NeverSleep = -1; public const int SystemSetting = -2; }
 
 	public static class Screen
@@ -100,12 +99,6 @@ namespace UnityEngine
 		public static void LogException(Exception e) { Console.WriteLine("Exception: " + e); Exceptions.Add(e); }
 		/// <summary>Exceptions thrown by scripts, which Unity logs and survives.</summary>
 		public static readonly List<Exception> Exceptions = new List<Exception>();
-		public static void DrawLine(Vector3 a, Vector3 b) { }
-		public static void DrawLine(Vector3 a, Vector3 b, Color c) { }
-		public static void DrawLine(Vector3 a, Vector3 b, Color c, float d) { }
-		public static void DrawRay(Vector3 a, Vector3 b) { }
-		public static void DrawRay(Vector3 a, Vector3 b, Color c) { }
-		public static void DrawRay(Vector3 a, Vector3 b, Color c, float d) { }
 		public static void Break() { }
 	}
 
@@ -113,7 +106,6 @@ namespace UnityEngine
 	{
 		static readonly Dictionary<string, object> s_values = new Dictionary<string, object>();
 		public static void SetString(string k, string v) { s_values[k] = v; }
-		public static void SetFloat(string k, float v) { s_values[k] = v; }
 		public static string GetString(string k) { return GetString(k, ""); }
 		public static string GetString(string k, string d) { object v; return s_values.TryGetValue(k, out v) && v is string ? (string)v : d; }
 		public static int GetInt(string k) { return GetInt(k, 0); }
