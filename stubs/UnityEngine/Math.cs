@@ -390,16 +390,4 @@ namespace UnityEngine
 		}
 		public bool IntersectRay(Ray ray) { float d; return IntersectRay(ray, out d); }
 	}
-
-	public struct Plane
-	{
-		public Vector3 normal; public float distance;
-		public Plane(Vector3 inNormal, Vector3 inPoint) { normal = inNormal.normalized; distance = -Vector3.Dot(normal, inPoint); }
-		public bool Raycast(Ray ray, out float enter)
-		{
-			float a = Vector3.Dot(ray.direction, normal), num = -Vector3.Dot(ray.origin, normal) - distance;
-			if (Mathf.Approximately(a, 0f)) { enter = 0f; return false; }
-			enter = num / a; return enter > 0f;
-		}
-	}
 }

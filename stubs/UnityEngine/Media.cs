@@ -88,7 +88,6 @@ namespace UnityEngine
 		public bool Create() { return true; }
 		public void Release() { }
 	}
-	public class MovieTexture : Texture { public bool isPlaying { get; private set; } public void Play() { isPlaying = true; } public void Stop() { isPlaying = false; } }
 
 	public enum CameraClearFlags { Skybox = 1, Color = 2, SolidColor = 2, Depth = 3, Nothing = 4 }
 	public class Camera : Behaviour
@@ -129,7 +128,6 @@ namespace UnityEngine
 	public class Font : Object { public Material material { get; set; } = new Material(); }
 	public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
 	public enum TextAlignment { Left, Center, Right }
-	public enum FontStyle { Normal, Bold, Italic, BoldAndItalic }
 	public class TextMesh : Component
 	{
 		public string text { get; set; }
@@ -269,7 +267,6 @@ namespace UnityEngine
 		public static float HorizontalSlider(Rect r, float v, float min, float max) { return v; }
 		public static float VerticalSlider(Rect r, float v, float min, float max) { return v; }
 	}
-	public enum ScaleMode { StretchToFill, ScaleAndCrop, ScaleToFit }
 	public class GUILayoutOption { }
 	public static class GUILayout
 	{
