@@ -41,7 +41,6 @@ namespace UnityEngine
 		public bool enabled { get; set; }
 		public float time { get; set; }
 		public float speed { get; set; } = 1f;
-		public float weight { get; set; } = 1f;
 		public int layer { get; set; }
 		public WrapMode wrapMode { get; set; }
 		public float length { get { return clip.length; } }
@@ -117,9 +116,6 @@ namespace UnityEngine
 		public void CrossFade(string name) { Play(name); }
 		public void CrossFade(string name, float fade) { Play(name); }
 		public void CrossFade(string name, float fade, PlayMode mode) { Play(name, mode); }
-		public void Blend(string name) { this[name].enabled = true; }
-		public void Blend(string name, float weight) { Blend(name); }
-		public void Blend(string name, float weight, float fade) { Blend(name); }
 		public void Stop() { Build(); foreach (var s in _states) { s.enabled = false; s.time = 0f; } }
 		public void Stop(string name) { var s = this[name]; s.enabled = false; s.time = 0f; }
 		public void Sample() { }

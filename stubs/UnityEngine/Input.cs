@@ -20,7 +20,6 @@ namespace UnityEngine
 	public class Gyroscope
 	{
 		public bool enabled { get; set; }
-		public Vector3 gravity { get { return Input.acceleration; } }
 	}
 
 	public enum KeyCode { None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32, Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9, A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z, UpArrow = 273, DownArrow, RightArrow, LeftArrow, Mouse0 = 323, Mouse1, Mouse2 }
@@ -39,11 +38,7 @@ namespace UnityEngine
 		public static Touch[] touches { get { return s_touches.ToArray(); } }
 		public static Touch GetTouch(int i) { return s_touches[i]; }
 		public static bool GetKey(KeyCode k) { return s_keys.Contains(k); }
-		public static bool GetKeyDown(KeyCode k) { return s_down.Contains(k); }
-		public static bool GetKeyUp(KeyCode k) { return s_up.Contains(k); }
 		public static bool GetKey(string k) { return GetKey(Parse(k)); }
-		public static bool GetKeyDown(string k) { return GetKeyDown(Parse(k)); }
-		public static bool GetKeyUp(string k) { return GetKeyUp(Parse(k)); }
 		static KeyCode Parse(string k) { KeyCode c; return System.Enum.TryParse(k, true, out c) ? c : KeyCode.None; }
 		public static float GetAxis(string name) { return 0f; }
 

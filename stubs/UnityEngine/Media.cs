@@ -27,7 +27,6 @@ namespace UnityEngine
 		public Vector2 GetTextureOffset(string n) { return Get("off" + n, Vector2.zero); }
 		public void SetTextureScale(string n, Vector2 v) { _props["scl" + n] = v; }
 		public Vector2 GetTextureScale(string n) { return Get("scl" + n, Vector2.one); }
-		public float GetFloat(string n) { return Get("f" + n, 0f); }
 		public Material() { }
 	}
 
@@ -93,7 +92,6 @@ namespace UnityEngine
 	public class Camera : Behaviour
 	{
 		public static Camera main { get { return FindObjectsOfType(typeof(Camera)).Cast<Camera>().FirstOrDefault(c => c.CompareTag("MainCamera")); } }
-		public static Camera current { get { return main; } }
 		public static Camera[] allCameras { get { return FindObjectsOfType(typeof(Camera)).Cast<Camera>().Where(c => c.enabled).ToArray(); } }
 		public float depth { get; set; }
 		public Rect rect { get; set; } = new Rect(0, 0, 1, 1);
@@ -123,7 +121,6 @@ namespace UnityEngine
 	}
 	public enum LightType { Spot, Directional, Point }
 	public class Light : Behaviour { public Color color { get; set; } = Color.white; public float intensity { get; set; } = 1f; public float range { get; set; } = 10f; public LightType type { get; set; } }
-	public class Skybox : Behaviour { public Material material { get; set; } }
 
 	public class Font : Object { public Material material { get; set; } = new Material(); }
 	public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
@@ -177,14 +174,6 @@ namespace UnityEngine
 		}
 	}
 
-	public class RectOffset
-	{
-		public int left, right, top, bottom;
-		public RectOffset() { }
-		public RectOffset(int l, int r, int t, int b) { left = l; right = r; top = t; bottom = b; }
-		public int horizontal { get { return left + right; } }
-		public int vertical { get { return top + bottom; } }
-	}
 	public class GUIStyleState { public Texture2D background { get; set; } public Color textColor { get; set; } = Color.black; }
 	public class GUIStyle
 	{
@@ -198,7 +187,6 @@ namespace UnityEngine
 		public Font font { get; set; }
 		public int fontSize { get; set; }
 		public TextAnchor alignment { get; set; }
-		public RectOffset margin { get; set; } = new RectOffset();
 	}
 	public class GUIContent
 	{
@@ -217,7 +205,6 @@ namespace UnityEngine
 		public GUIStyle box { get; set; } = new GUIStyle();
 		public GUIStyle textField { get; set; } = new GUIStyle();
 		public GUIStyle textArea { get; set; } = new GUIStyle();
-		public GUIStyle window { get; set; } = new GUIStyle();
 	}
 
 	/// <summary>Immediate-mode GUI: nothing is drawn. A button reports a click when the host
@@ -239,7 +226,6 @@ namespace UnityEngine
 		public static Color color { get; set; } = Color.white;
 		public static Color backgroundColor { get; set; } = Color.white;
 		public static bool enabled { get; set; } = true;
-		public static bool changed { get; set; }
 		public static int depth { get; set; }
 		public static void Label(Rect r, string text) { s_shown.Add(text); }
 		public static void Label(Rect r, string text, GUIStyle s) { s_shown.Add(text); }
@@ -288,7 +274,6 @@ namespace UnityEngine
 		internal float _length = 1f;
 		public float length { get { return _length; } }
 		public int samples { get { return (int)(_length * frequency); } }
-		public int channels { get { return 1; } }
 		public int frequency { get { return 44100; } }
 		internal Func<bool> _ready;
 		public bool isReadyToPlay { get { return _ready == null || _ready(); } }
@@ -309,7 +294,6 @@ namespace UnityEngine
 		public float pitch { get; set; } = 1f;
 		public float time { get; set; }
 		public bool playOnAwake { get; set; } = true;
-		public float spread { get; set; }
 		public int priority { get; set; }
 		public bool isPlaying
 		{

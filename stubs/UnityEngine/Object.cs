@@ -131,14 +131,6 @@ namespace UnityEngine
 			foreach (var c in _components.OfType<MonoBehaviour>().ToArray())
 				if (!c._destroyed) Engine.Invoke(c, method, value, true);
 		}
-		public void SendMessageUpwards(string method, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-		{
-			for (var t = transform; t != null; t = t.parent) t.gameObject.SendMessage(method, value, options);
-		}
-		public void BroadcastMessage(string method, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-		{
-			foreach (var t in transform.GetComponentsInChildren<Transform>(false)) t.gameObject.SendMessage(method, value, options);
-		}
 
 		public static GameObject Find(string name)
 		{
@@ -193,8 +185,6 @@ namespace UnityEngine
 		public void SendMessage(string method) { _go.SendMessage(method); }
 		public void SendMessage(string method, object value) { _go.SendMessage(method, value); }
 		public void SendMessage(string method, object value, SendMessageOptions o) { _go.SendMessage(method, value, o); }
-		public void SendMessageUpwards(string method, object value = null, SendMessageOptions o = SendMessageOptions.RequireReceiver) { _go.SendMessageUpwards(method, value, o); }
-		public void BroadcastMessage(string method, object value = null, SendMessageOptions o = SendMessageOptions.RequireReceiver) { _go.BroadcastMessage(method, value, o); }
 		public Renderer renderer { get { return _go.renderer; } }
 		public Collider collider { get { return _go.collider; } }
 		public Rigidbody rigidbody { get { return _go.rigidbody; } }

@@ -6,7 +6,6 @@ using System.Linq;
 
 namespace UnityEngine
 {
-	public enum ForceMode { Force, Impulse, VelocityChange, Acceleration }
 
 	public struct RaycastHit
 	{
@@ -107,19 +106,15 @@ namespace UnityEngine
 	public class Rigidbody : Component
 	{
 		public Vector3 velocity { get; set; }
-		public float mass { get; set; } = 1f;
 		public float drag { get; set; }
 		public bool isKinematic { get; set; }
 		public Vector3 position { get { return transform.position; } set { transform.position = value; } }
 		public Quaternion rotation { get { return transform.rotation; } set { transform.rotation = value; } }
-		public void AddForce(Vector3 f) { AddForce(f, ForceMode.Force); }
-		public void AddForce(Vector3 f, ForceMode m) { velocity += m == ForceMode.Impulse || m == ForceMode.VelocityChange ? f / (m == ForceMode.Impulse ? mass : 1f) : f * Time.deltaTime / mass; }
 		public void Sleep() { }
 	}
 
 	public static class Physics
 	{
-		public static Vector3 gravity { get; set; } = new Vector3(0, -9.81f, 0);
 		public const int DefaultRaycastLayers = -5;
 		static readonly HashSet<KeyValuePair<Collider, Collider>> s_touching = new HashSet<KeyValuePair<Collider, Collider>>();
 
@@ -146,16 +141,6 @@ namespace UnityEngine
 		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hit) { return Raycast(new Ray(origin, direction), out hit, float.PositiveInfinity, DefaultRaycastLayers); }
 		public static bool Raycast(Vector3 origin, Vector3 direction, float distance) { RaycastHit h; return Raycast(new Ray(origin, direction), out h, distance, DefaultRaycastLayers); }
 		public static bool Raycast(Vector3 origin, Vector3 direction) { RaycastHit h; return Raycast(new Ray(origin, direction), out h, float.PositiveInfinity, DefaultRaycastLayers); }
-		public static RaycastHit[] RaycastAll(Ray ray, float distance, int layerMask)
-		{
-			var list = new List<RaycastHit>();
-			foreach (var c in All()) { RaycastHit h; if (!c.isTrigger && ((1 << c.gameObject.layer) & layerMask) != 0 && c.Raycast(ray, out h, distance)) list.Add(h); }
-			return list.OrderBy(h => h.distance).ToArray();
-		}
-		public static RaycastHit[] RaycastAll(Ray ray, float distance) { return RaycastAll(ray, distance, DefaultRaycastLayers); }
-		public static RaycastHit[] RaycastAll(Ray ray) { return RaycastAll(ray, float.PositiveInfinity, DefaultRaycastLayers); }
-		public static Collider[] OverlapSphere(Vector3 p, float r) { var b = new Bounds(p, Vector3.one * r * 2f); return All().Where(c => c.bounds.Intersects(b)).ToArray(); }
-		public static Collider[] OverlapSphere(Vector3 p, float r, int layerMask) { return OverlapSphere(p, r).Where(c => ((1 << c.gameObject.layer) & layerMask) != 0).ToArray(); }
 
 		/// <summary>Sends OnTriggerEnter/OnTriggerExit when two colliders under different roots, one a trigger and
 		/// one with a Rigidbody, start or stop meeting (bounds overlap). As in Unity each side hears it on its

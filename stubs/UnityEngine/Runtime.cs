@@ -47,7 +47,6 @@ namespace UnityEngine
 		public static void SetResolution(int w, int h, bool full) { width = w; height = h; }
 	}
 
-	public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13 }
 	public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
 	public enum SystemLanguage { Afrikaans, Arabic, Basque, Belarusian, Bulgarian, Catalan, Chinese, Czech, Danish, Dutch, English, Estonian, Faroese, Finnish, French, German, Greek, Hebrew, Hugarian, Icelandic, Indonesian, Italian, Japanese, Korean, Latvian, Lithuanian, Norwegian, Polish, Portuguese, Romanian, Russian, SerboCroatian, Slovak, Slovenian, Spanish, Swedish, Thai, Turkish, Ukrainian, Vietnamese, ChineseSimplified, ChineseTraditional, Unknown, Hungarian = 18 }
 
@@ -83,7 +82,6 @@ namespace UnityEngine
 		public static SystemLanguage systemLanguage { get; set; } = SystemLanguage.Japanese;
 		public static int targetFrameRate { get; set; }
 		public static NetworkReachability internetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
-		public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
 		public static bool isPlaying { get { return true; } }
 		internal static void Reset() { OpenedURLs.Clear(); QuitRequested = false; _loadedLevelName = ""; isLoadingLevel = false; }
 	}
@@ -110,8 +108,6 @@ namespace UnityEngine
 		public static string GetString(string k, string d) { object v; return s_values.TryGetValue(k, out v) && v is string ? (string)v : d; }
 		public static int GetInt(string k) { return GetInt(k, 0); }
 		public static int GetInt(string k, int d) { object v; return s_values.TryGetValue(k, out v) && v is int ? (int)v : d; }
-		public static float GetFloat(string k) { return GetFloat(k, 0f); }
-		public static float GetFloat(string k, float d) { object v; return s_values.TryGetValue(k, out v) && v is float ? (float)v : d; }
 		public static void DeleteAll() { s_values.Clear(); }
 		public static void Save() { }
 	}
@@ -137,14 +133,6 @@ namespace UnityEngine
 		public RequireComponent(Type t, Type t1) { m_Type0 = t; m_Type1 = t1; }
 		public RequireComponent(Type t, Type t1, Type t2) { m_Type0 = t; m_Type1 = t1; m_Type2 = t2; }
 	}
-	public sealed class AddComponentMenu : Attribute { public AddComponentMenu(string menu) { } }
-	public sealed class ContextMenu : Attribute { public ContextMenu(string name) { } }
-	public sealed class RangeAttribute : Attribute { public RangeAttribute(float min, float max) { } }
-	public sealed class TooltipAttribute : Attribute { public TooltipAttribute(string t) { } }
-	public sealed class HeaderAttribute : Attribute { public HeaderAttribute(string t) { } }
-	public sealed class MultilineAttribute : Attribute { public MultilineAttribute() { } public MultilineAttribute(int l) { } }
-	public sealed class TextAreaAttribute : Attribute { public TextAreaAttribute() { } public TextAreaAttribute(int a, int b) { } }
-	public sealed class SpaceAttribute : Attribute { public SpaceAttribute() { } public SpaceAttribute(float h) { } }
 
 	public class ScriptableObject : Object
 	{
