@@ -19,7 +19,7 @@ namespace GameServer
 			using (PosixSignalRegistration.Create(PosixSignal.SIGTERM, c => { c.Cancel = true; stop.Set(); }))
 			using (var server = Server.Start(port, content, null, Console.Out))
 			{
-				Console.WriteLine("GameServer listening on {0} (use it as http_proxy); content: {1}", server.ProxyUrl, server.ContentDir);
+				Console.WriteLine("GameServer listening on http://127.0.0.1:{0} (use it as http_proxy); content: {1}", server.Port, server.ContentDir);
 				stop.Wait();
 			}
 			return 0;

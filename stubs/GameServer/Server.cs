@@ -40,8 +40,6 @@ namespace GameServer
 		/// <summary>UTC moment of the start; the event schedule is relative to it.</summary>
 		public DateTime StartTime { get; private set; }
 		public Settings Settings { get; private set; }
-		/// <summary>The proxy URL for clients, e.g. http://127.0.0.1:8090.</summary>
-		public string ProxyUrl { get { return "http://127.0.0.1:" + Port; } }
 
 		internal ContentService Content { get; private set; }
 		internal WebService Web { get; private set; }
@@ -56,11 +54,6 @@ namespace GameServer
 			Content = new ContentService(this);
 			Web = new WebService(this);
 			Time = new TimeService(this);
-		}
-
-		public static Server Start(int port, string contentDir)
-		{
-			return Start(port, contentDir, null, null);
 		}
 
 		/// <summary>
@@ -109,10 +102,6 @@ namespace GameServer
 				if (host == ContentHost) reply = Content.Handle(path, p, baseUrl);
 				else if (host == ApiHost) reply = Web.Handle(path, p, baseUrl);
 				else if (host == TimeHost) reply = Time.Handle(path, p);
-				else if (host == "127.0.0.1" || host == "localhost")
-				{
-					reply = Content.Handle(path, p, baseUrl) ?? Web.Handle(path, p, baseUrl) ?? Time.Handle(path, p);
-				}
 			}
 			catch (Exception ex)
 			{
