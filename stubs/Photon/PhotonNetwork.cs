@@ -36,7 +36,6 @@ public enum DisconnectCause
 
 public class PhotonPlayer
 {
-	internal int ID = -1;
 	internal string name = string.Empty;
 }
 

@@ -29,7 +29,6 @@ namespace UnityEngine
 		public float length { get; set; } = 1f;
 		public float frameRate { get; set; } = 30f;
 		public WrapMode wrapMode { get; set; }
-		public AnimationEvent[] events { get { return _events.ToArray(); } set { _events.Clear(); _events.AddRange(value); } }
 		public void AddEvent(AnimationEvent e) { _events.Add(e); _events.Sort((a, b) => a.time.CompareTo(b.time)); }
 	}
 
@@ -62,7 +61,6 @@ namespace UnityEngine
 		bool _built;
 		public bool playAutomatically { get; set; } = true;
 		public WrapMode wrapMode { get; set; }
-		public AnimationClip clip { get { Build(); return _states.Count > 0 ? _states[0].clip : null; } set { Build(); if (value != null) AddClip(value, value.name); } }
 
 		void Build()
 		{
@@ -97,13 +95,11 @@ namespace UnityEngine
 			_states.RemoveAll(s => s.name == name);
 			_states.Add(new AnimationState { _owner = this, clip = clip, name = name, wrapMode = clip.wrapMode });
 		}
-		public void AddClip(AnimationClip clip, string name, int first, int last) { AddClip(clip, name); }
 		public IEnumerator GetEnumerator() { Build(); return _states.ToList().GetEnumerator(); }
 		public bool isPlaying { get { Build(); return _states.Any(s => s.enabled); } }
 		public bool IsPlaying(string name) { Build(); return _states.Any(s => s.name == name && s.enabled); }
 
 		public bool Play() { Build(); return _states.Count > 0 && Play(_states[0].name); }
-		public bool Play(PlayMode mode) { return Play(); }
 		public bool Play(string name) { return Play(name, PlayMode.StopSameLayer); }
 		public bool Play(string name, PlayMode mode)
 		{
@@ -115,10 +111,7 @@ namespace UnityEngine
 		}
 		public void CrossFade(string name) { Play(name); }
 		public void CrossFade(string name, float fade) { Play(name); }
-		public void CrossFade(string name, float fade, PlayMode mode) { Play(name, mode); }
 		public void Stop() { Build(); foreach (var s in _states) { s.enabled = false; s.time = 0f; } }
-		public void Stop(string name) { var s = this[name]; s.enabled = false; s.time = 0f; }
-		public void Sample() { }
 
 		void Advance(float dt)
 		{

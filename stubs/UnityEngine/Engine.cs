@@ -151,16 +151,6 @@ namespace UnityEngine
 			foreach (var c in s_coroutines.Where(c => c.Owner == (object)owner && !c.Done && match(c)).ToList()) c.Done = true;
 		}
 
-		internal static IEnumerator InvokeLater(MonoBehaviour b, string name, float time, float rate)
-		{
-			yield return new WaitForSeconds(time);
-			do
-			{
-				Invoke(b, name, null, false);
-				if (rate < 0f) yield break;
-				yield return new WaitForSeconds(rate);
-			} while (true);
-		}
 
 		static bool Ready(Coroutine co)
 		{

@@ -78,7 +78,6 @@ namespace UnityEngine
 		public string text { get; set; }
 		public bool active { get; set; }
 		public bool done { get; set; }
-		public static bool visible { get { return Current != null && Current.active; } }
 		public static TouchScreenKeyboard Open(string text) { return Open(text, TouchScreenKeyboardType.Default); }
 		public static TouchScreenKeyboard Open(string text, TouchScreenKeyboardType type) { return Open(text, type, true, false, false, false, ""); }
 		public static TouchScreenKeyboard Open(string text, TouchScreenKeyboardType type, bool autocorrection) { return Open(text, type, autocorrection, false, false, false, ""); }

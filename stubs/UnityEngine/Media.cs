@@ -37,8 +37,6 @@ namespace UnityEngine
 		public bool isVisible { get { return enabled && gameObject.activeInHierarchy; } }
 		public Material material { get { return _materials[0]; } set { _materials[0] = value; } }
 		public Material sharedMaterial { get { return _materials[0]; } set { _materials[0] = value; } }
-		public Material[] materials { get { return _materials; } set { _materials = value; } }
-		public Bounds bounds { get { var c = GetComponent<Collider>(); return c != null ? c.bounds : new Bounds(transform.position, Vector3.one); } }
 	}
 	public class MeshRenderer : Renderer { }
 	public class SkinnedMeshRenderer : Renderer { public Mesh sharedMesh { get; set; } }
@@ -48,9 +46,7 @@ namespace UnityEngine
 		public Vector3[] vertices { get; set; } = new Vector3[0];
 		public int[] triangles { get; set; } = new int[0];
 		public Vector2[] uv { get; set; } = new Vector2[0];
-		public Bounds bounds { get; set; }
 		public int vertexCount { get { return vertices.Length; } }
-		public void Clear() { vertices = new Vector3[0]; triangles = new int[0]; uv = new Vector2[0]; }
 	}
 	public class MeshFilter : Component { public Mesh mesh { get; set; } = new Mesh(); public Mesh sharedMesh { get { return mesh; } set { mesh = value; } } }
 
@@ -60,7 +56,6 @@ namespace UnityEngine
 	{
 		public virtual int width { get; set; }
 		public virtual int height { get; set; }
-		public TextureWrapMode wrapMode { get; set; }
 	}
 	/// <summary>A texture that keeps its pixels (white by default).</summary>
 	public class Texture2D : Texture
@@ -84,8 +79,6 @@ namespace UnityEngine
 	{
 		public RenderTexture(int w, int h, int depth) { width = w; height = h; }
 		public static RenderTexture active { get; set; }
-		public bool Create() { return true; }
-		public void Release() { }
 	}
 
 	public enum CameraClearFlags { Skybox = 1, Color = 2, SolidColor = 2, Depth = 3, Nothing = 4 }
@@ -117,7 +110,6 @@ namespace UnityEngine
 			float t = Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad);
 			return new Ray(transform.position, transform.TransformDirection(new Vector3(nx * t * aspect, ny * t, 1f)));
 		}
-		public void Render() { }
 	}
 	public enum LightType { Spot, Directional, Point }
 	public class Light : Behaviour { public Color color { get; set; } = Color.white; public float intensity { get; set; } = 1f; public float range { get; set; } = 10f; public LightType type { get; set; } }
@@ -128,11 +120,6 @@ namespace UnityEngine
 	public class TextMesh : Component
 	{
 		public string text { get; set; }
-		public Font font { get; set; }
-		public int fontSize { get; set; }
-		public Color color { get; set; } = Color.white;
-		public TextAnchor anchor { get; set; }
-		public TextAlignment alignment { get; set; }
 	}
 
 	public class GUIElement : Behaviour
@@ -157,13 +144,8 @@ namespace UnityEngine
 	public class GUIText : GUIElement
 	{
 		public string text { get; set; }
-		public Font font { get; set; }
-		public int fontSize { get; set; }
-		public Material material { get; set; } = new Material();
-		public Color color { get; set; } = Color.white;
 		public Vector2 pixelOffset { get; set; }
 		public TextAnchor anchor { get; set; }
-		public TextAlignment alignment { get; set; }
 	}
 	public class GUILayer : Behaviour
 	{
@@ -195,14 +177,10 @@ namespace UnityEngine
 		public GUIContent(string text) { this.text = text; }
 		public GUIContent(Texture image) { this.image = image; }
 		public GUIContent(string text, Texture image) { this.text = text; this.image = image; }
-		public static GUIContent none { get { return new GUIContent(); } }
 	}
 	public class GUISkin : Object
 	{
-		public Font font { get; set; }
 		public GUIStyle label { get; set; } = new GUIStyle();
-		public GUIStyle button { get; set; } = new GUIStyle();
-		public GUIStyle box { get; set; } = new GUIStyle();
 		public GUIStyle textField { get; set; } = new GUIStyle();
 		public GUIStyle textArea { get; set; } = new GUIStyle();
 	}
@@ -223,10 +201,7 @@ namespace UnityEngine
 
 		public static GUISkin skin { get; set; } = new GUISkin();
 		public static Matrix4x4 matrix { get; set; } = Matrix4x4.identity;
-		public static Color color { get; set; } = Color.white;
-		public static Color backgroundColor { get; set; } = Color.white;
 		public static bool enabled { get; set; } = true;
-		public static int depth { get; set; }
 		public static void Label(Rect r, string text) { s_shown.Add(text); }
 		public static void Label(Rect r, string text, GUIStyle s) { s_shown.Add(text); }
 		public static void Label(Rect r, GUIContent c) { s_shown.Add(c.text); }
@@ -234,22 +209,14 @@ namespace UnityEngine
 		public static void Label(Rect r, Texture t) { }
 		public static void Label(Rect r, Texture t, GUIStyle s) { }
 		public static void Box(Rect r, string text) { s_shown.Add(text); }
-		public static void Box(Rect r, string text, GUIStyle s) { s_shown.Add(text); }
-		public static void Box(Rect r, GUIContent c) { }
-		public static void Box(Rect r, Texture t) { }
 		public static bool Button(Rect r, string text) { return Clicked(text); }
 		public static bool Button(Rect r, string text, GUIStyle s) { return Clicked(text); }
 		public static bool Button(Rect r, GUIContent c) { return Clicked(c.text); }
 		public static bool Button(Rect r, GUIContent c, GUIStyle s) { return Clicked(c.text); }
 		public static bool Button(Rect r, Texture t) { return Clicked(t != null ? t.name : ""); }
 		public static bool Button(Rect r, Texture t, GUIStyle s) { return Clicked(t != null ? t.name : ""); }
-		public static string TextField(Rect r, string text) { s_shown.Add(text); return text; }
-		public static string TextField(Rect r, string text, GUIStyle s) { s_shown.Add(text); return text; }
-		public static string TextField(Rect r, string text, int max) { s_shown.Add(text); return text; }
 		public static string TextArea(Rect r, string text) { s_shown.Add(text); return text; }
-		public static string TextArea(Rect r, string text, GUIStyle s) { s_shown.Add(text); return text; }
 		public static string TextArea(Rect r, string text, int max) { s_shown.Add(text); return text; }
-		public static string TextArea(Rect r, string text, int max, GUIStyle s) { s_shown.Add(text); return text; }
 		public static float HorizontalSlider(Rect r, float v, float min, float max) { return v; }
 		public static float VerticalSlider(Rect r, float v, float min, float max) { return v; }
 	}
@@ -260,21 +227,15 @@ namespace UnityEngine
 		public static void Label(string text, GUIStyle s, params GUILayoutOption[] o) { GUI.Shown.Add(text); }
 		public static bool Button(string text, params GUILayoutOption[] o) { return GUI.Button(new Rect(), text); }
 		public static bool Button(string text, GUIStyle s, params GUILayoutOption[] o) { return GUI.Button(new Rect(), text); }
-		public static string TextField(string text, params GUILayoutOption[] o) { return text; }
-		public static float HorizontalSlider(float v, float min, float max, params GUILayoutOption[] o) { return v; }
 		public static void BeginHorizontal(params GUILayoutOption[] o) { }
 		public static void EndHorizontal() { }
 		public static void Space(float p) { }
-		public static GUILayoutOption Width(float w) { return new GUILayoutOption(); }
-		public static GUILayoutOption Height(float h) { return new GUILayoutOption(); }
 	}
 
 	public class AudioClip : Object
 	{
 		internal float _length = 1f;
 		public float length { get { return _length; } }
-		public int samples { get { return (int)(_length * frequency); } }
-		public int frequency { get { return 44100; } }
 		internal Func<bool> _ready;
 		public bool isReadyToPlay { get { return _ready == null || _ready(); } }
 		float[] _data;
@@ -292,9 +253,7 @@ namespace UnityEngine
 		public bool loop { get; set; }
 		public float volume { get; set; } = 1f;
 		public float pitch { get; set; } = 1f;
-		public float time { get; set; }
 		public bool playOnAwake { get; set; } = true;
-		public int priority { get; set; }
 		public bool isPlaying
 		{
 			get
@@ -305,7 +264,6 @@ namespace UnityEngine
 			}
 		}
 		public void Play() { _playing = true; _paused = false; _started = Time.time; }
-		public void Play(ulong delay) { Play(); }
 		public void Stop() { _playing = false; _paused = false; }
 		public void Pause() { if (_playing) _paused = true; }
 		public static void PlayClipAtPoint(AudioClip c, Vector3 p) { }

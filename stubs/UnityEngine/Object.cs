@@ -32,7 +32,6 @@ namespace UnityEngine
 		public static void Destroy(Object obj) { Destroy(obj, 0f); }
 		public static void Destroy(Object obj, float t) { if (!IsNull(obj)) Engine.ScheduleDestroy(obj, t); }
 		public static void DestroyImmediate(Object obj) { if (!IsNull(obj)) Engine.DestroyNow(obj); }
-		public static void DestroyImmediate(Object obj, bool allowAssets) { DestroyImmediate(obj); }
 		public static void DontDestroyOnLoad(Object obj)
 		{
 			GameObject go = obj as GameObject ?? (obj is Component ? ((Component)obj).gameObject : null);
@@ -109,22 +108,17 @@ namespace UnityEngine
 			Engine.Added(c);
 			return c;
 		}
-		public Component AddComponent(string className) { return AddComponent(Engine.FindType(className)); }
 
 		public Component GetComponent(Type type) { return _components.FirstOrDefault(c => !c._destroyed && type.IsInstanceOfType(c)); }
 		public T GetComponent<T>() { return (T)(object)GetComponent(typeof(T)); }
-		public Component GetComponent(string type) { var t = Engine.FindType(type); return t == null ? null : GetComponent(t); }
 		public Component[] GetComponents(Type type) { return _components.Where(c => !c._destroyed && type.IsInstanceOfType(c)).ToArray(); }
 		public T[] GetComponents<T>() { return _components.Where(c => !c._destroyed && c is T).Cast<T>().ToArray(); }
-		public Component GetComponentInChildren(Type type) { return transform.GetComponentInChildren(type); }
 		public T GetComponentInChildren<T>() { return transform.GetComponentInChildren<T>(); }
 		public T[] GetComponentsInChildren<T>() { return transform.GetComponentsInChildren<T>(false); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive) { return transform.GetComponentsInChildren<T>(includeInactive); }
 		public Component[] GetComponentsInChildren(Type type, bool includeInactive = false) { return transform.GetComponentsInChildren(type, includeInactive); }
-		public T GetComponentInParent<T>() { return transform.GetComponentInParent<T>(); }
 
 		public void SendMessage(string method) { SendMessage(method, null, SendMessageOptions.RequireReceiver); }
-		public void SendMessage(string method, object value) { SendMessage(method, value, SendMessageOptions.RequireReceiver); }
 		public void SendMessage(string method, SendMessageOptions options) { SendMessage(method, null, options); }
 		public void SendMessage(string method, object value, SendMessageOptions options)
 		{
@@ -158,8 +152,6 @@ namespace UnityEngine
 		public Animation animation { get { return GetComponent<Animation>(); } }
 		public AudioSource audio { get { return GetComponent<AudioSource>(); } }
 		public GUITexture guiTexture { get { return GetComponent<GUITexture>(); } }
-		public GUIText guiText { get { return GetComponent<GUIText>(); } }
-		public Light light { get { return GetComponent<Light>(); } }
 	}
 
 
@@ -172,19 +164,13 @@ namespace UnityEngine
 		public override string name { get { return _go != null ? _go.name : base.name; } set { if (_go != null) _go.name = value; else base.name = value; } }
 		public Component GetComponent(Type type) { return _go.GetComponent(type); }
 		public T GetComponent<T>() { return _go.GetComponent<T>(); }
-		public Component GetComponent(string type) { return _go.GetComponent(type); }
-		public Component[] GetComponents(Type type) { return _go.GetComponents(type); }
 		public T[] GetComponents<T>() { return _go.GetComponents<T>(); }
-		public Component GetComponentInChildren(Type type) { return _go.GetComponentInChildren(type); }
 		public T GetComponentInChildren<T>() { return _go.GetComponentInChildren<T>(); }
 		public T[] GetComponentsInChildren<T>() { return _go.GetComponentsInChildren<T>(); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive) { return _go.GetComponentsInChildren<T>(includeInactive); }
 		public Component[] GetComponentsInChildren(Type type, bool includeInactive = false) { return _go.GetComponentsInChildren(type, includeInactive); }
-		public T GetComponentInParent<T>() { return _go.GetComponentInParent<T>(); }
 		public bool CompareTag(string t) { return _go.tag == t; }
 		public void SendMessage(string method) { _go.SendMessage(method); }
-		public void SendMessage(string method, object value) { _go.SendMessage(method, value); }
-		public void SendMessage(string method, object value, SendMessageOptions o) { _go.SendMessage(method, value, o); }
 		public Renderer renderer { get { return _go.renderer; } }
 		public Collider collider { get { return _go.collider; } }
 		public Rigidbody rigidbody { get { return _go.rigidbody; } }
@@ -192,8 +178,6 @@ namespace UnityEngine
 		public Animation animation { get { return _go.animation; } }
 		public AudioSource audio { get { return _go.audio; } }
 		public GUITexture guiTexture { get { return _go.guiTexture; } }
-		public GUIText guiText { get { return _go.guiText; } }
-		public Light light { get { return _go.light; } }
 	}
 
 	public class Behaviour : Component
@@ -227,9 +211,6 @@ namespace UnityEngine
 			return Engine.StartCoroutine(this, e, methodName);
 		}
 		public void StopCoroutine(string methodName) { Engine.StopCoroutines(this, c => c.Name == methodName); }
-		public void StopCoroutine(IEnumerator routine) { Engine.StopCoroutines(this, c => c.Root == routine); }
-		public void StopCoroutine(Coroutine routine) { Engine.StopCoroutines(this, c => c == routine); }
-		public void Invoke(string methodName, float time) { Engine.StartCoroutine(this, Engine.InvokeLater(this, methodName, time, -1f), "__invoke_" + methodName); }
 	}
 
 	public class Transform : Component, IEnumerable
@@ -244,7 +225,6 @@ namespace UnityEngine
 			get { return _parent; }
 			set { SetParent(value, true); }
 		}
-		public void SetParent(Transform p) { SetParent(p, true); }
 		public void SetParent(Transform p, bool worldPositionStays)
 		{
 			if (p == _parent) return;
@@ -304,10 +284,8 @@ namespace UnityEngine
 		public Transform FindChild(string name) { return Find(name); }
 
 		public Vector3 TransformPoint(Vector3 p) { return localToWorldMatrix.MultiplyPoint3x4(p); }
-		public Vector3 TransformPoint(float x, float y, float z) { return TransformPoint(new Vector3(x, y, z)); }
 		public Vector3 InverseTransformPoint(Vector3 p) { return worldToLocalMatrix.MultiplyPoint3x4(p); }
 		public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
-		public Vector3 TransformDirection(float x, float y, float z) { return rotation * new Vector3(x, y, z); }
 
 		public void Translate(Vector3 t) { Translate(t, Space.Self); }
 		public void Translate(Vector3 t, Space space) { position += space == Space.World ? t : TransformDirection(t); }
@@ -333,15 +311,6 @@ namespace UnityEngine
 		public void LookAt(Vector3 p) { LookAt(p, Vector3.up); }
 		public void LookAt(Vector3 p, Vector3 up) { var d = p - position; if (d != Vector3.zero) rotation = Quaternion.LookRotation(d, up); }
 
-		internal Component GetComponentInChildren(Type type)
-		{
-			if (!gameObject.activeInHierarchy) return null;
-			var c = gameObject.GetComponent(type);
-			if (c != null) return c;
-			foreach (var ch in _children) { var r = ch.GetComponentInChildren(type); if (r != null) return r; }
-			return null;
-		}
-		internal new T GetComponentInChildren<T>() { return (T)(object)GetComponentInChildren(typeof(T)); }
 		internal new T[] GetComponentsInChildren<T>(bool includeInactive) { return GetComponentsInChildren(typeof(T), includeInactive).Cast<T>().ToArray(); }
 		internal new Component[] GetComponentsInChildren(Type type, bool includeInactive)
 		{

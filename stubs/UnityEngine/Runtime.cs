@@ -14,7 +14,6 @@ namespace UnityEngine
 	{
 		public virtual bool isDone { get; internal set; }
 		public virtual float progress { get { return isDone ? 1f : 0f; } }
-		public int priority { get; set; }
 	}
 
 	public static class Time
@@ -71,7 +70,6 @@ namespace UnityEngine
 		public static void LoadLevel(string name) { Engine.RequestLevel(name, false); }
 		public static void LoadLevel(int index) { Engine.RequestLevel(Levels[index], false); }
 		public static void LoadLevelAdditive(string name) { Engine.RequestLevel(name, true); }
-		public static void LoadLevelAdditive(int index) { Engine.RequestLevel(Levels[index], true); }
 
 		/// <summary>URLs opened and whether Quit was called, for the host to report.</summary>
 		public static readonly List<string> OpenedURLs = new List<string>();
@@ -82,18 +80,14 @@ namespace UnityEngine
 		public static SystemLanguage systemLanguage { get; set; } = SystemLanguage.Japanese;
 		public static int targetFrameRate { get; set; }
 		public static NetworkReachability internetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
-		public static bool isPlaying { get { return true; } }
 		internal static void Reset() { OpenedURLs.Clear(); QuitRequested = false; _loadedLevelName = ""; isLoadingLevel = false; }
 	}
 
 	public static class Debug
 	{
 		public static void Log(object message) { Console.WriteLine(message); }
-		public static void Log(object message, Object context) { Log(message); }
 		public static void LogWarning(object message) { Console.WriteLine("Warning: " + message); }
-		public static void LogWarning(object message, Object context) { LogWarning(message); }
 		public static void LogError(object message) { Console.WriteLine("Error: " + message); }
-		public static void LogError(object message, Object context) { LogError(message); }
 		public static void LogException(Exception e) { Console.WriteLine("Exception: " + e); Exceptions.Add(e); }
 		/// <summary>Exceptions thrown by scripts, which Unity logs and survives.</summary>
 		public static readonly List<Exception> Exceptions = new List<Exception>();
@@ -106,20 +100,12 @@ namespace UnityEngine
 		public static void SetString(string k, string v) { s_values[k] = v; }
 		public static string GetString(string k) { return GetString(k, ""); }
 		public static string GetString(string k, string d) { object v; return s_values.TryGetValue(k, out v) && v is string ? (string)v : d; }
-		public static int GetInt(string k) { return GetInt(k, 0); }
-		public static int GetInt(string k, int d) { object v; return s_values.TryGetValue(k, out v) && v is int ? (int)v : d; }
 		public static void DeleteAll() { s_values.Clear(); }
-		public static void Save() { }
 	}
 
 	public static class Random
 	{
 		static System.Random s_rand = new System.Random();
-		public static int seed { set { s_rand = new System.Random(value); } }
-		public static float value { get { return (float)s_rand.NextDouble(); } }
-		public static float Range(float min, float max) { return min + (float)s_rand.NextDouble() * (max - min); }
-		public static int Range(int min, int max) { return max <= min ? min : s_rand.Next(min, max); }
-		public static Quaternion rotation { get { return Quaternion.Euler(Range(0f, 360f), Range(0f, 360f), Range(0f, 360f)); } }
 	}
 
 	// Attributes: inspector and editor hints have no effect here.
@@ -136,8 +122,6 @@ namespace UnityEngine
 
 	public class ScriptableObject : Object
 	{
-		public static ScriptableObject CreateInstance(Type t) { return (ScriptableObject)Activator.CreateInstance(t, true); }
-		public static T CreateInstance<T>() where T : ScriptableObject { return (T)CreateInstance(typeof(T)); }
 	}
 
 	public class TextAsset : Object
@@ -150,7 +134,6 @@ namespace UnityEngine
 	{
 		static readonly string[] s_names = { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI", "", "", "Movie", "Wall", "Road", "Car", "HUD", "Item" };
 		int _mask;
-		public int value { get { return _mask; } set { _mask = value; } }
 		public static implicit operator int(LayerMask m) { return m._mask; }
 		public static implicit operator LayerMask(int i) { return new LayerMask { _mask = i }; }
 		public static int NameToLayer(string name) { return Array.IndexOf(s_names, name); }
