@@ -16,7 +16,6 @@ namespace UnityEngine
 	{
 		readonly Dictionary<string, object> _props = new Dictionary<string, object>();
 		public Material(Shader shader) { this.shader = shader; }
-		public Material(Material source) { shader = source.shader; color = source.color; mainTexture = source.mainTexture; foreach (var kv in source._props) _props[kv.Key] = kv.Value; }
 		public Shader shader { get; set; }
 		public Color color { get; set; } = Color.white;
 		public Texture mainTexture { get; set; }
@@ -77,7 +76,6 @@ namespace UnityEngine
 	}
 	public class RenderTexture : Texture
 	{
-		public RenderTexture(int w, int h, int depth) { width = w; height = h; }
 		public static RenderTexture active { get; set; }
 	}
 
@@ -161,8 +159,6 @@ namespace UnityEngine
 	{
 		public GUIStyle() { }
 		public GUIStyle(GUIStyle other) { fontSize = other.fontSize; alignment = other.alignment; font = other.font; normal = other.normal; }
-		public GUIStyle(string name) { }
-		public static implicit operator GUIStyle(string name) { return new GUIStyle(); }
 		public GUIStyleState normal { get; set; } = new GUIStyleState();
 		public GUIStyleState hover { get; set; } = new GUIStyleState();
 		public GUIStyleState active { get; set; } = new GUIStyleState();
@@ -174,9 +170,6 @@ namespace UnityEngine
 	{
 		public string text; public Texture image; public string tooltip;
 		public GUIContent() { }
-		public GUIContent(string text) { this.text = text; }
-		public GUIContent(Texture image) { this.image = image; }
-		public GUIContent(string text, Texture image) { this.text = text; this.image = image; }
 	}
 	public class GUISkin : Object
 	{
@@ -201,20 +194,12 @@ namespace UnityEngine
 
 		public static GUISkin skin { get; set; } = new GUISkin();
 		public static Matrix4x4 matrix { get; set; } = Matrix4x4.identity;
-		public static bool enabled { get; set; } = true;
 		public static void Label(Rect r, string text) { s_shown.Add(text); }
 		public static void Label(Rect r, string text, GUIStyle s) { s_shown.Add(text); }
-		public static void Label(Rect r, GUIContent c) { s_shown.Add(c.text); }
-		public static void Label(Rect r, GUIContent c, GUIStyle s) { s_shown.Add(c.text); }
-		public static void Label(Rect r, Texture t) { }
-		public static void Label(Rect r, Texture t, GUIStyle s) { }
 		public static void Box(Rect r, string text) { s_shown.Add(text); }
 		public static bool Button(Rect r, string text) { return Clicked(text); }
 		public static bool Button(Rect r, string text, GUIStyle s) { return Clicked(text); }
-		public static bool Button(Rect r, GUIContent c) { return Clicked(c.text); }
 		public static bool Button(Rect r, GUIContent c, GUIStyle s) { return Clicked(c.text); }
-		public static bool Button(Rect r, Texture t) { return Clicked(t != null ? t.name : ""); }
-		public static bool Button(Rect r, Texture t, GUIStyle s) { return Clicked(t != null ? t.name : ""); }
 		public static string TextArea(Rect r, string text) { s_shown.Add(text); return text; }
 		public static string TextArea(Rect r, string text, int max) { s_shown.Add(text); return text; }
 		public static float HorizontalSlider(Rect r, float v, float min, float max) { return v; }
@@ -224,9 +209,7 @@ namespace UnityEngine
 	public static class GUILayout
 	{
 		public static void Label(string text, params GUILayoutOption[] o) { GUI.Shown.Add(text); }
-		public static void Label(string text, GUIStyle s, params GUILayoutOption[] o) { GUI.Shown.Add(text); }
 		public static bool Button(string text, params GUILayoutOption[] o) { return GUI.Button(new Rect(), text); }
-		public static bool Button(string text, GUIStyle s, params GUILayoutOption[] o) { return GUI.Button(new Rect(), text); }
 		public static void BeginHorizontal(params GUILayoutOption[] o) { }
 		public static void EndHorizontal() { }
 		public static void Space(float p) { }
