@@ -151,7 +151,6 @@ namespace UnityEngine
 			foreach (var c in s_coroutines.Where(c => c.Owner == (object)owner && !c.Done && match(c)).ToList()) c.Done = true;
 		}
 
-
 		static bool Ready(Coroutine co)
 		{
 			var w = co.Wait;

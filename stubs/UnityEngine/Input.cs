@@ -27,7 +27,7 @@ namespace UnityEngine
 	public static class Input
 	{
 		static readonly List<Touch> s_touches = new List<Touch>();
-		static readonly HashSet<KeyCode> s_keys = new HashSet<KeyCode>(), s_down = new HashSet<KeyCode>(), s_up = new HashSet<KeyCode>();
+		static readonly HashSet<KeyCode> s_keys = new HashSet<KeyCode>();
 		static readonly List<KeyCode> s_pressOnce = new List<KeyCode>();
 		static Vector2? s_tap;
 		static readonly Gyroscope s_gyro = new Gyroscope();
@@ -47,7 +47,7 @@ namespace UnityEngine
 		/// <summary>Host: sets the touches of the coming frames directly.</summary>
 		public static void SetTouches(params Touch[] touches) { s_touches.Clear(); s_touches.AddRange(touches); }
 		/// <summary>Host: holds or releases a key; Press holds it for one frame.</summary>
-		public static void SetKey(KeyCode k, bool held) { if (held) { if (s_keys.Add(k)) s_down.Add(k); } else if (s_keys.Remove(k)) s_up.Add(k); }
+		public static void SetKey(KeyCode k, bool held) { if (held) s_keys.Add(k); else s_keys.Remove(k); }
 		public static void Press(KeyCode k) { s_pressOnce.Add(k); }
 
 		static int s_tapStage;
@@ -62,11 +62,10 @@ namespace UnityEngine
 		}
 		internal static void EndFrame()
 		{
-			s_down.Clear(); s_up.Clear();
 			foreach (var k in s_pressOnce) SetKey(k, false);
 			s_pressOnce.Clear();
 		}
-		internal static void Reset() { s_touches.Clear(); s_keys.Clear(); s_down.Clear(); s_up.Clear(); s_pressOnce.Clear(); s_tap = null; s_tapStage = 0; acceleration = new Vector3(0f, -0.5f, -0.8f); }
+		internal static void Reset() { s_touches.Clear(); s_keys.Clear(); s_pressOnce.Clear(); s_tap = null; s_tapStage = 0; acceleration = new Vector3(0f, -0.5f, -0.8f); }
 	}
 
 	public enum TouchScreenKeyboardType { Default, ASCIICapable, NumbersAndPunctuation, URL, NumberPad, PhonePad, NamePhonePad, EmailAddress }

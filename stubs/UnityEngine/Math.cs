@@ -299,7 +299,6 @@ namespace UnityEngine
 		public override string ToString() { return string.Format("RGBA({0:F3}, {1:F3}, {2:F3}, {3:F3})", r, g, b, a); }
 	}
 
-
 	public struct Ray
 	{
 		Vector3 _dir;

@@ -229,7 +229,6 @@ namespace UnityEngine
 	/// <summary>Keeps the play state: a non-looping clip stops once its length has played.</summary>
 	public class AudioSource : Behaviour
 	{
-		static readonly List<AudioSource> s_playing = new List<AudioSource>();
 		float _started;
 		bool _playing, _paused;
 		public AudioClip clip { get; set; }

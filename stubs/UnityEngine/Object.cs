@@ -103,7 +103,7 @@ namespace UnityEngine
 			c.name = name;
 			_components.Add(c);
 			foreach (RequireComponent r in type.GetCustomAttributes(typeof(RequireComponent), true))
-				foreach (var rt in new[] { r.m_Type0, r.m_Type1, r.m_Type2 })
+				foreach (var rt in new[] { r.m_Type0, r.m_Type1 })
 					if (rt != null && GetComponent(rt) == null) AddComponent(rt);
 			Engine.Added(c);
 			return c;
@@ -153,7 +153,6 @@ namespace UnityEngine
 		public AudioSource audio { get { return GetComponent<AudioSource>(); } }
 		public GUITexture guiTexture { get { return GetComponent<GUITexture>(); } }
 	}
-
 
 	public class Component : Object
 	{

@@ -6,7 +6,6 @@ using System.Linq;
 
 namespace UnityEngine
 {
-
 	public struct RaycastHit
 	{
 		public Vector3 point { get; set; }

@@ -103,18 +103,13 @@ namespace UnityEngine
 		public static void DeleteAll() { s_values.Clear(); }
 	}
 
-	public static class Random
-	{
-		static System.Random s_rand = new System.Random();
-	}
-
 	// Attributes: inspector and editor hints have no effect here.
 	[AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }
 	[AttributeUsage(AttributeTargets.Field)] public sealed class HideInInspector : Attribute { }
 	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
 	public sealed class RequireComponent : Attribute
 	{
-		internal Type m_Type0, m_Type1, m_Type2;
+		internal Type m_Type0, m_Type1;
 		public RequireComponent(Type t) { m_Type0 = t; }
 		public RequireComponent(Type t, Type t1) { m_Type0 = t; m_Type1 = t1; }
 	}
