@@ -310,6 +310,15 @@ namespace UnityEngine
 		public void LookAt(Vector3 p) { LookAt(p, Vector3.up); }
 		public void LookAt(Vector3 p, Vector3 up) { var d = p - position; if (d != Vector3.zero) rotation = Quaternion.LookRotation(d, up); }
 
+		internal Component GetComponentInChildren(Type type)
+		{
+			if (!gameObject.activeInHierarchy) return null;
+			var c = gameObject.GetComponent(type);
+			if (c != null) return c;
+			foreach (var ch in _children) { var r = ch.GetComponentInChildren(type); if (r != null) return r; }
+			return null;
+		}
+		internal new T GetComponentInChildren<T>() { return (T)(object)GetComponentInChildren(typeof(T)); }
 		internal new T[] GetComponentsInChildren<T>(bool includeInactive) { return GetComponentsInChildren(typeof(T), includeInactive).Cast<T>().ToArray(); }
 		internal new Component[] GetComponentsInChildren(Type type, bool includeInactive)
 		{
