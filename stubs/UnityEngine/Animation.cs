@@ -11,8 +11,6 @@ namespace UnityEngine
 {
 	public enum WrapMode { Once = 1, Loop = 2, PingPong = 4, Default = 0, ClampForever = 8, Clamp = 1 }
 	public enum PlayMode { StopSameLayer = 0, StopAll = 4 }
-	public enum QueueMode { CompleteOthers = 0, PlayNow = 2 }
-	public enum AnimationBlendMode { Blend, Additive }
 
 	public sealed class AnimationEvent
 	{
@@ -31,7 +29,6 @@ namespace UnityEngine
 		public float length { get; set; } = 1f;
 		public float frameRate { get; set; } = 30f;
 		public WrapMode wrapMode { get; set; }
-		public AnimationEvent[] events { get { return _events.ToArray(); } set { _events.Clear(); _events.AddRange(value); } }
 		public void AddEvent(AnimationEvent e) { _events.Add(e); _events.Sort((a, b) => a.time.CompareTo(b.time)); }
 	}
 
@@ -43,14 +40,10 @@ namespace UnityEngine
 		public bool enabled { get; set; }
 		public float time { get; set; }
 		public float speed { get; set; } = 1f;
-		public float weight { get; set; } = 1f;
 		public int layer { get; set; }
 		public WrapMode wrapMode { get; set; }
-		public AnimationBlendMode blendMode { get; set; }
 		public float length { get { return clip.length; } }
 		public float normalizedTime { get { return length > 0f ? time / length : 0f; } set { time = value * length; } }
-		public float normalizedSpeed { get { return length > 0f ? speed / length : 0f; } set { speed = value * length; } }
-		public void AddMixingTransform(Transform t) { }
 	}
 
 	/// <summary>Clips as the inspector lists them: name, length and events.</summary>
@@ -68,8 +61,6 @@ namespace UnityEngine
 		bool _built;
 		public bool playAutomatically { get; set; } = true;
 		public WrapMode wrapMode { get; set; }
-		public bool animatePhysics { get; set; }
-		public AnimationClip clip { get { Build(); return _states.Count > 0 ? _states[0].clip : null; } set { Build(); if (value != null) AddClip(value, value.name); } }
 
 		void Build()
 		{
@@ -98,22 +89,17 @@ namespace UnityEngine
 				return s;
 			}
 		}
-		public int GetClipCount() { Build(); return _states.Count; }
-		public AnimationClip GetClip(string name) { return this[name].clip; }
 		public void AddClip(AnimationClip clip, string name)
 		{
 			Build();
 			_states.RemoveAll(s => s.name == name);
 			_states.Add(new AnimationState { _owner = this, clip = clip, name = name, wrapMode = clip.wrapMode });
 		}
-		public void AddClip(AnimationClip clip, string name, int first, int last) { AddClip(clip, name); }
-		public void RemoveClip(string name) { _states.RemoveAll(s => s.name == name); }
 		public IEnumerator GetEnumerator() { Build(); return _states.ToList().GetEnumerator(); }
 		public bool isPlaying { get { Build(); return _states.Any(s => s.enabled); } }
 		public bool IsPlaying(string name) { Build(); return _states.Any(s => s.name == name && s.enabled); }
 
 		public bool Play() { Build(); return _states.Count > 0 && Play(_states[0].name); }
-		public bool Play(PlayMode mode) { return Play(); }
 		public bool Play(string name) { return Play(name, PlayMode.StopSameLayer); }
 		public bool Play(string name, PlayMode mode)
 		{
@@ -125,19 +111,7 @@ namespace UnityEngine
 		}
 		public void CrossFade(string name) { Play(name); }
 		public void CrossFade(string name, float fade) { Play(name); }
-		public void CrossFade(string name, float fade, PlayMode mode) { Play(name, mode); }
-		public void Blend(string name) { this[name].enabled = true; }
-		public void Blend(string name, float weight) { Blend(name); }
-		public void Blend(string name, float weight, float fade) { Blend(name); }
-		public AnimationState PlayQueued(string name) { Play(name); return this[name]; }
-		public AnimationState PlayQueued(string name, QueueMode q) { Play(name); return this[name]; }
-		public AnimationState CrossFadeQueued(string name) { Play(name); return this[name]; }
-		public AnimationState CrossFadeQueued(string name, float fade, QueueMode q) { Play(name); return this[name]; }
 		public void Stop() { Build(); foreach (var s in _states) { s.enabled = false; s.time = 0f; } }
-		public void Stop(string name) { var s = this[name]; s.enabled = false; s.time = 0f; }
-		public void Rewind() { Build(); foreach (var s in _states) s.time = 0f; }
-		public void Rewind(string name) { this[name].time = 0f; }
-		public void Sample() { }
 
 		void Advance(float dt)
 		{

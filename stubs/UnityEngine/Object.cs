@@ -15,8 +15,6 @@ namespace UnityEngine
 		internal bool _destroyed;
 		string _name;
 		public virtual string name { get { return _name; } set { _name = value; } }
-		public HideFlags hideFlags { get; set; }
-		public int GetInstanceID() { return _id; }
 
 		static bool IsNull(Object o) { return ReferenceEquals(o, null) || o._destroyed; }
 		public static implicit operator bool(Object o) { return !IsNull(o); }
@@ -34,8 +32,6 @@ namespace UnityEngine
 		public static void Destroy(Object obj) { Destroy(obj, 0f); }
 		public static void Destroy(Object obj, float t) { if (!IsNull(obj)) Engine.ScheduleDestroy(obj, t); }
 		public static void DestroyImmediate(Object obj) { if (!IsNull(obj)) Engine.DestroyNow(obj); }
-		public static void DestroyImmediate(Object obj, bool allowAssets) { DestroyImmediate(obj); }
-		public static void DestroyObject(Object obj) { Destroy(obj); }
 		public static void DontDestroyOnLoad(Object obj)
 		{
 			GameObject go = obj as GameObject ?? (obj is Component ? ((Component)obj).gameObject : null);
@@ -57,7 +53,6 @@ namespace UnityEngine
 		public static T[] FindObjectsOfType<T>() where T : Object { return (T[])FindObjectsOfType(typeof(T)); }
 	}
 
-	public enum HideFlags { None = 0, HideInHierarchy = 1, HideInInspector = 2, DontSave = 4, NotEditable = 8, HideAndDontSave = 13 }
 	public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
 	public enum Space { World, Self }
 
@@ -70,7 +65,6 @@ namespace UnityEngine
 		public Transform transform { get; private set; }
 		public string tag { get; set; }
 		public int layer { get; set; }
-		public bool isStatic { get; set; }
 
 		public GameObject() : this("New Game Object") { }
 		public GameObject(string name) : this(name, true) { }
@@ -99,7 +93,6 @@ namespace UnityEngine
 			_active = value;
 			Engine.ActiveChanged(this, was);
 		}
-		public void SetActiveRecursively(bool value) { foreach (var t in transform.GetComponentsInChildren<Transform>(true)) t.gameObject.SetActive(value); }
 		public bool CompareTag(string t) { return tag == t; }
 
 		public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
@@ -110,40 +103,27 @@ namespace UnityEngine
 			c.name = name;
 			_components.Add(c);
 			foreach (RequireComponent r in type.GetCustomAttributes(typeof(RequireComponent), true))
-				foreach (var rt in new[] { r.m_Type0, r.m_Type1, r.m_Type2 })
+				foreach (var rt in new[] { r.m_Type0, r.m_Type1 })
 					if (rt != null && GetComponent(rt) == null) AddComponent(rt);
 			Engine.Added(c);
 			return c;
 		}
-		public Component AddComponent(string className) { return AddComponent(Engine.FindType(className)); }
 
 		public Component GetComponent(Type type) { return _components.FirstOrDefault(c => !c._destroyed && type.IsInstanceOfType(c)); }
 		public T GetComponent<T>() { return (T)(object)GetComponent(typeof(T)); }
-		public Component GetComponent(string type) { var t = Engine.FindType(type); return t == null ? null : GetComponent(t); }
 		public Component[] GetComponents(Type type) { return _components.Where(c => !c._destroyed && type.IsInstanceOfType(c)).ToArray(); }
 		public T[] GetComponents<T>() { return _components.Where(c => !c._destroyed && c is T).Cast<T>().ToArray(); }
-		public Component GetComponentInChildren(Type type) { return transform.GetComponentInChildren(type); }
 		public T GetComponentInChildren<T>() { return transform.GetComponentInChildren<T>(); }
 		public T[] GetComponentsInChildren<T>() { return transform.GetComponentsInChildren<T>(false); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive) { return transform.GetComponentsInChildren<T>(includeInactive); }
 		public Component[] GetComponentsInChildren(Type type, bool includeInactive = false) { return transform.GetComponentsInChildren(type, includeInactive); }
-		public T GetComponentInParent<T>() { return transform.GetComponentInParent<T>(); }
 
 		public void SendMessage(string method) { SendMessage(method, null, SendMessageOptions.RequireReceiver); }
-		public void SendMessage(string method, object value) { SendMessage(method, value, SendMessageOptions.RequireReceiver); }
 		public void SendMessage(string method, SendMessageOptions options) { SendMessage(method, null, options); }
 		public void SendMessage(string method, object value, SendMessageOptions options)
 		{
 			foreach (var c in _components.OfType<MonoBehaviour>().ToArray())
 				if (!c._destroyed) Engine.Invoke(c, method, value, true);
-		}
-		public void SendMessageUpwards(string method, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-		{
-			for (var t = transform; t != null; t = t.parent) t.gameObject.SendMessage(method, value, options);
-		}
-		public void BroadcastMessage(string method, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-		{
-			foreach (var t in transform.GetComponentsInChildren<Transform>(false)) t.gameObject.SendMessage(method, value, options);
 		}
 
 		public static GameObject Find(string name)
@@ -162,17 +142,7 @@ namespace UnityEngine
 			}
 			return Engine.AllObjects().FirstOrDefault(g => g.name == name && g.activeInHierarchy);
 		}
-		public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
-		public static GameObject FindGameObjectWithTag(string tag) { return FindGameObjectsWithTag(tag).FirstOrDefault(); }
 		public static GameObject[] FindGameObjectsWithTag(string tag) { return Engine.AllObjects().Where(g => g.tag == tag && g.activeInHierarchy).ToArray(); }
-		public static GameObject CreatePrimitive(PrimitiveType type)
-		{
-			var go = new GameObject(type.ToString());
-			go.AddComponent<MeshFilter>();
-			go.AddComponent<MeshRenderer>();
-			if (type == PrimitiveType.Sphere) go.AddComponent<SphereCollider>(); else go.AddComponent<BoxCollider>();
-			return go;
-		}
 
 		// Unity 4 shortcuts
 		public Renderer renderer { get { return GetComponent<Renderer>(); } }
@@ -182,11 +152,7 @@ namespace UnityEngine
 		public Animation animation { get { return GetComponent<Animation>(); } }
 		public AudioSource audio { get { return GetComponent<AudioSource>(); } }
 		public GUITexture guiTexture { get { return GetComponent<GUITexture>(); } }
-		public GUIText guiText { get { return GetComponent<GUIText>(); } }
-		public Light light { get { return GetComponent<Light>(); } }
 	}
-
-	public enum PrimitiveType { Sphere, Capsule, Cylinder, Cube, Plane, Quad }
 
 	public class Component : Object
 	{
@@ -197,21 +163,13 @@ namespace UnityEngine
 		public override string name { get { return _go != null ? _go.name : base.name; } set { if (_go != null) _go.name = value; else base.name = value; } }
 		public Component GetComponent(Type type) { return _go.GetComponent(type); }
 		public T GetComponent<T>() { return _go.GetComponent<T>(); }
-		public Component GetComponent(string type) { return _go.GetComponent(type); }
-		public Component[] GetComponents(Type type) { return _go.GetComponents(type); }
 		public T[] GetComponents<T>() { return _go.GetComponents<T>(); }
-		public Component GetComponentInChildren(Type type) { return _go.GetComponentInChildren(type); }
 		public T GetComponentInChildren<T>() { return _go.GetComponentInChildren<T>(); }
 		public T[] GetComponentsInChildren<T>() { return _go.GetComponentsInChildren<T>(); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive) { return _go.GetComponentsInChildren<T>(includeInactive); }
 		public Component[] GetComponentsInChildren(Type type, bool includeInactive = false) { return _go.GetComponentsInChildren(type, includeInactive); }
-		public T GetComponentInParent<T>() { return _go.GetComponentInParent<T>(); }
 		public bool CompareTag(string t) { return _go.tag == t; }
 		public void SendMessage(string method) { _go.SendMessage(method); }
-		public void SendMessage(string method, object value) { _go.SendMessage(method, value); }
-		public void SendMessage(string method, object value, SendMessageOptions o) { _go.SendMessage(method, value, o); }
-		public void SendMessageUpwards(string method, object value = null, SendMessageOptions o = SendMessageOptions.RequireReceiver) { _go.SendMessageUpwards(method, value, o); }
-		public void BroadcastMessage(string method, object value = null, SendMessageOptions o = SendMessageOptions.RequireReceiver) { _go.BroadcastMessage(method, value, o); }
 		public Renderer renderer { get { return _go.renderer; } }
 		public Collider collider { get { return _go.collider; } }
 		public Rigidbody rigidbody { get { return _go.rigidbody; } }
@@ -219,9 +177,6 @@ namespace UnityEngine
 		public Animation animation { get { return _go.animation; } }
 		public AudioSource audio { get { return _go.audio; } }
 		public GUITexture guiTexture { get { return _go.guiTexture; } }
-		public GUIText guiText { get { return _go.guiText; } }
-		public Light light { get { return _go.light; } }
-		public ParticleSystem particleSystem { get { return _go.GetComponent<ParticleSystem>(); } }
 	}
 
 	public class Behaviour : Component
@@ -238,17 +193,14 @@ namespace UnityEngine
 					Engine.Invoke(this, value ? "OnEnable" : "OnDisable", null, false);
 			}
 		}
-		public bool isActiveAndEnabled { get { return _enabled && _go.activeInHierarchy; } }
 	}
 
 	public class MonoBehaviour : Behaviour
 	{
 		internal bool _awoken, _started;
-		public bool useGUILayout { get; set; }
 		public static void print(object message) { Debug.Log(message); }
 
 		public Coroutine StartCoroutine(IEnumerator routine) { return Engine.StartCoroutine(this, routine, null); }
-		public Coroutine StartCoroutine_Auto(IEnumerator routine) { return StartCoroutine(routine); }
 		public Coroutine StartCoroutine(string methodName) { return StartCoroutine(methodName, null); }
 		public Coroutine StartCoroutine(string methodName, object value)
 		{
@@ -258,14 +210,6 @@ namespace UnityEngine
 			return Engine.StartCoroutine(this, e, methodName);
 		}
 		public void StopCoroutine(string methodName) { Engine.StopCoroutines(this, c => c.Name == methodName); }
-		public void StopCoroutine(IEnumerator routine) { Engine.StopCoroutines(this, c => c.Root == routine); }
-		public void StopCoroutine(Coroutine routine) { Engine.StopCoroutines(this, c => c == routine); }
-		public void StopAllCoroutines() { Engine.StopCoroutines(this, c => true); }
-		public void Invoke(string methodName, float time) { Engine.StartCoroutine(this, Engine.InvokeLater(this, methodName, time, -1f), "__invoke_" + methodName); }
-		public void InvokeRepeating(string methodName, float time, float rate) { Engine.StartCoroutine(this, Engine.InvokeLater(this, methodName, time, rate), "__invoke_" + methodName); }
-		public void CancelInvoke() { Engine.StopCoroutines(this, c => c.Name != null && c.Name.StartsWith("__invoke_")); }
-		public void CancelInvoke(string methodName) { Engine.StopCoroutines(this, c => c.Name == "__invoke_" + methodName); }
-		public bool IsInvoking(string methodName) { return Engine.HasCoroutine(this, "__invoke_" + methodName); }
 	}
 
 	public class Transform : Component, IEnumerable
@@ -280,7 +224,6 @@ namespace UnityEngine
 			get { return _parent; }
 			set { SetParent(value, true); }
 		}
-		public void SetParent(Transform p) { SetParent(p, true); }
 		public void SetParent(Transform p, bool worldPositionStays)
 		{
 			if (p == _parent) return;
@@ -323,11 +266,6 @@ namespace UnityEngine
 		public Transform root { get { var t = this; while (t._parent != null) t = t._parent; return t; } }
 		public int childCount { get { return _children.Count; } }
 		public Transform GetChild(int i) { return _children[i]; }
-		public int GetSiblingIndex() { return _parent == null ? 0 : _parent._children.IndexOf(this); }
-		public void SetAsFirstSibling() { if (_parent != null) { _parent._children.Remove(this); _parent._children.Insert(0, this); } }
-		public void SetAsLastSibling() { if (_parent != null) { _parent._children.Remove(this); _parent._children.Add(this); } }
-		public bool IsChildOf(Transform p) { for (var t = this; t != null; t = t._parent) if (t == p) return true; return false; }
-		public void DetachChildren() { foreach (var c in _children.ToArray()) c.parent = null; }
 		public IEnumerator GetEnumerator() { return _children.ToList().GetEnumerator(); }
 
 		/// <summary>Finds a child by name or by a path "a/b/c", inactive children included.</summary>
@@ -345,13 +283,8 @@ namespace UnityEngine
 		public Transform FindChild(string name) { return Find(name); }
 
 		public Vector3 TransformPoint(Vector3 p) { return localToWorldMatrix.MultiplyPoint3x4(p); }
-		public Vector3 TransformPoint(float x, float y, float z) { return TransformPoint(new Vector3(x, y, z)); }
 		public Vector3 InverseTransformPoint(Vector3 p) { return worldToLocalMatrix.MultiplyPoint3x4(p); }
 		public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
-		public Vector3 TransformDirection(float x, float y, float z) { return rotation * new Vector3(x, y, z); }
-		public Vector3 InverseTransformDirection(Vector3 d) { return Quaternion.Inverse(rotation) * d; }
-		public Vector3 TransformVector(Vector3 v) { return localToWorldMatrix.MultiplyVector(v); }
-		public Vector3 InverseTransformVector(Vector3 v) { return worldToLocalMatrix.MultiplyVector(v); }
 
 		public void Translate(Vector3 t) { Translate(t, Space.Self); }
 		public void Translate(Vector3 t, Space space) { position += space == Space.World ? t : TransformDirection(t); }
@@ -371,12 +304,6 @@ namespace UnityEngine
 		{
 			if (space == Space.Self) _lr = _lr * Quaternion.AngleAxis(angle, axis);
 			else rotation = Quaternion.AngleAxis(angle, axis) * rotation;
-		}
-		public void RotateAround(Vector3 point, Vector3 axis, float angle)
-		{
-			var q = Quaternion.AngleAxis(angle, axis);
-			position = point + q * (position - point);
-			rotation = q * rotation;
 		}
 		public void LookAt(Transform target) { if (target) LookAt(target.position, Vector3.up); }
 		public void LookAt(Transform target, Vector3 up) { if (target) LookAt(target.position, up); }
