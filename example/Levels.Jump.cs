@@ -1,7 +1,7 @@
 // The host's part of the championship's end: "Course_Jump" (posts the record and waits for the
 // jump), "JumpMode" (the level of JumpScene.unity3d: loaded additively by Couse_Jump it holds the
 // jump cut-scene "Course_Jump" and its timeline; opened as the level itself it holds the offline
-// jump demo) and "Ranking" (the top 100 and the reward cars). No art.
+// jump demo) and "Ranking" (the top 100, the top player's badge and the reward cars). No art.
 using System;
 using System.Collections.Generic;
 using System.Reflection;
@@ -40,9 +40,7 @@ public static partial class Levels
 	static partial void AddJump(Dictionary<string, Action> levels)
 	{
 		levels.Add("Course_Jump", () => {
-			Camera("Main Camera");
-			Root("Platforms", typeof(FV2));
-			Root("ECPNManager", typeof(ECPNManager));
+			ServerScreen();
 			Root("Couse_Jump", typeof(Couse_Jump));
 		});
 		levels.Add("JumpMode", () => {
@@ -50,9 +48,7 @@ public static partial class Levels
 			else JumpCutScene();
 		});
 		levels.Add("Ranking", () => {
-			Camera("Main Camera");
-			Root("Platforms", typeof(FV2));
-			Root("ECPNManager", typeof(ECPNManager));
+			ServerScreen();
 			Root("Camera", typeof(UnityEngine.Camera));
 			var movie = Root("MoviePlayer", typeof(MoviePlayer)).GetComponent<MoviePlayer>();
 			movie.MovieFile = "fv2_video2.ogv";
@@ -64,16 +60,34 @@ public static partial class Levels
 			rank.icon = new GameObject("icon", typeof(MeshRenderer));
 			rank.icon.transform.parent = rank.transform;
 			rank.waitSeconds = 5;
+			// The top player's badge: TopUser puts rank 1's name and icon on the TextMesh and the "User_icon" it finds.
+			Root("TopUser", typeof(TextMesh), typeof(TopUser));
+			Root("User_icon", typeof(MeshRenderer));
 		});
 	}
 
-	/// <summary>The cut-scene: every object Jump_scene names, the timeline on its own object, the
-	/// shake counter and the gauge that follows it.</summary>
+	/// <summary>The roots of a screen that talks to the web service: the overlay camera, FV2 ("Platforms") and ECPNManager.</summary>
+	static void ServerScreen()
+	{
+		Camera("Main Camera");
+		Root("Platforms", typeof(FV2));
+		Root("ECPNManager", typeof(ECPNManager));
+	}
+
+	/// <summary>The cut-scene of Course_Jump: Jump_scene, its timeline, and the gauge that follows the shake counter.</summary>
 	static void JumpCutScene()
 	{
-		var root = Root("Course_Jump", typeof(Animation));
-		var scene = root.AddComponent<Jump_scene>();
-		foreach (var f in typeof(Jump_scene).GetFields(BindingFlags.Public | BindingFlags.Instance))
+		var scene = JumpCutScene("Course_Jump", typeof(Jump_scene), "jump_animation", typeof(tamaru)).GetComponent<Jump_scene>();
+		scene.Shake_Count_Down.transform.Find("tamaru").GetComponent<tamaru>().myShaker = scene.shake;
+	}
+
+	/// <summary>A jump cut-scene root with its scene script: every object the script names (as a child), the
+	/// timeline clip on the root, the shake counter, and the gauge (of the given type) under Shake_Count_Down.</summary>
+	static GameObject JumpCutScene(string name, Type script, string timeline, Type gaugeType)
+	{
+		var root = Root(name, typeof(Animation), script);
+		var scene = root.GetComponent(script);
+		foreach (var f in script.GetFields(BindingFlags.Public | BindingFlags.Instance))
 		{
 			if (f.FieldType != typeof(GameObject) || f.Name == "MainAnim") continue;
 			var go = new GameObject(f.Name, typeof(Animation));
@@ -81,21 +95,20 @@ public static partial class Levels
 			go.SetActive(Array.IndexOf(s_jumpShown, f.Name) >= 0);
 			f.SetValue(scene, go);
 		}
-		scene.MainAnim = root;
-		var clip = new ClipInfo { name = "jump_animation", length = 46f, events = new ClipEvent[s_jumpTimeline.Length] };
+		script.GetField("MainAnim").SetValue(scene, root);
+		var clip = new ClipInfo { name = timeline, length = 46f, events = new ClipEvent[s_jumpTimeline.Length] };
 		for (int i = 0; i < s_jumpTimeline.Length; i++) clip.events[i] = new ClipEvent { time = s_jumpTimeline[i].Key, functionName = s_jumpTimeline[i].Value };
 		root.GetComponent<Animation>().clips = new[] { clip };
 		var shake = new GameObject("ShakeManager");
 		shake.transform.parent = root.transform;
-		scene.shake = shake.AddComponent<ShakeManager>();
+		script.GetField("shake").SetValue(scene, shake.AddComponent<ShakeManager>());
+		Func<string, GameObject> cut = n => root.transform.Find(n).gameObject;
 		var gauge = new GameObject("tamaru", typeof(MeshRenderer));
-		gauge.transform.parent = scene.Shake_Count_Down.transform;
-		var t = gauge.AddComponent<tamaru>();
-		t.root = root;
-		t.myShaker = scene.shake;
+		gauge.transform.parent = cut("Shake_Count_Down").transform;
+		gaugeType.GetField("root").SetValue(gauge.AddComponent(gaugeType), root);
 
 		// The cut-scene car FV2_LED_p01: its glows scroll at its anim speed and face the camera CAM_L1.
-		var led = scene.FV2_LED_p01;
+		var led = cut("FV2_LED_p01");
 		led.AddComponent<fv2_anim_speed>().anim_speed = 100f;
 		var glow = led.AddComponent<FV2Illumination_jump>();
 		glow.Illum_Body_A = Child("Illum_Body_A", led, typeof(MeshRenderer));
@@ -104,19 +117,20 @@ public static partial class Levels
 		glow.Grow_Blake = Child("Grow_Blake", led, typeof(MeshRenderer));
 		glow.Grow_Autoblake_L = Child("Grow_Autoblake_L", led, typeof(MeshRenderer));
 		glow.Grow_Autoblake_R = Child("Grow_Autoblake_R", led, typeof(MeshRenderer));
-		glow.Player_Camera = scene.CAM_L1.transform;
+		glow.Player_Camera = cut("CAM_L1").transform;
 		glow.Min_val = 0.5f;
 		// The noise strips, the pictogram's own clip, and the shake phase's caption and flash.
-		foreach (var noise in new[] { scene.Noise_1, scene.Noise_2 })
+		foreach (var noise in new[] { cut("Noise_1"), cut("Noise_2") })
 		{
 			noise.AddComponent<MeshRenderer>();
 			noise.AddComponent<Noise_anim>().materials = new[] { new Material(), new Material(), new Material() };
 		}
-		scene.Cut3_Pictgram.GetComponent<Animation>().clips = new[] { new ClipInfo { name = "Cut_3_jump_pict", length = 2f } };
-		scene.Cut3_Pictgram.AddComponent<ContrlMovie>();
-		scene.UI_Tameru.AddComponent<MeshRenderer>();
-		scene.UI_Tameru.AddComponent<UI_flash>();
-		scene.UI_Tameru.AddComponent<Text_Focus>();
+		cut("Cut3_Pictgram").GetComponent<Animation>().clips = new[] { new ClipInfo { name = "Cut_3_jump_pict", length = 2f } };
+		cut("Cut3_Pictgram").AddComponent<ContrlMovie>();
+		cut("UI_Tameru").AddComponent<MeshRenderer>();
+		cut("UI_Tameru").AddComponent<UI_flash>();
+		cut("UI_Tameru").AddComponent<Text_Focus>();
+		return root;
 	}
 
 	/// <summary>The offline demo: the car, two jump levels and their A/B cameras (child 0 of each).</summary>

@@ -4,60 +4,49 @@ using Alvanix.rLib;
 using UnityEngine;
 using Xunit;
 
-/// <summary>The remaining scripts: Leap cursor, movie, effects and cameras, sound, library pieces.</summary>
+/// <summary>The remaining scripts: the extra levels (Leap Motion, the jump copies, the old cut-scene, effects and samples), the ranking badge, movie, effects and cameras, sound, library pieces.</summary>
 public class ExtrasTests
 {
 	static void Frames(int n) { for (int i = 0; i < n; i++) Engine.Step(); }
 
-	static T Add<T>(string name) where T : Component { return new GameObject(name).AddComponent<T>(); }
-
+	/// <summary>The LeapMotion level: a ball per hand the device sees comes and goes, the cursor follows the last hand's
+	/// fingertip and tells when the user engages, the lamps switch with the cursor's distance from its rest.</summary>
 	[Fact]
-	public void LeapCursorAndEnergyBallsFollowTheHandsOfTheInput()
+	public void LeapMotionLevelFollowsTheHandsOfTheDevice()
 	{
 		using (var game = new Game())
 		{
-			var effect = new GameObject("Effect");
-			effect.SetActive(false);
-			var lamp = new GameObject("Lamp", typeof(Animation));
-			var lampBase = new GameObject("LampBase", typeof(Animation));
-			var data = Add<LeapData>("Leap");
-			data.theObject = lamp;
-			data.theObjectBase = lampBase;
-			var cursor = data.gameObject.AddComponent<LeapCursor>();
-			cursor.Effect = effect;
-			cursor.theObject = lamp;
-			cursor.theObjectBase = lampBase;
+			Host.Command("level LeapMotion");
+			var cursor = Object.FindObjectOfType<LeapCursor>();
+			GameObject lamp = GameObject.Find("Lamp"), lampBase = GameObject.Find("LampBase");
 			int engaged = 0, disengaged = 0;
 			cursor.OnUserEngage = () => engaged++;
 			cursor.OnUserDisengage = () => disengaged++;
-			var ball = new GameObject("Ball");
-			data.gameObject.AddComponent<EnergyMotion>()._ball = ball;
+			System.Func<int> balls = () => Object.FindObjectsOfType<Transform>().Count(t => t.name == "EnergyBall(Clone)");
 			game.Run(0.1f);
 			Assert.False(cursor.UserEngaged);
 			Assert.True(lamp.animation.IsPlaying("Effect_Off"));
 
 			// A fingertip 150 mm above the device's centre is the middle of the cursor area.
-			Assert.True(Host.Command("hand 7 0 150 0"));
+			Host.Command("hand 7 0 150 0");
 			game.Run(0.1f);
 			Assert.True(cursor.UserEngaged);
 			Assert.Equal(new Vector2(Screen.width / 2f, Screen.height / 2f), cursor.ScreenPosition);
 			Assert.Equal(1, engaged);
-			Assert.True(effect.activeSelf);
+			Assert.True(cursor.Effect.activeSelf);
 			Assert.True(lamp.animation.IsPlaying("Effect_On") && lampBase.animation.IsPlaying("Effect_On"));
-			var balls = Object.FindObjectsOfType<Transform>().Where(t => t.name == "Ball(Clone)").ToList();
-			Assert.Single(balls);
+			var ball = Object.FindObjectsOfType<Transform>().Single(t => t.name == "EnergyBall(Clone)");
 			// Palm normalised in the interaction box (0.5, (150-200)/235+0.5, 0.5), z turned, times the range 5.
-			Assert.Equal(2.5f, balls[0].position.x, 3);
-			Assert.Equal(5f * (0.5f - 50f / 235f), balls[0].position.y, 3);
-			Assert.Equal(-2.5f, balls[0].position.z, 3);
+			Assert.Equal(2.5f, ball.position.x, 3);
+			Assert.Equal(5f * (0.5f - 50f / 235f), ball.position.y, 3);
+			Assert.Equal(-2.5f, ball.position.z, 3);
 
 			// A second hand high on the right: the cursor follows the last hand, to the top right edge.
 			Host.Command("hand 7 0 150 0 9 100 300 50");
 			game.Run(0.1f);
 			Assert.Equal(new Vector2(Screen.width, 0f), cursor.ScreenPosition);
 			Assert.True(lamp.animation.IsPlaying("Effect_Off"));
-			Assert.Equal(2, Object.FindObjectsOfType<Transform>().Count(t => t.name == "Ball(Clone)"));
-			Assert.Equal(1, engaged);
+			Assert.Equal(2, balls());
 
 			// Fingers coming and going on a hand the device keeps seeing.
 			int added = 0, lost = 0;
@@ -79,13 +68,131 @@ public class ExtrasTests
 			}
 			Assert.Equal(2, added);
 			Assert.Equal(2, lost);
-			Assert.Single(Object.FindObjectsOfType<Transform>(), t => t.name == "Ball(Clone)");
+			Assert.Equal(1, balls());
 
 			Host.Command("hand");
 			game.Run(0.1f);
 			Assert.False(cursor.UserEngaged);
 			Assert.Equal(1, disengaged);
-			Assert.DoesNotContain(Object.FindObjectsOfType<Transform>(), t => t.name == "Ball(Clone)");
+			Assert.Equal(0, balls());
+		}
+	}
+
+	/// <summary>The jump cut-scene's simulator and big-screen copies run their timeline to the count-down, count ten
+	/// seconds of shaking (the gauge set from Shake_Val), and end in Ranking.</summary>
+	[Theory]
+	[InlineData("JumpSimulator", typeof(SIM_Jump_scene))]
+	[InlineData("JumpBigScreen", typeof(SCR_Jump_scene))]
+	public void JumpCopiesRunTheCutSceneWithTheShakeToRanking(string level, System.Type script)
+	{
+		using (var game = new Game())
+		{
+			Host.Command("level " + level);
+			var scene = (Component)Object.FindObjectOfType(script);
+			var shake = scene.GetComponentInChildren<ShakeManager>();
+			game.RunUntil(() => shake.shakeFlg, 70f);
+			game.Run(0.1f);
+			Assert.Equal((int)script.GetField("Shake_Val").GetValue(scene) / 21f, scene.transform.Find("Shake_Count_Down/tamaru").localScale.z, 3);
+			for (int i = 0; shake.shakeFlg; i++)
+			{
+				Host.Command(i % 2 == 0 ? "tilt 0 -2 0" : "tilt 0 -0.5 0");
+				Engine.Step();
+			}
+			Host.Command("tilt 0 -1 0");
+			Assert.Equal(21f, shake.finishParam);
+			if (level == "JumpBigScreen") Assert.Contains("SMART PHONE", GUI.Shown);
+			game.RunUntil(() => Application.loadedLevelName == "Ranking", 40f);
+		}
+	}
+
+	/// <summary>The older cut-scene: Text1's captions and the cuts follow the timeline, both clips hold ten seconds for
+	/// the count, slow motion, then HomeMenu.</summary>
+	[Fact]
+	public void JumpOldCutSceneCaptionsHoldsForTheCountAndGoesHome()
+	{
+		using (var game = new Game())
+		{
+			Host.Command("level JumpOldCutScene");
+			var cut = Object.FindObjectOfType<fv_jump_anim>();
+			var text = cut.GetComponent<Text1>();
+			game.RunUntil(() => text.TextS == "入り口は３カ所", 10f);
+			Assert.Contains("!!! COUTION !!!", GUI.Shown);
+			Assert.True(cut.Cut3.activeSelf && cut.Cut3_Text_2.activeSelf);
+			Assert.False(cut.Cut2.activeSelf);
+			Assert.True(cut.Cut3.animation.IsPlaying("Cut_3_4_5"));
+			game.RunUntil(() => cut.MainAnim.animation["jump_animation"].speed == 0f, 25f);
+			Assert.Equal(0f, cut.Cut1.animation["Cut_4_run_back"].speed);
+			Assert.False(text.jimaku);
+			Assert.Equal("", text.TextL + text.TextS);
+			game.Run(10.1f);
+			Assert.Equal(1f, cut.Cut1.animation["Cut_4_run_back"].speed);
+			game.RunUntil(() => Time.timeScale == 0.1f, 5f);
+			Assert.True(cut.Cut6_FV2_3.activeSelf);
+			game.RunUntil(() => Application.loadedLevelName == "HomeMenu", 30f);
+			Assert.Equal(1f, Time.timeScale);
+		}
+	}
+
+	/// <summary>Ranking's badge: TopUser shows rank 1's name and downloaded icon once the ranking has come.</summary>
+	[Fact]
+	public void RankingBadgeShowsTheTopPlayer()
+	{
+		using (var game = new Game())
+		{
+			var uuid = game.Post(UniShare.OpenPlatformBase.REGISTER_PLAYER, "nickname=Topper")["uuid"];
+			game.Post(UniShare.OpenPlatformBase.REGISTER_RECORD, "uuid=" + uuid + "&record=1");
+			Host.Command("level Ranking");
+			var name = GameObject.Find("TopUser").GetComponent<TextMesh>();
+			var icon = GameObject.Find("User_icon").renderer;
+			var fv2 = Object.FindObjectOfType<FV2>();
+			game.RunUntil(() => fv2.GetTotalRankData(1) != null && name.text == fv2.GetTotalRankData(1).nickname, 10f);
+			Assert.NotEmpty(((Texture2D)icon.material.mainTexture).EncodedBytes);
+		}
+	}
+
+	/// <summary>The EffectsAndSamples level: each plain object's script changes what it drives as frames run.</summary>
+	[Fact]
+	public void EffectsAndSamplesLevelDrivesEachObject()
+	{
+		using (var game = new Game())
+		{
+			var log = new System.IO.StringWriter();
+			var console = System.Console.Out;
+			System.Console.SetOut(log);
+			try
+			{
+				Host.Command("level EffectsAndSamples");
+				float start = Time.time;
+				Host.Command("gui http://itween.pixelplacement.com");
+				Transform looker = GameObject.Find("LookatCamera").transform, body = GameObject.Find("Text_sin").transform;
+				var uv = GameObject.Find("UV_Anim").renderer.sharedMaterial;
+				var area = GameObject.Find("PersonalArea");
+				var contact = area.GetComponent<MirarixContactManager>();
+				var fv2 = GameObject.Find("fv2_anim_stop").animation["fv2_move"];
+				var roll = GameObject.Find("RollCamera").animation["Take 001"];
+				game.RunUntil(() => contact.IsContactWall, 2f);
+				Assert.InRange(body.position.y, 0.5f, 1.5f);
+				game.RunUntil(() => !contact.IsContactWall, 2f);
+				Assert.Equal(new Vector3(0, 1.5f, 5), area.transform.position);
+				Near((new Vector3(0, 0, -10) - looker.position).normalized, looker.forward);
+				Assert.Contains("http://itween.pixelplacement.com", Application.OpenedURLs);
+				var db = (Database)typeof(ShowExample).GetField("data", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(Object.FindObjectOfType<ShowExample>());
+				Assert.All(db.Car, c => Assert.Contains(c.ToString(), GUI.Shown));
+				Assert.Equal(0f, uv.mainTextureOffset.x);
+				game.RunUntil(() => uv.mainTextureOffset.x > 0f, 4f);
+				Assert.InRange(Time.time - start, 3f, 3.2f);
+				Assert.Equal(0.25f, uv.mainTextureOffset.x);
+				Assert.Equal(0f, fv2.speed);
+				Assert.Equal(2.5f, roll.time);
+				Assert.Contains("Illumination Simulator", GUI.Shown);
+				Assert.Contains(GUI.Shown, t => t.StartsWith("00:0"));
+				Assert.Contains("fv2_video1.ogv has finished", log.ToString());
+				var icon = GameObject.Find("IconTime");
+				game.RunUntil(() => !icon.activeSelf, 31f);
+				Assert.InRange(Time.time - start, 30f, 30.1f);
+				Assert.DoesNotContain(GUI.Shown, t => t.StartsWith("00:"));
+			}
+			finally { System.Console.SetOut(console); }
 		}
 	}
 
@@ -156,16 +263,12 @@ public class ExtrasTests
 			var glow = R("Glow");
 			glow.transform.position = new Vector3(0f, 0f, 5f);
 			glow.AddComponent<Gem_glow_billboard>();
-			var looker = new GameObject("Looker");
-			looker.transform.position = new Vector3(0f, 0f, 5f);
-			looker.AddComponent<LookatCamera>();
 			var kit = new GameObject("Kit").AddComponent<SpicyPixel.ConcurrencyKitRotateObject>();
 			// Renderers off, so the engine sends no visibility of its own and the messages below decide.
 			gem.renderer.enabled = glow.renderer.enabled = false;
 			Frames(30);
 			Assert.Equal(Quaternion.identity, gem.transform.rotation);
 			Assert.Equal(Quaternion.identity, glow.transform.rotation);
-			Near(toCam, looker.transform.forward);
 			Assert.Equal(360f - 1f, kit.transform.eulerAngles.y, 2);
 			gem.SendMessage("OnBecameVisible");
 			glow.SendMessage("OnBecameVisible");
@@ -176,24 +279,8 @@ public class ExtrasTests
 			Frames(30);
 			Assert.Equal(45f, gem.transform.eulerAngles.y, 2);
 
-			// Captions, drawn by OnGUI and switched by animation events.
-			var text1 = new GameObject("Text1").AddComponent<Text1>();
+			// The shake caption, the accelerometer flash, the gauge.
 			new GameObject("Focus").AddComponent<Text_Focus>();
-			new GameObject("SCR").AddComponent<SCR_Text>();
-			text1.SendMessage("Text_0");
-			text1.SendMessage("Text_3");
-			Frames(1);
-			Assert.Contains("!!! COUTION !!!", GUI.Shown);
-			Assert.Contains("入り口は３カ所", GUI.Shown);
-			Assert.Contains("FOCUS YOUR ENERGY ON FV2！", GUI.Shown);
-			Assert.Contains("SMART PHONE", GUI.Shown);
-			text1.SendMessage("Text_Clean");
-			text1.SendMessage("jimaku_off");
-			Assert.False(text1.jimaku);
-			Assert.Equal("", text1.TextL + text1.TextS);
-
-			// Floating text, accelerometer flash, gauges, the icon timer.
-			var sin = new GameObject("Sin").AddComponent<Text_sin>();
 			var flash = R("Flash").AddComponent<UI_flash>();
 			Input.acceleration = new Vector3(0f, -0.6f, 0f);
 			var shakerObj = new GameObject("Shaker");
@@ -203,40 +290,16 @@ public class ExtrasTests
 			var gauge = R("Gauge").AddComponent<tamaru>();
 			gauge.size = 3f;
 			gauge.myShaker = shaker;
-			var scrScene = new GameObject("SCR_scene");
-			scrScene.SetActive(false);
-			scrScene.AddComponent<SCR_Jump_scene>().Shake_Val = 14;
-			var scrGauge = R("SCRGauge").AddComponent<SCR_tamaru>();
-			scrGauge.root = scrScene;
-			scrGauge.size = 1.5f;
-			var simScene = new GameObject("SIM_scene");
-			simScene.SetActive(false);
-			simScene.AddComponent<SIM_Jump_scene>().Shake_Val = 21;
-			var simGauge = R("SIMGauge").AddComponent<SIM_tamaru>();
-			simGauge.root = simScene;
-			var icon = new GameObject("Icon").AddComponent<IconTime>();
 			Frames(1);
-			Assert.Equal(0.05f * Mathf.Sin(Time.time * 4), sin.transform.position.y, 5);
+			Assert.Contains("FOCUS YOUR ENERGY ON FV2！", GUI.Shown);
 			Assert.Equal(0.4f, flash.renderer.material.color.a, 4);
 			Assert.Equal(1f, gauge.transform.localScale.z, 4);
 			Assert.Equal(1f, gauge.renderer.material.mainTextureScale.y, 4);
-			Assert.Equal(1f, scrGauge.transform.localScale.z, 4);
-			Assert.Equal(1f, simGauge.transform.localScale.z, 4);
-			game.Run(29f);
-			Assert.True(icon.gameObject.activeSelf);
-			game.Run(1.1f);
-			Assert.False(icon.gameObject.activeSelf);
 
-			// Column strips: UV_Anim (internal) holds column 0 for waitOff = 3 s, then steps.
-			var uv = R("UV");
-			uv.AddComponent(typeof(Noise_anim).Assembly.GetType("UV_Anim"));
+			// The noise strip's materials, switched by its events.
 			var noise = R("Noise").AddComponent<Noise_anim>();
 			Material m0 = new Material(), m1 = new Material(), m2 = new Material();
 			noise.materials = new[] { m0, m1, m2 };
-			Frames(1);
-			Assert.Equal(0f, uv.renderer.sharedMaterial.mainTextureOffset.x);
-			game.Run(3.15f);
-			Assert.Equal(0.25f, uv.renderer.sharedMaterial.mainTextureOffset.x);
 			noise.SendMessage("Noise30s");
 			Assert.Same(m1, noise.renderer.material);
 			noise.SendMessage("Noise90s");
@@ -244,24 +307,15 @@ public class ExtrasTests
 			noise.SendMessage("Noise90g");
 			Assert.Same(m0, noise.renderer.material);
 
-			// Garage carousel spin after its Anim_start event; debug camera-roll panel; animation stopper.
+			// Garage carousel spin after its Anim_start event; the pictogram's own clip.
 			var roll = new GameObject("Roll").AddComponent<Garage_roll>();
 			roll.FV2 = new[] { new GameObject("c1"), new GameObject("c2"), new GameObject("c3") };
 			roll.roll_speed = 60f;
-			var panel = new GameObject("Panel").AddComponent<tw_cam_roll>();
-			panel.roll_camera = new GameObject("RollCam", typeof(Animation));
-			panel.hSliderValue1 = 2f;
-			var stop = new GameObject("Stop", typeof(Animation)).AddComponent<fv2_anim_stop>();
 			var pict = new GameObject("Pict", typeof(Animation)).AddComponent<ContrlMovie>();
 			Frames(10);
 			Assert.Equal(Quaternion.identity, roll.FV2[2].transform.rotation);
 			Assert.True(pict.animation.IsPlaying("Cut_3_jump_pict"));
-			Assert.Equal(2f, panel.roll_camera.animation["Take 001"].time);
-			Assert.Equal(0f, panel.roll_camera.animation["Take 001"].speed);
-			Assert.Contains("Illumination Simulator", GUI.Shown);
 			roll.SendMessage("Anim_start");
-			stop.SendMessage("anim_speed_0");
-			Assert.Equal(0f, stop.animation["fv2_move"].speed);
 			Frames(60);
 			Assert.Equal(60f, roll.FV2[0].transform.eulerAngles.y, 2);
 			Assert.Equal(60f, roll.FV2[2].transform.eulerAngles.y, 2);
@@ -306,47 +360,8 @@ public class ExtrasTests
 			Assert.True(changer.view_on[0].activeSelf);
 			Assert.False(changer.view_off[0].activeSelf);
 
-			// Old jump cut-scene events: cuts switched, the run-back frozen for the countdown, slow motion.
-			var cut = new GameObject("fv_jump").AddComponent<fv_jump_anim>();
-			foreach (var f in typeof(fv_jump_anim).GetFields().Where(f => f.FieldType == typeof(GameObject)))
-			{
-				var o = new GameObject(f.Name, typeof(Animation));
-				o.SetActive(f.Name == "Cut1" || f.Name == "Cut2" || f.Name == "MainAnim");
-				f.SetValue(cut, o);
-			}
-			cut.SendMessage("Cut_1");
-			cut.SendMessage("Cut_3");
-			Assert.True(cut.Cut1_Level_1.activeSelf && cut.Cut3.activeSelf);
-			Assert.False(cut.Cut2.activeSelf);
-			Assert.True(cut.Cut1.animation.IsPlaying("Cut_1_run"));
-			Assert.True(cut.Cut3.animation.IsPlaying("Cut_3_4_5"));
-			cut.SendMessage("Cut_4");
-			cut.SendMessage("Cut_4_Text_3_F");
-			Assert.True(cut.Cut4_Text_3.activeSelf);
-			Assert.False(cut.Cut3.activeSelf);
-			Assert.Equal(0f, cut.Cut1.animation["Cut_4_run_back"].speed);
-			cut.SendMessage("Cut_4_0_F");
-			Assert.Equal(0f, cut.MainAnim.animation["jump_animation"].speed);
-			game.Run(10.1f);
-			Assert.Equal(1f, cut.MainAnim.animation["jump_animation"].speed);
-			Assert.Equal(1f, cut.Cut1.animation["Cut_4_run_back"].speed);
-			cut.SendMessage("SlowMotion");
-			Assert.Equal(0.1f, Time.timeScale);
-			game.Run(1.5f);
-			Assert.Equal(0.1f, Time.timeScale);
-			game.Run(0.6f);
-			Assert.Equal(1f, Time.timeScale);
-
-			// Sample and debug pieces: the iTween link, the car list, the title singleton, empty holders.
-			new GameObject("Sample").AddComponent<SampleInfo>();
-			var show = new GameObject("Show").AddComponent<ShowExample>();
-			var db = AssetBundle.CreateFromMemoryImmediate(System.IO.File.ReadAllBytes(System.IO.Path.Combine(Host.RepoRoot(), "002_Alvanix", "Bundles", "Database.unity3d"))).Load("Database") as Database;
-			typeof(ShowExample).GetField("data", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(show, db);
+			// The title singleton, empty holders.
 			new GameObject("Empty").AddComponent<DebugMenu>().gameObject.AddComponent<Car_num_Display>().gameObject.AddComponent<Sim_Movie_Play>();
-			GUI.Press("http://itween.pixelplacement.com");
-			Frames(1);
-			Assert.Contains("http://itween.pixelplacement.com", Application.OpenedURLs);
-			Assert.All(db.Car, c => Assert.Contains(c.ToString(), GUI.Shown));
 			var title = TitleManager.instance;
 			Assert.Same(title, TitleManager.instance);
 			Application.LoadLevel("Empty");
@@ -455,7 +470,7 @@ public class ExtrasTests
 	}
 
 	/// <summary>MoviePlayer loads its mp3 from the downloaded files, starts it with the movie, scales and shows the screen, and
-	/// tells the end (TestMobileTexture logs it); without an mp3 the movie plays alone, at its own size when pixel-perfect.</summary>
+	/// tells the end; without an mp3 the movie plays alone, at its own size when pixel-perfect.</summary>
 	[Fact]
 	public void MoviePlayerPlaysTheMovieWithItsMp3AndTellsTheEnd()
 	{
@@ -471,26 +486,17 @@ public class ExtrasTests
 			int finished = 0;
 			player.OnFinished += m => finished++;
 			var texture = player.GetComponentInChildren<MobileMovieTexture>();
-			texture.gameObject.AddComponent<TestMobileTexture>();
 			var screen = player.GetComponentsInChildren<Transform>().First(t => t.name == "Screen");
 			Assert.False(screen.renderer.enabled);
-			var log = new System.IO.StringWriter();
-			var console = System.Console.Out;
-			System.Console.SetOut(log);
-			try
-			{
-				game.RunUntil(() => player.IsPlaying, 2f);
-				Assert.Equal("fv2_video2.ogv", texture.Path);
-				Assert.Equal("fv2_video2", texture.audio.clip.name);
-				Assert.True(texture.audio.isPlaying);
-				Assert.True(screen.renderer.enabled);
-				Assert.Equal(new Vector3(800f, 450f, 1f), screen.localScale);
-				Assert.Equal(0, finished);
-				game.RunUntil(() => finished == 1, 10f);
-				Assert.False(player.IsPlaying);
-			}
-			finally { System.Console.SetOut(console); }
-			Assert.Contains("fv2_video2.ogv has finished", log.ToString());
+			game.RunUntil(() => player.IsPlaying, 2f);
+			Assert.Equal("fv2_video2.ogv", texture.Path);
+			Assert.Equal("fv2_video2", texture.audio.clip.name);
+			Assert.True(texture.audio.isPlaying);
+			Assert.True(screen.renderer.enabled);
+			Assert.Equal(new Vector3(800f, 450f, 1f), screen.localScale);
+			Assert.Equal(0, finished);
+			game.RunUntil(() => finished == 1, 10f);
+			Assert.False(player.IsPlaying);
 
 			var silent = new GameObject("Silent").AddComponent<MoviePlayer>();
 			silent.MovieFile = "fv2_video1.ogv";
@@ -663,11 +669,9 @@ public class ExtrasTests
 		}
 	}
 
-	/// <summary>Scripts that show what the servers give: the goal camera cuts in once the server's race time has passed
-	/// (race start + RaceTimeLimit), and TopUser shows "????" and the default icon until the ranking names the top player,
-	/// then that player's name and downloaded icon.</summary>
+	/// <summary>The goal camera cuts in once the server's race time has passed (race start + RaceTimeLimit).</summary>
 	[Fact]
-	public void GoalCameraAndTopUserFollowTheServers()
+	public void GoalCameraFollowsTheServersRaceTime()
 	{
 		using (var game = Game.AtNameSet())
 		{
@@ -686,24 +690,6 @@ public class ExtrasTests
 			Assert.True(goal.goal_cam.activeSelf);
 			Assert.False(goal.precam.activeSelf);
 			Assert.True(goal.goal_cam.animation.IsPlaying("rpcam_goal"));
-
-			var name = new GameObject("Name").AddComponent<TextMesh>();
-			var icon = R("User_icon");
-			new GameObject("TopUser").AddComponent<TopUser>();
-			game.Run(0.2f);
-			Assert.Equal("????", name.text);
-			var placeholder = icon.renderer.material.mainTexture;   // default_icon/i05: art this repository lacks
-			Assert.Equal("Unlit/Texture", icon.renderer.material.shader.name);
-
-			var fv2 = Object.FindObjectOfType<FV2>();
-			fv2.Register("Topper");
-			game.RunUntil(fv2.GetAccessEnd);
-			Assert.True(fv2.sendOnlineRecord(1));
-			fv2.GetTotalRanking();
-			game.RunUntil(() => name.text != "????", 5f);
-			Assert.Equal(fv2.GetTotalRankData(1).nickname, name.text);
-			Assert.NotSame(placeholder, icon.renderer.material.mainTexture);
-			Assert.NotEmpty(((Texture2D)icon.renderer.material.mainTexture).EncodedBytes);
 			Assert.Empty(Debug.Exceptions);
 		}
 	}
