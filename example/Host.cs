@@ -40,6 +40,9 @@ public static class Host
 		Engine.Reset();
 		Application.DataRoot = dataRoot;
 		Application.ResourcesPath = Path.Combine(RepoRoot(), "002_Alvanix", "Resources");
+		// The player's own streaming assets (the intro movie) are installed with it.
+		foreach (var f in Directory.GetFiles(Path.Combine(Application.ResourcesPath, "StreamingAssets")))
+			File.Copy(f, Path.Combine(Application.streamingAssetsPath, Path.GetFileName(f)), true);
 		Engine.LevelLoader = Levels.Load;
 		Engine.LoadFirstLevel(firstLevel);
 	}
@@ -104,7 +107,7 @@ public static class Host
 	public static void Main(string[] args)
 	{
 		string data = Environment.GetEnvironmentVariable("ALVANIX_DATA") ?? Path.Combine(RepoRoot(), "run");
-		StartServers();
+		StartServers(new System.Collections.Generic.Dictionary<string, string> { { "GAMESERVER_DATA", data } });
 		Boot(data, "Loading");
 		var lines = new BlockingCollection<string>();
 		new Thread(() => { string l; while ((l = Console.In.ReadLine()) != null) lines.Add(l); lines.CompleteAdding(); }) { IsBackground = true }.Start();

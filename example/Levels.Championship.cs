@@ -32,7 +32,8 @@ public static partial class Levels
 			var course = new GameObject("OnlineCourse01");
 			course.SetActive(false);
 			var road = ChampBox("road", course, new Vector3(0, -0.5f, 2500), new Vector3(40, 1, 5200));
-			var wall = ChampBox("wall", course, new Vector3(0, -50, 0), new Vector3(1, 1, 1));
+			var wall = ChampBox("wall", course, new Vector3(20.5f, 1, 2500), new Vector3(1, 2, 5200));
+			wall.layer = LayerMask.NameToLayer("Wall");
 			var start = new GameObject("start");
 			start.transform.parent = course.transform;
 			start.transform.localPosition = new Vector3(0, 0, 5);
@@ -118,6 +119,7 @@ public static partial class Levels
 		go.GetComponent<BoxCollider>().isTrigger = true;
 		var sw = go.AddComponent<rpcam_switcher>();
 		sw.cam = Child(name + "_cam", go);
+		sw.cam.SetActive(false);
 		sw.precam = Child(name + "_precam", go);
 		return go;
 	}

@@ -24,8 +24,10 @@ public static partial class Levels
 			var garage = Child("Garage", garageMenu, typeof(Garage_3));
 			var movie = Child("EventMovie", garageMenu, typeof(MoviePlayer)).GetComponent<MoviePlayer>();
 			movie.MovieFile = "fv2_video2.ogv";
-			movie.AudioFile = "";
-			movie.SourceType = MobileMovieTexture.FileSourceType.Streaming;
+			// The event movie and its mp3 come with the download (the temporary files).
+			movie.AudioFile = "fv2_video2";
+			movie.SourceType = MobileMovieTexture.FileSourceType.Temporary;
+			movie.PixelPerfect = true;
 			garage.GetComponent<Garage_3>().movieObject = movie;
 			var carousel = Child("Carousel", garageMenu, typeof(Animation));
 			// The entry clip ends in Garage_roll's Anim_start: from then the three cars turn on the spot.
@@ -42,6 +44,8 @@ public static partial class Levels
 
 			var homeMenu = Inactive("HomeMenu");
 			var home = Child("Home", homeMenu, typeof(SlideMonitor), typeof(Home_3));
+			// The mission list scrolls with the finger: moving up shows the later missions.
+			home.GetComponent<SlideMonitor>().Reverse = true;
 			home.GetComponent<Home_3>().Origin_obj = HomeCar("fv2_dialog", homeMenu, false).gameObject;
 
 			var setting = new GameObject("Setting");

@@ -58,6 +58,7 @@ public static partial class Levels
 			movie.MovieFile = "fv2_video2.ogv";
 			movie.AudioFile = "";
 			movie.SourceType = MobileMovieTexture.FileSourceType.Temporary;
+			movie.PixelPerfect = true;
 			movie.AutoPlay = true;
 			var rank = Root("ScreenRank", typeof(ScreenRank)).GetComponent<ScreenRank>();
 			rank.movieObject = movie;

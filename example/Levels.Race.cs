@@ -99,7 +99,7 @@ public static partial class Levels
 		driver.maxSteerAngle = 30f;
 		driver.acceleration = 20f;
 		driver.breakMinSpeedRate = 0.2f;
-		driver.accelMaxSpeedRate = 1f;
+		driver.accelMaxSpeedRate = 1.5f;
 		driver.curveLean = 10f;
 		driver.wallSlowSpeed = 10f;
 		driver.gearSpeed = new[] { 10, 20, 30 };

@@ -15,6 +15,7 @@ public static partial class Levels
 			movie.MovieFile = "fv2_video1.ogv";
 			movie.AudioFile = "";
 			movie.SourceType = MobileMovieTexture.FileSourceType.Streaming;
+			movie.PixelPerfect = true;
 			movie.AutoPlay = true;
 			Root("Loading_1", typeof(FV2), typeof(ButtonEventHandler), typeof(Loading_1)).GetComponent<Loading_1>().movieObject = movie;
 		} },

@@ -1,6 +1,7 @@
 // Stand-in for the game's web service (api.gameres.example/fv2/...): players, device tokens,
-// unlocked cars, race records and shake counts, kept in memory. Each reply carries the keys the
-// game's FV2 client reads: status "OK", or status "err" with an "err" key.
+// unlocked cars, race records and shake counts, kept in webservice.json of the folder the setting
+// GAMESERVER_DATA names (read at the start, written after each change; in memory only without it).
+// Each reply carries the keys the game's FV2 client reads: status "OK", or status "err" with an "err" key.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -32,15 +33,40 @@ namespace GameServer
 			public long? Record;
 		}
 
+		/// <summary>What the service keeps: players, records and shakes.</summary>
+		sealed class State
+		{
+			public List<Player> Players = new List<Player>();
+			public long ShakeTotal;
+			public int ShakeReports;
+		}
+
+		static readonly JsonSerializerOptions s_json = new JsonSerializerOptions { IncludeFields = true };
+
 		readonly object _lock = new object();
-		readonly List<Player> _players = new List<Player>();
+		readonly State _state = new State();
+		readonly List<Player> _players;
 		readonly int _carCount;
-		long _shakeTotal;
-		int _shakeReports;
+		readonly string _file;
+		string _saved;
 
 		public WebService(Server server)
 		{
 			_carCount = CountCars(server.ContentDir);
+			var dir = server.Settings.Get("GAMESERVER_DATA", null);
+			_file = dir == null ? null : Path.Combine(dir, "webservice.json");
+			if (_file != null && File.Exists(_file)) _state = JsonSerializer.Deserialize<State>(_saved = File.ReadAllText(_file), s_json);
+			_players = _state.Players;
+		}
+
+		/// <summary>Writes the state to the file when it has changed since the last write.</summary>
+		void Save()
+		{
+			var text = JsonSerializer.Serialize(_state, s_json);
+			if (_file == null || text == _saved) return;
+			Directory.CreateDirectory(Path.GetDirectoryName(_file));
+			File.WriteAllText(_file, text);
+			_saved = text;
 		}
 
 		public int PlayerCount
@@ -65,6 +91,13 @@ namespace GameServer
 		}
 
 		public Reply Handle(string path, Params p, string baseUrl)
+		{
+			var reply = Route(path, p, baseUrl);
+			if (reply != null) lock (_lock) Save();
+			return reply;
+		}
+
+		Reply Route(string path, Params p, string baseUrl)
 		{
 			if (!path.StartsWith("/fv2/", StringComparison.Ordinal)) return null;
 			lock (_lock)
@@ -115,7 +148,7 @@ namespace GameServer
 			var bad = CheckNickname(name);
 			if (bad != null) return Reply.Err(bad);
 			var pl = new Player {
-				Id = _players.Count + 1,
+				Id = _players.Select(x => x.Id).DefaultIfEmpty().Max() + 1,
 				Uuid = Guid.NewGuid().ToString("N"),
 				Nickname = name,
 				Cars = new bool[_carCount],
@@ -266,10 +299,10 @@ namespace GameServer
 			if (!count.HasValue || count.Value < 0) return Reply.Err("bad count");
 			if (count.Value > 0)
 			{
-				_shakeTotal += Math.Min(count.Value, ShakeCap);
-				_shakeReports++;
+				_state.ShakeTotal += Math.Min(count.Value, ShakeCap);
+				_state.ShakeReports++;
 			}
-			double mean = _shakeReports == 0 ? 0 : (double)_shakeTotal / _shakeReports;
+			double mean = _state.ShakeReports == 0 ? 0 : (double)_state.ShakeTotal / _state.ShakeReports;
 			int finish = mean < ShakeCap / 3.0 ? 1 : mean < ShakeCap * 2 / 3.0 ? 2 : 3;
 			return Reply.Ok(new Dictionary<string, object> { { "count", (int)Math.Round(mean) }, { "finish", finish } });
 		}

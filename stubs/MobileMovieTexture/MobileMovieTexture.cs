@@ -1,6 +1,7 @@
 // Stand-in for the MobileMovieTexture plug-in (MobileMovieTexture component): no video is decoded.
-// Play() starts a movie that runs for its length (seconds of Time.deltaTime in Update), then stops
-// and raises onFinished.
+// Play() starts a movie whose file exists where its source type points (the streaming assets or the
+// temporary files); it runs for its length (seconds of Time.deltaTime in Update), then stops and
+// raises onFinished. A missing file is logged and doesn't play.
 using UnityEngine;
 
 public class MobileMovieTexture : MonoBehaviour
@@ -38,6 +39,8 @@ public class MobileMovieTexture : MonoBehaviour
 
 	public void Play()
 	{
+		var file = System.IO.Path.Combine(m_sourceType == FileSourceType.Streaming ? Application.streamingAssetsPath : Application.temporaryCachePath, m_path ?? "");
+		if (!System.IO.File.Exists(file)) { Debug.Log("Movie file missing: " + file); return; }
 		_time = 0f;
 		_playing = true;
 	}

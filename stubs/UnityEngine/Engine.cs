@@ -48,9 +48,11 @@ namespace UnityEngine
 			return Enumerable.Empty<Object>();
 		}
 
+		/// <summary>A type by name, looked for in the stand-ins and the assemblies built on them (the game's) before any other.</summary>
 		internal static Type FindType(string name)
 		{
-			foreach (var a in AppDomain.CurrentDomain.GetAssemblies())
+			var own = typeof(Engine).Assembly;
+			foreach (var a in AppDomain.CurrentDomain.GetAssemblies().OrderBy(a => a == own || a.GetReferencedAssemblies().Any(r => r.Name == own.GetName().Name) ? 0 : 1))
 			{
 				Type t;
 				try { t = a.GetTypes().FirstOrDefault(x => x.Name == name || x.FullName == name); } catch (ReflectionTypeLoadException) { continue; }

@@ -60,7 +60,7 @@ namespace pumpkin.display
 			if (text != null || type == typeof(TextField))
 				made = new TextField { text = text ?? string.Empty };
 			else
-				made = new MovieClip(name, texts);
+				made = new MovieClip(name, texts) { height = texts != null && texts.TryGetValue(name + ".height", out text) ? float.Parse(text, System.Globalization.CultureInfo.InvariantCulture) : 0f };
 			made.name = name;
 			addChild(made);
 			return made;

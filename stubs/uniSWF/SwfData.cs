@@ -1,6 +1,7 @@
 // Stand-in for the uniSWF plug-in (pumpkin.swf): what a SWF file authors beyond its art, read from
 // Resources/<file>.json as {"<symbol>": {"<child name>": "<authored text>", ...}, ...}. A child
-// listed there is a text field holding that text (a format template where the game formats it).
+// listed there is a text field holding that text (a format template where the game formats it);
+// "<child name>.height" gives a child clip its authored height in pixels.
 using System.Collections.Generic;
 using System.Text.Json;
 using UnityEngine;

@@ -60,6 +60,7 @@ public class ChampionshipTests
 			var car = MyCar().GetComponent<RaceCar>();
 			Assert.True(car.GetComponent<PhotonView>().isMine);
 			Assert.False(car.IsOnRace);
+			Assert.Null(GameObject.Find("rpcam_1_cam"));
 
 			// The race starts no earlier than the server's race start, and the HUD shows the
 			// entrants and a rank among them.
@@ -73,8 +74,12 @@ public class ChampionshipTests
 			Assert.True(car.IsOnRace);
 			Assert.Matches(@"on_g_position_num_dtext: \d+/50", pumpkin.SwfHost.Dump());
 
-			// Past the first section the course switch swaps the scenery; then the car crosses the
-			// goal line.
+			// Past the first section the course switch swaps the scenery; steered right before the
+			// goal, the car meets the course's right wall and still crosses the goal line.
+			game.RunUntil(() => car.transform.position.z > 1900f, 117f);
+			Input.acceleration = new Vector3(0.5f, 0f, 0f);
+			game.RunUntil(() => car.GetComponent<MirarixDriver>().HitState == MirarixDriver.WallHit.Right, 10f);
+			Input.acceleration = Vector3.zero;
 			game.RunUntil(() => car.GetComponent<SkyChanger>().GoalCheck(), 117f);
 			Assert.Null(GameObject.Find("scenery1"));
 			Assert.NotNull(GameObject.Find("sky2"));
@@ -83,6 +88,9 @@ public class ChampionshipTests
 			Assert.Null(GameObject.Find("CountDown321"));
 			Assert.NotNull(GameObject.Find("rp_sky_after"));
 			Assert.Null(GameObject.Find("rp_sky_before"));
+			// The screen cameras have cut to the second one as the car passed.
+			Assert.NotNull(GameObject.Find("rpcam_2_cam"));
+			Assert.Null(GameObject.Find("rpcam_2_precam"));
 			// At the goal the car's race is over and the camera rises.
 			game.Run(1f);
 			Assert.False(car.IsOnRace);
@@ -169,6 +177,7 @@ public class ChampionshipTests
 			// The garage counts down to the event and plays the event movie at its start.
 			game.RunUntil(() => pumpkin.SwfHost.Dump().Contains("A_4_1/a41_champship3_btn/nextrace: NEXT RACE 00:00:0"));
 			game.RunUntil(() => garage.movieObject.IsPlaying, 6000f);
+			Assert.Equal("fv2_video2", garage.movieObject.GetComponentInChildren<MobileMovieTexture>().audio.clip.name);
 			Assert.Equal(ChampSeq.WAITING_EVENT, GameManager.I.GameData.User.ChampshipJoinFlag);
 			Assert.True(TimeServerContact.I.GetNowTime() >= TimeServerContact.I.GetMovieStart());
 

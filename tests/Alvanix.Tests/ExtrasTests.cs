@@ -455,13 +455,15 @@ public class ExtrasTests
 	}
 
 	/// <summary>MoviePlayer loads its mp3 from the downloaded files, starts it with the movie, scales and shows the screen, and
-	/// tells the end (TestMobileTexture logs it); without an mp3 the movie plays alone, at its own size when pixel-perfect.</summary>
+	/// tells the end (TestMobileTexture logs it); without an mp3 the movie plays alone, at its own size when pixel-perfect,
+	/// if its file is there where its source type points (the shipped streaming assets), and not while it is missing.</summary>
 	[Fact]
 	public void MoviePlayerPlaysTheMovieWithItsMp3AndTellsTheEnd()
 	{
 		using (var game = new Game())
 		{
-			System.IO.File.Copy(System.IO.Path.Combine(Host.RepoRoot(), "002_Alvanix", "Bundles", "fv2_video2.mp3"), System.IO.Path.Combine(Application.temporaryCachePath, "fv2_video2.mp3"));
+			foreach (var file in new[] { "fv2_video2.mp3", "fv2_video2.ogv" })
+				System.IO.File.Copy(System.IO.Path.Combine(Host.RepoRoot(), "002_Alvanix", "Bundles", file), System.IO.Path.Combine(Application.temporaryCachePath, file));
 			var player = new GameObject("Movie").AddComponent<MoviePlayer>();
 			player.MovieFile = "fv2_video2.ogv";
 			player.AudioFile = "fv2_video2";
@@ -495,10 +497,14 @@ public class ExtrasTests
 			var silent = new GameObject("Silent").AddComponent<MoviePlayer>();
 			silent.MovieFile = "fv2_video1.ogv";
 			silent.AudioFile = "";
+			silent.SourceType = MobileMovieTexture.FileSourceType.Temporary;
 			silent.PixelPerfect = true;
 			var silentTexture = silent.GetComponentInChildren<MobileMovieTexture>();
 			game.Run(0.1f);
 			Assert.False(silent.IsPlaying);
+			silent.Play();
+			Assert.False(silent.IsPlaying);
+			silentTexture.SourceType = MobileMovieTexture.FileSourceType.Streaming;
 			silent.Play();
 			Assert.True(silent.IsPlaying);
 			Assert.Null(silentTexture.audio.clip);

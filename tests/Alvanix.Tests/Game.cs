@@ -8,10 +8,16 @@ using Xunit;
 /// <summary>Boots the game in the host with a fresh data folder.</summary>
 public class Game : IDisposable
 {
-	/// <summary>Settings of the stand-in servers, shared by all tests; a test that changes one puts it back.</summary>
-	public static readonly System.Collections.Generic.Dictionary<string, string> ServerSettings = new System.Collections.Generic.Dictionary<string, string>();
+	/// <summary>Settings of the stand-in servers, shared by all tests; a test that changes one puts it back.
+	/// The web service keeps its state in a data folder of this test run.</summary>
+	public static readonly System.Collections.Generic.Dictionary<string, string> ServerSettings = new System.Collections.Generic.Dictionary<string, string> {
+		{ "GAMESERVER_DATA", Path.Combine(Path.GetTempPath(), "alvanix-test-server-" + Guid.NewGuid().ToString("N")) } };
 	public static GameServer.Server Server;
-	static Game() { Server = Host.StartServers(ServerSettings); }
+	static Game()
+	{
+		Server = Host.StartServers(ServerSettings);
+		AppDomain.CurrentDomain.ProcessExit += (s, e) => { try { Directory.Delete(ServerSettings["GAMESERVER_DATA"], true); } catch (IOException) { } };
+	}
 
 	public readonly string Data = Path.Combine(Path.GetTempPath(), "alvanix-test-" + Guid.NewGuid().ToString("N"));
 

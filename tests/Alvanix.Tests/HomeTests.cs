@@ -240,11 +240,16 @@ public class HomeTests
 
 			var list = Shown("M_1").getChildByName<pumpkin.display.MovieClip>("m1_clear_list");
 			float rate = Alvanix.rLib.rGraphics.I.GetScreenFitRate().height;
+			// A finger moving up moves the list up; dragged far, it stops where its last row shows
+			// 10 px above the screen's bottom.
 			Drag(game, 0f, 60f * rate);
-			Assert.Equal(60f, list.y, 3);
+			Assert.Equal(-60f, list.y, 3);
+			Drag(game, 0f, 3000f * rate);
+			game.Run(3f);
+			Assert.Equal(Alvanix.rLib.rGraphics.I.TargetScreenSize.y - 10f, list.y + list.height, 3);
 			// Dragged past the top edge, it springs back to it once let go.
-			Drag(game, 0f, -200f * rate);
-			Assert.True(list.y < 0f);
+			Drag(game, 0f, -3000f * rate);
+			Assert.True(list.y > 0f);
 			game.Run(3f);
 			Assert.Equal(0f, list.y, 3);
 			Assert.Empty(Debug.Exceptions);

@@ -367,6 +367,23 @@ public class RaceTests
 	}
 
 	[Fact]
+	public void TippedForwardTheCarOutrunsDrivingOn()
+	{
+		using (var game = ToRace(0, 0))
+		{
+			// Driving on (tilt 0 -0.7) the car holds its top speed; tipped forward (tilt 0 0) it
+			// accelerates past it.
+			Input.acceleration = new Vector3(0f, -0.7f, 0f);
+			var p = Started(game);
+			game.Run(4f);
+			Assert.Equal(p.Driver.maxSpeed * 3.6f, p.Driver.Speed, 1);
+			Input.acceleration = Vector3.zero;
+			game.Run(2f);
+			Assert.True(p.Driver.Speed > p.Driver.maxSpeed * 3.6f * 1.2f);
+		}
+	}
+
+	[Fact]
 	public void TiltSteersTheCarWithDeadZoneRampAndGravityOrigin()
 	{
 		using (var game = ToRace(0, 0))

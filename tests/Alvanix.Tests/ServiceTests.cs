@@ -61,6 +61,26 @@ public class ServiceTests
 	}
 
 	[Fact]
+	public void AReturningPlayerIsKnownAfterTheServiceRestartsOnItsDataFolder()
+	{
+		using (var game = Game.AtNameSet())
+		{
+			var fv2 = Object.FindObjectOfType<FV2>();
+			fv2.Register("Kestrel");
+			game.RunUntil(fv2.GetAccessEnd);
+			var user = GameManager.I.GameData.User;
+			int port = Game.Server.Port;
+			Game.Server.Stop();
+			Game.Server = GameServer.Server.Start(port, Game.Server.ContentDir, Game.ServerSettings, null);
+
+			fv2.ChangeNickname("Kaze");
+			game.RunUntil(fv2.GetAccessEnd);
+			Assert.Equal("Kaze", game.Post(UniShare.OpenPlatformBase.USER_PROFILE_GET, "uuid=" + user.GUID)["nickname"]);
+			Assert.Equal(user.UserID + 1, System.Convert.ToInt32(game.Post(UniShare.OpenPlatformBase.REGISTER_PLAYER, "nickname=Hayate")["id"]));
+		}
+	}
+
+	[Fact]
 	public void ServiceCallsLandWhereTheGameReadsThem()
 	{
 		using (var game = Game.AtNameSet())

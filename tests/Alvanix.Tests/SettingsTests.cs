@@ -173,8 +173,9 @@ public class SettingsTests : IDisposable
 			}
 			finally { Game.Server = GameServer.Server.Start(port, Game.Server.ContentDir, Game.ServerSettings, null); }
 
-			// Once it answers again (to a player it no longer knows, as it restarted empty),
-			// its refusal shows the same text; nothing is kept.
+			// Once it answers again, its refusal (of a player it doesn't know) shows the same text;
+			// nothing is kept.
+			User.GUID = "unknown";
 			Press(game, "s21_ok_btn");
 			game.Run(1f);
 			Assert.Equal(errors[1], errors.Single(Shows));
@@ -217,10 +218,8 @@ public class SettingsTests : IDisposable
 	{
 		using (var game = ToSetting())
 		{
-			// A service that no longer knows the player refuses the link.
-			int port = Game.Server.Port;
-			Game.Server.Stop();
-			Game.Server = GameServer.Server.Start(port, Game.Server.ContentDir, Game.ServerSettings, null);
+			// A service that doesn't know the player refuses the link.
+			User.GUID = "unknown";
 			Press(game, "s12_twitter_act_btn");
 			game.Run(1f);
 			Assert.True(Shows("E_1/e1_ok_btn"));

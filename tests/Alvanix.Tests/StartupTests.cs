@@ -61,6 +61,47 @@ public class StartupTests
 		}
 	}
 
+	/// <summary>The start command, run with System.Console loaded before the game (the startup hook
+	/// below), reaches the garage with no script failing (the Database bundle builds the game's Database).</summary>
+	[Fact]
+	public void TheStartCommandReachesHomeWithSystemConsoleLoadedFirst()
+	{
+		using (var game = new Game())
+		{
+			var psi = new System.Diagnostics.ProcessStartInfo("dotnet") { RedirectStandardInput = true, RedirectStandardOutput = true };
+			psi.ArgumentList.Add(typeof(Host).Assembly.Location);
+			psi.Environment["ALVANIX_DATA"] = game.Data;
+			psi.Environment["http_proxy"] = Game.Server.ProxyUrl;
+			psi.Environment["DOTNET_STARTUP_HOOKS"] = typeof(StartupHook).Assembly.Location;
+			using (var host = System.Diagnostics.Process.Start(psi))
+			{
+				var output = new System.Text.StringBuilder();
+				host.OutputDataReceived += (s, e) => { lock (output) output.AppendLine(e.Data); };
+				host.BeginOutputReadLine();
+				System.Func<string> text = () => { lock (output) return output.ToString(); };
+				System.Action<string> until = level => {
+					for (int i = 0; i < 300 && !text().Contains("level " + level); i++)
+					{
+						host.StandardInput.WriteLine("wait 0.5");
+						host.StandardInput.WriteLine("level");
+						System.Threading.Thread.Sleep(100);
+					}
+				};
+				until("NameSet");
+				host.StandardInput.WriteLine("wait 2");
+				host.StandardInput.WriteLine("gui");
+				host.StandardInput.WriteLine("type Kestrel");
+				host.StandardInput.WriteLine("press a31_ok_btn");
+				until("HomeMenu");
+				host.StandardInput.WriteLine("wait 1");
+				host.StandardInput.WriteLine("quit");
+				host.WaitForExit();
+				Assert.Contains("level HomeMenu", text());
+				Assert.DoesNotContain("Exception", text());
+			}
+		}
+	}
+
 	[Theory]
 	[InlineData("", "NameSet")]
 	[InlineData("Rider", "HomeMenu")]
@@ -129,4 +170,10 @@ public class StartupTests
 			Assert.True(gm.SoundManager.LoadAndPlaySE("Click", false));
 		}
 	}
+}
+
+/// <summary>Run before Main in the host the test above starts: loads System.Console first.</summary>
+static class StartupHook
+{
+	public static void Initialize() { System.Console.Out.Flush(); }
 }
