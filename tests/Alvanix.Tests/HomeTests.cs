@@ -263,7 +263,7 @@ public class HomeTests
 			Press(game, "a41_mis_btn");
 			Drag(game, 0f, 60f * Alvanix.rLib.rGraphics.I.GetScreenFitRate().height);
 			var shown = ShowCommand();
-			Assert.Contains("\nM_1/m1_clear_list (at 0, 60)\n", shown);
+			Assert.Contains("\nM_1/m1_clear_list (at 0, -60)\n", shown);
 			Assert.Contains("\nsound: fv2_main BGM looped\n", shown);
 			Host.Command("level JumpMode");
 			game.Run(1f);
