@@ -20,7 +20,6 @@ namespace UnityEngine
 		public float floatParameter { get; set; }
 		public int intParameter { get; set; }
 		public Object objectReferenceParameter { get; set; }
-		public AnimationState animationState { get; internal set; }
 	}
 
 	public sealed class AnimationClip : Object
@@ -34,7 +33,6 @@ namespace UnityEngine
 
 	public sealed class AnimationState
 	{
-		internal Animation _owner;
 		public AnimationClip clip { get; internal set; }
 		public string name { get; set; }
 		public bool enabled { get; set; }
@@ -93,7 +91,7 @@ namespace UnityEngine
 		{
 			Build();
 			_states.RemoveAll(s => s.name == name);
-			_states.Add(new AnimationState { _owner = this, clip = clip, name = name, wrapMode = clip.wrapMode });
+			_states.Add(new AnimationState { clip = clip, name = name, wrapMode = clip.wrapMode });
 		}
 		public IEnumerator GetEnumerator() { Build(); return _states.ToList().GetEnumerator(); }
 		public bool isPlaying { get { Build(); return _states.Any(s => s.enabled); } }
@@ -123,7 +121,7 @@ namespace UnityEngine
 				foreach (var e in s.clip._events)
 				{
 					bool passed = s.speed >= 0f ? (e.time > from || (from == 0f && e.time == 0f)) && e.time <= to : e.time < from && e.time >= to;
-					if (passed) { e.animationState = s; SendEvent(e); if (!s.enabled) break; }
+					if (passed) { SendEvent(e); if (!s.enabled) break; }
 				}
 				var mode = s.wrapMode != WrapMode.Default ? s.wrapMode : wrapMode;
 				if (mode == WrapMode.Loop) { if (s.length > 0f) s.time = Mathf.Repeat(s.time, s.length); }

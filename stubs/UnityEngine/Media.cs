@@ -15,17 +15,13 @@ namespace UnityEngine
 	public class Material : Object
 	{
 		readonly Dictionary<string, object> _props = new Dictionary<string, object>();
-		public Material(Shader shader) { this.shader = shader; }
-		public Shader shader { get; set; }
+		public Material(Shader shader) { }
 		public Color color { get; set; } = Color.white;
 		public Texture mainTexture { get; set; }
-		public Vector2 mainTextureOffset { get { return GetTextureOffset("_MainTex"); } set { SetTextureOffset("_MainTex", value); } }
-		public Vector2 mainTextureScale { get { return GetTextureScale("_MainTex"); } set { SetTextureScale("_MainTex", value); } }
+		public Vector2 mainTextureOffset { get { return Get("off_MainTex", Vector2.zero); } set { SetTextureOffset("_MainTex", value); } }
+		public Vector2 mainTextureScale { get { return Get("scl_MainTex", Vector2.one); } set { _props["scl_MainTex"] = value; } }
 		T Get<T>(string k, T d) { object v; return _props.TryGetValue(k, out v) ? (T)v : d; }
 		public void SetTextureOffset(string n, Vector2 v) { _props["off" + n] = v; }
-		public Vector2 GetTextureOffset(string n) { return Get("off" + n, Vector2.zero); }
-		public void SetTextureScale(string n, Vector2 v) { _props["scl" + n] = v; }
-		public Vector2 GetTextureScale(string n) { return Get("scl" + n, Vector2.one); }
 		public Material() { }
 	}
 
@@ -49,8 +45,6 @@ namespace UnityEngine
 	}
 	public class MeshFilter : Component { public Mesh mesh { get; set; } = new Mesh(); public Mesh sharedMesh { get { return mesh; } set { mesh = value; } } }
 
-	public enum TextureFormat { Alpha8 = 1, ARGB4444, RGB24, RGBA32, ARGB32 }
-	public enum TextureWrapMode { Repeat, Clamp }
 	public class Texture : Object
 	{
 		public virtual int width { get; set; }
@@ -60,24 +54,17 @@ namespace UnityEngine
 	public class Texture2D : Texture
 	{
 		Color[] _pixels;
-		public Texture2D(int width, int height) : this(width, height, TextureFormat.ARGB32, false) { }
-		public Texture2D(int width, int height, TextureFormat format, bool mipmap) { Resize(width, height); this.format = format; }
+		public Texture2D(int width, int height) { Resize(width, height); }
 		public Texture2D() : this(2, 2) { }
-		public TextureFormat format { get; private set; }
 		public bool Resize(int w, int h) { width = w; height = h; _pixels = Enumerable.Repeat(Color.white, w * h).ToArray(); return true; }
 		public void SetPixel(int x, int y, Color c) { if (x >= 0 && y >= 0 && x < width && y < height) _pixels[y * width + x] = c; }
 		public Color[] GetPixels() { return (Color[])_pixels.Clone(); }
 		public void Apply() { }
-		public void Apply(bool mip) { }
-		public void Apply(bool mip, bool noLonger) { }
 		/// <summary>Keeps the image bytes; the size stays as is (no decoder).</summary>
 		public bool LoadImage(byte[] data) { EncodedBytes = data; return data != null; }
 		public byte[] EncodedBytes { get; private set; }
 	}
-	public class RenderTexture : Texture
-	{
-		public static RenderTexture active { get; set; }
-	}
+	public class RenderTexture : Texture { }
 
 	public enum CameraClearFlags { Skybox = 1, Color = 2, SolidColor = 2, Depth = 3, Nothing = 4 }
 	public class Camera : Behaviour
@@ -87,13 +74,11 @@ namespace UnityEngine
 		public float depth { get; set; }
 		public Rect rect { get; set; } = new Rect(0, 0, 1, 1);
 		public Rect pixelRect { get { var r = rect; return new Rect(r.x * Screen.width, r.y * Screen.height, r.width * Screen.width, r.height * Screen.height); } set { rect = new Rect(value.x / Screen.width, value.y / Screen.height, value.width / Screen.width, value.height / Screen.height); } }
-		public float pixelWidth { get { return pixelRect.width; } }
-		public float pixelHeight { get { return pixelRect.height; } }
 		public int cullingMask { get; set; } = -1;
 		public float fieldOfView { get; set; } = 60f;
 		public bool orthographic { get; set; }
 		public float orthographicSize { get; set; } = 5f;
-		public float aspect { get { return pixelHeight == 0 ? 1f : pixelWidth / pixelHeight; } set { } }
+		public float aspect { get { var r = pixelRect; return r.height == 0 ? 1f : r.width / r.height; } set { } }
 		public CameraClearFlags clearFlags { get; set; } = CameraClearFlags.Skybox;
 		public Color backgroundColor { get; set; }
 		public Ray ScreenPointToRay(Vector3 p)
@@ -109,12 +94,9 @@ namespace UnityEngine
 			return new Ray(transform.position, transform.TransformDirection(new Vector3(nx * t * aspect, ny * t, 1f)));
 		}
 	}
-	public enum LightType { Spot, Directional, Point }
-	public class Light : Behaviour { public Color color { get; set; } = Color.white; public float intensity { get; set; } = 1f; public float range { get; set; } = 10f; public LightType type { get; set; } }
 
 	public class Font : Object { public Material material { get; set; } = new Material(); }
 	public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
-	public enum TextAlignment { Left, Center, Right }
 	public class TextMesh : Component
 	{
 		public string text { get; set; }
@@ -205,14 +187,12 @@ namespace UnityEngine
 		public static float HorizontalSlider(Rect r, float v, float min, float max) { return v; }
 		public static float VerticalSlider(Rect r, float v, float min, float max) { return v; }
 	}
-	public class GUILayoutOption { }
 	public static class GUILayout
 	{
-		public static void Label(string text, params GUILayoutOption[] o) { GUI.Shown.Add(text); }
-		public static bool Button(string text, params GUILayoutOption[] o) { return GUI.Button(new Rect(), text); }
-		public static void BeginHorizontal(params GUILayoutOption[] o) { }
+		public static void Label(string text) { GUI.Shown.Add(text); }
+		public static bool Button(string text) { return GUI.Button(new Rect(), text); }
+		public static void BeginHorizontal() { }
 		public static void EndHorizontal() { }
-		public static void Space(float p) { }
 	}
 
 	public class AudioClip : Object

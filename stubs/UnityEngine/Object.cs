@@ -93,7 +93,6 @@ namespace UnityEngine
 			_active = value;
 			Engine.ActiveChanged(this, was);
 		}
-		public bool CompareTag(string t) { return tag == t; }
 
 		public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
 		public Component AddComponent(Type type)
