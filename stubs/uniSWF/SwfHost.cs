@@ -34,7 +34,7 @@ namespace pumpkin
 		/// <summary>
 		/// What the screen shows, one line each, depth-first in drawing order: the path of each shown
 		/// clip ("A_1/a1_gauge_bar", with the frame it stopped on and its position where they aren't
-		/// the first: "U_1 (frame 16)", "M_1/m1_clear_list (at 0, 60)"), and "path: text" for each
+		/// the first: "U_1 (frame 16)", "M_1/m1_clear_list (at 0, -60)"), and "path: text" for each
 		/// shown text field.
 		/// </summary>
 		public static string Dump()
