@@ -34,14 +34,20 @@ namespace Alvanix.rLib {
         /// デストラクタ
         /// </summary>
         ~rRenderLayer() {
-            // The finalizer runs Dispose, which disposes every registered renderer as well, so the
-            // layer treats its children as owned.
-            Dispose();
+            // The finalizer passes false and leaves the children alone: they may still be
+            // registered or used elsewhere, so only an explicit Dispose disposes them.
+            Dispose(false);
         }
         /// <summary>
         /// デストラクタ
         /// </summary>
         public void Dispose() {
+            Dispose(true);
+        }
+        protected virtual void Dispose(bool disposing) {
+            if (!disposing) {
+                return;
+            }
             // Each child is disposed and the list is emptied, so a second call finds nothing to
             // do. Remove and RemoveAll only unlink entries and never dispose them.
             foreach (RenderData rd in _renderList) {

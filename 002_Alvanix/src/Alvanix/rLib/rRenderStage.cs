@@ -31,13 +31,20 @@ namespace Alvanix.rLib {
         /// デストラクタ
         /// </summary>
         ~rRenderStage() {
-            // The finalizer runs Dispose, which disposes all children through ChildData.
-            Dispose();
+            // The finalizer passes false and leaves the children alone: other containers may
+            // still render them, so only an explicit Dispose disposes them through ChildData.
+            Dispose(false);
         }
         /// <summary>
         /// デストラクタ
         /// </summary>
         public virtual void Dispose() {
+            Dispose(true);
+        }
+        protected virtual void Dispose(bool disposing) {
+            if (!disposing) {
+                return;
+            }
             // ChildData.Dispose skips null renderers; the list is then emptied, so repeated calls
             // do nothing.
             foreach(ChildData cd in _childList) {
