@@ -75,7 +75,7 @@ namespace Alvanix.rLib {
 			return null;
 		}
 		public static IEnumerable<Type> GetComponentsInChildrenRecursively<Type>(Transform parent) where Type : MonoBehaviour {
-			foreach(Type com in parent.GetComponentsInChildren<Type>()) { yield return com; }
+			foreach(Type com in parent.GetComponents<Type>()) { yield return com; }
 			for(int i=0; i<parent.childCount; ++i) {
 				foreach(Type com in GetComponentsInChildrenRecursively<Type>(parent.GetChild(i))) { yield return com; }
 			}
@@ -212,7 +212,8 @@ namespace Alvanix.rLib {
 		public static Coroutine StartCoroutine<T>(UnityThread<T> func, params T[] param) {
 			MonoBehaviour instance = func.Target as MonoBehaviour;
 			if(instance) {
-				return instance.StartCoroutine(func.Method.Name, param);
+				// The routine takes one value: the first one given, or the default when none is.
+				return instance.StartCoroutine(func.Method.Name, 0 < param.Length ? param[0] : default(T));
 			}
 			return null;
 		}
