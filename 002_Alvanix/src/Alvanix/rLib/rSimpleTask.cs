@@ -62,6 +62,10 @@ namespace Alvanix.rLib {
 		
 		public static void CreateInstance()
 		{
+			if( null != _sInstance )
+			{
+				_sInstance.Dispose();
+			}
 			_sInstance = new rSimpleTask();
 		}
 		public static void DestroyInstance()
