@@ -3,6 +3,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
+using System.Runtime.CompilerServices;
 using System.Threading;
 using Alvanix.rLib;
 using UnityEngine;
@@ -289,6 +290,24 @@ public class RLibCoreTests : IDisposable
 		Assert.Equal(new[] { "a", "c", "a disposed", "s-1 disposed", "s1 disposed", "c disposed" }, log);
 	}
 
+	[MethodImpl(MethodImplOptions.NoInlining)]
+	static void DropContainers(List<string> log)
+	{
+		new rRenderLayer("dropped").Regist(new Drawn("layer child", log), 0, null);
+		new Stage(log).Regist(new Drawn("stage child", log), 0);
+	}
+
+	/// <summary>A layer or stage that is only collected leaves its children, which others may still use, undisposed.</summary>
+	[Fact]
+	public void CollectedLayersAndStagesLeaveTheirChildrenAlone()
+	{
+		var log = new List<string>();
+		DropContainers(log);
+		GC.Collect();
+		GC.WaitForPendingFinalizers();
+		Assert.Empty(log);
+	}
+
 	class Actor : rIActor
 	{
 		public float Total;
@@ -310,10 +329,12 @@ public class RLibCoreTests : IDisposable
 		Assert.Equal(new[] { 1f, 3f }, new[] { a.Total, b.Total });
 	}
 
-	/// <summary>Tasks run on the worker lowest priority first; one that throws doesn't block the rest; DestroyInstance ends the worker.</summary>
+	/// <summary>Tasks run on the worker lowest priority first; one that throws doesn't block the rest; DestroyInstance, or a new instance for the old one, ends the worker.</summary>
 	[Fact]
 	public void SimpleTaskRunsByPriorityOnItsWorkerUntilDestroyed()
 	{
+		rSimpleTask.CreateInstance();
+		var old = rSimpleTask.I;
 		rSimpleTask.CreateInstance();
 		var t = rSimpleTask.I;
 		var gate = new ManualResetEventSlim();
@@ -329,6 +350,7 @@ public class RLibCoreTests : IDisposable
 		Thread.Sleep(150);
 		bool ran = false;
 		t.Regist(0, () => ran = true);
+		old.Regist(0, () => ran = true);
 		Thread.Sleep(300);
 		Assert.False(ran);
 	}
@@ -406,5 +428,21 @@ public class RLibCoreTests : IDisposable
 		var d = new Drawn("d", new List<string>());
 		rUtility.SafeDestroy(ref d);
 		Assert.Null(d);
+	}
+
+	/// <summary>A match below the root is found once; the variadic starter hands the routine its first value, or the default for none.</summary>
+	[Fact]
+	public void UnityUtilityFindsEachMatchOnceAndStartsWithAnyNumberOfValues()
+	{
+		RLib.Boot();
+		var root = new GameObject("Root");
+		var a = rUnityUtility.CreateGameObject("A", root.transform).AddComponent<Ticker>();
+		var b = rUnityUtility.CreateGameObject("B", a.transform).AddComponent<Ticker>();
+		Assert.Equal(new[] { a, b }, rUnityUtility.GetComponentsInChildrenRecursively<Ticker>(root.transform));
+		rUnityUtility.StartCoroutine(new rUnityUtility.UnityThread<int>(a.Tick));
+		rUnityUtility.StartCoroutine(new rUnityUtility.UnityThread<int>(b.Tick), 3, 4);
+		RLib.Frame();
+		Assert.Equal(new[] { 0, 0 }, a.Ticks);
+		Assert.Equal(new[] { 0, 3 }, b.Ticks);
 	}
 }
