@@ -179,6 +179,15 @@ public class RLibFileTests : IDisposable
 	}
 
 	[Fact]
+	public void ReadWaitFromAPositionStopsAtTheEndOfTheData()
+	{
+		var file = new rFile(rFile.ConvertURL(Put(Path.Combine(Application.DataRoot, "r.bin"), new byte[] { 1, 2, 3, 4, 5 })));
+		var buf = new byte[5];
+		Assert.Equal(3, file.ReadWait(buf, 2, 5));
+		Assert.Equal(new byte[] { 3, 4, 5, 0, 0 }, buf);
+	}
+
+	[Fact]
 	public void FileManagerCallsBackOnceTheFileIsRead()
 	{
 		rFileManager.CreateInstance();

@@ -113,11 +113,6 @@ namespace Alvanix.rLib
                 Open(fname);
             }
 		}
-		~rFile()
-		{
-			Dispose();
-		}
-
 		public void Dispose()
 		{
 			Close();
@@ -178,11 +173,10 @@ namespace Alvanix.rLib
             
             while(!_www.isDone);
 
-            // Caps size at the data length; pos is not counted, so pos plus size can still go past
-            // the end.
-            if(_www.bytes.Length < size)
+            // Caps size at the data left after pos.
+            if(_www.bytes.Length - pos < size)
             {
-                size = _www.bytes.Length;
+                size = _www.bytes.Length - pos;
             }
 
             Array.Copy(_www.bytes, pos, buffer, 0, size);
@@ -276,7 +270,9 @@ namespace Alvanix.rLib
         
         public static string GetStreamingFileURL(string name)
         {
-            return ConvertURL(GetStreamingFilePath(name));
+            // Android's streaming path is a URL already (jar:file://...).
+            string path = GetStreamingFilePath(name);
+            return (0 <= path.IndexOf("://")) ? path : ConvertURL(path);
         }
         
         public static string GetStreamingFilePath(string name)
