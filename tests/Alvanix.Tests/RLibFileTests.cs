@@ -302,14 +302,16 @@ public class RLibFileTests : IDisposable
 		Assert.ThrowsAny<System.Security.Cryptography.CryptographicException>(() => rEncryption.Decrypt(enc, "device-2"));
 	}
 
-	/// <summary>The previous save is kept as .bak and read when the save is missing or empty; a tampered save fails only when the hash is checked.</summary>
+	/// <summary>The previous save is kept as .bak and read when the save is missing, empty, cut short or (hash checked) tampered; a discarded save is gone with its .bak.</summary>
 	[Theory]
 	[InlineData("none", true, rSaveLoad.LoadState.Success, 2)]
 	[InlineData("deleted", true, rSaveLoad.LoadState.LoadBackup, 1)]
 	[InlineData("emptied", true, rSaveLoad.LoadState.LoadBackup, 1)]
-	[InlineData("tampered", true, rSaveLoad.LoadState.Fail, 0)]
+	[InlineData("truncated", false, rSaveLoad.LoadState.LoadBackup, 1)]
+	[InlineData("tampered", true, rSaveLoad.LoadState.LoadBackup, 1)]
 	[InlineData("tampered", false, rSaveLoad.LoadState.Success, 99)]
 	[InlineData("all", true, rSaveLoad.LoadState.Fail, 0)]
+	[InlineData("discarded", true, rSaveLoad.LoadState.Fail, 0)]
 	public void SaveFallsBackToTheBackup(string damage, bool checkHash, rSaveLoad.LoadState state, byte data)
 	{
 		string path = rFile.GetDocumentFilePath() + "Main0.sav";
@@ -319,6 +321,8 @@ public class RLibFileTests : IDisposable
 		if (damage == "all") File.Delete(path + ".bak");
 		if (damage == "emptied") File.WriteAllBytes(path, new byte[0]);
 		if (damage == "tampered") { var b = File.ReadAllBytes(path); b[16] = 99; File.WriteAllBytes(path, b); }
+		if (damage == "truncated") File.WriteAllBytes(path, File.ReadAllBytes(path).Take(10).ToArray());
+		if (damage == "discarded") Assert.True(new rSaveLoad().Discard("Main0.sav"));
 		byte[] back;
 		Assert.Equal(state, rSaveLoad.Load("Main0.sav", out back, checkHash));
 		Assert.Equal(data, back == null ? (byte)0 : back[0]);

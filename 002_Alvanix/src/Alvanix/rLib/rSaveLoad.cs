@@ -92,7 +92,7 @@ namespace Alvanix.rLib
                 }
                 
                 // データエラーなら、一つ前のファイルを読む
-                if(buf == null || buf.Length <= 0)
+                if(buf == null || buf.Length < HASH_SIZE)
                 {
                     try {
                         filepath = string.Format("{0}.bak", filepath);
@@ -137,6 +137,10 @@ namespace Alvanix.rLib
                     }
                     if (!isMatched)
                     {
+                        if (ret == LoadState.Success && Load(file + ".bak", out dest, checkHash) != LoadState.Fail)
+                        {
+                            return LoadState.LoadBackup;
+                        }
                         return LoadState.Fail;
                     }
                 }
@@ -150,7 +154,7 @@ namespace Alvanix.rLib
         }
 
         /// <summary>
-        /// Deletes only the main file; the .bak copy stays in place.
+        /// Deletes the main file and its .bak copy.
         /// </summary>
         public bool Discard(string file)
         {
@@ -158,6 +162,7 @@ namespace Alvanix.rLib
             try{
                 string filepath = rFile.GetDocumentFilePath()+file;
                 File.Delete(filepath);
+                File.Delete(string.Format("{0}.bak", filepath));
                 ret = true;
             }catch(Exception){
             }
