@@ -344,4 +344,21 @@ public class RLibFileTests : IDisposable
 		Assert.Equal("one", io.Load("opt.xml").Name);
 		Assert.Null(io.Load("none.xml"));
 	}
+
+	/// <summary>A discarded file loads as nothing; a corrupt file gives the backup and can be saved over.</summary>
+	[Fact]
+	public void XmlLoadReadsNoneAfterDiscardAndTheBackupOfACorruptFile()
+	{
+		var io = new rSaveLoadXml<Settings>();
+		for (int i = 0; i < 2; i++)
+		{
+			io.Save("opt.xml", new Settings { Name = "one" });
+			io.Save("opt.xml", new Settings { Name = "two" });
+			if (i == 0) { Assert.True(io.Discard("opt.xml")); Assert.Null(io.Load("opt.xml")); }
+		}
+		File.WriteAllText(rFile.GetDocumentFilePath() + "opt.xml", "<Settings><Na");
+		Assert.Equal("one", io.Load("opt.xml").Name);
+		Assert.True(io.Save("opt.xml", new Settings { Name = "three" }));
+		Assert.Equal("three", io.Load("opt.xml").Name);
+	}
 }

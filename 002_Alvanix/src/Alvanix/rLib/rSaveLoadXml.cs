@@ -80,11 +80,16 @@ namespace Alvanix.rLib
 			XmlSerializer ser = new XmlSerializer( typeof(Type) );
 			byte[] data = new byte[rf.Length];
 			rf.Read( data, 0, (int)(rf.Length) );
+			rf.Close();
 			MemoryStream ms = new MemoryStream( data );
 			load_data = ser.Deserialize( ms ) as Type;
-			rf.Close();
 		}
 		catch( System.Exception ) {
+			// 読めなければ、バックアップを読む
+			string bk_file = string.Format("{0}_", file);
+			if( File.Exists( rFile.GetDocumentFilePath() + bk_file ) ) {
+				load_data = Load( bk_file );
+			}
 		}
 		return load_data;
 	}
@@ -94,6 +99,7 @@ namespace Alvanix.rLib
 		try {
 			string file_path = rFile.GetDocumentFilePath() + file;
 			File.Delete( file_path );
+			File.Delete( string.Format("{0}_", file_path) );
 			result = true;
 		}
 		catch( System.Exception ) {
