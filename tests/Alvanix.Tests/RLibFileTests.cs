@@ -179,6 +179,15 @@ public class RLibFileTests : IDisposable
 	}
 
 	[Fact]
+	public void ReadWaitFromAPositionStopsAtTheEndOfTheData()
+	{
+		var file = new rFile(rFile.ConvertURL(Put(Path.Combine(Application.DataRoot, "r.bin"), new byte[] { 1, 2, 3, 4, 5 })));
+		var buf = new byte[5];
+		Assert.Equal(3, file.ReadWait(buf, 2, 5));
+		Assert.Equal(new byte[] { 3, 4, 5, 0, 0 }, buf);
+	}
+
+	[Fact]
 	public void FileManagerCallsBackOnceTheFileIsRead()
 	{
 		rFileManager.CreateInstance();
@@ -293,14 +302,16 @@ public class RLibFileTests : IDisposable
 		Assert.ThrowsAny<System.Security.Cryptography.CryptographicException>(() => rEncryption.Decrypt(enc, "device-2"));
 	}
 
-	/// <summary>The previous save is kept as .bak and read when the save is missing or empty; a tampered save fails only when the hash is checked.</summary>
+	/// <summary>The previous save is kept as .bak and read when the save is missing, empty, cut short or (hash checked) tampered; a discarded save is gone with its .bak.</summary>
 	[Theory]
 	[InlineData("none", true, rSaveLoad.LoadState.Success, 2)]
 	[InlineData("deleted", true, rSaveLoad.LoadState.LoadBackup, 1)]
 	[InlineData("emptied", true, rSaveLoad.LoadState.LoadBackup, 1)]
-	[InlineData("tampered", true, rSaveLoad.LoadState.Fail, 0)]
+	[InlineData("truncated", false, rSaveLoad.LoadState.LoadBackup, 1)]
+	[InlineData("tampered", true, rSaveLoad.LoadState.LoadBackup, 1)]
 	[InlineData("tampered", false, rSaveLoad.LoadState.Success, 99)]
 	[InlineData("all", true, rSaveLoad.LoadState.Fail, 0)]
+	[InlineData("discarded", true, rSaveLoad.LoadState.Fail, 0)]
 	public void SaveFallsBackToTheBackup(string damage, bool checkHash, rSaveLoad.LoadState state, byte data)
 	{
 		string path = rFile.GetDocumentFilePath() + "Main0.sav";
@@ -310,6 +321,8 @@ public class RLibFileTests : IDisposable
 		if (damage == "all") File.Delete(path + ".bak");
 		if (damage == "emptied") File.WriteAllBytes(path, new byte[0]);
 		if (damage == "tampered") { var b = File.ReadAllBytes(path); b[16] = 99; File.WriteAllBytes(path, b); }
+		if (damage == "truncated") File.WriteAllBytes(path, File.ReadAllBytes(path).Take(10).ToArray());
+		if (damage == "discarded") Assert.True(new rSaveLoad().Discard("Main0.sav"));
 		byte[] back;
 		Assert.Equal(state, rSaveLoad.Load("Main0.sav", out back, checkHash));
 		Assert.Equal(data, back == null ? (byte)0 : back[0]);
@@ -330,5 +343,22 @@ public class RLibFileTests : IDisposable
 		File.Delete(path);
 		Assert.Equal("one", io.Load("opt.xml").Name);
 		Assert.Null(io.Load("none.xml"));
+	}
+
+	/// <summary>A discarded file loads as nothing; a corrupt file gives the backup and can be saved over.</summary>
+	[Fact]
+	public void XmlLoadReadsNoneAfterDiscardAndTheBackupOfACorruptFile()
+	{
+		var io = new rSaveLoadXml<Settings>();
+		for (int i = 0; i < 2; i++)
+		{
+			io.Save("opt.xml", new Settings { Name = "one" });
+			io.Save("opt.xml", new Settings { Name = "two" });
+			if (i == 0) { Assert.True(io.Discard("opt.xml")); Assert.Null(io.Load("opt.xml")); }
+		}
+		File.WriteAllText(rFile.GetDocumentFilePath() + "opt.xml", "<Settings><Na");
+		Assert.Equal("one", io.Load("opt.xml").Name);
+		Assert.True(io.Save("opt.xml", new Settings { Name = "three" }));
+		Assert.Equal("three", io.Load("opt.xml").Name);
 	}
 }
