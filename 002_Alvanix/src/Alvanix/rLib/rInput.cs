@@ -207,9 +207,9 @@ namespace Alvanix.rLib {
 			if ((touch0.deltaPosition.x < 0 && touch0.deltaPosition.y < 0 &&
 				 0 < touch1.deltaPosition.x && 0 < touch1.deltaPosition.y &&
 				 0 < touch2.deltaPosition.x && 0 < touch2.deltaPosition.y) ||
-				(0 < touch0.deltaPosition.x && touch0.deltaPosition.y < 0 &&
-				 touch1.deltaPosition.x < 0 && 0 < touch1.deltaPosition.y &&
-				 touch2.deltaPosition.x < 0 && 0 < touch2.deltaPosition.y)) {
+				(touch0.deltaPosition.x < 0 && 0 < touch0.deltaPosition.y &&
+				 0 < touch1.deltaPosition.x && touch1.deltaPosition.y < 0 &&
+				 0 < touch2.deltaPosition.x && touch2.deltaPosition.y < 0)) {
 					return true;
 			}
 			return false;
@@ -256,10 +256,10 @@ namespace Alvanix.rLib {
 				 touch1.deltaPosition.x < 0 && touch1.deltaPosition.y < 0 &&
 				 touch2.deltaPosition.x < 0 && touch2.deltaPosition.y < 0 &&
 				 touch3.deltaPosition.x < 0 && touch3.deltaPosition.y < 0) ||
-				(touch0.deltaPosition.x < 0 && touch0.deltaPosition.y < 0 &&
-				 0 < touch1.deltaPosition.x && 0 < touch1.deltaPosition.y &&
-				 0 < touch2.deltaPosition.x && 0 < touch2.deltaPosition.y &&
-				 0 < touch3.deltaPosition.x && 0 < touch3.deltaPosition.y)) {
+				(touch0.deltaPosition.x < 0 && 0 < touch0.deltaPosition.y &&
+				 0 < touch1.deltaPosition.x && touch1.deltaPosition.y < 0 &&
+				 0 < touch2.deltaPosition.x && touch2.deltaPosition.y < 0 &&
+				 0 < touch3.deltaPosition.x && touch3.deltaPosition.y < 0)) {
 					return true;
 			}
 			return false;
@@ -301,7 +301,7 @@ namespace Alvanix.rLib {
 		/// This reads Unity's live touch 0 directly rather than the copied list.
 		/// </summary>
 		public bool IsClick() {
-			return Input.GetTouch(0).phase.Equals( TouchPhase.Began );
+			return 0 < Input.touchCount && Input.GetTouch(0).phase.Equals( TouchPhase.Began );
 		}
 		#endregion
 		
