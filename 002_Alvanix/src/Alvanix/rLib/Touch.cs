@@ -83,7 +83,7 @@ namespace Alvanix.rLib {
 			}
 
 			//全てのタッチに対して処理
-			int cnt = Math.Min( _input.TouchCount, _input.TouchMax );
+			int cnt = Math.Min( _input.TouchCount, Math.Min( rInputTouch.TOUCH_MAX, _input.TouchMax ) );
 			for( int i = 0; i < cnt; i++ ) {
 				// タッチ開始
 				if( _input.GetTouch( i ).phase.Equals( rTouchPhase.Began ) ) {
