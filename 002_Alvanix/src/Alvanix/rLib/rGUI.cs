@@ -150,8 +150,8 @@ namespace Alvanix.rLib
 							}
 						}
 					}
-					releaseNow &= rTouchController.I.InputTouch.IsRelease;
 				}
+				releaseNow &= rTouchController.I.InputTouch.IsRelease;
 
 				// 前回押していたボタンを離した
 				if (releaseNow && prevButton && prevButton.GetEnable())
