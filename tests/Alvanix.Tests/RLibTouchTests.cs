@@ -141,6 +141,44 @@ public class RLibTouchTests : IDisposable
 		Assert.Empty(Debug.Exceptions);
 	}
 
+	[Fact]
+	public void SixFingersWithTouchMaxSixGrabWithinTheFiveSlots()
+	{
+		var fw = RLib.Boot();
+		fw.Touch.Init(0, 6, 1136, 640);
+		RLib.Cam();
+		var obj = RLib.Box<rTouchObject>("Obj", 0, 0);
+		RLib.Frame(Enumerable.Range(0, 6).Select(i => RLib.T(568, 320, TouchPhase.Began, id: i)).ToArray());
+		Assert.Empty(Debug.Exceptions);
+		Assert.Same(obj, rTouchController.I.GetTouchObject(4));
+	}
+
+	[Fact]
+	public void IsClickWithoutAFingerIsFalse()
+	{
+		var fw = RLib.Boot();
+		RLib.Frame();
+		Assert.False(fw.Touch.IsClick());
+		RLib.Frame(RLib.T(10, 20, TouchPhase.Began));
+		Assert.True(fw.Touch.IsClick());
+	}
+
+	/// <summary>Each sign pattern of touch0 against the other fingers is a pinch in or a pinch out, never both.</summary>
+	[Theory]
+	[InlineData(3, 1, -1, true)]
+	[InlineData(3, -1, 1, false)]
+	[InlineData(4, -1, -1, true)]
+	[InlineData(4, 1, -1, true)]
+	[InlineData(4, -1, 1, false)]
+	public void PinchPatternIsEitherInOrOut(int fingers, float dx, float dy, bool pinchIn)
+	{
+		var fw = RLib.Boot();
+		Input.SetTouches(Enumerable.Range(0, fingers).Select(i => i == 0 ? RLib.T(0, 0, TouchPhase.Moved, dx, dy) : RLib.T(0, 0, TouchPhase.Moved, -dx, -dy, i)).ToArray());
+		var t = fw.Touch;
+		Assert.Equal(pinchIn, fingers == 3 ? t.IsPinchIn3() : t.IsPinchIn4());
+		Assert.Equal(!pinchIn, fingers == 3 ? t.IsPinchOut3() : t.IsPinchOut4());
+	}
+
 	/// <summary>A point's offset from the screen centre in target (1136x640) units, on a doubled and on a letterboxed screen.</summary>
 	[Theory]
 	[InlineData(1136, 640, 668, 420, 100, 100)]
@@ -178,6 +216,11 @@ public class RLibTouchTests : IDisposable
 		RLib.Frame(RLib.T(150, 150, TouchPhase.Ended));
 		Assert.True(btn.release);
 		Assert.Same(active, tex.texture);
+		RLib.Frame();
+		Assert.False(btn.release);
+		Assert.Same(normal, tex.texture);
+		// A held button whose touch goes without an Ended phase is not released.
+		RLib.Frame(RLib.T(150, 150, TouchPhase.Began));
 		RLib.Frame();
 		Assert.False(btn.release);
 		Assert.Same(normal, tex.texture);
