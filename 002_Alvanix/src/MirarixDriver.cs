@@ -174,7 +174,7 @@ public class MirarixDriver : MonoBehaviour {
 						_speed = DirtSpeed;
 					}
 				}
-				_wallAudio.Play();
+				if( _wallAudio ) _wallAudio.Play();
 				SetWallState( _hitState );
 			} else {
 				// The 0.25 drag term caps the speed where acceleration * speed = 0.25 * _speed, so
@@ -182,7 +182,7 @@ public class MirarixDriver : MonoBehaviour {
 				_speed += (acceleration * speed  - 0.25f * _speed )  * Time.deltaTime;
 				// Steering costs speed in either direction only while the car is off the wall, at
 				// 7 units per second at full lock.
-				_speed -= handle * 7 * Time.deltaTime;
+				_speed -= Mathf.Abs( handle ) * 7 * Time.deltaTime;
 
 				if( accel ) {
 					// While accelerating, the cap is maxSpeed * accelMaxSpeedRate rather than
@@ -204,6 +204,7 @@ public class MirarixDriver : MonoBehaviour {
 		}
 
 		float lean = -Handle * curveLean;
+		float preLeanY = _steerLean;
 		// Eases the visual lean toward its target at a rate of 5 per second, so the lean lags
 		// behind the steering input.
 		_steerLean = Mathf.LerpAngle( _steerLean, lean, Time.deltaTime * 5f );
@@ -219,7 +220,6 @@ public class MirarixDriver : MonoBehaviour {
 			// The wall check runs after the move so it tests the new position. A front hit undoes
 			// this frame's forward step.
 			_hitState = CheckHitWall( true );
-			float preLeanY = _steerLean;
 			if( _hitState == WallHit.Front ) {
 				transform.position = prevPos;
 			}
@@ -578,13 +578,13 @@ public class MirarixDriver : MonoBehaviour {
 	}
 	void SetBrakeState(bool onoff) {
 		if( onoff ) {
-			_brakeAudio.Play();
+			if( _brakeAudio ) _brakeAudio.Play();
 			if( _illumination.Fv2Illumination ) {
 				_illumination.Fv2Illumination.OnOffTailLamp( true );
 			}
 			
 		} else {
-			_brakeAudio.Stop();
+			if( _brakeAudio ) _brakeAudio.Stop();
 			if( _illumination.Fv2Illumination ) {
 				_illumination.Fv2Illumination.OnOffTailLamp( false );
 			}
