@@ -85,12 +85,9 @@ public class BehindCamera : MonoBehaviour
 
     void LateUpdate()
     {
-		// _driver is read before the Target check, so a target must have been set before the first
-		// LateUpdate.
-		float targetZ = _driver.SteerLean;
-
-		if (Target)
+		if (Target && _driver)
 		{
+			float targetZ = _driver.SteerLean;
             transform.Rotate(0.0f, 0.0f,  targetZ - transform.eulerAngles.z, Space.Self);
             _targetZ = targetZ;
 

@@ -37,7 +37,7 @@ public class MirarixCourseOutRecovery : MonoBehaviour
 		{
 			_time += Time.deltaTime;
 
-			if (recoverTime <= _time)
+			if (recoverTime <= _time && _aiDriver)
 			{
                 int wp = _aiDriver.currentWaypoint;
                 // In Single mode an index one past the end wraps to the first waypoint.

@@ -57,7 +57,7 @@ public class MissionManager : MonoBehaviour
 		}
 		
 		// コインゼロ
-		index = carlist.FindIndex((CarData d) => d.ConditionType == MissionType.NoCoin && player.GetCoinNum <= d.ConditionParam);
+		index = carlist.FindIndex((CarData d) => d.ConditionType == MissionType.NoCoin && player && player.GetCoinNum <= d.ConditionParam);
 		if (0 <= index)
 		{
 			GameManager.I.GameData.User.GetCar(index);
