@@ -9,6 +9,8 @@ public class EnergyMotion : MonoBehaviour
 
 
     private Dictionary<int, GameObject> _list = new Dictionary<int, GameObject>();
+    private Action<Leap.Hand> _onHandFound;
+    private Action<Leap.Hand> _onHandLost;
 
     void Awake()
     {
@@ -16,7 +18,7 @@ public class EnergyMotion : MonoBehaviour
 
     void Start()
     {
-        LeapData.OnHandFound += ((hand) =>
+        LeapData.OnHandFound += (_onHandFound = (hand) =>
         {
             print("fountd:" + hand.PalmPosition);
             // Add throws if the same hand Id is reported as found twice before it is lost.
@@ -24,7 +26,7 @@ public class EnergyMotion : MonoBehaviour
 
         });
 
-        LeapData.OnHandLost += ((hand) =>
+        LeapData.OnHandLost += (_onHandLost = (hand) =>
         {
             print("lost:" + hand.PalmPosition);
             if (_list.ContainsKey(hand.Id))
@@ -37,7 +39,8 @@ public class EnergyMotion : MonoBehaviour
 
     void OnDestroy()
     {
-
+        LeapData.OnHandFound -= _onHandFound;
+        LeapData.OnHandLost -= _onHandLost;
     }
 
     void Update()

@@ -80,6 +80,11 @@ public class SIM_Jump_scene : MonoBehaviour {
 			Skip2Shake();
 		}
 
+		// While the shake phase runs, the gauge follows the shake total.
+		if( shake.shakeFlg ){
+			Shake_Val = (int)shake.finishParam;
+		}
+
 	}
 
 	void Skip2Shake(){
