@@ -51,7 +51,7 @@ public class Database : IDatabase
 
 		public override string ToString ()
 		{
-			return string.Format ("{0} {1})", Name, TargetTime);
+			return string.Format ("{0} ({1})", Name, TargetTime);
 		}
 	}
 

@@ -63,11 +63,11 @@ public class MirarixInput
             {
                 y = 0;
             }
-            else if ( y <= -70f )
+            else if ( y <= -65f )
             {
                 y = -1f;
             }
-            else if ( 70f <= y )
+            else if ( 65f <= y )
             {
                 y = 1f;
             }

@@ -171,7 +171,10 @@ public class RaceManager : MonoBehaviour
         {
             // If any start handler returns false, the cars are not started, but _start is still
             // set, so ranking sorting begins anyway.
-            result &= this.StartEventHandler(this.CarList);
+            foreach (Func<IEnumerable<RaceCar>, bool> handler in this.StartEventHandler.GetInvocationList())
+            {
+                result &= handler(this.CarList);
+            }
         }
         if (result)
         {

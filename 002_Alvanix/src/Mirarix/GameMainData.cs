@@ -288,7 +288,7 @@ namespace Mirarix
         }
         public void GetCourse(int idx)
         {
-            if (_courseFlag < idx)
+            if (_courseFlag < idx - 1)
             {
                 // GetCourse(3) starting from 0 sets both fields to 2. The values are narrowed to
                 // sbyte.
