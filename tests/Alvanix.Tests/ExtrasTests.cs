@@ -78,6 +78,13 @@ public class ExtrasTests
 			Assert.False(cursor.UserEngaged);
 			Assert.Equal(1, disengaged);
 			Assert.Equal(0, balls());
+
+			// With the balls' script gone, a hand the device finds brings no ball.
+			Object.Destroy(Object.FindObjectOfType<EnergyMotion>());
+			game.Run(0.1f);
+			Host.Command("hand 7 0 150 0");
+			game.Run(0.1f);
+			Assert.Equal(0, balls());
 		}
 	}
 
@@ -103,6 +110,8 @@ public class ExtrasTests
 			}
 			Host.Command("tilt 0 -1 0");
 			Assert.Equal(21f, shake.finishParam);
+			// The simulator's gauge follows the shake total while the phase runs.
+			if (level == "JumpSimulator") Assert.Equal(1f, scene.transform.Find("Shake_Count_Down/tamaru").localScale.z, 3);
 			if (level == "JumpBigScreen") Assert.Contains("SMART PHONE", GUI.Shown);
 			game.RunUntil(() => Application.loadedLevelName == "Ranking", 40f);
 		}
@@ -362,6 +371,12 @@ public class ExtrasTests
 			Near(new Vector3(0f, 0f, 1f), switcher.cam.transform.forward);
 			Assert.True(changer.view_on[0].activeSelf);
 			Assert.False(changer.view_off[0].activeSelf);
+
+			// The race camera waits with no target, and with a target that has no driver.
+			var behind = new GameObject("Behind", typeof(Camera)).AddComponent<BehindCamera>();
+			Frames(1);
+			behind.Target = new GameObject("NoDriver").transform;
+			Frames(1);
 
 			// The title singleton, empty holders.
 			new GameObject("Empty").AddComponent<DebugMenu>().gameObject.AddComponent<Car_num_Display>().gameObject.AddComponent<Sim_Movie_Play>();

@@ -405,13 +405,67 @@ public class RaceTests
 	}
 
 	[Fact]
+	public void SteeringCostsTheSameSpeedLeftOrRight()
+	{
+		using (var game = ToRace(0, 0))
+		{
+			// Braked to the floor speed, then coasting (tilt 0 -0.7) for 0.3 s at half lock left, then right.
+			var p = Started(game);
+			var speeds = new List<float>();
+			foreach (float x in new[] { -0.425f, 0.425f })
+			{
+				Input.acceleration = new Vector3(0f, -0.9f, 0f);
+				game.Run(0.5f);
+				Input.acceleration = new Vector3(x, -0.7f, 0f);
+				game.Run(0.3f);
+				speeds.Add(p.Driver.Speed);
+			}
+			Input.acceleration = Vector3.zero;
+			Assert.Equal(speeds[0], speeds[1], 2);
+		}
+	}
+
+	/// <summary>A CPU car with the motor sound off (the driver's default), a car with no AI driver long in the air,
+	/// and the mission check of a race with no player car.</summary>
+	[Fact]
+	public void RaceScriptsGoOnWithoutTheirOptionalParts()
+	{
+		using (var game = ToRace(0, 0))
+		{
+			var rm = Object.FindObjectOfType<RaceManager>();
+			var p = Started(game);
+			var quiet = Levels.RaceCarRoot("Quiet", RaceCar.Type.CPU);
+			quiet.GetComponent<MirarixDriver>()._useMotorSound = false;
+			quiet.transform.position = new Vector3(-6f, 0f, 100f);
+			quiet.SetActive(true);
+			var body = quiet.GetComponent<IlluminationManager>();
+			body.Change(1);
+			game.RunUntil(() => body.IsReady, 10f);
+			quiet.GetComponent<MirarixDriver>().running = true;
+			var loose = new GameObject("Loose", typeof(AIMotorMapping));
+			var driver = loose.AddComponent<MirarixDriver>();
+			driver.enabled = false;
+			driver.running = true;
+			loose.AddComponent<MirarixCourseOutRecovery>().recoverTime = 1f;
+			game.Run(1.5f);
+			Assert.True(quiet.transform.position.z > 101f);
+			Assert.Equal(Vector3.zero, loose.transform.position);
+			Assert.Empty(Debug.Exceptions);
+
+			p.type = RaceCar.Type.CPU;
+			Assert.Null(rm.Player);
+			GameManager.I.MissionManager.CheckRace(rm);
+		}
+	}
+
+	[Fact]
 	public void TiltSteersTheCarWithDeadZoneRampAndGravityOrigin()
 	{
 		using (var game = ToRace(0, 0))
 		{
 			var mi = GameManager.I.MirarixInput;
 			var user = GameManager.I.GameData.User;
-			// X: dead zone 15, full at 70; Y: dead zone 5, full at 70; both from the origin (0, -50).
+			// X: dead zone 15, full at 70; Y: dead zone 5, full at 65; both from the origin (0, -50).
 			Input.acceleration = new Vector3(0.1f, -0.52f, 0f);
 			Assert.Equal(0f, mi.X);
 			Assert.Equal(0f, mi.Y);
