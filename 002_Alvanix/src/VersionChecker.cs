@@ -34,6 +34,7 @@ public class VersionChecker
 	{
 		// 通信中
 		IsBusy = true;
+		Result = eResult.OK;
 		// バージョンファイルをダウンロード
 		rUnityUtility.StartCoroutine(user, this.Check());
 	}
@@ -71,7 +72,21 @@ public class VersionChecker
 		}
 		
 		// ダウンロードしたファイルをjsonデータに変換
-		_json = JsonReader.Deserialize<Dictionary<string, object>>(www.text);
+		try
+		{
+			_json = JsonReader.Deserialize<Dictionary<string, object>>(www.text);
+		}
+		catch (System.Exception)
+		{
+			_json = null;
+		}
+		// JSONオブジェクトでなければエラー
+		if (_json == null)
+		{
+			Result = eResult.Error;
+			IsBusy = false;
+			yield break;
+		}
 		// バージョンコード比較
 		float appVer = 0.0f, serverVer = 0.0f;
 		// A missing or unparsable "version" leaves 0, so the app then counts as up to date.
