@@ -126,6 +126,7 @@ public class AppendFileManager : MonoBehaviour
 	public void StopLoad()
 	{
 		rUnityUtility.StopCoroutine<string>( LoadProc );
+		IsLoading = false;
 	}
 
 	/// <summary>
@@ -167,7 +168,12 @@ public class AppendFileManager : MonoBehaviour
 
 			State = eState.Download;
 			var jr = new UniShare.Json.JsonReader( request.text );
-		    var dic = jr.Deserialize() as Dictionary<string, object>;
+		    Dictionary<string, object> dic = null;
+		    try { dic = jr.Deserialize() as Dictionary<string, object>; } catch ( Exception ) { }
+		    if (dic == null)
+		    {//不正な応答なら再度トライ
+		        continue;
+		    }
 			if (dic.ContainsKey("err")) break;
 
 			var date = "&date=" + DateTime.Now.ToString("yyyyMMdd");
