@@ -306,8 +306,8 @@ public class FV2 : MonoBehaviour {
 		fv2_AccessEnd = false;
 		AllParamInit();
 		Twitter.instance.Rename(GameManager.I.GameData.User.GUID, new_nickname);
-		// There is no error exit, so this waits until a reply carrying "status" arrives.
-		while(fv2_status == string.Empty){
+		// Waits until a reply carrying "status" arrives or the request fails.
+		while(fv2_status == string.Empty && Exception == null && !IsError){
 			yield return 0;
 		}
 		fv2_AccessEnd = true;
@@ -451,9 +451,8 @@ public class FV2 : MonoBehaviour {
 		AllParamInit();
 		string postData = "nickname=" + WWW.EscapeURL(name);
 		commonReqestAsync(OpenPlatformBase.REGISTER_PLAYER, postData);
-		// Done once OpenJsonData has stored both id and uuid. A failed request never sets them, so
-		// this keeps waiting.
-		while(GameManager.I.GameData.User.UserID == 0 || GameManager.I.GameData.User.GUID == string.Empty){
+		// Done once OpenJsonData has stored both id and uuid, or once the request fails.
+		while((GameManager.I.GameData.User.UserID == 0 || GameManager.I.GameData.User.GUID == string.Empty) && Exception == null && !IsError){
 				yield return 0;
 		}
 		
@@ -529,7 +528,8 @@ public class FV2 : MonoBehaviour {
 				if(!IsError && (fv2_status == "OK")) {
 					// The Change flag is cleared only after an "OK" reply, so a failed send is
 					// retried on the next call.
-					GameManager.I.GameData.User.DeviceToken = getDeviceToken();
+					// The token sent is kept, the stored one when no new one arrived; a withdrawal keeps none.
+					GameManager.I.GameData.User.DeviceToken = getDeviceToken() ?? ((GameManager.I.GameData.User.NotificationState & Mirarix.UserData.eNotificationState.Turn) != Mirarix.UserData.eNotificationState.None ? devicetoken : null);
 					GameManager.I.GameData.User.NotificationState &= ~Mirarix.UserData.eNotificationState.Change;
 				}
 			}
