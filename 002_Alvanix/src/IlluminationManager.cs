@@ -120,11 +120,11 @@ public class IlluminationManager : MonoBehaviour
         foreach (var itr in this.GetIllumination(this._type, data, package)) yield return 0;
 
         GameObject car = package.body;
-        rUnityUtility.SetParentKeepTransform(car.transform, this.transform);
-        car.name = "body";
 
         if (car)
         {
+            rUnityUtility.SetParentKeepTransform(car.transform, this.transform);
+            car.name = "body";
 			// Wheel references point into the old body, so they are re-found by name in the new
 			// body before the old one is destroyed.
 			if (_driver != null)
@@ -203,7 +203,8 @@ public class IlluminationManager : MonoBehaviour
             yield return 0;
         }
         // The loader is released right after instantiating, since the copy no longer needs it.
-        car.body = GameObject.Instantiate(loader.File) as GameObject;
+        if (loader.File)
+            car.body = GameObject.Instantiate(loader.File) as GameObject;
         loader.Dispose();
         rUnityUtility.SafeDestroy(loader);
         yield break;

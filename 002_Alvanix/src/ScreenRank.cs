@@ -224,6 +224,7 @@ public class ScreenRank : UnityEngine.MonoBehaviour
 		{
 			this.icon_tex[index] = (Resources.Load("default_icon/i05") as Texture2D);
 		}
+		www.Dispose();
 		this.loadEndCount++;
 		yield break;
 	}
