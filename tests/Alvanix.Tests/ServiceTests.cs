@@ -83,6 +83,31 @@ public class ServiceTests
 		}
 	}
 
+	/// <summary>A refused registration and a rename that fails end their wait, so later requests run.</summary>
+	[Fact]
+	public void ARefusedRegistrationOrAFailedRenameEndsTheWait()
+	{
+		using (var game = Game.AtNameSet())
+		{
+			var fv2 = Object.FindObjectOfType<FV2>();
+			fv2.Register("ThirteenChars");
+			game.RunUntil(fv2.GetAccessEnd, 5f);
+			Assert.True(fv2.IsError);
+			fv2.Register("Kestrel");
+			game.RunUntil(fv2.GetAccessEnd);
+			Assert.False(string.IsNullOrEmpty(GameManager.I.GameData.User.GUID));
+			int port = Game.Server.Port;
+			Game.Server.Stop();
+			try
+			{
+				fv2.ChangeNickname("Kaze");
+				game.RunUntil(fv2.GetAccessEnd, 5f);
+				Assert.True(fv2.IsError);
+			}
+			finally { Game.Server = GameServer.Server.Start(port, Game.Server.ContentDir, Game.ServerSettings, null); }
+		}
+	}
+
 	[Fact]
 	public void ServiceCallsLandWhereTheGameReadsThem()
 	{

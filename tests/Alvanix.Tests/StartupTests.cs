@@ -6,12 +6,46 @@ using Xunit;
 
 public class StartupTests
 {
-	static VersionChecker.eResult Check(Game game)
+	static VersionChecker.eResult Check(Game game, VersionChecker vc = null)
 	{
-		var vc = new VersionChecker();
+		vc = vc ?? new VersionChecker();
 		vc.Check(GameManager.I);
 		game.RunUntil(() => !vc.IsBusy);
 		return vc.Result;
+	}
+
+	/// <summary>Runs the action while every request to the servers gets "not json" for a body.</summary>
+	static void WithBodiesThatAreNotJson(System.Action action)
+	{
+		int port = Game.Server.Port;
+		Game.Server.Stop();
+		var listener = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, port);
+		listener.Start();
+		System.Threading.Tasks.Task.Run(async () => {
+			try
+			{
+				while (true)
+				{
+					using (var client = await listener.AcceptTcpClientAsync())
+					{
+						var stream = client.GetStream();
+						var request = "";
+						var buffer = new byte[4096];
+						int n;
+						while (!request.Contains("\r\n\r\n") && (n = await stream.ReadAsync(buffer, 0, buffer.Length)) > 0) request += System.Text.Encoding.ASCII.GetString(buffer, 0, n);
+						var reply = System.Text.Encoding.ASCII.GetBytes("HTTP/1.1 200 OK\r\nContent-Length: 8\r\nConnection: close\r\n\r\nnot json");
+						await stream.WriteAsync(reply, 0, reply.Length);
+					}
+				}
+			}
+			catch (System.Exception) { }
+		});
+		try { action(); }
+		finally
+		{
+			listener.Stop();
+			Game.Server = GameServer.Server.Start(port, Game.Server.ContentDir, Game.ServerSettings, null);
+		}
 	}
 
 	[Fact]
@@ -27,6 +61,25 @@ public class StartupTests
 			Game.Server.Stop();
 			try { Assert.Equal(VersionChecker.eResult.Error, Check(game)); }
 			finally { Game.Server = GameServer.Server.Start(port, Game.Server.ContentDir, Game.ServerSettings, null); }
+		}
+	}
+
+	/// <summary>A body that is not JSON ends the version check and the download in an error, and the same
+	/// checker gives OK again once the server answers well.</summary>
+	[Fact]
+	public void ABodyThatIsNotJsonEndsTheCheckAndTheDownloadInError()
+	{
+		using (var game = new Game("Loading"))
+		{
+			var vc = new VersionChecker();
+			var afm = GameManager.I.AppendFileManager;
+			WithBodiesThatAreNotJson(() => {
+				Assert.Equal(VersionChecker.eResult.Error, Check(game, vc));
+				Assert.Equal(AppendFileManager.LoadResult.Download, afm.Load("0"));
+				game.RunUntil(() => afm.IsReady);
+				Assert.True(afm.IsError);
+			});
+			Assert.Equal(VersionChecker.eResult.OK, Check(game, vc));
 		}
 	}
 
@@ -58,6 +111,13 @@ public class StartupTests
 			try { Assert.Equal(AppendFileManager.LoadResult.UseOldVersion, afm.Load(version)); }
 			finally { Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork; }
 			Assert.True(afm.IsReady);
+
+			// A load stopped on its way starts again at the next Load.
+			afm.Load(version);
+			afm.StopLoad();
+			Assert.Equal(AppendFileManager.LoadResult.Download, afm.Load(version));
+			game.RunUntil(() => afm.IsReady);
+			Assert.False(afm.IsError);
 		}
 	}
 
