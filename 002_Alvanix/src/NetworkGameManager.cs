@@ -186,7 +186,7 @@ public class NetworkGameManager : Photon.MonoBehaviour
         //フラグ類
         GameManager.I.GameData.Temporary.JoinFlg = false;
         PhotonNetwork.playerName = string.Empty;
-        PlayerPrefs.SetString("playerName", "PhotonNetwork.playerName");
+        PlayerPrefs.SetString("playerName", PhotonNetwork.playerName);
 
         //オフラインモードにします
         PhotonNetwork.offlineMode = true;
@@ -269,7 +269,7 @@ public class NetworkGameManager : Photon.MonoBehaviour
         {
             GameManager.I.GameData.Temporary.JoinFlg = false;
             PhotonNetwork.playerName = string.Empty;
-            PlayerPrefs.SetString("playerName", "PhotonNetwork.playerName");
+            PlayerPrefs.SetString("playerName", PhotonNetwork.playerName);
             GameManager.I.JumpFadeScene(eScene.HomeMenu);
             gotoHome = true;
         }

@@ -42,8 +42,7 @@ public class RobbyManager : Photon.MonoBehaviour
 		PhotonNetwork.offlineMode = false;
 		GameManager.I.GameData.Temporary.JoinFlg = false;
 		PhotonNetwork.playerName = string.Empty;
-		// Stores the literal text "PhotonNetwork.playerName", not the value of the property.
-		PlayerPrefs.SetString("playerName", "PhotonNetwork.playerName");
+		PlayerPrefs.SetString("playerName", PhotonNetwork.playerName);
 		this.state = RobbyManager.TitleState.StartWait;
 	}
 

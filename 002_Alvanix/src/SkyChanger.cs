@@ -112,7 +112,7 @@ public class SkyChanger : MonoBehaviour {
 				PhotonNetwork.Disconnect();
 				GameManager.I.GameData.Temporary.JoinFlg = false;
 				PhotonNetwork.playerName = string.Empty;
-				PlayerPrefs.SetString("playerName","PhotonNetwork.playerName");
+				PlayerPrefs.SetString("playerName",PhotonNetwork.playerName);
 				GameManager.I.JumpFadeScene( eScene.Course_Jump );
                 gotoJump = 3;
             }

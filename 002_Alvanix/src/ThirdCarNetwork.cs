@@ -41,7 +41,7 @@ public class ThirdCarNetwork : Photon.MonoBehaviour
 		}
 		
 		if (isMyCar) {
-			tmesh = FindObjectOfType(typeof(TextMesh)) as TextMesh;
+			tmesh = GetComponentInChildren<TextMesh>();
 			tmesh.text = string.Empty;
 			
 			minePlayer.SetActive (true);
@@ -51,7 +51,7 @@ public class ThirdCarNetwork : Photon.MonoBehaviour
 		}
 		
 		
-		mrender = FindObjectOfType(typeof(MeshRenderer)) as MeshRenderer;
+		mrender = transform.Find("User_icon").GetComponent<MeshRenderer>();
 		mrender.enabled = false;
 	}
 	
@@ -62,7 +62,7 @@ public class ThirdCarNetwork : Photon.MonoBehaviour
 	void Start()
 	{
 		float[] initPosX = {0, -3.5f, 3.5f, -7.5f, 7.5f};
-		if (isMyCar) {
+		if (isMyCar && photonView.ownerId <= initPosX.Length) {
 			correctPlayerPos = transform.position = new Vector3(initPosX[photonView.ownerId - 1], 0,0);
 		}
 		

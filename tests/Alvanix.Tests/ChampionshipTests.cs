@@ -110,6 +110,7 @@ public class ChampionshipTests
 			game.RunUntil(() => www.isDone);
 			var reply = UniShare.Json.JsonReader.Deserialize<Dictionary<string, object>>(www.text);
 			Assert.True(Convert.ToInt32(reply["rank"]) >= 1, www.text);
+			Assert.Equal("", PlayerPrefs.GetString("playerName"));
 			Assert.Empty(Debug.Exceptions.Skip(before));
 		}
 	}
@@ -191,6 +192,47 @@ public class ChampionshipTests
 	}
 
 	[Fact]
+	public void TheEventMovieMayEndAfterTheRaceHandOver()
+	{
+		using (var schedule = new Schedule())
+		using (var game = Game.AtHome("Racer"))
+		{
+			SetSchedule(schedule, 4, 6, 8);
+			var garage = Join(game);
+			Assert.True(pumpkin.SwfHost.Press("c2_ok_btn"));
+			game.RunUntil(() => garage.movieObject.IsPlaying, 6000f);
+			int before = Debug.Exceptions.Count;
+			// The movie near its end when the race start passes (no frames meanwhile): the garage
+			// hands over to the race, then the movie ends during the fade.
+			game.Run(1.5f);
+			while (TimeServerContact.I.GetNowTime() < TimeServerContact.I.GetSceneTime(eDataCenterID.FV2_CourseJump))
+				System.Threading.Thread.Sleep(100);
+			game.RunUntil(() => !garage.movieObject.IsPlaying);
+			Assert.True(GameManager.I.isChangingScene);
+			game.RunUntil(() => Application.loadedLevelName == "RaceMulti", 60f);
+			Assert.Empty(Debug.Exceptions.Skip(before));
+		}
+	}
+
+	[Fact]
+	public void EachCarHidesItsOwnIcon()
+	{
+		using (var schedule = new Schedule())
+		using (var game = Game.AtHome("Racer"))
+		{
+			SetSchedule(schedule, -30, -20, 600);
+			ToRace(game);
+			PhotonNetwork.Instantiate("Prefabs/mirarix", new Vector3(3.5f, 0, 5), Quaternion.identity, 0);
+			game.Run(1f);
+			var cars = GameObject.FindGameObjectsWithTag("NetworkPlayer");
+			Assert.Equal(2, cars.Length);
+			foreach (var car in cars)
+				Assert.False(car.transform.Find("User_icon").GetComponent<MeshRenderer>().enabled, car.name);
+		}
+		TimeServerContact.I.SyncrGetServerTimes();
+	}
+
+	[Fact]
 	public void PausedPastTheRaceStartTheGarageJumpsOnResume()
 	{
 		using (var schedule = new Schedule())
@@ -244,8 +286,11 @@ public class ChampionshipTests
 			try { Host.Command("resume"); }
 			finally { Game.Server = GameServer.Server.Start(port, Game.Server.ContentDir, Game.ServerSettings, null); }
 			Assert.NotNull(TimeServerContact.I.Exception);
+			Assert.Equal("", PlayerPrefs.GetString("playerName"));
 			game.RunUntil(() => Application.loadedLevelName == "HomeMenu" && !GameManager.I.isChangingScene);
 			Assert.False(GameManager.I.GameData.Temporary.JoinFlg);
+			// The home's lobby starts out of any room, its stored name empty too.
+			Assert.Equal("", PlayerPrefs.GetString("playerName"));
 		}
 
 		// The server reachable and past the race start: on to the jump.
