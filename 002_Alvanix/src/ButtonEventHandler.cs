@@ -46,7 +46,7 @@ public class ButtonEventHandler : MonoBehaviour {
 	
 	private IEnumerator Start()
 	{
-		var keys = _btnSEDic.Keys;
+		var keys = _btnSEDic.Keys.ToArray ();
 			// Buttons must be added before Start runs; ones added later get no click sound. One
 			// loader is created per sound key, in the same order as the keys.
 			var loaders = keys.Select (key => GameManager.I.AppendFileManager.GetFile<AudioClip> ("SE.unity3d", key)).ToArray ();
@@ -55,8 +55,8 @@ public class ButtonEventHandler : MonoBehaviour {
 					yield return 0;
 			}
 
-			// The index depends on enumerating Keys in the same order as the Select above, which
-			// holds because the dictionary is not changed between the two.
+			// The index depends on enumerating keys in the same order as the Select above, which
+			// holds because keys is a copy that buttons added meanwhile do not change.
 			int i = 0;
 			foreach (var key in keys) {
 					foreach (var btn in _btnSEDic[key])

@@ -362,6 +362,21 @@ public class HomeTests
 	}
 
 	[Fact]
+	public void AButtonWithANewSoundAddedWhileTheSoundsLoadIsTakenLater()
+	{
+		using (var game = ToHome())
+		{
+			var handler = new GameObject("buttons", typeof(ButtonEventHandler)).GetComponent<ButtonEventHandler>();
+			handler.AddButtonEventListener(new pumpkin.display.MovieClip("SwfData/home_ui.swf:b1"), e => { }, "Click");
+			Engine.Step();
+			int before = Debug.Exceptions.Count;
+			handler.AddButtonEventListener(new pumpkin.display.MovieClip("SwfData/home_ui.swf:b2"), e => { }, "cancel");
+			game.Run(2f);
+			Assert.Empty(Debug.Exceptions.Skip(before));
+		}
+	}
+
+	[Fact]
 	public void GarageChecksTheVersionOnEachShowAndOpensTheWebPage()
 	{
 		using (var game = ToGarage())
