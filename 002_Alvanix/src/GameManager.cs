@@ -420,6 +420,7 @@ public class GameManager : rGameFramework
 				else
 				{
 						I.SceneManager.ReturnScene ();
+						scene = (eScene)I.SceneManager.CurrentSceneNo;
 				}
 				print ("SceneChange 7");
 				// Two frames pass so the new scene can run its setup before

@@ -25,7 +25,7 @@ public class ScreenCameraSetter : Photon.MonoBehaviour {
 
 		// Screen cameras are taken in pairs: the even slot gets the car camera as cam, the odd
 		// slot gets it as precam.
-		for (int i = 0; i < Cameras.Length; i+=2) {
+		for (int i = 0; cars.Length > 0 && i < Cameras.Length; i+=2) {
 			
 			rpcam_switcher tmpRS = Cameras[i].GetComponent<rpcam_switcher>();
 			for (int j = 0; j < cars[count].transform.childCount; j++) {

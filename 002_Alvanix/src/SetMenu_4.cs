@@ -457,6 +457,7 @@ public class SetMenu_4 : MonoBehaviour, iSwfMenu
 
     void onButtonChangeName( CEvent e )
     {
+        keyboard = null;
         Seq_change( SetMenuSeq.CHANGE_NAME, 0, true );
     }
 
