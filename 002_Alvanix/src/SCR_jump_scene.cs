@@ -59,6 +59,12 @@ public class SCR_Jump_scene : MonoBehaviour {
 		// if the vehicle sound changes.
 		AudioSource.PlayClipAtPoint(_sound1, Vector3.zero);
 	}
+	void Update(){
+		// While the shake phase runs, the gauge follows the shake total.
+		if( shake.shakeFlg ){
+			Shake_Val = (int)shake.finishParam;
+		}
+	}
 	void Scene_1(){
 			// Starting the main timeline one second in keeps it aligned with the run clip below,
 			// which also starts at one second.

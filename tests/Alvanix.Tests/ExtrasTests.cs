@@ -110,8 +110,8 @@ public class ExtrasTests
 			}
 			Host.Command("tilt 0 -1 0");
 			Assert.Equal(21f, shake.finishParam);
-			// The simulator's gauge follows the shake total while the phase runs.
-			if (level == "JumpSimulator") Assert.Equal(1f, scene.transform.Find("Shake_Count_Down/tamaru").localScale.z, 3);
+			// The gauge follows the shake total while the phase runs.
+			Assert.Equal(1f, scene.transform.Find("Shake_Count_Down/tamaru").localScale.z, 3);
 			if (level == "JumpBigScreen") Assert.Contains("SMART PHONE", GUI.Shown);
 			game.RunUntil(() => Application.loadedLevelName == "Ranking", 40f);
 		}
