@@ -135,7 +135,8 @@ public class ServiceTests
 			Assert.Equal(0, onServer[4]);
 
 			fv2.SetIllumination(4);
-			game.RunUntil(fv2.GetAccessEnd);
+			// The set request marks no access end: a frame lets it land before the profile is read.
+			game.Run(0.1f);
 			fv2.GetUserData();
 			game.Run(0.2f);
 			game.RunUntil(fv2.GetAccessEnd);
