@@ -191,16 +191,23 @@ public class ChampionshipTests
 		}
 	}
 
+	/// <summary>Sets the movie and race a few seconds ahead, joins, enters and waits for the event movie.</summary>
+	static Garage_3 ToEventMovie(Game game, Schedule schedule)
+	{
+		SetSchedule(schedule, 4, 6, 8);
+		var garage = Join(game);
+		Assert.True(pumpkin.SwfHost.Press("c2_ok_btn"));
+		game.RunUntil(() => garage.movieObject.IsPlaying, 6000f);
+		return garage;
+	}
+
 	[Fact]
 	public void TheEventMovieMayEndAfterTheRaceHandOver()
 	{
 		using (var schedule = new Schedule())
 		using (var game = Game.AtHome("Racer"))
 		{
-			SetSchedule(schedule, 4, 6, 8);
-			var garage = Join(game);
-			Assert.True(pumpkin.SwfHost.Press("c2_ok_btn"));
-			game.RunUntil(() => garage.movieObject.IsPlaying, 6000f);
+			var garage = ToEventMovie(game, schedule);
 			int before = Debug.Exceptions.Count;
 			// The movie near its end when the race start passes (no frames meanwhile): the garage
 			// hands over to the race, then the movie ends during the fade.
@@ -238,10 +245,7 @@ public class ChampionshipTests
 		using (var schedule = new Schedule())
 		using (var game = Game.AtHome("Racer"))
 		{
-			SetSchedule(schedule, 4, 6, 8);
-			var garage = Join(game);
-			Assert.True(pumpkin.SwfHost.Press("c2_ok_btn"));
-			game.RunUntil(() => garage.movieObject.IsPlaying, 6000f);
+			var garage = ToEventMovie(game, schedule);
 
 			// Paused during the event movie: no frames run while real time passes the race start.
 			// On resume the garage fetches the server time again and jumps itself, its entrant
