@@ -16,18 +16,18 @@ namespace Alvanix.rLib {
 		/// One slot per touch up to rInputTouch.TOUCH_MAX; slot i tracks the object grabbed by
 		/// touch i.
 		/// </summary>
-		private rITouchObject[] _dragObject = new rITouchObject[5];
+		private rITouchObject[] _dragObject = new rITouchObject[rInputTouch.TOUCH_MAX];
 		/// <summary>
 		/// Keeps the camera that hit each touch at TouchDown, so later slide and release rays use
 		/// that same camera.
 		/// </summary>
-		private Camera[] _cameraForTouch = new Camera[5];
+		private Camera[] _cameraForTouch = new Camera[rInputTouch.TOUCH_MAX];
 		private rITouchObject _cursorObject;
 		private List<rITouchObject> _touchObjectList = new List<rITouchObject>();
 		private Camera[] _cameraList;
 		private rInputTouch _input;
 		public rITouchObject GetTouchObject( int no ) {
-			if( no < 5 ) {
+			if( no < rInputTouch.TOUCH_MAX ) {
 				return _dragObject[no];
 			}
 			return null;
