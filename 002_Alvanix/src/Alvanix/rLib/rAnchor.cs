@@ -45,32 +45,30 @@ namespace Alvanix.rLib {
 		}
 
 		public static rRect AnchorPos( rRect rect, At fromA, At toA ) {
-			// Despite the names, x holds the vertical bit difference and y holds the horizontal
-			// one.
-			int x = ( ( int )toA & 0x70 ) - ( ( int )fromA & 0x70 );
-			int y = ( ( int )toA & 0x07 ) - ( ( int )fromA & 0x07 );
+			int vertical = ( ( int )toA & 0x70 ) - ( ( int )fromA & 0x70 );
+			int horizontal = ( ( int )toA & 0x07 ) - ( ( int )fromA & 0x07 );
 
 			// Example: Upper to Lower gives 0x40 - 0x10 = 48, moving the rect down one full
 			// height.
-			if( x == ( int )( At.LowerLeft - At.UpperLeft ) ) {
+			if( vertical == ( int )( At.LowerLeft - At.UpperLeft ) ) {
 				rect.y += rect.height;
-			} else if( x == ( int )( At.LowerLeft - At.MiddleLeft ) || x == ( int )( At.MiddleLeft - At.UpperLeft ) ) {
+			} else if( vertical == ( int )( At.LowerLeft - At.MiddleLeft ) || vertical == ( int )( At.MiddleLeft - At.UpperLeft ) ) {
 				rect.y += rect.height / 2;
-			} else if( x == ( At.UpperLeft - At.LowerLeft ) ) {
+			} else if( vertical == ( At.UpperLeft - At.LowerLeft ) ) {
 				rect.y -= rect.height;
-			} else if( x == ( At.MiddleLeft - At.LowerLeft ) || x == ( At.UpperLeft - At.MiddleLeft ) ) {
+			} else if( vertical == ( At.MiddleLeft - At.LowerLeft ) || vertical == ( At.UpperLeft - At.MiddleLeft ) ) {
 				rect.y -= rect.height / 2;
 			}
 
 			// The horizontal bit difference picks the shift: 3 is one full width, 1 or 2 is half a
 			// width, and negative values move left.
-			if( y == ( int )( At.UpperRight - At.UpperLeft ) ) {
+			if( horizontal == ( int )( At.UpperRight - At.UpperLeft ) ) {
 				rect.x += rect.width;
-			} else if( y == ( int )( At.UpperRight - At.UpperCenter ) || y == ( int )( At.UpperCenter - At.UpperLeft ) ) {
+			} else if( horizontal == ( int )( At.UpperRight - At.UpperCenter ) || horizontal == ( int )( At.UpperCenter - At.UpperLeft ) ) {
 				rect.x += rect.width / 2;
-			} else if( y == ( At.UpperLeft - At.UpperRight ) ) {
+			} else if( horizontal == ( At.UpperLeft - At.UpperRight ) ) {
 				rect.x -= rect.width;
-			} else if( y == ( At.UpperCenter - At.UpperRight ) || y == ( At.UpperLeft - At.UpperCenter ) ) {
+			} else if( horizontal == ( At.UpperCenter - At.UpperRight ) || horizontal == ( At.UpperLeft - At.UpperCenter ) ) {
 				rect.x -= rect.width / 2;
 			}
 
@@ -78,26 +76,26 @@ namespace Alvanix.rLib {
 		}
 
 		public static rVector2 AnchorPos( rVector2 pos, float width, float height, At fromA, At toA ) {
-			int x = ( ( int )toA & 0x70 ) - ( ( int )fromA & 0x70 );
-			int y = ( ( int )toA & 0x07 ) - ( ( int )fromA & 0x07 );
+			int vertical = ( ( int )toA & 0x70 ) - ( ( int )fromA & 0x70 );
+			int horizontal = ( ( int )toA & 0x07 ) - ( ( int )fromA & 0x07 );
 
-			if( x == ( int )( At.LowerLeft - At.UpperLeft ) ) {
+			if( vertical == ( int )( At.LowerLeft - At.UpperLeft ) ) {
 				pos.y += height;
-			} else if( x == ( int )( At.LowerLeft - At.MiddleLeft ) || x == ( int )( At.MiddleLeft - At.UpperLeft ) ) {
+			} else if( vertical == ( int )( At.LowerLeft - At.MiddleLeft ) || vertical == ( int )( At.MiddleLeft - At.UpperLeft ) ) {
 				pos.y += height / 2;
-			} else if( x == ( At.UpperLeft - At.LowerLeft ) ) {
+			} else if( vertical == ( At.UpperLeft - At.LowerLeft ) ) {
 				pos.y -= height;
-			} else if( x == ( At.MiddleLeft - At.LowerLeft ) || x == ( At.UpperLeft - At.MiddleLeft ) ) {
+			} else if( vertical == ( At.MiddleLeft - At.LowerLeft ) || vertical == ( At.UpperLeft - At.MiddleLeft ) ) {
 				pos.y -= height / 2;
 			}
 
-			if( y == ( int )( At.UpperRight - At.UpperLeft ) ) {
+			if( horizontal == ( int )( At.UpperRight - At.UpperLeft ) ) {
 				pos.x += width;
-			} else if( y == ( int )( At.UpperRight - At.UpperCenter ) || y == ( int )( At.UpperCenter - At.UpperLeft ) ) {
+			} else if( horizontal == ( int )( At.UpperRight - At.UpperCenter ) || horizontal == ( int )( At.UpperCenter - At.UpperLeft ) ) {
 				pos.x += width / 2;
-			} else if( y == ( At.UpperLeft - At.UpperRight ) ) {
+			} else if( horizontal == ( At.UpperLeft - At.UpperRight ) ) {
 				pos.x -= width;
-			} else if( y == ( At.UpperCenter - At.UpperRight ) || y == ( At.UpperLeft - At.UpperCenter ) ) {
+			} else if( horizontal == ( At.UpperCenter - At.UpperRight ) || horizontal == ( At.UpperLeft - At.UpperCenter ) ) {
 				pos.x -= width / 2;
 			}
 
