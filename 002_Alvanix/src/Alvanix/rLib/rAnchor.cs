@@ -50,9 +50,9 @@ namespace Alvanix.rLib {
 
 			// Example: Upper to Lower gives 0x40 - 0x10 = 48, moving the rect down one full
 			// height.
-			if( vertical == ( int )( At.LowerLeft - At.UpperLeft ) ) {
+			if( vertical == ( At.LowerLeft - At.UpperLeft ) ) {
 				rect.y += rect.height;
-			} else if( vertical == ( int )( At.LowerLeft - At.MiddleLeft ) || vertical == ( int )( At.MiddleLeft - At.UpperLeft ) ) {
+			} else if( vertical == ( At.LowerLeft - At.MiddleLeft ) || vertical == ( At.MiddleLeft - At.UpperLeft ) ) {
 				rect.y += rect.height / 2;
 			} else if( vertical == ( At.UpperLeft - At.LowerLeft ) ) {
 				rect.y -= rect.height;
@@ -62,9 +62,9 @@ namespace Alvanix.rLib {
 
 			// The horizontal bit difference picks the shift: 3 is one full width, 1 or 2 is half a
 			// width, and negative values move left.
-			if( horizontal == ( int )( At.UpperRight - At.UpperLeft ) ) {
+			if( horizontal == ( At.UpperRight - At.UpperLeft ) ) {
 				rect.x += rect.width;
-			} else if( horizontal == ( int )( At.UpperRight - At.UpperCenter ) || horizontal == ( int )( At.UpperCenter - At.UpperLeft ) ) {
+			} else if( horizontal == ( At.UpperRight - At.UpperCenter ) || horizontal == ( At.UpperCenter - At.UpperLeft ) ) {
 				rect.x += rect.width / 2;
 			} else if( horizontal == ( At.UpperLeft - At.UpperRight ) ) {
 				rect.x -= rect.width;
@@ -79,9 +79,9 @@ namespace Alvanix.rLib {
 			int vertical = ( ( int )toA & 0x70 ) - ( ( int )fromA & 0x70 );
 			int horizontal = ( ( int )toA & 0x07 ) - ( ( int )fromA & 0x07 );
 
-			if( vertical == ( int )( At.LowerLeft - At.UpperLeft ) ) {
+			if( vertical == ( At.LowerLeft - At.UpperLeft ) ) {
 				pos.y += height;
-			} else if( vertical == ( int )( At.LowerLeft - At.MiddleLeft ) || vertical == ( int )( At.MiddleLeft - At.UpperLeft ) ) {
+			} else if( vertical == ( At.LowerLeft - At.MiddleLeft ) || vertical == ( At.MiddleLeft - At.UpperLeft ) ) {
 				pos.y += height / 2;
 			} else if( vertical == ( At.UpperLeft - At.LowerLeft ) ) {
 				pos.y -= height;
@@ -89,9 +89,9 @@ namespace Alvanix.rLib {
 				pos.y -= height / 2;
 			}
 
-			if( horizontal == ( int )( At.UpperRight - At.UpperLeft ) ) {
+			if( horizontal == ( At.UpperRight - At.UpperLeft ) ) {
 				pos.x += width;
-			} else if( horizontal == ( int )( At.UpperRight - At.UpperCenter ) || horizontal == ( int )( At.UpperCenter - At.UpperLeft ) ) {
+			} else if( horizontal == ( At.UpperRight - At.UpperCenter ) || horizontal == ( At.UpperCenter - At.UpperLeft ) ) {
 				pos.x += width / 2;
 			} else if( horizontal == ( At.UpperLeft - At.UpperRight ) ) {
 				pos.x -= width;
