@@ -90,18 +90,18 @@ namespace Alvanix.rLib
 
 		public static byte[] Decompress(byte[] source, int pos, int size)
 		{
-			MemoryStream     source2   = new MemoryStream (source, pos, size);
-			DeflateStream    stream2   = new DeflateStream(source2, System.IO.Compression.CompressionMode.Decompress);
-			MemoryStream     stream1   = new MemoryStream();
+			MemoryStream     compressed = new MemoryStream (source, pos, size);
+			DeflateStream    inflater   = new DeflateStream(compressed, System.IO.Compression.CompressionMode.Decompress);
+			MemoryStream     output     = new MemoryStream();
 			byte[] buffer  = new byte[1024];
 			int    length  = 0;
 			// Copies in 1024-byte chunks until Read returns 0, so the output size need not be
 			// known in advance.
-			while (0 < (length = stream2.Read (buffer, 0, buffer.Length)))
+			while (0 < (length = inflater.Read (buffer, 0, buffer.Length)))
 			{
-				stream1.Write (buffer, 0, length);
+				output.Write (buffer, 0, length);
 			}
-			return stream1.ToArray();
+			return output.ToArray();
 		}
 
 		public rDataBuffer GetFile(int no)
@@ -192,10 +192,10 @@ namespace Alvanix.rLib
 						size = getsize;
 					}
 
-					byte[] Buf = new byte[size];
+					byte[] entry = new byte[size];
 					source.Seek(start + offset, SeekOrigin.Begin);
-					source.Read(Buf, 0, size);
-					return (rDataBuffer)Buf;
+					source.Read(entry, 0, size);
+					return (rDataBuffer)entry;
 				}
 				else if(no == 0)
 				{
