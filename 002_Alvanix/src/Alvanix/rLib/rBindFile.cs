@@ -80,7 +80,7 @@ namespace Alvanix.rLib
 					if(signature_str.Equals(ZIP_SIGNATURE))
 					{
 						// Skips the 4-byte signature; the rest is raw deflate data.
-						_fileBuffer = (rDataBuffer)Decompress(_fileBuffer.Buffer, _fileBuffer.Start + 4, _fileBuffer.Length - 4);
+						_fileBuffer = Decompress(_fileBuffer.Buffer, _fileBuffer.Start + 4, _fileBuffer.Length - 4);
 					}
 					_decompressed = true;
 				}
@@ -195,7 +195,7 @@ namespace Alvanix.rLib
 					byte[] entry = new byte[size];
 					source.Seek(start + offset, SeekOrigin.Begin);
 					source.Read(entry, 0, size);
-					return (rDataBuffer)entry;
+					return entry;
 				}
 				else if(no == 0)
 				{
@@ -206,7 +206,7 @@ namespace Alvanix.rLib
 					buf = new byte[getsize];
 					source.Seek(offset, SeekOrigin.Begin);
 					source.Read(buf, 0, getsize);
-					return (rDataBuffer)buf;
+					return buf;
 				}
 			}
 			return null;
