@@ -146,23 +146,23 @@ namespace Alvanix.rLib
 		/// <summary>
 		/// リトルエンディアン byte 配列を、float に変換する
 		/// </summary>
-		float[] ConvertByteToFloat(byte[] array)
+		float[] ConvertByteToFloat(byte[] bytes)
 		{
 			// Unity 上の AudioClipは音声波形データを、float で保持する。
 			// raw データが 16bit singed の場合は、それを 32bit float に変換するのに、
 			// 「-32768 〜 32767」 のデータを「-1.0f 〜 1.0f」に
 			// 変換する必要がある
 			// singedを前提にしているので、最初から float で入っているのが前提
-			float[] floatArr = new float[array.Length / 4];
+			float[] floatArr = new float[bytes.Length / 4];
 			// Reads each 4 bytes as a little-endian float; on a big-endian CPU the bytes are
 			// reversed in place.
 			for (int i = 0; i < floatArr.Length; i++) 
 			{
 				if (!BitConverter.IsLittleEndian) 
 				{
-					Array.Reverse(array, i * 4, 4);
+					Array.Reverse(bytes, i * 4, 4);
 				}
-				floatArr[i] = BitConverter.ToSingle(array, i * 4);
+				floatArr[i] = BitConverter.ToSingle(bytes, i * 4);
 			}
 			
 			return floatArr;
