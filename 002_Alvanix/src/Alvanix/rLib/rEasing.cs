@@ -385,18 +385,18 @@ namespace Alvanix.rLib {
 	}
 
 	class Power : rIEase<float> {
-		int _v;
-		public Power( int v ) {
-			_v = v;
+		int _exponent;
+		public Power( int exponent ) {
+			_exponent = exponent;
 		}
 		public float EaseIn( float s ) {
-			return ( float )( Math.Pow( s, _v ) );
+			return ( float )( Math.Pow( s, _exponent ) );
 		}
 		public float EaseOut( float s ) {
-			int sign = _v % 2 == 0 ? -1 : 1;
+			int sign = _exponent % 2 == 0 ? -1 : 1;
 			// The sign makes even and odd powers come out the same. Example: power 2, s 0.5 gives
 			// -(0.25 - 1) = 0.75.
-			return ( float )( sign * ( Math.Pow( s - 1, _v ) + sign ) );
+			return ( float )( sign * ( Math.Pow( s - 1, _exponent ) + sign ) );
 		}
 		public float EaseInOut( float s ) {
 			// The first half uses a sped-up ease-in scaled to 0 to 0.5, and the second half
@@ -405,8 +405,8 @@ namespace Alvanix.rLib {
 			if( s < 1 ) {
 				return EaseIn( s ) / 2;
 			}
-			int sign = _v % 2 == 0 ? -1 : 1;
-			return ( float )( sign / 2.0f * ( Math.Pow( s - 2, _v ) + sign * 2 ) );
+			int sign = _exponent % 2 == 0 ? -1 : 1;
+			return ( float )( sign / 2.0f * ( Math.Pow( s - 2, _exponent ) + sign * 2 ) );
 		}
 	}
 
