@@ -18,7 +18,7 @@ namespace Alvanix.rLib
 	}
 		
 	public bool Save( string file, Type data ) {
-		bool err = true;
+		bool saved = true;
 		try {
 			string file_path = rFile.GetDocumentFilePath() + file;
 			string bk_file_path = string.Format("{0}_", file_path);
@@ -54,9 +54,9 @@ namespace Alvanix.rLib
 			throw e;
 		}
 		catch( System.Exception ) {
-			err = false;
+			saved = false;
 		}
-		return err;
+		return saved;
 	}
 	
 	public Type Load( string file ) {
