@@ -282,17 +282,12 @@ namespace Alvanix.rLib
 
         public static string GetCacheFilePath(string name)
         {
-            string ret = null;
-            ret = Application.persistentDataPath + "/" + name;
-            return ret;
+            return Application.persistentDataPath + "/" + name;
         }
 
         public static string GetTemporaryFilePath(string name)
         {
-            string ret = null;
-            ret = Application.temporaryCachePath + "/" + name;
-
-            return ret;
+            return Application.temporaryCachePath + "/" + name;
         }
 
         public static string GetTemporaryFileURL(string name)
@@ -306,9 +301,7 @@ namespace Alvanix.rLib
         /// </summary>
         public static string GetDocumentFilePath()
         {
-            string ret = null;
-            ret = Application.persistentDataPath + "/";
-            return ret;
+            return Application.persistentDataPath + "/";
         }
 
         /// <summary>
