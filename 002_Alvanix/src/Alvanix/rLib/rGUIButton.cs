@@ -76,9 +76,7 @@ namespace Alvanix.rLib {
 		}
 
 		public bool DrawButton() {
-			bool returnValue = false;
-			returnValue = GUI.Button( _rect, _content, _style );
-			return returnValue;
+			return GUI.Button( _rect, _content, _style );
 		}
 
 		public void AdjustSizeForPixelPerfect() {

@@ -16,12 +16,10 @@ namespace Alvanix.rLib {
 		/// </summary>
 		public string text {
 			get {
-				GUIText text = GetComponent<GUIText>();
-				return text.text;
+				return GetComponent<GUIText>().text;
 			}
 			set {
-				GUIText text = GetComponent<GUIText>();
-				text.text = value;
+				GetComponent<GUIText>().text = value;
 			}
 		}
 
