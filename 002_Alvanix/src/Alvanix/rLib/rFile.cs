@@ -317,10 +317,10 @@ namespace Alvanix.rLib
                 throw new FileNotFoundException("File not found.", file);
             }
             Stream s = asm.GetManifestResourceStream(file);
-            byte[] e = new byte[s.Length];
+            byte[] bytes = new byte[s.Length];
             // One Read call; the array is not guaranteed full if the stream returns fewer bytes.
-            s.Read(e, 0, e.Length);
-            return e;
+            s.Read(bytes, 0, bytes.Length);
+            return bytes;
         }
 
     }
