@@ -190,12 +190,12 @@ namespace Alvanix.rLib {
 
 					_cameraForTouch[no] = cam;
 					// A hit object without an rITouchObject grabs nothing.
-					var obj = trg.target;
-					if( obj != null ) {
-						obj.Collider.col = hit.collider;
-						obj.OnTouchDown( trg );
+					var touched = trg.target;
+					if( touched != null ) {
+						touched.Collider.col = hit.collider;
+						touched.OnTouchDown( trg );
 					}
-					return obj;
+					return touched;
 				}
 			}
 			return null;
