@@ -120,8 +120,8 @@ namespace Alvanix.rLib
 			// Strips the last extension, then replaces the part after the next '.' with the file
 			// number; for example, "a.01.png" with fileNo 5 becomes "a.5". Names without a '.'
 			// throw.
-			string texNo = _data[0].textureName;
-			string textureName = texNo.Substring(0, texNo.LastIndexOf('.'));
+			string sourceName = _data[0].textureName;
+			string textureName = sourceName.Substring(0, sourceName.LastIndexOf('.'));
 			textureName = textureName.Substring(0, textureName.LastIndexOf('.') + 1) + _data[0].dates[index].fileNo;
 
 			// 切り替わるテクスチャを設定してるSkinMeshRendererを検索
@@ -165,10 +165,10 @@ namespace Alvanix.rLib
 			}
 
 			string textureName = frameExData[0].textureName;
-			string texNo = textureName.Substring(0, textureName.LastIndexOf('.'));
+			string frameTextureName = textureName.Substring(0, textureName.LastIndexOf('.'));
 
-			texNo = texNo.Substring(0, texNo.LastIndexOf('.') + 1) + frameExData[0].dates[index].fileNo;
-			Texture2D tex2d = Resources.Load(this._textureDirectory + texNo) as Texture2D;
+			frameTextureName = frameTextureName.Substring(0, frameTextureName.LastIndexOf('.') + 1) + frameExData[0].dates[index].fileNo;
+			Texture2D tex2d = Resources.Load(this._textureDirectory + frameTextureName) as Texture2D;
 			if (tex2d)
 			{
 				// 取得名から拡張子を除去
