@@ -64,15 +64,15 @@ namespace Alvanix.rLib
 						FrameExtensionData[] FaceData = (FrameExtensionData[])Formatter.Deserialize(Stream);
 						if (FaceData != null)
 						{
-							int m_ArrayMax = 0;
+							int eventCount = 0;
 							if (FaceData.Length > 0)
 							{
 								// Only the first entry is used; an empty array yields zero events.
-								m_ArrayMax = FaceData[0].dates.Length;
+								eventCount = FaceData[0].dates.Length;
 							}
-							Debug.Log("face data num:" + m_ArrayMax);
+							Debug.Log("face data num:" + eventCount);
 
-							for (int cnt = 0; cnt < m_ArrayMax; cnt++)
+							for (int cnt = 0; cnt < eventCount; cnt++)
 							{
 								AnimationEvent animationEvent = new AnimationEvent();
 								animationEvent.functionName = "AnimationEventForAnimationManager";
