@@ -80,7 +80,7 @@ namespace Alvanix.rLib
 					if(signature_str.Equals(ZIP_SIGNATURE))
 					{
 						// Skips the 4-byte signature; the rest is raw deflate data.
-						_fileBuffer = (rDataBuffer)Decompress(_fileBuffer.Buffer, _fileBuffer.Start + 4, _fileBuffer.Length - 4);
+						_fileBuffer = Decompress(_fileBuffer.Buffer, _fileBuffer.Start + 4, _fileBuffer.Length - 4);
 					}
 					_decompressed = true;
 				}
@@ -90,18 +90,18 @@ namespace Alvanix.rLib
 
 		public static byte[] Decompress(byte[] source, int pos, int size)
 		{
-			MemoryStream     source2   = new MemoryStream (source, pos, size);
-			DeflateStream    stream2   = new DeflateStream(source2, System.IO.Compression.CompressionMode.Decompress);
-			MemoryStream     stream1   = new MemoryStream();
+			MemoryStream     compressed = new MemoryStream (source, pos, size);
+			DeflateStream    inflater   = new DeflateStream(compressed, System.IO.Compression.CompressionMode.Decompress);
+			MemoryStream     output     = new MemoryStream();
 			byte[] buffer  = new byte[1024];
 			int    length  = 0;
 			// Copies in 1024-byte chunks until Read returns 0, so the output size need not be
 			// known in advance.
-			while (0 < (length = stream2.Read (buffer, 0, buffer.Length)))
+			while (0 < (length = inflater.Read (buffer, 0, buffer.Length)))
 			{
-				stream1.Write (buffer, 0, length);
+				output.Write (buffer, 0, length);
 			}
-			return stream1.ToArray();
+			return output.ToArray();
 		}
 
 		public rDataBuffer GetFile(int no)
@@ -192,10 +192,10 @@ namespace Alvanix.rLib
 						size = getsize;
 					}
 
-					byte[] Buf = new byte[size];
+					byte[] entry = new byte[size];
 					source.Seek(start + offset, SeekOrigin.Begin);
-					source.Read(Buf, 0, size);
-					return (rDataBuffer)Buf;
+					source.Read(entry, 0, size);
+					return entry;
 				}
 				else if(no == 0)
 				{
@@ -206,7 +206,7 @@ namespace Alvanix.rLib
 					buf = new byte[getsize];
 					source.Seek(offset, SeekOrigin.Begin);
 					source.Read(buf, 0, getsize);
-					return (rDataBuffer)buf;
+					return buf;
 				}
 			}
 			return null;

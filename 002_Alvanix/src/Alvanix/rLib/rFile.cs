@@ -282,17 +282,12 @@ namespace Alvanix.rLib
 
         public static string GetCacheFilePath(string name)
         {
-            string ret = null;
-            ret = Application.persistentDataPath + "/" + name;
-            return ret;
+            return Application.persistentDataPath + "/" + name;
         }
 
         public static string GetTemporaryFilePath(string name)
         {
-            string ret = null;
-            ret = Application.temporaryCachePath + "/" + name;
-
-            return ret;
+            return Application.temporaryCachePath + "/" + name;
         }
 
         public static string GetTemporaryFileURL(string name)
@@ -306,9 +301,7 @@ namespace Alvanix.rLib
         /// </summary>
         public static string GetDocumentFilePath()
         {
-            string ret = null;
-            ret = Application.persistentDataPath + "/";
-            return ret;
+            return Application.persistentDataPath + "/";
         }
 
         /// <summary>
@@ -324,10 +317,10 @@ namespace Alvanix.rLib
                 throw new FileNotFoundException("File not found.", file);
             }
             Stream s = asm.GetManifestResourceStream(file);
-            byte[] e = new byte[s.Length];
+            byte[] bytes = new byte[s.Length];
             // One Read call; the array is not guaranteed full if the stream returns fewer bytes.
-            s.Read(e, 0, e.Length);
-            return e;
+            s.Read(bytes, 0, bytes.Length);
+            return bytes;
         }
 
     }

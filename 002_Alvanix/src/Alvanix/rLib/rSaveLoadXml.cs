@@ -18,7 +18,7 @@ namespace Alvanix.rLib
 	}
 		
 	public bool Save( string file, Type data ) {
-		bool err = true;
+		bool saved = true;
 		try {
 			string file_path = rFile.GetDocumentFilePath() + file;
 			string bk_file_path = string.Format("{0}_", file_path);
@@ -54,9 +54,9 @@ namespace Alvanix.rLib
 			throw e;
 		}
 		catch( System.Exception ) {
-			err = false;
+			saved = false;
 		}
-		return err;
+		return saved;
 	}
 	
 	public Type Load( string file ) {
@@ -109,14 +109,12 @@ namespace Alvanix.rLib
 	
 	private string UTF8ByteArrayToString(byte[] characters) {
 		UTF8Encoding encoding = new UTF8Encoding();
-		string constructedString = encoding.GetString(characters);
-		return constructedString;
+		return encoding.GetString(characters);
 	}
 	
 	private byte[] StringToUTF8ByteArray(string pXmlString) {
 		UTF8Encoding encoding = new UTF8Encoding();
-		byte[] byteArray = encoding.GetBytes(pXmlString);
-		return byteArray;
+		return encoding.GetBytes(pXmlString);
 	}
 }
 
