@@ -313,7 +313,7 @@ public class RLibTouchTests : IDisposable
 		var list = MakeList(rows);
 		Swipe(130, 30);
 		Assert.Equal(3, list.top);
-		for (int i = 0; i < 3; i++) Assert.Equal(list.top + i, rows.Data[list.list[i]]);
+		for (int i = 0; i < 3; i++) Assert.Equal(list.top + i, rows.Data[list.rows[i]]);
 		Assert.Equal(3f / 8f, list._scrollbar.value, 4);
 		Assert.Equal(-1, list.selected);
 	}
@@ -324,11 +324,11 @@ public class RLibTouchTests : IDisposable
 		var list = MakeList(new Rows());
 		for (int i = 0; i < 5; i++) Swipe(130, 30);
 		Assert.Equal(8, list.top);
-		Assert.False(list.list[2].gameObject.activeSelf);
-		Assert.Equal(0f, list.list[0].localPosition.y, 3);
+		Assert.False(list.rows[2].gameObject.activeSelf);
+		Assert.Equal(0f, list.rows[0].localPosition.y, 3);
 		for (int i = 0; i < 5; i++) Swipe(280, -30);
 		Assert.Equal(0, list.top);
-		Assert.Equal(-160f, list.list[2].localPosition.y, 3);
+		Assert.Equal(-160f, list.rows[2].localPosition.y, 3);
 	}
 
 	/// <summary>The knob (at the bar's far end) follows a drag along its axis and is clamped at the ends; the value follows the knob.</summary>

@@ -60,9 +60,9 @@ namespace Alvanix.rLib {
 				// Only a real change refreshes every row, each with data index value + i.
 				if ( top != value ) {
 					_top = value;
-					for( int i=0; i<list.Count; ++i ) {
+					for( int i=0; i<rows.Count; ++i ) {
 						if ( controller != null ) {
-							controller.SetListData( list[i], value + i );
+							controller.SetListData( rows[i], value + i );
 						}
 					}
 				}
@@ -83,7 +83,7 @@ namespace Alvanix.rLib {
 		public int selected { get; private set; }
 		public rButton selectedButton { get; private set; }
 
-		public List<Transform> list { get; private set; }
+		public List<Transform> rows { get; private set; }
 		public IScrollListDataController controller { get; set; }
 
 		public bool initialized { get; private set; }
@@ -93,24 +93,24 @@ namespace Alvanix.rLib {
 			selected = -1;
 			selectedButton = null;
 
-			// Needs at least two rows, since the row spacing is taken from list[0] and list[1].
-			list = new List<Transform>( _dispNum + 1 );
+			// Needs at least two rows, since the row spacing is taken from rows[0] and rows[1].
+			rows = new List<Transform>( _dispNum + 1 );
 			for ( int i=0; i<_dispNum; ++i ) {
-				list.Add( rUnityUtility.FindRecursively( transform, _listObjectName + (i+1) ) );
+				rows.Add( rUnityUtility.FindRecursively( transform, _listObjectName + (i+1) ) );
 			}
 
-			if ( list[0] != null ) {
-				int backNo = list.Count - 1;
-				_start = list[0].localPosition;
-				_end = list[backNo].localPosition;
+			if ( rows[0] != null ) {
+				int backNo = rows.Count - 1;
+				_start = rows[0].localPosition;
+				_end = rows[backNo].localPosition;
 				// Positive when rows go up or left, e.g. rows at y=0 and y=-80 give _interval.y =
 				// 80.
-				_interval = list[0].localPosition - list[1].localPosition;
+				_interval = rows[0].localPosition - rows[1].localPosition;
 
 				if ( controller != null ) {
 					// With fewer entries than rows, the rows past _listNum get no data.
 					for( int i=0; i<Mathf.Min( _dispNum, _listNum ); ++i ) {
-						controller.SetListData( list[i], top + i );
+						controller.SetListData( rows[i], top + i );
 					}
 				}
 			}
@@ -154,7 +154,7 @@ namespace Alvanix.rLib {
 			cam.rect = rect;
 
 			int layer = clipLayerNo;
-			foreach( Transform t in list ) {
+			foreach( Transform t in rows ) {
 				System.Array.ForEach(
 						t.GetComponentsInChildren<Transform>(),
 						( Transform t2 ) => { t2.gameObject.layer = layer; return; } 
@@ -177,9 +177,9 @@ namespace Alvanix.rLib {
 
 		public void SlideIn() {
 			for( int i=0; i<_dispNum; ++i ) {
-				if ( list[i].gameObject.activeInHierarchy ) {
+				if ( rows[i].gameObject.activeInHierarchy ) {
 					// Rows enter from the right edge, each 0.05 s after the one before it.
-					iTween.MoveFrom(list[i].gameObject, iTween.Hash("x", rGraphics.I.TargetScreenSize.x, "time", 0.5f, "delay", 0.05f*i));
+					iTween.MoveFrom(rows[i].gameObject, iTween.Hash("x", rGraphics.I.TargetScreenSize.x, "time", 0.5f, "delay", 0.05f*i));
 				}
 			}
 		}
@@ -210,12 +210,12 @@ namespace Alvanix.rLib {
 			if ( isUp ) {
 				int sFirst = 0;
 				while(true) {
-					Vector3 tp = list[sFirst].localPosition + value;
+					Vector3 tp = rows[sFirst].localPosition + value;
 					// Clamping is checked only near the end of the data, when the first row may
 					// stop at _start.
 					if ( _listNum <= top + _dispNum - _behindNum ) {	// 表示しきれない分まで一番下にしない
 						if ( CheckUpOver( _start, tp ) ) {	// もう移動できない
-							value = _start - list[sFirst].localPosition;
+							value = _start - rows[sFirst].localPosition;
 							_inertia = Vector3.zero;
 						}
 						break;
@@ -225,14 +225,14 @@ namespace Alvanix.rLib {
 				}
 			}
 			else {
-				int sLast = list.Count - 1;
+				int sLast = rows.Count - 1;
 				while(true) {
-					Vector3 tp = list[sLast].localPosition + value;
+					Vector3 tp = rows[sLast].localPosition + value;
 					if ( CheckUpOver( tp, _end ) ) {	// もう移動できない
 							// At the top of the data the last row stops at _end and inertia is
 							// cancelled.
 							if ( top <= 0 ) {
-								value = _end - list[sLast].localPosition;
+								value = _end - rows[sLast].localPosition;
 								_inertia = Vector3.zero;
 								break;
 							}
@@ -244,13 +244,13 @@ namespace Alvanix.rLib {
 			}
 
 			
-			foreach( Transform t in list ) {
+			foreach( Transform t in rows ) {
 				t.localPosition += value;
 			}
 
 			if ( isUp ) {
 				while(true) {
-					Transform t = list[0];
+					Transform t = rows[0];
 					// Rows stop wrapping once the last _behindNum rows would show past the end of
 					// the data.
 					if ( _listNum <= top + _dispNum - _behindNum ) {	// 表示しきれない分まで一番下にしない
@@ -262,8 +262,8 @@ namespace Alvanix.rLib {
 						// Any overshoot past the edge is carried over so spacing stays even after
 						// the wrap.
 						t.localPosition = _end + ( t.localPosition - ( _start + _interval ) );
-						list.RemoveAt(0);
-						list.Add(t);
+						rows.RemoveAt(0);
+						rows.Add(t);
 						
 						if ( controller != null ) {
 							int no = top + _dispNum - 1;
@@ -285,8 +285,8 @@ namespace Alvanix.rLib {
 			}
 			else {
 				while(true) {
-					int backNo = list.Count - 1;
-					Transform t = list[backNo];
+					int backNo = rows.Count - 1;
+					Transform t = rows[backNo];
 					if ( CheckUpOver( t.localPosition, _end ) ) {
 						// At index 0 nothing is above, so the row stays where it is.
 						if ( _top == 0 ) {
@@ -294,8 +294,8 @@ namespace Alvanix.rLib {
 						}
 						_top--;
 						t.localPosition = _start + _interval + ( t.localPosition - _end );
-						list.RemoveAt( backNo );
-						list.Insert( 0, t );
+						rows.RemoveAt( backNo );
+						rows.Insert( 0, t );
 						
 						if ( controller != null ) {
 							t.gameObject.SetActive( true );
@@ -398,7 +398,7 @@ namespace Alvanix.rLib {
 						// Release without a drag selects the first released button; selected is
 						// the data index top + i.
 						for( int i=0; i<_dispNum; ++i ) {
-							foreach( var button in list[i].GetComponentsInChildren<rButton>() ) {
+							foreach( var button in rows[i].GetComponentsInChildren<rButton>() ) {
 								if ( button && button.enabled && button.release ) {
 									selected = top + i;
 									selectedButton = button;
