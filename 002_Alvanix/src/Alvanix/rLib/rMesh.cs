@@ -53,7 +53,7 @@ namespace Alvanix.rLib {
         public static Mesh CreateMesh(float width, float height, int row, int line) {
             Mesh mesh = new Mesh();
 
-            int num = row * line;
+            int cellCount = row * line;
 
             //各四角形の幅と高さ
             float cell_height = height / line;
@@ -63,7 +63,7 @@ namespace Alvanix.rLib {
 
 
             //virtices-----------------------------------
-            Vector3[] virtices = new Vector3[num * 4];	//[頂点数][XYZ]
+            Vector3[] virtices = new Vector3[cellCount * 4];	//[頂点数][XYZ]
 
             // pos is always zero here, so it adds nothing to any vertex; all vertices lie on z =
             // 0.
@@ -106,7 +106,7 @@ namespace Alvanix.rLib {
 
 
             //Triangles--------------------------------
-            int[] triangles = new int[num * 6];	//[レコード数][6レコード構成]
+            int[] triangles = new int[cellCount * 6];	//[レコード数][6レコード構成]
 
             int count = 0;
             ptr = 0;
@@ -114,7 +114,7 @@ namespace Alvanix.rLib {
             // the vertex order above, both triangles run clockwise when x points right and y
             // points up. Unity treats that winding as front-facing toward a camera looking along
             // +z.
-            for (int i = 0; i < num; i++) {
+            for (int i = 0; i < cellCount; i++) {
                 int j = i * 6;
 
                 triangles[j++] = count;
@@ -131,7 +131,7 @@ namespace Alvanix.rLib {
 
 
             //UV-------------------------------------------------
-            Vector2[] uv = new Vector2[num * 4];	//[レコード数][6レコード構成]
+            Vector2[] uv = new Vector2[cellCount * 4];	//[レコード数][6レコード構成]
 
             ptr = 0;
             // The UVs spread the texture once over the whole grid. Each value reduces to an index
@@ -174,7 +174,7 @@ namespace Alvanix.rLib {
         public static Mesh CreateMesh(float width, float height, int row, int line, rAnchor.At anchor) {
             Mesh mesh = new Mesh();
 
-            int num = row * line;
+            int cellCount = row * line;
 
             //各四角形の幅と高さ
             float cell_height = height / line;
@@ -222,7 +222,7 @@ namespace Alvanix.rLib {
 
 
             //virtices-----------------------------------
-            Vector3[] vertices = new Vector3[num * 4];	//[頂点数][XYZ]
+            Vector3[] vertices = new Vector3[cellCount * 4];	//[頂点数][XYZ]
 
             Vector3 pos = new Vector3();
 
@@ -258,11 +258,11 @@ namespace Alvanix.rLib {
 
 
             //Triangles--------------------------------
-            int[] triangles = new int[num * 6];	//[レコード数][6レコード構成]
+            int[] triangles = new int[cellCount * 6];	//[レコード数][6レコード構成]
 
             int count = 0;
             ptr = 0;
-            for (int i = 0; i < num; i++) {
+            for (int i = 0; i < cellCount; i++) {
                 int j = i * 6;
 
                 // Indexing with j+k gives the same two triangles per cell as the j++ form in the
@@ -281,7 +281,7 @@ namespace Alvanix.rLib {
 
 
             //UV-------------------------------------------------
-            Vector2[] uv = new Vector2[num * 4];	//[レコード数][6レコード構成]
+            Vector2[] uv = new Vector2[cellCount * 4];	//[レコード数][6レコード構成]
 
             ptr = 0;
             for (int iy = 0; iy < line; iy++) {
