@@ -169,9 +169,9 @@ namespace Alvanix.rLib {
                 if (it.Value.renderer == r) {
                     // The loop moves on before the node is removed, because a removed
                     // LinkedListNode has its Next link cleared.
-                    LinkedListNode<RenderData> next = it;
+                    LinkedListNode<RenderData> removed = it;
                     it = it.Next;
-                    _renderList.Remove(next);
+                    _renderList.Remove(removed);
                     ret = true;
                 } else {
                     it = it.Next;
@@ -191,9 +191,9 @@ namespace Alvanix.rLib {
             LinkedListNode<RenderData> it = _renderList.First;
             while (it != null) {
                 if (it.Value.tag == tag) {
-                    LinkedListNode<RenderData> next = it;
+                    LinkedListNode<RenderData> removed = it;
                     it = it.Next;
-                    _renderList.Remove(next);
+                    _renderList.Remove(removed);
                     ret = true;
                 } else {
                     it = it.Next;

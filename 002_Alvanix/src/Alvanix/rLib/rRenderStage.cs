@@ -179,9 +179,9 @@ namespace Alvanix.rLib {
             LinkedListNode<ChildData> it = _childList.First;
             while (it != null) {
                 if (it.Value.renderer == r) {
-                    LinkedListNode<ChildData> next = it;
+                    LinkedListNode<ChildData> removed = it;
                     it = it.Next;
-                    _childList.Remove(next);
+                    _childList.Remove(removed);
                     ret = true;
                 } else {
                     it = it.Next;
