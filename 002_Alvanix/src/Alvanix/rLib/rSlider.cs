@@ -82,20 +82,20 @@ namespace Alvanix.rLib {
 				else if ( point.hold ) {
 					Vector3 pos = _point.transform.localPosition;
 					Vector2 dragDist = point.touchData.touch.virtualDeltaPosition;
-					float val = dragDist.x;
+					float move = dragDist.x;
 					if ( _direction == Direction.Vertical ) {
 						// The vertical slider takes its drag from y but still moves the knob along
 						// local x.
-						val = dragDist.y;
+						move = dragDist.y;
 					}
-					pos.x += val;
+					pos.x += move;
 					if ( pos.x < _min ) {
 						pos.x = _min;
 					}
 					else if ( _max < pos.x ) {
 						pos.x = _max;
 					}
-					val = pos.x - _point.localPosition.x;
+					move = pos.x - _point.localPosition.x;
 					_point.transform.localPosition = pos;
 					// The value is computed back from the clamped knob position, so it stays
 					// within 0..1.
