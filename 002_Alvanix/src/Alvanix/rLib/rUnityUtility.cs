@@ -127,11 +127,11 @@ namespace Alvanix.rLib {
 			// null is returned and nothing is instantiated.
 			Object prefab = Resources.Load(name);
 			if(prefab) {
-				GameObject obj = Object.Instantiate(prefab) as GameObject;
-				if(obj!=null && parent!=null) {
-					SetParentKeepTransform(obj.transform, parent.transform);
+				GameObject instance = Object.Instantiate(prefab) as GameObject;
+				if(instance!=null && parent!=null) {
+					SetParentKeepTransform(instance.transform, parent.transform);
 				}
-				return obj;
+				return instance;
 			} else {
 				return null;
 			}
