@@ -10,10 +10,10 @@ public class rComponentCover<T> where T : Component {
 		if( parents == null ) {
 
 			T cmp;
-			var list = UnityEngine.Object.FindObjectsOfType( typeof(T) );
-			for (int i = 0; i < list.Length; i++)
+			var found = UnityEngine.Object.FindObjectsOfType( typeof(T) );
+			for (int i = 0; i < found.Length; i++)
 			{
-				cmp = ( T )list[i];
+				cmp = ( T )found[i];
 				if ( cmp.transform.root != exclude && cmp.gameObject.activeInHierarchy) {
 					_components.Add( cmp );
 				}
