@@ -246,15 +246,15 @@ namespace Alvanix.rLib
         /// </summary>
         public void Exp(out rQuaternion result)
         {
-            float sin = (float)Math.Sqrt(X * X + Y * Y + Z * Z);
-            // Here "sin" holds the vector length. A zero vector gives scale 0, so the result is
+            float length = (float)Math.Sqrt(X * X + Y * Y + Z * Z);
+            // A zero vector (length 0) gives scale 0, so the result is
             // identity.
-            float scale = (sin <= 0f) ? 0f : (float)Math.Sin(sin) / sin;
+            float scale = (length <= 0f) ? 0f : (float)Math.Sin(length) / length;
 
             result.X = X * scale;
             result.Y = Y * scale;
             result.Z = Z * scale;
-            result.W = (float)Math.Cos(sin);
+            result.W = (float)Math.Cos(length);
         }
 
         public rQuaternion TurnTo(rQuaternion q, float angle)
