@@ -163,11 +163,11 @@ public class rBytesConverter
 	}
 	public static Byte ToUInt8(Stream s) {
 		s.Read( sBuffer, 0, 1 );
-		return (Byte)(sBuffer[0]);
+		return sBuffer[0];
 	}
 	public static Byte ToByte(Stream s) {
 		s.Read( sBuffer, 0, 1 );
-		return (Byte)(sBuffer[0]);
+		return sBuffer[0];
 	}
 	public static string ToUTF8ByPos(Stream s) {
 		s.Read( sBuffer, 0, 4 );
