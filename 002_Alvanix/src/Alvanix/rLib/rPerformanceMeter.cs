@@ -239,13 +239,13 @@ namespace Alvanix.rLib
 			long _resumeSum = 0L;
 			int _measureCnt = 0;
 
-			public Data(string tag, int num)
+			public Data(string tag, int capacity)
 			{
 				this.tag = tag;
-				_times = new Queue<long>(num);
+				_times = new Queue<long>(capacity);
 				// Starts with one 0 sample, so the average is never divided by zero.
 				_times.Enqueue(0);
-				number = num;
+				number = capacity;
 			}
 
 			/// <summary>
