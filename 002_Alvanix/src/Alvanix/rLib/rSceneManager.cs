@@ -230,8 +230,7 @@ namespace Alvanix.rLib
 				return -1;
 
 			// Pops the entry, so that return point is consumed and its backup data is dropped.
-			rStackData d = _sceneBackupStack.Pop();
-			return d.sceneNo;
+			return _sceneBackupStack.Pop().sceneNo;
 		}
 
 		/// <summary>
