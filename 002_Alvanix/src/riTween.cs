@@ -57,8 +57,7 @@ public class riTween : MonoBehaviour {
 		// finish at 3 destroys the component; a single hashtable is never stored, so it ends after
 		// one tween.
 		if(_hashes!=null && _index<_hashes.Length) {
-			Hashtable hash = CreateHash(_hashes[_index++], "iTweenNextOnFinish");
-			_itween(gameObject, hash);
+			_itween(gameObject, CreateHash(_hashes[_index++], "iTweenNextOnFinish"));
 		} else {
 			Destroy(this);
 		}
