@@ -266,12 +266,12 @@ namespace Alvanix.rLib {
 						rows.Add(t);
 						
 						if ( controller != null ) {
-							int no = top + _dispNum - 1;
+							int dataIndex = top + _dispNum - 1;
 							// Rows past the end of the data are hidden, not given an out-of-range
 							// index.
-							if ( no < _listNum ) {
+							if ( dataIndex < _listNum ) {
 								t.gameObject.SetActive( true );
-								controller.SetListData( t, no );
+								controller.SetListData( t, dataIndex );
 							}
 							else {
 								t.gameObject.SetActive( false );
