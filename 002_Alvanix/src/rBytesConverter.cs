@@ -86,8 +86,8 @@ public class rBytesConverter
 		int next = 16 + BitConverter.ToInt32(_bytes, _index );
 		_index += 4;
 
-		string str = System.Text.Encoding.UTF8.GetString( _bytes, next, _bytes.Length - next );
-		return str.Substring( 0, str.IndexOf('\0') );
+		string decoded = System.Text.Encoding.UTF8.GetString( _bytes, next, _bytes.Length - next );
+		return decoded.Substring( 0, decoded.IndexOf('\0') );
 	}
 	public string ToUTF8()
 	{
@@ -184,10 +184,10 @@ public class rBytesConverter
 		s.Seek(next, System.IO.SeekOrigin.Begin);
 		byte[] buffer = new byte[length];
 		s.Read( buffer, 0, length );
-		string str = System.Text.Encoding.UTF8.GetString( buffer, 0, length );
+		string decoded = System.Text.Encoding.UTF8.GetString( buffer, 0, length );
 		s.Seek(crPos, System.IO.SeekOrigin.Begin);
 	
-		return str;
+		return decoded;
 	}
 	public static string ToUTF8(Stream s) {
 		int length=0;
