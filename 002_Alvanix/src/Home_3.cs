@@ -680,9 +680,9 @@ public class Home_3 : MonoBehaviour, iSwfMenu
 		}
 	}
 	
-	private void SetTxtList(int flag)
+	private void SetTxtList(int direction)
 	{
-		if(flag == 1)
+		if(direction == 1)
 		{
 			// Pages cycle through 0..15. Offline play skips the pair 12/13, so forward from 11
 			// goes to 12 and then jumps to 14.
@@ -692,7 +692,7 @@ public class Home_3 : MonoBehaviour, iSwfMenu
 				about_page = 14;
 			}
 		}
-		else if(flag == -1)
+		else if(direction == -1)
 		{
 			// Adding 16 before the modulo keeps the result non-negative. Offline, backward from 14
 			// reaches 13 and jumps to 11.
