@@ -708,14 +708,14 @@ public class Home_3 : MonoBehaviour, iSwfMenu
 		AboutMc.gotoAndStop(about_page+1);
 		if(about_page%2 == 1)
 		{
-			int num = about_page/2 + 1;
+			int messageNo = about_page/2 + 1;
 			if(Jp)
 			{
-				NotDrawMC(AboutMc, "u" + num + "_en_mes_txt");
+				NotDrawMC(AboutMc, "u" + messageNo + "_en_mes_txt");
 			}
 			else
 			{
-				NotDrawMC(AboutMc, "u" + num + "_jp_mes_txt");
+				NotDrawMC(AboutMc, "u" + messageNo + "_jp_mes_txt");
 			}
 		}
 	}
