@@ -281,7 +281,7 @@ public class Home_3 : MonoBehaviour, iSwfMenu
 		c1_time_dtext = ChampshipCheckMc.getChildByName<TextField>("c1_time_dtext");
 		// This only seeds the countdown text. Update rewrites it every frame while the check
 		// dialog is open.
-		var time = TimeServerContact.I.GetSceneTime(11) - TimeServerContact.I.GetNowTime();
+		var time = TimeServerContact.I.GetSceneTime(eDataCenterID.FV2_CourseJump) - TimeServerContact.I.GetNowTime();
 		c1_time_dtext.text = GetTimeStr(time);
 		if(Jp)
 		{
