@@ -82,8 +82,8 @@ public class Home_3 : MonoBehaviour, iSwfMenu
 				{
 					stage.removeChild(currentDisplay);
 					currentDisplay = null;
-					IlluminationManager tmp_script = Origin_obj.GetComponent<IlluminationManager>();
-					tmp_script.Delete();
+					IlluminationManager illumination = Origin_obj.GetComponent<IlluminationManager>();
+					illumination.Delete();
 				}
 				if(currentDisplay2 != null)
 				{
@@ -441,8 +441,8 @@ public class Home_3 : MonoBehaviour, iSwfMenu
 		// Leaving the unlock dialog removes the car model it created.
 		if(now_seq == HomeSeq.ILLUMI_DIALOG)
 		{
-			IlluminationManager tmp_script = Origin_obj.GetComponent<IlluminationManager>();
-			tmp_script.Delete();
+			IlluminationManager illumination = Origin_obj.GetComponent<IlluminationManager>();
+			illumination.Delete();
 		}
 		
 		if(change_seq == HomeSeq.ABOUT)
@@ -537,9 +537,9 @@ public class Home_3 : MonoBehaviour, iSwfMenu
 			int newillumiID = GetNewillumiID();
 			GameManager.I.GameData.User.CheckNewCar(newillumiID);
 			changeVal(newillumiID);
-			IlluminationManager tmp_script = Origin_obj.GetComponent<IlluminationManager>();
+			IlluminationManager illumination = Origin_obj.GetComponent<IlluminationManager>();
 			// IlluminationManager.Change takes the car id plus one.
-			tmp_script.Change(newillumiID+1);
+			illumination.Change(newillumiID+1);
 			GameManager.I.SoundManager.LoadAndPlaySE("mission_clear", true);
 			
 			FV2 fv2_script = GameObject.Find("Platforms").GetComponent<FV2>();
@@ -724,9 +724,9 @@ public class Home_3 : MonoBehaviour, iSwfMenu
 	{
 		// Only the first entry of the new-car list is used. The list is expected to hold at least
 		// one id when this dialog opens.
-		var tmp = GameManager.I.GameData.User.GetNewCarList();
-		tmp.MoveNext();
-		int id = (int)tmp.Current;
+		var newCars = GameManager.I.GameData.User.GetNewCarList();
+		newCars.MoveNext();
+		int id = (int)newCars.Current;
 		return id;
 	}
 	
@@ -771,15 +771,15 @@ public class Home_3 : MonoBehaviour, iSwfMenu
 	
 	private void changeVal(int id)
 	{
-		float[] val = new float[4];
+		float[] stats = new float[4];
 		var db = GameManager.I.Database;
 		
 		var car = db.Car[id];
 		// Stats are divided by 10, so a stat of 10 gives a quadrant scale of 1.
-		val[0] = car.Speed / 10f;
-		val[1] = car.Steering / 10f;
-		val[2] = car.Dirt / 10f;
-		val[3] = car.Range / 10f;
+		stats[0] = car.Speed / 10f;
+		stats[1] = car.Steering / 10f;
+		stats[2] = car.Dirt / 10f;
+		stats[3] = car.Range / 10f;
 		
 		string ease = "easeOutExpo";
 		float time = 0.4f;
@@ -787,10 +787,10 @@ public class Home_3 : MonoBehaviour, iSwfMenu
 		// Steering by Speed, right-bottom is Steering by Dirt, and left-bottom is Range by Dirt.
 		float[][] dest = new float[][]
 		{
-			new float[]{val[3],val[0]},
-			new float[]{val[1],val[0]},
-			new float[]{val[1],val[2]},
-			new float[]{val[3],val[2]},
+			new float[]{stats[3],stats[0]},
+			new float[]{stats[1],stats[0]},
+			new float[]{stats[1],stats[2]},
+			new float[]{stats[3],stats[2]},
 		};
 		for(int i=0; i<4; i++)
 		{
@@ -865,14 +865,14 @@ public class Home_3 : MonoBehaviour, iSwfMenu
 	
 	private MovieClip SetEventMC(MovieClip RootMC, string name, pumpkin.events.EventDispatcher.EventCallback Enter = null, pumpkin.events.EventDispatcher.EventCallback Leave = null, string se = "Click")
 	{
-		MovieClip tmp = (MovieClip)RootMC.getChildByName(name);
+		MovieClip button = (MovieClip)RootMC.getChildByName(name);
 		
-		menuManager.ButtonEventHandler.AddButtonEventListener(tmp, Enter, se);
+		menuManager.ButtonEventHandler.AddButtonEventListener(button, Enter, se);
 		
 		// Buttons are stopped so they stay on their first frame until the event handler changes
 		// them.
-		tmp.stop();
-		return tmp;
+		button.stop();
+		return button;
 	}
 	
 	/// <summary>
@@ -880,14 +880,14 @@ public class Home_3 : MonoBehaviour, iSwfMenu
 	/// </summary>
 	private void NotDrawMC(MovieClip RootMC, string name)
 	{
-		MovieClip tmp = (MovieClip)RootMC.getChildByName(name);
-		tmp.stop();
-		tmp.visible = false;
+		MovieClip clip = (MovieClip)RootMC.getChildByName(name);
+		clip.stop();
+		clip.visible = false;
 	}
 	
 	private void Update()
 	{
-		var test_time = System.DateTime.Now.Ticks;
+		var localTicks = System.DateTime.Now.Ticks;
 		
 		long appStart = TimeServerContact.I.GetSceneTime(1);
 		long appEnd = TimeServerContact.I.GetAppDeadline();
@@ -930,7 +930,7 @@ public class Home_3 : MonoBehaviour, iSwfMenu
 		// dialog open, the motor show end time to have passed, and the current time to be inside a
 		// non-zero application window.
 		if(now_seq != HomeSeq.ILLUMI_DIALOG && now_seq != HomeSeq.CHAMP_CHECK_DIALOG && now_seq != HomeSeq.CHAMP_JOIN_DIALOG && now_seq != HomeSeq.ALERT_JOIN_DIALOG
-			&& !GameManager.I.GameData.User.AlertDialogFlag && GameManager.I.GameData.System.MotorshowEndTime < test_time && appStart < now && appEnd > now && appStart != 0)
+			&& !GameManager.I.GameData.User.AlertDialogFlag && GameManager.I.GameData.System.MotorshowEndTime < localTicks && appStart < now && appEnd > now && appStart != 0)
 		{
 			GameManager.I.GameData.User.AlertDialogFlag = true;
 			Seq_change(HomeSeq.ALERT_JOIN_DIALOG, 0, false);
