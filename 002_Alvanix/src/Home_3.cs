@@ -281,8 +281,7 @@ public class Home_3 : MonoBehaviour, iSwfMenu
 		c1_time_dtext = ChampshipCheckMc.getChildByName<TextField>("c1_time_dtext");
 		// This only seeds the countdown text. Update rewrites it every frame while the check
 		// dialog is open.
-		var time = TimeServerContact.I.GetSceneTime(eDataCenterID.FV2_CourseJump) - TimeServerContact.I.GetNowTime();
-		c1_time_dtext.text = GetTimeStr(time);
+		c1_time_dtext.text = GetTimeStr(TimeServerContact.I.GetSceneTime(eDataCenterID.FV2_CourseJump) - TimeServerContact.I.GetNowTime());
 		if(Jp)
 		{
 			NotDrawMC(ChampshipCheckMc, "c1_en_mes_text");
@@ -726,8 +725,7 @@ public class Home_3 : MonoBehaviour, iSwfMenu
 		// one id when this dialog opens.
 		var newCars = GameManager.I.GameData.User.GetNewCarList();
 		newCars.MoveNext();
-		int id = (int)newCars.Current;
-		return id;
+		return (int)newCars.Current;
 	}
 	
 	private void SetRaceInfo(bool reset)
@@ -859,8 +857,7 @@ public class Home_3 : MonoBehaviour, iSwfMenu
 	
 	private MovieClip SetMainMC(string name)
 	{
-		MovieClip tmp = new MovieClip(name);
-		return tmp;
+		return new MovieClip(name);
 	}
 	
 	private MovieClip SetEventMC(MovieClip RootMC, string name, pumpkin.events.EventDispatcher.EventCallback Enter = null, pumpkin.events.EventDispatcher.EventCallback Leave = null, string se = "Click")
@@ -908,8 +905,7 @@ public class Home_3 : MonoBehaviour, iSwfMenu
 		}
 		else if(now_seq == HomeSeq.CHAMP_CHECK_DIALOG)
 		{
-			var time = matchStart - now;
-			c1_time_dtext.text = GetTimeStr(time);
+			c1_time_dtext.text = GetTimeStr(matchStart - now);
 			// Once the application deadline has passed, the check dialog closes itself and returns
 			// home.
 			if(appEnd - now <= 0)
