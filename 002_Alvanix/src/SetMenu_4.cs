@@ -108,7 +108,7 @@ public class SetMenu_4 : MonoBehaviour, iSwfMenu
     /// Layout passed to SetModel after a login; Seq_change always sets it to 0 before starting
     /// authentication.
     /// </summary>
-    private int			ModelFlag = 0;
+    private int			ModelLayout = 0;
 
     /// <summary>
     /// -1 means no camera setting has been saved yet, so hiding the screen before ever showing it
@@ -549,7 +549,7 @@ public class SetMenu_4 : MonoBehaviour, iSwfMenu
             change_seq = SetMenuSeq.SET_MAIN;
             currentDisplay = SetMenuMc;
             snsSetFlag = 1;
-            ModelFlag = 0;
+            ModelLayout = 0;
             ChangeIconFlag = true;
             fv2[0].FacebookAuth();
         }
@@ -558,7 +558,7 @@ public class SetMenu_4 : MonoBehaviour, iSwfMenu
             currentDisplay = SetMenuMc;
             change_seq = SetMenuSeq.SET_MAIN;
             snsSetFlag = 2;
-            ModelFlag = 0;
+            ModelLayout = 0;
             ChangeIconFlag = true;
             fv2[0].TwitterAuth();
         }
@@ -656,9 +656,9 @@ public class SetMenu_4 : MonoBehaviour, iSwfMenu
 
     /// <summary>
     /// Builds the avatar quad from the icon prefab once the download coroutine reports it is done.
-    /// flag chooses the layout; any old quad is destroyed first so only one exists.
+    /// layout chooses the position; any old quad is destroyed first so only one exists.
     /// </summary>
-    IEnumerator SetModel(int flag)
+    IEnumerator SetModel(int layout)
     {
         if( ObjSet ) {
             rUnityUtility.SafeDestroy( ref UserIcon );
@@ -673,10 +673,10 @@ public class SetMenu_4 : MonoBehaviour, iSwfMenu
         // Quad size in screen units, matching the size=184 query that Update adds to the icon URL.
         // Layout 0 centres it 188+92=280 from the left and 228+92=320 from the top.
         float size = 184;
-        if( flag == 0 ) {
+        if( layout == 0 ) {
             UserIcon = Instantiate(icon, new Vector3(188-rGraphics.I.TargetScreenSize.x/2+size/2,228-rGraphics.I.TargetScreenSize.y/2+size/2, 0), Quaternion.Euler(0, 0, 0)) as GameObject;
             UserIcon.transform.localScale = new Vector3(size, size, 1);
-        } else if( flag == 1 ) {
+        } else if( layout == 1 ) {
             // Layout 1 puts the quad's centre 188 from the left and 214+92+92=398 from the top.
             UserIcon = Instantiate(icon, new Vector3(188-rGraphics.I.TargetScreenSize.x/2, 214+size/2-rGraphics.I.TargetScreenSize.y/2+size/2, 0), Quaternion.Euler(0, 0, 0)) as GameObject;
             UserIcon.transform.localScale = new Vector3(size, size, 1);
@@ -841,7 +841,7 @@ public class SetMenu_4 : MonoBehaviour, iSwfMenu
                     if( !GameManager.I.GameData.User.IsAvailableCar(1) ) {
                         GameManager.I.GameData.User.GetCar(1);
                     }
-                    rUnityUtility.StartCoroutine( new rUnityUtility.UnityThread<int>(SetModel), ModelFlag );
+                    rUnityUtility.StartCoroutine( new rUnityUtility.UnityThread<int>(SetModel), ModelLayout );
                     SetSNSButton();
                 }
             }
