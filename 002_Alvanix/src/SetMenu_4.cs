@@ -772,9 +772,7 @@ public class SetMenu_4 : MonoBehaviour, iSwfMenu
 
     private MovieClip SetMainMC( string name )
     {
-        MovieClip mc = new MovieClip( name );
-
-        return mc;
+        return new MovieClip( name );
     }
 
     /// <summary>
