@@ -332,9 +332,9 @@ public class FV2 : MonoBehaviour {
 	
 	//カーイルミネーション変更
 	public void SetIllumination(int illumi){
-		string arg1 = "uuid=" + GameManager.I.GameData.User.GUID;
-		string arg2 = "&illumination=" + illumi;
-		commonReqestAsync(OpenPlatformBase.SET_ILLUMINATION, arg1 + arg2);
+		string uuid = "uuid=" + GameManager.I.GameData.User.GUID;
+		string illumination = "&illumination=" + illumi;
+		commonReqestAsync(OpenPlatformBase.SET_ILLUMINATION, uuid + illumination);
 	}
 	
 	public void UnlockIllumination(int id) {
@@ -587,9 +587,9 @@ public class FV2 : MonoBehaviour {
 	// シェイクのデータを送信する
 	public int sendShakeData(int shake){
 		AllParamInit();
-		string arg = "count=" + shake;
+		string count = "count=" + shake;
 		// Blocking call; returns 0 if the request failed.
-		commonReqest(OpenPlatformBase.SEND_SHAKE, arg);
+		commonReqest(OpenPlatformBase.SEND_SHAKE, count);
 		return fv2_shake;
 	}
 
@@ -809,40 +809,40 @@ public class FV2 : MonoBehaviour {
 				
 				// More than 100 entries would overflow fv2_rank_info. Slots beyond a shorter list
 				// keep their old entries.
-				Dictionary<string, object>[] array = json["ranking"] as Dictionary<string, object>[];
-				if(array != null) {
-					for(int i=0; i<array.Length; ++i) {
-						Dictionary<string, object> tmp_json = array[i];
+				Dictionary<string, object>[] ranking = json["ranking"] as Dictionary<string, object>[];
+				if(ranking != null) {
+					for(int i=0; i<ranking.Length; ++i) {
+						Dictionary<string, object> entry = ranking[i];
 						
 						fv2_rank_info[i] = new RankingData();
 						
-						if(tmp_json.ContainsKey("rank")) {
-							fv2_rank_info[i].rank = Convert.ToInt32(tmp_json["rank"]);
+						if(entry.ContainsKey("rank")) {
+							fv2_rank_info[i].rank = Convert.ToInt32(entry["rank"]);
 						}
 						
-						if(tmp_json.ContainsKey("user")) {
-							Dictionary<string, object> tmp_json_user = tmp_json["user"] as Dictionary<string, object>;
+						if(entry.ContainsKey("user")) {
+							Dictionary<string, object> user = entry["user"] as Dictionary<string, object>;
 							
-							if(tmp_json_user.ContainsKey("id")) {
-								fv2_rank_info[i].id = Convert.ToInt32(tmp_json_user["id"]);
+							if(user.ContainsKey("id")) {
+								fv2_rank_info[i].id = Convert.ToInt32(user["id"]);
 							}
 							
-							if(tmp_json_user.ContainsKey("nickname")) {
-								fv2_rank_info[i].nickname = Convert.ToString(tmp_json_user["nickname"]);
+							if(user.ContainsKey("nickname")) {
+								fv2_rank_info[i].nickname = Convert.ToString(user["nickname"]);
 							}
 							
 							// The key is spelled "illmination" here, unlike "illumination" in the
 							// top-level reply.
-							if(tmp_json_user.ContainsKey("illmination")) {
-								fv2_rank_info[i].illmination = Convert.ToInt32(tmp_json_user["illmination"]);
+							if(user.ContainsKey("illmination")) {
+								fv2_rank_info[i].illmination = Convert.ToInt32(user["illmination"]);
 							}
 							
-							if(tmp_json_user.ContainsKey("icon")) {
-								fv2_rank_info[i].icon = Convert.ToString(tmp_json_user["icon"]);
+							if(user.ContainsKey("icon")) {
+								fv2_rank_info[i].icon = Convert.ToString(user["icon"]);
 							}
 							
-							if(tmp_json_user.ContainsKey("icon_url")) {
-								fv2_rank_info[i].icon_url = Convert.ToString(tmp_json_user["icon_url"]);
+							if(user.ContainsKey("icon_url")) {
+								fv2_rank_info[i].icon_url = Convert.ToString(user["icon_url"]);
 							}
 						}
 					}
