@@ -568,9 +568,7 @@ public class FV2 : MonoBehaviour {
 		// throws if the server sends a non-numeric rank.
 		commonReqest(OpenPlatformBase.MY_TOTAL_RANK_GET, uuid);
 		
-		int rank = int.Parse(fv2_rank);
-
-		return rank;
+		return int.Parse(fv2_rank);
 	}
 	
 	//世界ランキングの情報（トップ100）を取得する
