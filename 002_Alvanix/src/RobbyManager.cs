@@ -99,12 +99,12 @@ public class RobbyManager : Photon.MonoBehaviour
 		if (this.roomMode == RoomMode.Race)
 		{
 			hashtable.Add("Type", "smartphone");
-			maxPlayers = 5;
+			maxPlayers = MaxRacePlayerNum;
 		}
 		else
 		{
 			hashtable.Add("Type", "Shake");
-			maxPlayers = 0;
+			maxPlayers = MaxJumpPlayerNum;
 		}
 		hashtable.Add("state", "wait");
 		PhotonNetwork.JoinRandomRoom(hashtable, maxPlayers);
@@ -192,13 +192,13 @@ public class RobbyManager : Photon.MonoBehaviour
 			// the single shared name.
 			text = "Room" + rand.Next(10000);
 			hashtable.Add("Type", "smartphone");
-			maxPlayers = 5;
+			maxPlayers = MaxRacePlayerNum;
 		}
 		else
 		{
-			text = "JumpRoom";
+			text = JumpRoomName;
 			hashtable.Add("Type", "Shake");
-			maxPlayers = 0;
+			maxPlayers = MaxJumpPlayerNum;
 			// Blocks the main thread for up to 999 ms before creating the fixed-name jump room,
 			// staggering clients that all try to create the same room name.
 			Thread.Sleep(rand.Next(1000));
@@ -220,12 +220,12 @@ public class RobbyManager : Photon.MonoBehaviour
 		if (this.roomMode == RoomMode.Race)
 		{
 			hashtable.Add("Type", "smartphone");
-			maxPlayers = 5;
+			maxPlayers = MaxRacePlayerNum;
 		}
 		else
 		{
 			hashtable.Add("Type", "Shake");
-			maxPlayers = 0;
+			maxPlayers = MaxJumpPlayerNum;
 		}
 		hashtable.Add("state", "wait");
 		PhotonNetwork.JoinRandomRoom(hashtable, maxPlayers);
