@@ -174,8 +174,8 @@ public class RobbyManager : Photon.MonoBehaviour
 	private void OnPhotonRandomJoinFailed()
 	{
 		this.state = RobbyManager.TitleState.Faild;
-		string text = string.Empty;
-		string[] array = new string[]
+		string roomName = string.Empty;
+		string[] lobbyProperties = new string[]
 		{
 			"Type",
 			"state"
@@ -184,19 +184,19 @@ public class RobbyManager : Photon.MonoBehaviour
 		byte maxPlayers;
 		// Seeds from the current time modulo 2000, so the seed is always in the range 0 to 1999
 		// and clients failing in the same instant get the same sequence.
-		int millisecondsSinceEpoch = (int)(long)(DateTime.UtcNow - TimeServerContact.Jan1st1970).TotalMilliseconds % 2000;
-		var rand = new System.Random(millisecondsSinceEpoch);
+		int seed = (int)(long)(DateTime.UtcNow - TimeServerContact.Jan1st1970).TotalMilliseconds % 2000;
+		var rand = new System.Random(seed);
 		if (this.roomMode == RoomMode.Race)
 		{
 			// Race rooms get a random name in the range Room0 to Room9999; jump mode always uses
 			// the single shared name.
-			text = "Room" + rand.Next(10000);
+			roomName = "Room" + rand.Next(10000);
 			hashtable.Add("Type", "smartphone");
 			maxPlayers = MaxRacePlayerNum;
 		}
 		else
 		{
-			text = JumpRoomName;
+			roomName = JumpRoomName;
 			hashtable.Add("Type", "Shake");
 			maxPlayers = MaxJumpPlayerNum;
 			// Blocks the main thread for up to 999 ms before creating the fixed-name jump room,
@@ -206,7 +206,7 @@ public class RobbyManager : Photon.MonoBehaviour
 		hashtable.Add("state", "wait");
 		// Room properties "Type" and "state" are listed as lobby-visible so JoinRandomRoom filters
 		// on the same keys used in OnJoinedLobby.
-		PhotonNetwork.CreateRoom(text, true, true, maxPlayers, hashtable, array);
+		PhotonNetwork.CreateRoom(roomName, true, true, maxPlayers, hashtable, lobbyProperties);
 	}
 
 	/// <summary>
