@@ -206,9 +206,9 @@ public class NetworkGameManager : Photon.MonoBehaviour
         // further calls.
         if (playerCar != null && undisp == false)
         {
-            MirarixDriver f = playerCar.GetComponent<MirarixDriver>();
+            MirarixDriver driver = playerCar.GetComponent<MirarixDriver>();
 
-            if (f.running)
+            if (driver.running)
             {
                 RaceManager rm = FindObjectOfType(typeof(RaceManager)) as RaceManager;
                 rm.HUD.SetNumberOfEntrants(-1);
