@@ -209,12 +209,12 @@ public class ThirdCarNetwork : Photon.MonoBehaviour
 				tmesh = GetComponentInChildren<TextMesh>();
 				// 後に付くので改行しない
 				tmesh.text = myName;
-				Transform trTextMesh = transform.Find("User_icon");
+				Transform trIcon = transform.Find("User_icon");
 				
 				GameObject[] cameras = GameObject.FindGameObjectsWithTag("MainCamera");
 				for (int i = 0; i < cameras.Length; ++i) {
 					if (cameras[i].activeSelf) {
-						trTextMesh.rotation = cameras[i].transform.rotation;
+						trIcon.rotation = cameras[i].transform.rotation;
 						tmesh.transform.rotation = cameras[i].transform.rotation;
 						break;
 					}
