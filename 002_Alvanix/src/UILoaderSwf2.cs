@@ -49,8 +49,8 @@ public class UILoaderSwf2 : MonoBehaviour
 		
 		// Every language but Japanese counts as English: Japanese hides the en_message clips, and
 		// anything else hides the jp_message clips.
-		bool lang = Application.systemLanguage.ToString().Equals("Japanese");
-		if( lang ){
+		bool japanese = Application.systemLanguage.ToString().Equals("Japanese");
+		if( japanese ){
 			for( int i =0; i<en_message.Length; ++i ){
 				pumpkin.display.MovieClip en = (pumpkin.display.MovieClip)LoaderMc.getChildByName(en_message[i]);
 				en.visible = false;
