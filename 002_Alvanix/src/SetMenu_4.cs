@@ -569,11 +569,11 @@ public class SetMenu_4 : MonoBehaviour, iSwfMenu
 			dict.Add("name", GameManager.I.GameData.User.Name);
 			dict.Add("id", GameManager.I.GameData.User.UserID);
 			string json = UniShare.Json.JsonConvert.SerializeObject(dict);
-			QRCode.Codec.QRCodeEncoder encode = new QRCode.Codec.QRCodeEncoder();
+			QRCode.Codec.QRCodeEncoder encoder = new QRCode.Codec.QRCodeEncoder();
 			// The encoder asks for data files by name, which are read from the Resources folder
 			// under QR/. Any extension is dropped first because Resources.Load takes paths without
 			// one. A missing file or one that is not a TextAsset gives null.
-			encode.LoaderFunc = (string fname)=>{
+			encoder.LoaderFunc = (string fname)=>{
 				UnityEngine.Object o;
 				if( 0 <= fname.IndexOf('.') ) {
 					o = Resources.Load("QR/"+fname.Substring(0,fname.IndexOf('.')));
@@ -585,7 +585,7 @@ public class SetMenu_4 : MonoBehaviour, iSwfMenu
 				}
 				return null;
 			};
-			Texture2D tex = encode.Encode(json);
+			Texture2D tex = encoder.Encode(json);
 			Barcode.renderer.material.mainTexture = tex;
 			Barcode.renderer.enabled = true;
 
