@@ -745,8 +745,8 @@ public class FV2 : MonoBehaviour {
 	}
 	
 	//全ての受信データ
-	private void OpenJsonData(string text){
-		Dictionary<string, object> json = JsonReader.Deserialize<Dictionary<string, object>>(text);
+	private void OpenJsonData(string reply){
+		Dictionary<string, object> json = JsonReader.Deserialize<Dictionary<string, object>>(reply);
 		if(json != null){
 			if(json.ContainsKey("uuid")) {
 				fv2_uuid = json["uuid"].ToString();
