@@ -154,18 +154,18 @@ namespace ServerProcess
 				WebRequest req = WebRequest.Create(ServerTimesURL + "?t=" + sent);
 				req.Method = "GET";
 				req.Timeout = TimeoutMs;
-				string text;
+				string reply;
 				using (var resp = req.GetResponse())
 				using (var reader = new StreamReader(resp.GetResponseStream(), Encoding.UTF8))
 				{
-					text = reader.ReadToEnd();
+					reply = reader.ReadToEnd();
 				}
 				long received = LocalNow();
 
-				var json = JsonReader.Deserialize<Dictionary<string, object>>(text);
+				var json = JsonReader.Deserialize<Dictionary<string, object>>(reply);
 				if (json == null || json.ContainsKey("err") || !json.ContainsKey("now"))
 				{
-					throw new Exception("time server: bad reply " + text);
+					throw new Exception("time server: bad reply " + reply);
 				}
 				var sceneTimes = new Dictionary<int, long>();
 				var scenes = json.ContainsKey("scene") ? json["scene"] as Dictionary<string, object> : null;
