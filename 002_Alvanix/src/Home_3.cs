@@ -82,8 +82,8 @@ public class Home_3 : MonoBehaviour, iSwfMenu
 				{
 					stage.removeChild(currentDisplay);
 					currentDisplay = null;
-					IlluminationManager tmp_script = Origin_obj.GetComponent<IlluminationManager>();
-					tmp_script.Delete();
+					IlluminationManager illumination = Origin_obj.GetComponent<IlluminationManager>();
+					illumination.Delete();
 				}
 				if(currentDisplay2 != null)
 				{
@@ -281,8 +281,7 @@ public class Home_3 : MonoBehaviour, iSwfMenu
 		c1_time_dtext = ChampshipCheckMc.getChildByName<TextField>("c1_time_dtext");
 		// This only seeds the countdown text. Update rewrites it every frame while the check
 		// dialog is open.
-		var time = TimeServerContact.I.GetSceneTime(11) - TimeServerContact.I.GetNowTime();
-		c1_time_dtext.text = GetTimeStr(time);
+		c1_time_dtext.text = GetTimeStr(TimeServerContact.I.GetSceneTime(eDataCenterID.FV2_CourseJump) - TimeServerContact.I.GetNowTime());
 		if(Jp)
 		{
 			NotDrawMC(ChampshipCheckMc, "c1_en_mes_text");
@@ -441,8 +440,8 @@ public class Home_3 : MonoBehaviour, iSwfMenu
 		// Leaving the unlock dialog removes the car model it created.
 		if(now_seq == HomeSeq.ILLUMI_DIALOG)
 		{
-			IlluminationManager tmp_script = Origin_obj.GetComponent<IlluminationManager>();
-			tmp_script.Delete();
+			IlluminationManager illumination = Origin_obj.GetComponent<IlluminationManager>();
+			illumination.Delete();
 		}
 		
 		if(change_seq == HomeSeq.ABOUT)
@@ -537,9 +536,9 @@ public class Home_3 : MonoBehaviour, iSwfMenu
 			int newillumiID = GetNewillumiID();
 			GameManager.I.GameData.User.CheckNewCar(newillumiID);
 			changeVal(newillumiID);
-			IlluminationManager tmp_script = Origin_obj.GetComponent<IlluminationManager>();
+			IlluminationManager illumination = Origin_obj.GetComponent<IlluminationManager>();
 			// IlluminationManager.Change takes the car id plus one.
-			tmp_script.Change(newillumiID+1);
+			illumination.Change(newillumiID+1);
 			GameManager.I.SoundManager.LoadAndPlaySE("mission_clear", true);
 			
 			FV2 fv2_script = GameObject.Find("Platforms").GetComponent<FV2>();
@@ -680,9 +679,9 @@ public class Home_3 : MonoBehaviour, iSwfMenu
 		}
 	}
 	
-	private void SetTxtList(int flag)
+	private void SetTxtList(int direction)
 	{
-		if(flag == 1)
+		if(direction == 1)
 		{
 			// Pages cycle through 0..15. Offline play skips the pair 12/13, so forward from 11
 			// goes to 12 and then jumps to 14.
@@ -692,7 +691,7 @@ public class Home_3 : MonoBehaviour, iSwfMenu
 				about_page = 14;
 			}
 		}
-		else if(flag == -1)
+		else if(direction == -1)
 		{
 			// Adding 16 before the modulo keeps the result non-negative. Offline, backward from 14
 			// reaches 13 and jumps to 11.
@@ -708,14 +707,14 @@ public class Home_3 : MonoBehaviour, iSwfMenu
 		AboutMc.gotoAndStop(about_page+1);
 		if(about_page%2 == 1)
 		{
-			int num = about_page/2 + 1;
+			int messageNo = about_page/2 + 1;
 			if(Jp)
 			{
-				NotDrawMC(AboutMc, "u" + num + "_en_mes_txt");
+				NotDrawMC(AboutMc, "u" + messageNo + "_en_mes_txt");
 			}
 			else
 			{
-				NotDrawMC(AboutMc, "u" + num + "_jp_mes_txt");
+				NotDrawMC(AboutMc, "u" + messageNo + "_jp_mes_txt");
 			}
 		}
 	}
@@ -724,10 +723,9 @@ public class Home_3 : MonoBehaviour, iSwfMenu
 	{
 		// Only the first entry of the new-car list is used. The list is expected to hold at least
 		// one id when this dialog opens.
-		var tmp = GameManager.I.GameData.User.GetNewCarList();
-		tmp.MoveNext();
-		int id = (int)tmp.Current;
-		return id;
+		var newCars = GameManager.I.GameData.User.GetNewCarList();
+		newCars.MoveNext();
+		return (int)newCars.Current;
 	}
 	
 	private void SetRaceInfo(bool reset)
@@ -771,15 +769,15 @@ public class Home_3 : MonoBehaviour, iSwfMenu
 	
 	private void changeVal(int id)
 	{
-		float[] val = new float[4];
+		float[] stats = new float[4];
 		var db = GameManager.I.Database;
 		
 		var car = db.Car[id];
 		// Stats are divided by 10, so a stat of 10 gives a quadrant scale of 1.
-		val[0] = car.Speed / 10f;
-		val[1] = car.Steering / 10f;
-		val[2] = car.Dirt / 10f;
-		val[3] = car.Range / 10f;
+		stats[0] = car.Speed / 10f;
+		stats[1] = car.Steering / 10f;
+		stats[2] = car.Dirt / 10f;
+		stats[3] = car.Range / 10f;
 		
 		string ease = "easeOutExpo";
 		float time = 0.4f;
@@ -787,10 +785,10 @@ public class Home_3 : MonoBehaviour, iSwfMenu
 		// Steering by Speed, right-bottom is Steering by Dirt, and left-bottom is Range by Dirt.
 		float[][] dest = new float[][]
 		{
-			new float[]{val[3],val[0]},
-			new float[]{val[1],val[0]},
-			new float[]{val[1],val[2]},
-			new float[]{val[3],val[2]},
+			new float[]{stats[3],stats[0]},
+			new float[]{stats[1],stats[0]},
+			new float[]{stats[1],stats[2]},
+			new float[]{stats[3],stats[2]},
 		};
 		for(int i=0; i<4; i++)
 		{
@@ -859,20 +857,19 @@ public class Home_3 : MonoBehaviour, iSwfMenu
 	
 	private MovieClip SetMainMC(string name)
 	{
-		MovieClip tmp = new MovieClip(name);
-		return tmp;
+		return new MovieClip(name);
 	}
 	
 	private MovieClip SetEventMC(MovieClip RootMC, string name, pumpkin.events.EventDispatcher.EventCallback Enter = null, pumpkin.events.EventDispatcher.EventCallback Leave = null, string se = "Click")
 	{
-		MovieClip tmp = (MovieClip)RootMC.getChildByName(name);
+		MovieClip button = (MovieClip)RootMC.getChildByName(name);
 		
-		menuManager.ButtonEventHandler.AddButtonEventListener(tmp, Enter, se);
+		menuManager.ButtonEventHandler.AddButtonEventListener(button, Enter, se);
 		
 		// Buttons are stopped so they stay on their first frame until the event handler changes
 		// them.
-		tmp.stop();
-		return tmp;
+		button.stop();
+		return button;
 	}
 	
 	/// <summary>
@@ -880,14 +877,14 @@ public class Home_3 : MonoBehaviour, iSwfMenu
 	/// </summary>
 	private void NotDrawMC(MovieClip RootMC, string name)
 	{
-		MovieClip tmp = (MovieClip)RootMC.getChildByName(name);
-		tmp.stop();
-		tmp.visible = false;
+		MovieClip clip = (MovieClip)RootMC.getChildByName(name);
+		clip.stop();
+		clip.visible = false;
 	}
 	
 	private void Update()
 	{
-		var test_time = System.DateTime.Now.Ticks;
+		var localTicks = System.DateTime.Now.Ticks;
 		
 		long appStart = TimeServerContact.I.GetSceneTime(1);
 		long appEnd = TimeServerContact.I.GetAppDeadline();
@@ -908,8 +905,7 @@ public class Home_3 : MonoBehaviour, iSwfMenu
 		}
 		else if(now_seq == HomeSeq.CHAMP_CHECK_DIALOG)
 		{
-			var time = matchStart - now;
-			c1_time_dtext.text = GetTimeStr(time);
+			c1_time_dtext.text = GetTimeStr(matchStart - now);
 			// Once the application deadline has passed, the check dialog closes itself and returns
 			// home.
 			if(appEnd - now <= 0)
@@ -930,7 +926,7 @@ public class Home_3 : MonoBehaviour, iSwfMenu
 		// dialog open, the motor show end time to have passed, and the current time to be inside a
 		// non-zero application window.
 		if(now_seq != HomeSeq.ILLUMI_DIALOG && now_seq != HomeSeq.CHAMP_CHECK_DIALOG && now_seq != HomeSeq.CHAMP_JOIN_DIALOG && now_seq != HomeSeq.ALERT_JOIN_DIALOG
-			&& !GameManager.I.GameData.User.AlertDialogFlag && GameManager.I.GameData.System.MotorshowEndTime < test_time && appStart < now && appEnd > now && appStart != 0)
+			&& !GameManager.I.GameData.User.AlertDialogFlag && GameManager.I.GameData.System.MotorshowEndTime < localTicks && appStart < now && appEnd > now && appStart != 0)
 		{
 			GameManager.I.GameData.User.AlertDialogFlag = true;
 			Seq_change(HomeSeq.ALERT_JOIN_DIALOG, 0, false);
