@@ -151,7 +151,7 @@ public class Garage_3 : MonoBehaviour, iSwfMenu
 		a41_champship1_btn.visible = false;
 		var now_datetime = System.DateTime.Now.Ticks;
 		var start_time = ServerProcess.TimeServerContact.I.GetSceneTime(1);
-		var end_time = ServerProcess.TimeServerContact.I.GetSceneTime(11);
+		var end_time = ServerProcess.TimeServerContact.I.GetSceneTime(ServerProcess.eDataCenterID.FV2_CourseJump);
 		var now_time= ServerProcess.TimeServerContact.I.GetNowTime();
 		var champ_start = ServerProcess.TimeServerContact.I.GetMovieStart();
 		
@@ -318,7 +318,7 @@ public class Garage_3 : MonoBehaviour, iSwfMenu
 				ServerProcess.TimeServerContact.I.SyncrGetServerTimes();
 				var champ_start = ServerProcess.TimeServerContact.I.GetMovieStart();
 				var now_time = ServerProcess.TimeServerContact.I.GetNowTime();
-				var next_time = ServerProcess.TimeServerContact.I.GetSceneTime(11);
+				var next_time = ServerProcess.TimeServerContact.I.GetSceneTime(ServerProcess.eDataCenterID.FV2_CourseJump);
 
 				//下のメッセージの処理
 				if ( ServerProcess.TimeServerContact.I.Exception == null && pauseOutTime >= champ_start ) {
@@ -529,7 +529,7 @@ public class Garage_3 : MonoBehaviour, iSwfMenu
 				
 				var endTime = ServerProcess.TimeServerContact.I.GetAppDeadline();
 				var startTime = ServerProcess.TimeServerContact.I.GetSceneTime(1);
-				var startTime2 = ServerProcess.TimeServerContact.I.GetSceneTime(11);	
+				var startTime2 = ServerProcess.TimeServerContact.I.GetSceneTime(ServerProcess.eDataCenterID.FV2_CourseJump);	
 				var nowTime = ServerProcess.TimeServerContact.I.GetNowTime();
 				var movieStart = ServerProcess.TimeServerContact.I.GetMovieStart();
 			
