@@ -67,9 +67,9 @@ public class Garage_3 : MonoBehaviour, iSwfMenu
 			if (value) {
 				SetIllumiID();
 				// プラットフォーム用
-				FV2 test = GameObject.Find ("Platforms").GetComponent<FV2>();
-				if (test) {
-					test.SendDeviceToken();
+				FV2 fv2 = GameObject.Find ("Platforms").GetComponent<FV2>();
+				if (fv2) {
+					fv2.SendDeviceToken();
 				}
 			}
 			transform.parent.gameObject.SetActive (value);
