@@ -529,7 +529,7 @@ public class Garage_3 : MonoBehaviour, iSwfMenu
 				
 				var endTime = ServerProcess.TimeServerContact.I.GetAppDeadline();
 				var startTime = ServerProcess.TimeServerContact.I.GetSceneTime(1);
-				var startTime2 = ServerProcess.TimeServerContact.I.GetSceneTime(ServerProcess.eDataCenterID.FV2_CourseJump);	
+				var raceStart = ServerProcess.TimeServerContact.I.GetSceneTime(ServerProcess.eDataCenterID.FV2_CourseJump);	
 				var nowTime = ServerProcess.TimeServerContact.I.GetNowTime();
 				var movieStart = ServerProcess.TimeServerContact.I.GetMovieStart();
 			
@@ -537,7 +537,7 @@ public class Garage_3 : MonoBehaviour, iSwfMenu
 				// The join button stays hidden once the joined button (champship3) is visible, so
 				// the two never show together.
 				if(GameManager.I.GameData.System.MotorshowEndTime < NowDateTime&&
-				  startTime < nowTime && startTime2 > nowTime && endTime > nowTime &&
+				  startTime < nowTime && raceStart > nowTime && endTime > nowTime &&
 				  !a41_champship3_btn.visible && startTime != 0)
 				{
 					a41_champship2_btn.visible = true;
@@ -570,7 +570,7 @@ public class Garage_3 : MonoBehaviour, iSwfMenu
 				// The race hand-over starts RaceWaitTime before scene time 11. sceneChange makes
 				// it happen only once, and _movieafter is destroyed here, so OnFinished after this
 				// point leaves it alone.
-				if(startTime2 != 0 && startTime2 - GameManager.I.GameData.System.RaceWaitTime <= nowTime && !sceneChange &&
+				if(raceStart != 0 && raceStart - GameManager.I.GameData.System.RaceWaitTime <= nowTime && !sceneChange &&
 				   robby.IsPlayable() && robby.ChangeStatePlayable()) {
 					sceneChange = true;
 					_movieafter.Visible = false;
