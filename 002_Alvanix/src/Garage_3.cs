@@ -483,8 +483,7 @@ public class Garage_3 : MonoBehaviour, iSwfMenu
 	/// </summary>
 	/// <returns>The main M.</returns>
 	private MovieClip SetMainMC(string name) {
-		var mc = new MovieClip(name);
-		return mc;
+		return new MovieClip(name);
 	}
 
 	/// <summary>

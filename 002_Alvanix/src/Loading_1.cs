@@ -404,8 +404,7 @@ public class Loading_1 : MonoBehaviour
 	//	メインMC
 	MovieClip SetMainMC(string name)
 	{
-		MovieClip mc = new MovieClip(name);
-		return mc;
+		return new MovieClip(name);
 	}
 
 

@@ -148,8 +148,7 @@ public class NameSet_2 : MonoBehaviour
 	
 	MovieClip SetMainMC(string name)
 	{
-		MovieClip mc = new MovieClip(name);
-		return mc;
+		return new MovieClip(name);
 	}
 	
 	

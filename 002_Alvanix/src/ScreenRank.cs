@@ -310,8 +310,7 @@ public class ScreenRank : UnityEngine.MonoBehaviour
 
 	private MovieClip SetMainMC(string name)
 	{
-		MovieClip movieClip = new MovieClip(name);
-		return movieClip;
+		return new MovieClip(name);
 	}
 
 	private MovieClip SetEventMC(MovieClip RootMC, string name, EventDispatcher.EventCallback Enter, EventDispatcher.EventCallback Leave)
