@@ -154,17 +154,17 @@ public class ScreenRank : UnityEngine.MonoBehaviour
                 }
                 if (i + 1 < 10)
                 {
-                    this.r_name[i] = ((DisplayObjectContainer)this.onr1_ranking).getChildByName("name00" + (i + 1)) as TextField;
+                    this.r_name[i] = this.onr1_ranking.getChildByName("name00" + (i + 1)) as TextField;
                 }
                 else
                 {
                     if (i + 1 < 100)
                     {
-                        this.r_name[i] = ((DisplayObjectContainer)this.onr1_ranking).getChildByName("name0" + (i + 1)) as TextField;
+                        this.r_name[i] = this.onr1_ranking.getChildByName("name0" + (i + 1)) as TextField;
                     }
                     else
                     {
-                        this.r_name[i] = ((DisplayObjectContainer)this.onr1_ranking).getChildByName("name" + (i + 1)) as TextField;
+                        this.r_name[i] = this.onr1_ranking.getChildByName("name" + (i + 1)) as TextField;
                     }
                 }
                 this.r_name[i].text = "now reading";
@@ -191,8 +191,8 @@ public class ScreenRank : UnityEngine.MonoBehaviour
                     this.r_name[i].text = rd.nickname;
                     // Icons are separate 3D quads seen by their own camera, placed from the Flash
                     // clip coordinates with x negated and y mirrored around the first icon.
-                    this.icon_texture[i] = (UnityEngine.Object.Instantiate(this.icon, new Vector3(-(this.r_icon[i].x + (float)this.r_icon[i].width / 2f), this.onr1_ranking.y + this.r_icon[0].y * 2f - this.r_icon[i].y + (float)this.r_icon[i].height, 0f), Quaternion.Euler(0f, 0f, 0f)) as GameObject);
-                    this.icon_texture[i].transform.localScale = new Vector3((float)this.r_icon[i].width, (float)this.r_icon[i].height, 1f);
+                    this.icon_texture[i] = (UnityEngine.Object.Instantiate(this.icon, new Vector3(-(this.r_icon[i].x + this.r_icon[i].width / 2f), this.onr1_ranking.y + this.r_icon[0].y * 2f - this.r_icon[i].y + this.r_icon[i].height, 0f), Quaternion.Euler(0f, 0f, 0f)) as GameObject);
+                    this.icon_texture[i].transform.localScale = new Vector3(this.r_icon[i].width, this.r_icon[i].height, 1f);
                     this.icon_texture[i].renderer.material = new Material(Shader.Find("Unlit/Texture"));
                     this.icon_texture[i].gameObject.renderer.material.mainTexture = this.icon_tex[i];
                 }
@@ -317,7 +317,7 @@ public class ScreenRank : UnityEngine.MonoBehaviour
 	{
 		// The cast throws if the named child exists but is not a MovieClip; stop() keeps it on its
 		// first frame.
-		MovieClip movieClip = (MovieClip)((DisplayObjectContainer)RootMC).getChildByName(name);
+		MovieClip movieClip = (MovieClip)RootMC.getChildByName(name);
 		if (Enter != null)
 		{
 			movieClip.addEventListener(MouseEvent.CLICK, Enter);
