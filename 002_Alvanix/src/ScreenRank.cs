@@ -287,10 +287,9 @@ public class ScreenRank : UnityEngine.MonoBehaviour
 			{
 				// Moves all_len times the share of SCROLL_TIME elapsed this frame; over 7 seconds
 				// the total comes to about all_len.
-				float num = this.all_len * Time.deltaTime / ScreenRank.SCROLL_TIME;
-				MovieClip clip = this.ON;
-				clip.y += num;
-				this.IconCamera.transform.Translate(0f, num, 0f);
+				float step = this.all_len * Time.deltaTime / ScreenRank.SCROLL_TIME;
+				this.ON.y += step;
+				this.IconCamera.transform.Translate(0f, step, 0f);
 			}
 			// After 0 plus 7 plus 20, so 27 seconds, the timer is disabled before the result
 			// coroutine starts, so it starts only once.
