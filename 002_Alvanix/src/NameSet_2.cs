@@ -203,7 +203,7 @@ public class NameSet_2 : MonoBehaviour
 			// An exception replaces the form with the error dialog, while an IsError result keeps
 			// the form and shows error_text2. Both paths re-enable the OK button so the player can
 			// retry.
-			if( (object)fv2.Exception != null )
+			if( fv2.Exception != null )
 			{
 				stage.removeChild(NameSetMc);
 				stage.addChild(ErrorDiaMc);
