@@ -270,9 +270,9 @@ public class GameManager : rGameFramework
 				if (_instance == null)
 				{
 						print ("New GameManager Instance");
-						GameObject obj = new GameObject ("GameManager");
-						DontDestroyOnLoad (obj);
-						_instance = obj.AddComponent<GameManager> ();
+						GameObject go = new GameObject ("GameManager");
+						DontDestroyOnLoad (go);
+						_instance = go.AddComponent<GameManager> ();
 				}
 		}
 		
