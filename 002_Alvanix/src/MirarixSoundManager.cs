@@ -14,8 +14,8 @@ public class MirarixSoundManager : MonoBehaviour
                 instance = (MirarixSoundManager)FindObjectOfType(typeof(MirarixSoundManager));
                 if (instance == null)
                 {
-                    GameObject obj = new GameObject("SoundManager");
-                    instance = obj.AddComponent<MirarixSoundManager>();
+                    GameObject go = new GameObject("SoundManager");
+                    instance = go.AddComponent<MirarixSoundManager>();
                 }
             }
             return instance;
@@ -30,9 +30,9 @@ public class MirarixSoundManager : MonoBehaviour
     // Use this for initialization
     void Awake()
     {
-        GameObject[] obj = GameObject.FindGameObjectsWithTag("SoundManager");
+        GameObject[] managers = GameObject.FindGameObjectsWithTag("SoundManager");
         // Only the first tagged object survives scene loads; duplicates destroy themselves.
-        if (obj.Length > 1) Destroy(gameObject);
+        if (managers.Length > 1) Destroy(gameObject);
         else DontDestroyOnLoad(gameObject);
 
         BGMsource = gameObject.AddComponent<AudioSource>();
