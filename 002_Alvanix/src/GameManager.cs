@@ -387,7 +387,7 @@ public class GameManager : rGameFramework
 				if (null != fade && !fade.IsFadeOut)
 				{
 						// Fade out if fade instance is.
-						fade.FadeOut(1.0f);
+						fade.FadeOut(FadeTime);
 						Touch.Invalid = true;
 						
 						while (fade.IsBusy)
@@ -446,7 +446,7 @@ public class GameManager : rGameFramework
 					_loadingSWF.Visible = false;
 					if (null != fade)
 					{
-							fade.FadeIn(1.0f);
+							fade.FadeIn(FadeTime);
 							while (fade.IsBusy)
 									yield return 0;
 					}
