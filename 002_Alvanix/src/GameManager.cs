@@ -188,8 +188,7 @@ public class GameManager : rGameFramework
 		}
 		public void JumpFadeScene (eScene scene, object data)
 		{
-				rIFade fade = I.Fade;
-				StartCoroutine(SceneChange (scene, data, fade, eSceneChange.Jump));
+				StartCoroutine(SceneChange (scene, data, I.Fade, eSceneChange.Jump));
 		}
 		public void CallFadeScene (eScene scene)
 		{
@@ -197,8 +196,7 @@ public class GameManager : rGameFramework
 		}
 		public void CallFadeScene (eScene scene, object data)
 		{
-				rIFade fade = I.Fade;
-				StartCoroutine(SceneChange (scene, data, fade, eSceneChange.Call));
+				StartCoroutine(SceneChange (scene, data, I.Fade, eSceneChange.Call));
 		}
 		public bool ReturnFadeScene ()
 		{
@@ -207,8 +205,7 @@ public class GameManager : rGameFramework
 				// false is returned.
 				if (0 < SceneManager.sceneStackNum)
 				{
-						rIFade fade = I.Fade;
-						StartCoroutine(SceneChange (eScene.None, null, fade, eSceneChange.Return));
+						StartCoroutine(SceneChange (eScene.None, null, I.Fade, eSceneChange.Return));
 						ret = true;
 				}
 				return ret;
