@@ -45,12 +45,12 @@ public class VersionChecker
 		return null;
 	}
 	
-	public bool GetLongValue(string key, ref long val)
+	public bool GetLongValue(string key, ref long value)
 	{
 		if (!_json.ContainsKey(key)) return false;
 		// Returns false only for a missing key; a value that is not a numeric string throws from
 		// long.Parse.
-		val = long.Parse(_json[key] as string);
+		value = long.Parse(_json[key] as string);
 		return true;
 	}
 	
