@@ -213,8 +213,7 @@ public class AppendFileManager : MonoBehaviour
 								{
 									break;
 								}
-								var prog = afile.Progress * sizes[i] / totalSize;
-								Progress = progress + prog;
+								Progress = progress + afile.Progress * sizes[i] / totalSize;
 								yield return new WaitForSeconds(0.5f);
 							}
 							if (afile.IsError)
@@ -253,8 +252,7 @@ public class AppendFileManager : MonoBehaviour
 		file.Open( srcpath );
         file.ReadAll();
 
-		var item = new KeyValuePair<string, KeyValuePair<int, rFile>>( fname, new KeyValuePair<int, rFile>( version, file ) );
-		_fileList.Add(item);
+		_fileList.Add(new KeyValuePair<string, KeyValuePair<int, rFile>>( fname, new KeyValuePair<int, rFile>( version, file ) ));
 
         return new AppendFile( file );
     }
