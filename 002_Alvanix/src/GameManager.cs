@@ -188,8 +188,7 @@ public class GameManager : rGameFramework
 		}
 		public void JumpFadeScene (eScene scene, object data)
 		{
-				rIFade fade = I.Fade;
-				StartCoroutine(SceneChange (scene, data, fade, eSceneChange.Jump));
+				StartCoroutine(SceneChange (scene, data, I.Fade, eSceneChange.Jump));
 		}
 		public void CallFadeScene (eScene scene)
 		{
@@ -197,8 +196,7 @@ public class GameManager : rGameFramework
 		}
 		public void CallFadeScene (eScene scene, object data)
 		{
-				rIFade fade = I.Fade;
-				StartCoroutine(SceneChange (scene, data, fade, eSceneChange.Call));
+				StartCoroutine(SceneChange (scene, data, I.Fade, eSceneChange.Call));
 		}
 		public bool ReturnFadeScene ()
 		{
@@ -207,8 +205,7 @@ public class GameManager : rGameFramework
 				// false is returned.
 				if (0 < SceneManager.sceneStackNum)
 				{
-						rIFade fade = I.Fade;
-						StartCoroutine(SceneChange (eScene.None, null, fade, eSceneChange.Return));
+						StartCoroutine(SceneChange (eScene.None, null, I.Fade, eSceneChange.Return));
 						ret = true;
 				}
 				return ret;
@@ -270,9 +267,9 @@ public class GameManager : rGameFramework
 				if (_instance == null)
 				{
 						print ("New GameManager Instance");
-						GameObject obj = new GameObject ("GameManager");
-						DontDestroyOnLoad (obj);
-						_instance = obj.AddComponent<GameManager> ();
+						GameObject go = new GameObject ("GameManager");
+						DontDestroyOnLoad (go);
+						_instance = go.AddComponent<GameManager> ();
 				}
 		}
 		
@@ -387,7 +384,7 @@ public class GameManager : rGameFramework
 				if (null != fade && !fade.IsFadeOut)
 				{
 						// Fade out if fade instance is.
-						fade.FadeOut(1.0f);
+						fade.FadeOut(FadeTime);
 						Touch.Invalid = true;
 						
 						while (fade.IsBusy)
@@ -446,7 +443,7 @@ public class GameManager : rGameFramework
 					_loadingSWF.Visible = false;
 					if (null != fade)
 					{
-							fade.FadeIn(1.0f);
+							fade.FadeIn(FadeTime);
 							while (fade.IsBusy)
 									yield return 0;
 					}

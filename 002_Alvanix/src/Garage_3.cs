@@ -67,9 +67,9 @@ public class Garage_3 : MonoBehaviour, iSwfMenu
 			if (value) {
 				SetIllumiID();
 				// プラットフォーム用
-				FV2 test = GameObject.Find ("Platforms").GetComponent<FV2>();
-				if (test) {
-					test.SendDeviceToken();
+				FV2 fv2 = GameObject.Find ("Platforms").GetComponent<FV2>();
+				if (fv2) {
+					fv2.SendDeviceToken();
 				}
 			}
 			transform.parent.gameObject.SetActive (value);
@@ -151,7 +151,7 @@ public class Garage_3 : MonoBehaviour, iSwfMenu
 		a41_champship1_btn.visible = false;
 		var now_datetime = System.DateTime.Now.Ticks;
 		var start_time = ServerProcess.TimeServerContact.I.GetSceneTime(1);
-		var end_time = ServerProcess.TimeServerContact.I.GetSceneTime(11);
+		var end_time = ServerProcess.TimeServerContact.I.GetSceneTime(ServerProcess.eDataCenterID.FV2_CourseJump);
 		var now_time= ServerProcess.TimeServerContact.I.GetNowTime();
 		var champ_start = ServerProcess.TimeServerContact.I.GetMovieStart();
 		
@@ -318,7 +318,7 @@ public class Garage_3 : MonoBehaviour, iSwfMenu
 				ServerProcess.TimeServerContact.I.SyncrGetServerTimes();
 				var champ_start = ServerProcess.TimeServerContact.I.GetMovieStart();
 				var now_time = ServerProcess.TimeServerContact.I.GetNowTime();
-				var next_time = ServerProcess.TimeServerContact.I.GetSceneTime(11);
+				var next_time = ServerProcess.TimeServerContact.I.GetSceneTime(ServerProcess.eDataCenterID.FV2_CourseJump);
 
 				//下のメッセージの処理
 				if ( ServerProcess.TimeServerContact.I.Exception == null && pauseOutTime >= champ_start ) {
@@ -483,8 +483,7 @@ public class Garage_3 : MonoBehaviour, iSwfMenu
 	/// </summary>
 	/// <returns>The main M.</returns>
 	private MovieClip SetMainMC(string name) {
-		var mc = new MovieClip(name);
-		return mc;
+		return new MovieClip(name);
 	}
 
 	/// <summary>
@@ -529,7 +528,7 @@ public class Garage_3 : MonoBehaviour, iSwfMenu
 				
 				var endTime = ServerProcess.TimeServerContact.I.GetAppDeadline();
 				var startTime = ServerProcess.TimeServerContact.I.GetSceneTime(1);
-				var startTime2 = ServerProcess.TimeServerContact.I.GetSceneTime(11);	
+				var raceStart = ServerProcess.TimeServerContact.I.GetSceneTime(ServerProcess.eDataCenterID.FV2_CourseJump);	
 				var nowTime = ServerProcess.TimeServerContact.I.GetNowTime();
 				var movieStart = ServerProcess.TimeServerContact.I.GetMovieStart();
 			
@@ -537,7 +536,7 @@ public class Garage_3 : MonoBehaviour, iSwfMenu
 				// The join button stays hidden once the joined button (champship3) is visible, so
 				// the two never show together.
 				if(GameManager.I.GameData.System.MotorshowEndTime < NowDateTime&&
-				  startTime < nowTime && startTime2 > nowTime && endTime > nowTime &&
+				  startTime < nowTime && raceStart > nowTime && endTime > nowTime &&
 				  !a41_champship3_btn.visible && startTime != 0)
 				{
 					a41_champship2_btn.visible = true;
@@ -570,7 +569,7 @@ public class Garage_3 : MonoBehaviour, iSwfMenu
 				// The race hand-over starts RaceWaitTime before scene time 11. sceneChange makes
 				// it happen only once, and _movieafter is destroyed here, so OnFinished after this
 				// point leaves it alone.
-				if(startTime2 != 0 && startTime2 - GameManager.I.GameData.System.RaceWaitTime <= nowTime && !sceneChange &&
+				if(raceStart != 0 && raceStart - GameManager.I.GameData.System.RaceWaitTime <= nowTime && !sceneChange &&
 				   robby.IsPlayable() && robby.ChangeStatePlayable()) {
 					sceneChange = true;
 					_movieafter.Visible = false;
