@@ -124,7 +124,7 @@ public class MirarixDriver : MonoBehaviour {
 		float ry = 0f;
 		float rz = 0f;
 
-		float speed = 0f;
+		float throttle = 0f;
 		float handle = 0f;
 
 		bool accel = false;
@@ -133,7 +133,7 @@ public class MirarixDriver : MonoBehaviour {
 		Vector3 prevPos = transform.position;
 
 		if( DriveType == eDriveType.Manual ) {
-			speed = 1f;
+			throttle = 1f;
 			Handle = handle = GameManager.I.MirarixInput.X;
 
 			float ay = GameManager.I.MirarixInput.Y;
@@ -142,7 +142,7 @@ public class MirarixDriver : MonoBehaviour {
 			// (-0.7 + 0.41) / 0.59, about -0.49.
 			if( ay < brakeGyroThreshold ) {
 				brake = true;
-				speed = -1f;
+				throttle = -1f;
 				Accelerator = ( ay - brakeGyroThreshold ) / ( 1 + brakeGyroThreshold );
 			} else if ( accelGyroThreshold < GameManager.I.MirarixInput.Y ) {
 				accel = true;
@@ -152,7 +152,7 @@ public class MirarixDriver : MonoBehaviour {
 			}
 
 		} else if( DriveType == eDriveType.Auto ) {
-			Accelerator = speed = 1f;
+			Accelerator = throttle = 1f;
 			Handle = handle = _aiMotorMapping.steerInput;
 
 		} else if( DriveType == eDriveType.External) {
@@ -177,9 +177,9 @@ public class MirarixDriver : MonoBehaviour {
 				if( _wallAudio ) _wallAudio.Play();
 				SetWallState( _hitState );
 			} else {
-				// The 0.25 drag term caps the speed where acceleration * speed = 0.25 * _speed, so
+				// The 0.25 drag term caps the speed where acceleration * throttle = 0.25 * _speed, so
 				// full throttle tends toward 4 * acceleration before the clamps below apply.
-				_speed += (acceleration * speed  - 0.25f * _speed )  * Time.deltaTime;
+				_speed += (acceleration * throttle  - 0.25f * _speed )  * Time.deltaTime;
 				// Steering costs speed in either direction only while the car is off the wall, at
 				// 7 units per second at full lock.
 				_speed -= Mathf.Abs( handle ) * 7 * Time.deltaTime;
@@ -191,7 +191,7 @@ public class MirarixDriver : MonoBehaviour {
 				}
 				else {
 					if( maxSpeed < _speed ) _speed = maxSpeed; 
-					else if( speed < 0 && _speed < maxSpeed * breakMinSpeedRate ) _speed = maxSpeed * breakMinSpeedRate;
+					else if( throttle < 0 && _speed < maxSpeed * breakMinSpeedRate ) _speed = maxSpeed * breakMinSpeedRate;
 				}
 				SetWallState( _hitState );
 			}
