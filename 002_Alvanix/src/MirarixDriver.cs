@@ -232,15 +232,15 @@ public class MirarixDriver : MonoBehaviour {
 			RaycastHit hitLeft = new RaycastHit();
 			RaycastHit hitRear = new RaycastHit();
 			
-			float dx = 5f;
-			bool check = false;
+			float groundCheckDist = 5f;
+			bool onRoad = false;
 			Collider c = _raceCar.RaceManager.Course.road.collider;
 			Vector3 normal = Vector3.zero;
 			// All three rays must reach the road within 5 units. If any one misses, the car keeps
 			// its tilt, is not snapped down and IsGround becomes false.
-			if( c.Raycast( lineCenter, out hitCenter, dx ) )
-				if( c.Raycast( lineLeft, out hitLeft, dx ) )
-					if( c.Raycast( lineRear, out hitRear, dx ) ) {
+			if( c.Raycast( lineCenter, out hitCenter, groundCheckDist ) )
+				if( c.Raycast( lineLeft, out hitLeft, groundCheckDist ) )
+					if( c.Raycast( lineRear, out hitRear, groundCheckDist ) ) {
 						Vector3 localPosC = transform.InverseTransformPoint( hitCenter.point );
 						Vector3 localPosL = transform.InverseTransformPoint( hitLeft.point );
 						Vector3 localPosR = transform.InverseTransformPoint( hitRear.point );
@@ -268,7 +268,7 @@ public class MirarixDriver : MonoBehaviour {
                         rx += curveX;
                         rz += curveY;
 						
-						check = true;
+						onRoad = true;
 						normal = normalVec;
 					}
 
@@ -277,7 +277,7 @@ public class MirarixDriver : MonoBehaviour {
 			transform.Rotate( rx, ry, rz, Space.World );
 			Print( "up:({0}, {1}, {2}), ({3}, {4}, {5})", normal.x, normal.y, normal.z, transform.up.x, transform.up.y, transform.up.z );
 
-			if( check ) {
+			if( onRoad ) {
 				// Snaps the car onto the road under its centre, then lets HitOtherCar move that
 				// target out of another car's area.
 				Vector3 afterPos = hitCenter.point + transform.up * 0f;
@@ -287,7 +287,7 @@ public class MirarixDriver : MonoBehaviour {
 				transform.position = afterPos;				
 			}
 
-			IsGround = check;
+			IsGround = onRoad;
 
 			// Turns the shadow back by this frame's change in lean so the shadow does not lean
 			// with the body.
