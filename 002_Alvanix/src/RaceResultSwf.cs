@@ -19,7 +19,7 @@ public class RaceResultSwf : MonoBehaviour
 	SwfButton _twitterButton;
 	Action _shareFunc;
 	string _shareText;
-	bool tw_flag;
+	bool _shareToTwitter;
 
 	// Use this for initialization
 	void Awake ()
@@ -98,7 +98,7 @@ public class RaceResultSwf : MonoBehaviour
 				// reverse this swap.
 				stage.addChild(dialogMc);
 				stage.removeChild(RaceMc);
-				tw_flag = false;
+				_shareToTwitter = false;
 			}
 		);
 		_twitterButton = new SwfButton(RaceMc,"of5_tw_btn");
@@ -120,7 +120,7 @@ public class RaceResultSwf : MonoBehaviour
 				};
 				stage.addChild(dialogMc);
 				stage.removeChild(RaceMc);
-				tw_flag = true;
+				_shareToTwitter = true;
 			}
 		);
 		
@@ -186,7 +186,7 @@ public class RaceResultSwf : MonoBehaviour
 			style.font = GameManager.I.Font;
 			style.fontSize = 24;
 			
-			if(tw_flag){
+			if(_shareToTwitter){
 				_shareText = GUI.TextArea(new Rect(189f, 276f, 756f, 137f), _shareText, 140);
 			}else{
 				_shareText = GUI.TextArea(new Rect(189f, 276f, 756f, 137f), _shareText);
