@@ -14,15 +14,15 @@ public class ItemBomb : MirarixItem
     {
         player.RaceManager.HUD.GetItem(name, point);
 		var itemList = player.RaceManager.ItemManager.GetAllItems<ItemCoin>();
-		System.Array.ForEach(itemList, (get) => 
+		System.Array.ForEach(itemList, (coin) => 
 		{
             // Squared lengths are compared so no square root is needed per coin.
             float qrange = range*range;
-			if (get != this)
+			if (coin != this)
 			{
-				if ((transform.position - get.transform.position).sqrMagnitude < qrange)
+				if ((transform.position - coin.transform.position).sqrMagnitude < qrange)
 				{
-					player.GetItem(get);
+					player.GetItem(coin);
 				}
 			}
 		});
