@@ -55,9 +55,9 @@ public class ItemGather : MonoBehaviour
         {
             if (item)
             {
-                var vector = this.transform.position - item.position;
+                var toCentre = this.transform.position - item.position;
                 // Moves at a fixed speed per second toward the centre, not scaled by distance.
-                item.position += vector.normalized * this.speed * Time.deltaTime;
+                item.position += toCentre.normalized * this.speed * Time.deltaTime;
             }
         }
     }
