@@ -20,8 +20,7 @@ public class ItemManager : MonoBehaviour
 
     public T[] GetAllItems<T>() where T : MirarixItem
     {
-        var objs = this.GetComponentsInChildren<T>();
-        return objs;
+        return this.GetComponentsInChildren<T>();
     }
 
     void Awake()
