@@ -57,26 +57,26 @@ public class MirarixPersonalArea : MonoBehaviour {
 		// Uses the contact nearest to the target and moves the target away from it in 1% steps.
 		// Vertical motion follows the target's forward tilt, and the loop runs while this
 		// collider's bounds contain that point.
-		var col = collisionInfo.contacts.OrderBy((c) => { return (c.point - target.position).magnitude; }).First();
+		var contact = collisionInfo.contacts.OrderBy((c) => { return (c.point - target.position).magnitude; }).First();
 
-		while( collider.bounds.Contains( col.point ) ) {
-			Vector3 delta = (target.position - col.point) * 0.01f;
+		while( collider.bounds.Contains( contact.point ) ) {
+			Vector3 delta = (target.position - contact.point) * 0.01f;
 			delta.y = target.forward.y * 0.01f;
 			target.Translate( delta );
 		}
 
 		// One extra 10% step after the loop leaves some room from the contact.
-		Vector3 dif = (target.position - col.point) * 0.1f;
+		Vector3 dif = (target.position - contact.point) * 0.1f;
 		dif.y = target.forward.y* 0.1f;
 		target.Translate(dif);
 	}
 	void OnCollisionExit( Collision collisionInfo ) {
 	}
 	void OnCollisionStay( Collision collisionInfo ) {
-		var col = collisionInfo.contacts.OrderBy((c) => { return (c.point - transform.position).magnitude; }).First();
+		var contact = collisionInfo.contacts.OrderBy((c) => { return (c.point - transform.position).magnitude; }).First();
 
-		while( collider.bounds.Contains( col.point ) ) {
-			Vector3 dif = (target.position - col.point) * 0.1f;
+		while( collider.bounds.Contains( contact.point ) ) {
+			Vector3 dif = (target.position - contact.point) * 0.1f;
 			dif.y = -target.forward.y * 0.1f;
 			target.Translate(dif);
 
