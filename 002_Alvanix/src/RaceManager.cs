@@ -250,10 +250,10 @@ public class RaceManager : MonoBehaviour
         var distFront = (rank==1) ? dis*dis : Vector3.SqrMagnitude(this._carRanking[rank-2].transform.position - car.transform.position);
         var distBack = (rank == this.CarNumber) ? dis*dis : Vector3.SqrMagnitude(this._carRanking[rank].transform.position - car.transform.position);
 
-        var allRank2 = (int)((allRank) - ((per * distBack) / (distFront + distBack)));
+        var adjustedRank = (int)((allRank) - ((per * distBack) / (distFront + distBack)));
 		
         // Keeps the result within one step of per below allRank.
-        return Mathf.Clamp(allRank2, (int)(allRank-per), allRank);
+        return Mathf.Clamp(adjustedRank, (int)(allRank-per), allRank);
     }
 
     #region UNITY
