@@ -55,13 +55,13 @@ public class AIWaypointEditor : MonoBehaviour
 	{
 		Waypoints.Clear();
 
-        var fileExists = true;
+        var found = true;
         var counter = 1;
 
         var waypointName = string.Format("/{0}/{1}_", folderName, preName);
 
         // count waypoints
-        while (fileExists)
+        while (found)
         {
             var path = waypointName + counter.ToString();
 
@@ -75,12 +75,12 @@ public class AIWaypointEditor : MonoBehaviour
             }
             else
             {
-                fileExists = false;
+                found = false;
             }
 
             // Orient the waypoints so they each will
             // look at the next as the car drives
-            if (counter > 2 && fileExists)
+            if (counter > 2 && found)
             {
                 // Once point n is found, counter is n+1, so counter-2 names the previous point.
                 // For example, finding _3 turns _2 toward _3.
@@ -91,7 +91,7 @@ public class AIWaypointEditor : MonoBehaviour
 
             // Finally, orient the last waypoint
             // to look at the 'start' waypoint
-            if (counter > 2 && !fileExists)
+            if (counter > 2 && !found)
             {
                 // On a miss, counter is one past the last point found. The counter > 2 check means
                 // at least two points exist before the last one is turned toward _1.
