@@ -84,8 +84,8 @@ public class AIWaypointEditor : MonoBehaviour
             {
                 // Once point n is found, counter is n+1, so counter-2 names the previous point.
                 // For example, finding _3 turns _2 toward _3.
-                var pos = waypointName + (counter - 2).ToString();
-                var pre = GameObject.Find(pos);
+                var prevPath = waypointName + (counter - 2).ToString();
+                var pre = GameObject.Find(prevPath);
                 pre.transform.LookAt(go.transform);
             }
 
@@ -95,8 +95,8 @@ public class AIWaypointEditor : MonoBehaviour
             {
                 // On a miss, counter is one past the last point found. The counter > 2 check means
                 // at least two points exist before the last one is turned toward _1.
-                var pre = waypointName + (counter - 1).ToString();
-                var curr = GameObject.Find(pre);
+                var lastPath = waypointName + (counter - 1).ToString();
+                var curr = GameObject.Find(lastPath);
 
                 var start = waypointName + "1";
                 var first = GameObject.Find(start);
