@@ -228,9 +228,9 @@ public class Change_fv2 : MonoBehaviour
     /// Moves now_illumi by one step and reloads whichever model has just become the hidden far side
     /// with the illumination two steps along the cycle.
     /// </summary>
-    private void ChangeIllumi(int flag)
+    private void ChangeIllumi(int direction)
     {
-        if (flag == 1)
+        if (direction == 1)
         {
             Garage_Data.now_illumi = Mod(Garage_Data.now_illumi + 1, illumi_max);
             // After stepping forward, the model to refill gets the illumination one past the new
@@ -252,7 +252,7 @@ public class Change_fv2 : MonoBehaviour
             // forward step.
             ChangeTarget = (ChangeTarget + 2) % 3;
         }
-        else if (flag == -1)
+        else if (direction == -1)
         {
             Garage_Data.now_illumi = Mod(Garage_Data.now_illumi - 1, illumi_max);
             int id = Garage_Data.illumiID[Mod(Garage_Data.now_illumi - 1, illumi_max)];
