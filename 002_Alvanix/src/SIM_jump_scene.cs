@@ -59,16 +59,16 @@ public class SIM_Jump_scene : MonoBehaviour {
 
 	void Update(){
 
-		// Computed once, as soon as the server reports a start time for scene 11; before that both
+		// Computed once, as soon as the server reports a start time for FV2_CourseJump; before that both
 		// times stay at 0.
-		if( ShakeStartTime == 0 && ServerProcess.TimeServerContact.I.GetSceneTime(11) > 0 ){
+		if( ShakeStartTime == 0 && ServerProcess.TimeServerContact.I.GetSceneTime(ServerProcess.eDataCenterID.FV2_CourseJump) > 0 ){
 			// Example: with a scene start of 1000, limit 60, wait 20 and countdown 3, shaking
 			// begins at 1083 and the jump at 1080, in the server's time units.
-			ShakeStartTime = ServerProcess.TimeServerContact.I.GetSceneTime(11) 
+			ShakeStartTime = ServerProcess.TimeServerContact.I.GetSceneTime(ServerProcess.eDataCenterID.FV2_CourseJump) 
 						   + GameManager.I.GameData.System.RaceTimeLimit 
 						   + GameManager.I.GameData.System.JumpWaitTime 
 						   + GameManager.I.GameData.System.CountDowmTime;
-			JumpStartTime = ServerProcess.TimeServerContact.I.GetSceneTime(11) 
+			JumpStartTime = ServerProcess.TimeServerContact.I.GetSceneTime(ServerProcess.eDataCenterID.FV2_CourseJump) 
 						   + GameManager.I.GameData.System.RaceTimeLimit 
 						   + GameManager.I.GameData.System.JumpWaitTime;
 		}

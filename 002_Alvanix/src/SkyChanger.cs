@@ -47,7 +47,7 @@ public class SkyChanger : MonoBehaviour {
 	}
 
 	private IEnumerator LoopProc(){
-		long endTime = ServerProcess.TimeServerContact.I.GetSceneTime(11) + GameManager.I.GameData.System.RaceTimeLimit;
+		long endTime = ServerProcess.TimeServerContact.I.GetSceneTime(ServerProcess.eDataCenterID.FV2_CourseJump) + GameManager.I.GameData.System.RaceTimeLimit;
 		if( endTime > ServerProcess.TimeServerContact.I.GetNowTime()){
 			yield return new WaitForSeconds( (endTime - ServerProcess.TimeServerContact.I.GetNowTime()) / 1000.0f );
 		}
