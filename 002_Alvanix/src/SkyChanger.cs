@@ -223,33 +223,33 @@ public class SkyChanger : MonoBehaviour {
 		
 	}
 	
-	private void ChangeSky(int num, int max){
-		ChangeRenderer(num, max);
+	private void ChangeSky(int changerIndex, int max){
+		ChangeRenderer(changerIndex, max);
 	}
 	
-	private void ChangeRenderer(int num, int max) {
+	private void ChangeRenderer(int changerIndex, int max) {
 #if UNITY_EDITOR
 		GetComponent<MirarixDriver>().running = false;
 #endif
-		if (num == (max - 1)) {
+		if (changerIndex == (max - 1)) {
 			GetComponent<MirarixDriver>().running = false;
 			return;
-		}else if(num == max - 2){
+		}else if(changerIndex == max - 2){
 			goal_flg = true;
 		}
-		if(_carNetwork.IsMyCar()&& (num != max - 2)){
-			_ChangeRenderer(_course.deleter[num], false);
+		if(_carNetwork.IsMyCar()&& (changerIndex != max - 2)){
+			_ChangeRenderer(_course.deleter[changerIndex], false);
 			int distPunctuation = _course.disperPunctuation;
-			for (int i= (num + 1) * distPunctuation; i < (num + 1) * distPunctuation + distPunctuation; i++) {
+			for (int i= (changerIndex + 1) * distPunctuation; i < (changerIndex + 1) * distPunctuation + distPunctuation; i++) {
 				_ChangeRenderer(_course.disper[i], true);
 			}
 			tc.ChangeStart();
 		}
 	}
 	
-	private void _ChangeRenderer(GameObject go, bool flg) {
+	private void _ChangeRenderer(GameObject go, bool active) {
 		//スレッドかますよ
-		tc.add(go, flg);
+		tc.add(go, active);
 	}
 
 

@@ -8,9 +8,9 @@ public class ThreadedComponent : MonoBehaviour
 {
 	private readonly List<KeyValuePair<GameObject, bool>> _queue = new List<KeyValuePair<GameObject, bool>>();
 
-	public void add(GameObject go, bool flg)
+	public void add(GameObject go, bool active)
 	{
-		_queue.Add(new KeyValuePair<GameObject, bool>(go, flg));
+		_queue.Add(new KeyValuePair<GameObject, bool>(go, active));
 	}
 
 	public void ChangeStart()
