@@ -6,7 +6,7 @@ public class ShakeManager : MonoBehaviour {
 	
 	private float totalTime;		// 保存終了検知用のフレーム時間のトータル
 
-	private float tmpParam;			// 計算用の加速度の数値を保持する変数
+	private float lastAccel;			// 計算用の加速度の数値を保持する変数
 	private float shakeParam;		// シェイクした数値をカウントする為の変数
 
 	private bool topFlg;			// トップのプレイヤーであるかを返す
@@ -40,12 +40,12 @@ public class ShakeManager : MonoBehaviour {
 			if(topFlg == false){
 				// Subtracts 1 for gravity at rest; the change from the last frame is accumulated
 				// as shake.
-				float tmpNum = Input.acceleration.magnitude-1;
-				float accy = Mathf.Abs(tmpNum-tmpParam);
+				float accel = Input.acceleration.magnitude-1;
+				float accelChange = Mathf.Abs(accel-lastAccel);
 				
-				shakeParam += accy;
+				shakeParam += accelChange;
 				
-				tmpParam = tmpNum;
+				lastAccel = accel;
 			}
 		}
 		else{

@@ -2,7 +2,7 @@ using UnityEngine;
 
 public class Shaker : Photon.MonoBehaviour {
 
-	private float tmpParam;			// 計算用の加速度の数値を保持する変数
+	private float lastAccel;			// 計算用の加速度の数値を保持する変数
 	private float shakeParam;		// シェイクした数値をカウントする為の変数
 	
 	private bool isMine;
@@ -21,14 +21,14 @@ public class Shaker : Photon.MonoBehaviour {
 	
 	void FixedUpdate() {
         if(isMine){
-			float tmpNum = Input.acceleration.magnitude-1;
-			float accy = Mathf.Abs(tmpNum-tmpParam);
+			float accel = Input.acceleration.magnitude-1;
+			float accelChange = Mathf.Abs(accel-lastAccel);
 			// Frame-to-frame changes under 0.5 are ignored as noise.
-			if(accy < 0.5){
-				accy = 0;
+			if(accelChange < 0.5){
+				accelChange = 0;
 			}
-			shakeParam += accy;
-			tmpParam = tmpNum;
+			shakeParam += accelChange;
+			lastAccel = accel;
 		}
 	}
 
