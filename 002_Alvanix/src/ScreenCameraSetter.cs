@@ -27,20 +27,20 @@ public class ScreenCameraSetter : Photon.MonoBehaviour {
 		// slot gets it as precam.
 		for (int i = 0; cars.Length > 0 && i < Cameras.Length; i+=2) {
 			
-			rpcam_switcher tmpRS = Cameras[i].GetComponent<rpcam_switcher>();
+			rpcam_switcher switcher = Cameras[i].GetComponent<rpcam_switcher>();
 			for (int j = 0; j < cars[count].transform.childCount; j++) {
 				if(cars[count].transform.GetChild(j).gameObject.tag == "MainCamera"){
 					
-					tmpRS.cam = cars[count].transform.GetChild(j).gameObject;
+					switcher.cam = cars[count].transform.GetChild(j).gameObject;
 				}
 			}
 			
 			// With an odd number of screen cameras the last pair has no second slot.
 			if( (i+1) < Cameras.Length){
-				tmpRS = Cameras[i+1].GetComponent<rpcam_switcher>();
+				switcher = Cameras[i+1].GetComponent<rpcam_switcher>();
 				for (int j = 0; j < cars[count].transform.childCount; j++) {
 					if(cars[count].transform.GetChild(j).gameObject.tag == "MainCamera"){
-						tmpRS.precam = cars[count].transform.GetChild(j).gameObject;
+						switcher.precam = cars[count].transform.GetChild(j).gameObject;
 					}
 				}
 			}
