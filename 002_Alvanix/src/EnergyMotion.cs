@@ -8,7 +8,7 @@ public class EnergyMotion : MonoBehaviour
     public Vector3 _range = new Vector3(5f, 5f, 5f);
 
 
-    private Dictionary<int, GameObject> _list = new Dictionary<int, GameObject>();
+    private Dictionary<int, GameObject> _balls = new Dictionary<int, GameObject>();
     private Action<Leap.Hand> _onHandFound;
     private Action<Leap.Hand> _onHandLost;
 
@@ -22,18 +22,18 @@ public class EnergyMotion : MonoBehaviour
         {
             print("fountd:" + hand.PalmPosition);
             // Add throws if the same hand Id is reported as found twice before it is lost.
-            _list.Add(hand.Id, Instantiate(_ball) as GameObject);
+            _balls.Add(hand.Id, Instantiate(_ball) as GameObject);
 
         });
 
         LeapData.OnHandLost += (_onHandLost = (hand) =>
         {
             print("lost:" + hand.PalmPosition);
-            if (_list.ContainsKey(hand.Id))
+            if (_balls.ContainsKey(hand.Id))
             {
-                Destroy(_list[hand.Id]);
+                Destroy(_balls[hand.Id]);
             }
-            _list.Remove(hand.Id);
+            _balls.Remove(hand.Id);
         });
     }
 
@@ -60,9 +60,9 @@ public class EnergyMotion : MonoBehaviour
                 print(string.Format("map:{0}:{1}", hand.Id, relativePos));
 
                 // Hands seen before OnHandFound has fired for them have no ball and are skipped.
-                if (_list.ContainsKey(hand.Id))
+                if (_balls.ContainsKey(hand.Id))
                 {
-                    _list[hand.Id].transform.position = (Vector3.Scale(LeapData.ToUnity(relativePos, false), _range));
+                    _balls[hand.Id].transform.position = (Vector3.Scale(LeapData.ToUnity(relativePos, false), _range));
                 }
             }
         }
@@ -71,7 +71,7 @@ public class EnergyMotion : MonoBehaviour
     void OnGUI()
     {
         var rc = new Rect(10, 10, 100, 20);
-        foreach(var ele in _list)
+        foreach(var ele in _balls)
         {
             GUI.Label(rc, string.Format("{0}:{1}", ele.Key, ele.Value.transform.position));
             rc.y += rc.height;
