@@ -45,17 +45,16 @@ public class MoviePlayer : MonoBehaviour
     void Awake()
     {
         _player = U.CreatePrefab( "Prefabs/MoviePlayer", gameObject );
-        var player = _player.transform.FindChild( "MovieTexture" );
-        _movieTexture = player.GetComponent<MobileMovieTexture>();
+        _movieTexture = _player.transform.FindChild( "MovieTexture" ).GetComponent<MobileMovieTexture>();
         _screen = _player.transform.FindChild( "Screen" );
     
         // The screen and the movie texture follow this object's layer only when it is not Default.
         if ( this.gameObject.layer != LayerMask.NameToLayer("Default") )
         {
-            var screen = _movieTexture.gameObject;
+            var movieTextureObject = _movieTexture.gameObject;
             var layer = this.gameObject.layer;
             _screen.gameObject.layer = layer;
-            screen.layer = layer;
+            movieTextureObject.layer = layer;
         }
     }
 
