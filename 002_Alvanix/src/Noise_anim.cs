@@ -27,7 +27,7 @@ public class Noise_anim : MonoBehaviour {
 		while (true) {
 			
 			// Calculate index
-			Vector2 offset = new Vector2((float)index / columns-index/columns,(float)rows);
+			Vector2 offset = new Vector2((float)index / columns-index/columns,rows);
 			
 			if(index == 0)
 			{

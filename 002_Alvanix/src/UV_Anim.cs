@@ -23,7 +23,7 @@ class UV_Anim : MonoBehaviour {
 		while (true) {
 			
 			// Calculate index
-			Vector2 offset = new Vector2((float)index / columns-index/columns,(float)rows);
+			Vector2 offset = new Vector2((float)index / columns-index/columns,rows);
 			
 			// Column 0 holds for waitOff; the end column holds for waitOn and flips direction.
 			if(index == 0)
