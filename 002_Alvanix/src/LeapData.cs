@@ -16,7 +16,7 @@ public class LeapData : MonoBehaviour
 	
 	private Leap.Frame _currentFrame;
 	private Leap.Frame _previousFrame;
-	private Leap.Hand _hand;
+	private Leap.Hand _previousHand;
 	
 	private static float _inchesToMeters = 0.0254f;
 	
@@ -66,18 +66,18 @@ public class LeapData : MonoBehaviour
 		}
 		foreach (Leap.Hand hand in _currentFrame.Hands)
 		{
-			_hand = _previousFrame != null ? FindHand(_previousFrame, hand.Id) : null;
-			if (_hand == null)
+			_previousHand = _previousFrame != null ? FindHand(_previousFrame, hand.Id) : null;
+			if (_previousHand == null)
 			{
 				if (OnHandFound != null) OnHandFound(hand);
 			}
-			else if (hand.Fingers.Count > _hand.Fingers.Count && OnFingersAdded != null)
+			else if (hand.Fingers.Count > _previousHand.Fingers.Count && OnFingersAdded != null)
 			{
-				OnFingersAdded(hand, hand.Fingers.Count - _hand.Fingers.Count);
+				OnFingersAdded(hand, hand.Fingers.Count - _previousHand.Fingers.Count);
 			}
-			else if (hand.Fingers.Count < _hand.Fingers.Count && OnFingersLost != null)
+			else if (hand.Fingers.Count < _previousHand.Fingers.Count && OnFingersLost != null)
 			{
-				OnFingersLost(hand, _hand.Fingers.Count - hand.Fingers.Count);
+				OnFingersLost(hand, _previousHand.Fingers.Count - hand.Fingers.Count);
 			}
 		}
 	}
