@@ -113,7 +113,7 @@ public class IlluminationManager : MonoBehaviour
         Database database = GameManager.I.Database;
         // Database rows are 0-based, so ID 1 reads Car[0].
         Database.CarData data = database.Car[id - 1];
-        var cartr = this.transform.FindChild("body");
+        var oldBody = this.transform.FindChild("body");
 
         var package = new rPackage<GameObject>();
         // Drains the loader enumeration one frame at a time until package.body has been filled.
@@ -178,8 +178,8 @@ public class IlluminationManager : MonoBehaviour
 
             // The old "body" child is destroyed only after the new one is ready, so the car is
             // never left without a model.
-            if (cartr)
-                rUnityUtility.SafeDestroy(cartr.gameObject);
+            if (oldBody)
+                rUnityUtility.SafeDestroy(oldBody.gameObject);
 			Body = car;
 		}
 
